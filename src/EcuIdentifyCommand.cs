@@ -1,0 +1,132 @@
+using System;
+using System.IO.Ports;
+using System.Threading;
+
+/// <summary>
+/// Opens the adapter, checks its reset reply, can switch it to 250000 baud, sends setup commands,
+/// and keeps the cleaned identification in xv.
+/// </summary>
+public sealed class EcuIdentifyCommand : EcuCommandBase
+{
+    protected override void Execute()
+    {
+        try
+        {
+            yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+            // A 2-byte write buffer means writes are handed to the driver almost as soon as they
+            // are made.
+            yc.WriteBufferSize = 2;
+            // A threshold of 1000 bytes keeps DataReceived from firing for short replies, which
+            // are read directly instead.
+            yc.ReceivedBytesThreshold = 1000;
+            yc.Handshake = Handshake.None;
+            yc.NewLine = StringTable.arr(-1452976169);
+            yc.Open();
+            Logger.bwd(StringTable.arr(-1453020271), 1);
+            Logger.bwd(StringTable.arr(-1452868192), 1);
+            yc.ReadTimeout = 5000;
+            abu(StringTable.arr(-1452518340));
+            Logger.bwd(StringTable.arr(-1452868218), 1);
+            string response = ciz();
+            // If the reset reply lacks the expected marker, the step is logged and the connection
+            // attempt is abandoned.
+            if (!response.Contains(StringTable.arr(-1452974696)))
+            {
+                Logger.bwd(StringTable.arr(-1452869022), 1);
+                throw new Exception(StringTable.arr(-1452869022));
+            }
+
+            // Only mode 4 switches speed. The old-rate reply is read up to one of two markers,
+            // capped at 20 characters.
+            if (PortSettings.cjx() == 4)
+            {
+                yc.ReadTimeout = 100;
+                yc.WriteLine(StringTable.arr(-1452968825));
+                string reply = string.Concat((char)yc.ReadByte());
+                while (!reply.Contains(StringTable.arr(-1452968591)) && !reply.Contains(StringTable.arr(-1452517825)) && reply.Length < 20)
+                {
+                    reply = string.Concat(reply, (char)yc.ReadByte());
+                }
+
+                // The rate change happens only after the switch request has been answered, so the
+                // next reply is read at 250000 with an 80 ms timeout.
+                yc.BaudRate = 250000;
+                yc.ReadTimeout = 80;
+                reply = string.Concat((char)yc.ReadByte());
+                while (!reply.Contains(StringTable.arr(-1452976169)) && reply.Length < 20)
+                {
+                    reply = string.Concat(reply, (char)yc.ReadByte());
+                }
+
+                // An empty command afterwards confirms the adapter is still answering at the new
+                // rate.
+                cjb(string.Empty);
+            }
+
+            yc.ReadTimeout = 3000;
+            cjb(StringTable.arr(-1452976777));
+            cjb(StringTable.arr(-1452976772));
+            cjb(StringTable.arr(-1452977616) + ByteFormatter.cfj(xg));
+            cjb(StringTable.arr(-1452874082));
+            cjb(StringTable.arr(-1452977420));
+            // The xl value decides which of two setup commands is sent here, and also which check
+            // command is used below.
+            if (xl == StringTable.arr(-1452515469))
+            {
+                cjb(StringTable.arr(-1452874102));
+            }
+            else
+            {
+                cjb(StringTable.arr(-1452873858));
+            }
+
+            cjb(StringTable.arr(-1452873876));
+            cjb(StringTable.arr(-1452873895));
+            cjb(StringTable.arr(-1452873914));
+            Thread.Sleep(100);
+            cjb(StringTable.arr(-1452873933));
+            // The identification is captured here, before the variant-specific commands and the
+            // echo check.
+            string identification = cjb(StringTable.arr(-1452873927));
+            string checkCommand = StringTable.arr(-1452873946);
+            if (xl == StringTable.arr(-1452515469))
+            {
+                cjb(StringTable.arr(-1452976327));
+                cjb(StringTable.arr(-1452976342));
+                checkCommand = StringTable.arr(-1452976312);
+            }
+
+            Thread.Sleep(100);
+            string echo = cjb(checkCommand);
+            // One substring is removed from the echo before the test, so the check command must
+            // appear in what remains.
+            if (!echo.Replace(StringTable.arr(-1452517520), string.Empty).Contains(checkCommand))
+            {
+                throw new Exception(StringTable.arr(-1452977428));
+            }
+
+            // Eight substrings are removed in turn, leaving only the payload in xv.
+            xv = identification.Replace(StringTable.arr(-1452976380), string.Empty).Replace(StringTable.arr(-1452976141), string.Empty).Replace(StringTable.arr(-1452976134), string.Empty).Replace(StringTable.arr(-1452976159), string.Empty).Replace(StringTable.arr(-1452977635), string.Empty).Replace(StringTable.arr(-1452517558), string.Empty).Replace(StringTable.arr(-1452976169), string.Empty).Replace(StringTable.arr(-1452976161), string.Empty);
+            try
+            {
+                // Two cfj passes are made. If either fails, the catch keeps the cleaned text as it
+                // is.
+                xv = ByteFormatter.cfj(ByteFormatter.cfj(xv));
+            }
+            catch (Exception)
+            {
+            }
+
+            Logger.bwd(StringTable.arr(-1452517487) + xv, 2);
+        }
+        catch (Exception ex)
+        {
+            Logger.bwd(ex.Message, 1);
+            // Every failure is logged with its own message and then re-thrown as one generic
+            // exception.
+            throw new Exception(StringTable.arr(-1452518292));
+        }
+
+        Logger.bwd(StringTable.arr(-1453020683), 1);
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.IO.Ports;
+using System.Threading;
+
+/// <summary>
+/// A shorter setup sequence than the identify command, with no speed switch and no echo check.
+/// </summary>
+public sealed class EcuReadCommand : EcuSessionBase
+{
+    protected override void Execute()
+    {
+        try
+        {
+            yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+            yc.WriteBufferSize = 2;
+            yc.ReceivedBytesThreshold = 1000;
+            yc.Handshake = Handshake.None;
+            yc.NewLine = StringTable.arr(-1452976169);
+            yc.Open();
+            Logger.bwd(StringTable.arr(-1453020271), 1);
+            Logger.bwd(StringTable.arr(-1452868192), 1);
+            yc.ReadTimeout = 5000;
+            aeb(StringTable.arr(-1452518340));
+            Logger.bwd(StringTable.arr(-1452868218), 1);
+            string response = cjg();
+            if (!response.Contains(StringTable.arr(-1452974696)))
+            {
+                Logger.bwd(StringTable.arr(-1452869022), 1);
+                throw new Exception(StringTable.arr(-1452869022));
+            }
+
+            yc.ReadTimeout = 3000;
+            cjh(StringTable.arr(-1452976777));
+            cjh(StringTable.arr(-1452976772));
+            cjh(StringTable.arr(-1452874082));
+            cjh(StringTable.arr(-1452873876));
+            cjh(StringTable.arr(-1452873740) + ByteFormatter.cfj(xg));
+            cjh(StringTable.arr(-1452873895));
+            cjh(StringTable.arr(-1452873755));
+            // A 200 ms pause comes before the identification request, longer than the 100 ms used
+            // elsewhere.
+            Thread.Sleep(200);
+            string identification = cjh(StringTable.arr(-1452873927));
+            // The same eight substrings are stripped as in the identify command.
+            xv = identification.Replace(StringTable.arr(-1452976380), string.Empty).Replace(StringTable.arr(-1452976141), string.Empty).Replace(StringTable.arr(-1452976134), string.Empty).Replace(StringTable.arr(-1452976159), string.Empty).Replace(StringTable.arr(-1452977635), string.Empty).Replace(StringTable.arr(-1452517558), string.Empty).Replace(StringTable.arr(-1452976169), string.Empty).Replace(StringTable.arr(-1452976161), string.Empty);
+            try
+            {
+                // If decoding fails, the cleaned text is kept.
+                xv = ByteFormatter.cfj(ByteFormatter.cfj(xv));
+            }
+            catch (Exception)
+            {
+            }
+
+            Logger.bwd(StringTable.arr(-1452517487) + xv, 2);
+        }
+        catch (Exception ex)
+        {
+            Logger.bwd(ex.Message, 1);
+            // The original message is written only to the log, and callers see the generic
+            // exception.
+            throw new Exception(StringTable.arr(-1452518292));
+        }
+
+        Logger.bwd(StringTable.arr(-1453020683), 1);
+    }
+}

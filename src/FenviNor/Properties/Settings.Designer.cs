@@ -1,0 +1,21 @@
+namespace FenviNor.Properties
+{
+    using System.CodeDom.Compiler;
+    using System.Configuration;
+
+    [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "9.0.0.0")]
+    internal sealed class Settings : ApplicationSettingsBase
+
+    {
+        private static Settings defaultInstance = ((Settings)Synchronized(new Settings()));
+
+        public static Settings Default
+        {
+            get
+            {
+                Settings settings = defaultInstance;
+                return settings;
+            }
+        }
+    }
+}

@@ -1,0 +1,870 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+
+public sealed partial class MainForm : Form
+{
+	/// <summary>
+	/// Maps F2 to F7 to tab switches, and F9 to F12 and letters or digits to per-tab actions.
+	/// Branches are tried in order and the first match wins, so a key reused on several tabs (F10,
+	/// F11, E, R, S, T) is told apart only by the tab and modifier tests. A matched key is marked
+	/// handled even when its button is disabled or its tab has been removed, so it never falls
+	/// through to the focused control.
+	/// </summary>
+	private void OnFormKeyDown(object sender, KeyEventArgs e)
+	{
+		// The tab-switch keys do nothing when their target tab is already selected. For F2 that
+		// target is compared as startPage, while the switch goes to tabHome.
+		bool skip = e.KeyCode != Keys.F2 || e.Alt || e.Control || mainTabs.SelectedTab == startPage;
+		if (!skip)
+		{
+			e.Handled = true;
+			// The tab may have been removed from the tab control, so its presence is checked
+			// before selecting it.
+			skip = !mainTabs.Contains(tabHome);
+			if (!skip)
+			{
+				mainTabs.SelectedTab = tabHome;
+			}
+		}
+		else
+		{
+			skip = (e.KeyCode != Keys.F3 || e.Alt || e.Control || mainTabs.SelectedTab == tabPageLive);
+			if (!skip)
+			{
+				e.Handled = true;
+				skip = !mainTabs.Contains(tabPageLive);
+				if (!skip)
+				{
+					mainTabs.SelectedTab = tabPageLive;
+				}
+			}
+			else
+			{
+				skip = (e.KeyCode != Keys.F4 || e.Alt || e.Control || mainTabs.SelectedTab == tabMaps);
+				if (!skip)
+				{
+					e.Handled = true;
+					skip = !mainTabs.Contains(tabMaps);
+					if (!skip)
+					{
+						mainTabs.SelectedTab = tabMaps;
+					}
+				}
+				else
+				{
+					skip = (e.KeyCode != Keys.F5 || e.Alt || e.Control || mainTabs.SelectedTab == historyPage);
+					if (!skip)
+					{
+						e.Handled = true;
+						skip = !mainTabs.Contains(historyPage);
+						if (!skip)
+						{
+							mainTabs.SelectedTab = historyPage;
+						}
+					}
+					else
+					{
+						skip = (e.KeyCode != Keys.F6 || e.Alt || e.Control || mainTabs.SelectedTab == tabCalibration);
+						if (!skip)
+						{
+							e.Handled = true;
+							skip = !mainTabs.Contains(tabCalibration);
+							if (!skip)
+							{
+								mainTabs.SelectedTab = tabCalibration;
+							}
+						}
+						else
+						{
+							skip = (e.KeyCode != Keys.F7 || e.Alt || e.Control || mainTabs.SelectedTab == tabDiagnostics);
+							if (!skip)
+							{
+								e.Handled = true;
+								skip = !mainTabs.Contains(tabDiagnostics);
+								if (!skip)
+								{
+									mainTabs.SelectedTab = tabDiagnostics;
+								}
+							}
+							else
+							{
+								// F10 is reused on several tabs; the tab test decides which action
+								// runs. On the start page Control is allowed here and is recorded
+								// in Logger.bun before the enabled check.
+								skip = (e.KeyCode != Keys.F10 || e.Alt || mainTabs.SelectedTab != startPage);
+								if (!skip)
+								{
+									e.Handled = true;
+									Logger.bun = e.Control;
+									skip = !buttonStop.Enabled;
+									if (!skip)
+									{
+										// Each action runs only while the button that normally
+										// triggers it is enabled, so shortcuts follow the same
+										// availability as the visible buttons.
+										OnStartClick(null, null);
+									}
+								}
+								else
+								{
+									skip = (e.KeyCode != Keys.F9 || e.Alt || e.Control || mainTabs.SelectedTab != startPage);
+									if (!skip)
+									{
+										e.Handled = true;
+										skip = !buttonStart.Enabled;
+										if (!skip)
+										{
+											OnSettingsClick(null, null);
+										}
+									}
+									else
+									{
+										skip = (e.KeyCode != Keys.F11 || e.Alt || e.Control || mainTabs.SelectedTab != startPage);
+										if (!skip)
+										{
+											e.Handled = true;
+											skip = !buttonReset.Enabled;
+											if (!skip)
+											{
+												OnLicenseDialogClosed(null, null);
+											}
+										}
+										else
+										{
+											skip = (e.KeyCode != Keys.F12 || e.Alt || e.Control || mainTabs.SelectedTab != startPage);
+											if (!skip)
+											{
+												e.Handled = true;
+												skip = !buttonRun.Enabled;
+												if (!skip)
+												{
+													OnUnlockClick(null, null);
+												}
+											}
+											else
+											{
+												// F11 is tested twice. The earlier branch claims it
+												// only on the start page, so this one applies only
+												// on other tabs and only while a session exists and
+												// reports true from ciq.
+												skip = (e.KeyCode != Keys.F11 || e.Alt || e.Control || mainTabs.SelectedTab == startPage || session == null || !session.ciq());
+												if (!skip)
+												{
+													e.Handled = true;
+													skip = !buttonRetry.Enabled;
+													if (!skip)
+													{
+														OnCloseClick(null, null);
+													}
+												}
+												else
+												{
+													skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabPageLive);
+													if (!skip)
+													{
+														e.Handled = true;
+														skip = !addButton.Enabled;
+														if (!skip)
+														{
+															ConnectClick(null, null);
+														}
+													}
+													else
+													{
+														skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabCalibration);
+														if (!skip)
+														{
+															e.Handled = true;
+															skip = !buttonConnect.Enabled;
+															if (!skip)
+															{
+																bjc(null, null);
+															}
+														}
+														else
+														{
+															skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabDiagnostics);
+															if (!skip)
+															{
+																e.Handled = true;
+																skip = !buttonAdd.Enabled;
+																if (!skip)
+																{
+																	bje(null, null);
+																}
+															}
+															else
+															{
+																skip = (e.KeyCode != Keys.S || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																if (!skip)
+																{
+																	e.Handled = true;
+																	skip = !buttonExport.Enabled;
+																	if (!skip)
+																	{
+																		RebindScanGrid(null, null);
+																	}
+																}
+																else
+																{
+																	skip = (e.KeyCode != Keys.U || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																	if (!skip)
+																	{
+																		e.Handled = true;
+																		skip = !buttonSave.Enabled;
+																		if (!skip)
+																		{
+																			SortDescending(null, null);
+																		}
+																	}
+																	else
+																	{
+																		skip = (e.KeyCode != Keys.L || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																		if (!skip)
+																		{
+																			e.Handled = true;
+																			skip = !buttonBrowse.Enabled;
+																			if (!skip)
+																			{
+																				SortAscending(null, null);
+																			}
+																		}
+																		else
+																		{
+																			skip = (e.KeyCode != Keys.T || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																			if (!skip)
+																			{
+																				e.Handled = true;
+																				skip = !buttonRight.Enabled;
+																				if (!skip)
+																				{
+																					ShowValueReport(null, null);
+																				}
+																			}
+																			else
+																			{
+																				skip = (e.KeyCode != Keys.R || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																				if (!skip)
+																				{
+																					e.Handled = true;
+																					skip = !autoSelectCheck.Enabled;
+																					if (!skip)
+																					{
+																						autoSelectCheck.Checked = !autoSelectCheck.Checked;
+																					}
+																				}
+																				else
+																				{
+																					skip = (e.KeyCode != Keys.E || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																					if (!skip)
+																					{
+																						e.Handled = true;
+																						skip = !checkEnable.Enabled;
+																						if (!skip)
+																						{
+																							checkEnable.Checked = !checkEnable.Checked;
+																						}
+																					}
+																					else
+																					{
+																						skip = (e.KeyCode != Keys.A || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																						if (!skip)
+																						{
+																							e.Handled = true;
+																							skip = !buttonCopy.Enabled;
+																							if (!skip)
+																							{
+																								SelectAllRows(null, null);
+																							}
+																						}
+																						else
+																						{
+																							skip = (e.KeyCode != Keys.N || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																							if (!skip)
+																							{
+																								e.Handled = true;
+																								skip = !buttonSubmit.Enabled;
+																								if (!skip)
+																								{
+																									DeselectAllRows(null, null);
+																								}
+																							}
+																							else
+																							{
+																								// Digit keys 0 to 9 have key codes 48 to 57, so
+																								// subtracting 48 gives the digit itself; for
+																								// example, pressing 7 (code 55) passes 7.
+																								skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																								if (!skip)
+																								{
+																									e.Handled = true;
+																									SelectByCode((int)e.KeyCode - 48);
+																								}
+																								else
+																								{
+																									// This is the same digit range as the previous
+																									// branch but requires Control. Control plus 3 on the
+																									// maps tab therefore sends 3 rather than selecting
+																									// by code 3.
+																									skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || !e.Control || mainTabs.SelectedTab != tabMaps);
+																									if (!skip)
+																									{
+																										e.Handled = true;
+																										SendSelectedCodes((int)e.KeyCode - 48);
+																									}
+																									else
+																									{
+																										skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																										if (!skip)
+																										{
+																											e.Handled = true;
+																											skip = !buttonRead.Enabled;
+																											if (!skip)
+																											{
+																												PresetButtonClick(null, null);
+																											}
+																										}
+																										else
+																										{
+																											// On the history tab, while the preset name box or
+																											// the simple-values grid has focus or is editing a
+																											// cell, the remaining letter and digit shortcuts are
+																											// not handled, so those keys reach the control as
+																											// typed input.
+																											skip = (mainTabs.SelectedTab != historyPage || (!presetNameBox.Focused && !gridSimpleValues.Focused && !gridSimpleValues.IsCurrentCellInEditMode));
+																											if (!skip)
+																											{
+																												return;
+																											}
+																											skip = (e.KeyCode != Keys.E || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																											if (!skip)
+																											{
+																												e.Handled = true;
+																												skip = !buttonWrite.Enabled;
+																												if (!skip)
+																												{
+																													biz(null, null);
+																												}
+																											}
+																											else
+																											{
+																												skip = (e.KeyCode != Keys.R || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																												if (!skip)
+																												{
+																													e.Handled = true;
+																													skip = !comboPort.Enabled;
+																													if (!skip)
+																													{
+																														comboPort.Focus();
+																														comboPort.DroppedDown = true;
+																													}
+																												}
+																												else
+																												{
+																													skip = (e.KeyCode != Keys.S || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																													if (!skip)
+																													{
+																														e.Handled = true;
+																														skip = !comboMode.Enabled;
+																														if (!skip)
+																														{
+																															comboMode.Focus();
+																															comboMode.DroppedDown = true;
+																														}
+																													}
+																													else
+																													{
+																														skip = (e.KeyCode != Keys.G || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																														if (!skip)
+																														{
+																															e.Handled = true;
+																															skip = !comboTable.Enabled;
+																															if (!skip)
+																															{
+																																comboTable.Focus();
+																																comboTable.DroppedDown = true;
+																															}
+																														}
+																														else
+																														{
+																															skip = (e.KeyCode != Keys.T || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																															if (!skip)
+																															{
+																																e.Handled = true;
+																																skip = !Logger.bvb;
+																																if (!skip)
+																																{
+																																	bie();
+																																}
+																															}
+																															else
+																															{
+																																// Plain digits on the history tab pass 0 to 9 in the
+																																// same way as on the maps tab. This check is reached
+																																// only after the focus guard above has let the key
+																																// through.
+																																skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																																if (!skip)
+																																{
+																																	e.Handled = true;
+																																	bhu((int)e.KeyCode - 48);
+																																}
+																															}
+																														}
+																													}
+																												}
+																											}
+																										}
+																									}
+																								}
+																							}
+																						}
+																					}
+																				}
+																			}
+																		}
+																	}
+																}
+															}
+														}
+													}
+												}
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+	}
+	private void OpenHelpLink(object sender, MouseEventArgs e)
+	{
+		// Opens the linked resource with the shell's default handler, then returns focus to the
+		// summary grid.
+		Process.Start(ResourceStrings2.arg(2475));
+		gridSummary.Focus();
+	}
+	/// <summary>
+	/// Walks the cascade from a stored id. It finds the summary row for the id, then its map and
+	/// value ids, and selects the matching row in each grid in turn. Each grid must be selected
+	/// before the next filter is applied, because each filter reads the selection of the grid above
+	/// it.
+	/// </summary>
+	private void SelectRowById()
+	{
+		int id = PortSettings.ckq();
+		try
+		{
+			// Select returns an empty array when nothing matches, so rows[0] throws; the catch
+			// then falls back to reselecting the first value row.
+			DataRow[] rows = ((DataView)gridSummary.DataSource).Table.Select(string.Concat(StringTable.arr(-1452975649), id), string.Empty);
+			int historyId = (int)rows[0][StringTable.arr(-1453021462)];
+			int mapId = (int)rows[0][StringTable.arr(-1453021666)];
+			rows = ((DataView)gridMaps.DataSource).Table.Select(string.Concat(StringTable.arr(-1452975665), mapId), string.Empty);
+			int valueId = (int)rows[0][StringTable.arr(-1453021612)];
+			for (int index = 0; index < gridValues.Rows.Count; index++)
+			{
+				if ((int)gridValues.Rows[index].Cells[columnName.Name].Value == valueId)
+				{
+					gridValues.CurrentCell = gridValues.Rows[index].Cells[1];
+					gridValues.Rows[index].Selected = true;
+					gridValues.FirstDisplayedScrollingRowIndex = index;
+					break;
+				}
+			}
+			// Re-filtering the maps grid is what makes the row for mapId visible to the search
+			// below.
+			ApplyCategoryFilter(null, null);
+			for (int index = 0; index < gridMaps.Rows.Count; index++)
+			{
+				if ((int)gridMaps.Rows[index].Cells[columnLength.Name].Value == mapId)
+				{
+					gridMaps.CurrentCell = gridMaps.Rows[index].Cells[2];
+					gridMaps.Rows[index].Selected = true;
+					gridMaps.FirstDisplayedScrollingRowIndex = index;
+					break;
+				}
+			}
+			ApplySecondaryFilter(null, null);
+			for (int index = 0; index < gridHistory.Rows.Count; index++)
+			{
+				if ((int)gridHistory.Rows[index].Cells[columnMaximum.Name].Value == historyId)
+				{
+					gridHistory.CurrentCell = gridHistory.Rows[index].Cells[1];
+					gridHistory.Rows[index].Selected = true;
+					gridHistory.FirstDisplayedScrollingRowIndex = index;
+					break;
+				}
+			}
+			ApplyTertiaryFilter(null, null);
+			for (int index = 0; index < gridSummary.Rows.Count; index++)
+			{
+				if ((int)gridSummary.Rows[index].Cells[columnRow.Name].Value == id)
+				{
+					gridSummary.CurrentCell = gridSummary.Rows[index].Cells[3];
+					gridSummary.Rows[index].Selected = true;
+					gridSummary.FirstDisplayedScrollingRowIndex = index;
+					break;
+				}
+			}
+		}
+		catch (Exception)
+		{
+			gridValues.Rows[0].Selected = false;
+			gridValues.Rows[0].Selected = true;
+		}
+	}
+	/// <summary>
+	/// Filters the maps grid by the category of the selected value row. With no selection, category
+	/// stays -1, which selects the filter built with -1.
+	/// </summary>
+	private void ApplyCategoryFilter(object sender, EventArgs e)
+	{
+		int category = -1;
+		if (gridValues.SelectedRows.Count > 0)
+		{
+			category = (int)gridValues.SelectedRows[0].Cells[columnName.Name].Value;
+		}
+		DataView view = (DataView)gridMaps.DataSource;
+		// The grid has no DataView bound yet, so there is nothing to filter.
+		if (view == null)
+		{
+			return;
+		}
+		// Category 4 uses a text filter instead of the numeric one. Single quotes are doubled so
+		// the value stays a valid string literal in the RowFilter expression.
+		if (category == 4 && PortSettings.ane().Length > 0)
+		{
+			view.RowFilter = ResourceStrings2.arg(2476) + PortSettings.ane().Replace("'", "''") + StringTable.arr(-1453022739);
+		}
+		else
+		{
+			view.RowFilter = string.Concat(ResourceStrings2.arg(2477), category);
+		}
+		gridMaps.DataSource = view;
+		HighlightSelectedRows(null, null);
+	}
+	/// <summary>
+	/// Filters the history grid by the text in the selected map row's minimum column, then cascades
+	/// to the summary filter. Unlike the category filter, this value is inserted without quote
+	/// escaping.
+	/// </summary>
+	private void ApplySecondaryFilter(object sender, EventArgs e)
+	{
+		string minimum = StringTable.arr(-1452975688);
+		int length = -1;
+		if (gridMaps.SelectedRows.Count > 0)
+		{
+			minimum = (string)gridMaps.SelectedRows[0].Cells[columnMinimum.Name].Value;
+			length = (int)gridMaps.SelectedRows[0].Cells[columnLength.Name].Value;
+		}
+		DataView view = (DataView)gridHistory.DataSource;
+		if (view == null)
+		{
+			return;
+		}
+		view.RowFilter = ResourceStrings2.arg(2478) + minimum + StringTable.arr(-1453022739);
+		gridHistory.DataSource = view;
+		ApplyTertiaryFilter(null, null);
+	}
+	private void ApplyTertiaryFilter(object sender, EventArgs e)
+	{
+		int mapId = -1;
+		int historyId = -1;
+		// Both grids must have a selection. Otherwise both ids stay -1 and the filter is built
+		// with -1.
+		if (gridMaps.SelectedRows.Count > 0 && gridHistory.SelectedRows.Count > 0)
+		{
+			mapId = (int)gridMaps.SelectedRows[0].Cells[columnLength.Name].Value;
+			historyId = (int)gridHistory.SelectedRows[0].Cells[columnMaximum.Name].Value;
+		}
+		DataView view = (DataView)gridSummary.DataSource;
+		if (view == null)
+		{
+			return;
+		}
+		view.RowFilter = string.Concat(ResourceStrings2.arg(2479), mapId, ResourceStrings2.arg(2480), historyId);
+		view.Sort = ResourceStrings2.arg(2481);
+		gridSummary.DataSource = view;
+		HighlightSelectedRows(null, null);
+	}
+	/// <summary>
+	/// Marks the selected row of each grid, using light yellow for the grid that is the split
+	/// container's active control and gray for the others, so the focused level of the cascade
+	/// stands out.
+	/// </summary>
+	private void HighlightSelectedRows(object sender, EventArgs e)
+	{
+		if (gridValues.SelectedRows.Count > 0)
+		{
+			gridValues.SelectedRows[0].DefaultCellStyle.SelectionBackColor = splitMain.ActiveControl == gridValues ? Color.FromArgb(255, 255, 128) : Color.Gray;
+		}
+		if (gridMaps.SelectedRows.Count > 0)
+		{
+			gridMaps.SelectedRows[0].DefaultCellStyle.SelectionBackColor = splitMain.ActiveControl == gridMaps ? Color.FromArgb(255, 255, 128) : Color.Gray;
+		}
+		if (gridHistory.SelectedRows.Count > 0)
+		{
+			gridHistory.SelectedRows[0].DefaultCellStyle.SelectionBackColor = splitMain.ActiveControl == gridHistory ? Color.FromArgb(255, 255, 128) : Color.Gray;
+		}
+		if (gridSummary.SelectedRows.Count > 0)
+		{
+			gridSummary.SelectedRows[0].DefaultCellStyle.SelectionBackColor = splitMain.ActiveControl == gridSummary ? Color.FromArgb(255, 255, 128) : Color.Gray;
+		}
+	}
+	/// <summary>
+	/// Reads the selected summary row, loads the product catalog named by its raw column, and sorts
+	/// records by kind into five lists. It then binds four grids and starts the worker on a
+	/// separate thread. A summary row must be selected, or SelectedRows[0] throws.
+	/// </summary>
+	private void LoadSelectedItem()
+	{
+		ItemLoadWorker worker = new ItemLoadWorker();
+		worker.brg = this;
+		worker.brf = gridSummary.SelectedRows[0].Cells[columnRaw.Name].Value.ToString();
+		string display = gridSummary.SelectedRows[0].Cells[columnDisplay.Name].Value.ToString();
+		string factor = gridSummary.SelectedRows[0].Cells[columnFactor.Name].Value.ToString();
+		string unitValue = gridSummary.SelectedRows[0].Cells[columnUnitValue.Name].Value.ToString();
+		string minValue = gridSummary.SelectedRows[0].Cells[columnMinValue.Name].Value.ToString();
+		Logger.bve = (minValue == StringTable.arr(-1452517394));
+		// The lists are cleared before the load, so a failed or repeated load never keeps entries
+		// from the previous unit.
+		changedRows.Clear();
+		scanRows.Clear();
+		pendingRows.Clear();
+		selectedRows.Clear();
+		filteredRows.Clear();
+		ProductCatalog catalog = null;
+		try
+		{
+			catalog = new ProductCatalog(worker.brf);
+		}
+		catch (Exception)
+		{
+			// A catalog that cannot be opened is treated as fatal: the form closes after the
+			// message.
+			MessageBox.Show(Localizer.cem, Localizer.cel, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			Close();
+			return;
+		}
+		DataView view = new DataView(catalog.Records);
+		foreach (DataRowView row in view)
+		{
+			int kind = ByteFormatter.cqa(row[StringTable.arr(-1452516436)]);
+			DeviceEntry entry = new DeviceEntry();
+			entry.Packets = ByteFormatter.cpy(ByteFormatter.cfj(row[StringTable.arr(-1452516465)]));
+			entry.Rank = ByteFormatter.cqa(row[StringTable.arr(-1452517256)]);
+			entry.Level = ByteFormatter.cqa(row[StringTable.arr(-1452517272)]);
+			entry.Label = string.Format(StringTable.arr(-1452975705), ByteFormatter.cqa(row[StringTable.arr(-1452517121)])) + ByteFormatter.cfj(row[StringTable.arr(-1452517281)]);
+			entry.Key = ByteFormatter.cfj(row[StringTable.arr(-1452517297)]);
+			entry.Description = ByteFormatter.cfj(row[StringTable.arr(-1452517316)]);
+			entry.Memo = ByteFormatter.cfj(row[StringTable.arr(-1452517336)]);
+			// Only the raw first tag is kept here. DecodeItemFields later replaces Tags with the
+			// parsed array.
+			string[] tags = new string[1];
+			tags[0] = ByteFormatter.cfj(row[StringTable.arr(-1452517350)]);
+			entry.Tags = tags;
+			entry.Address = ByteFormatter.cfj(row[StringTable.arr(-1452517367)]);
+			entry.Index = ByteFormatter.cqa(row[StringTable.arr(-1452517121)]);
+			entry.Extra = entry.Description.ToLower();
+			if (PortSettings.cky())
+			{
+				if (entry.Extra == ResourceStrings2.arg(2482))
+				{
+					entry.Description = StringTable.arr(-1452975722);
+				}
+				if (entry.Extra == StringTable.arr(-1452521970))
+				{
+					entry.Description = StringTable.arr(-1452975716);
+				}
+			}
+			// Kinds 1, 2, 3, 4 and 9 go to their own lists; any other kind is dropped.
+			if (kind == 1)
+			{
+				changedRows.Add(entry);
+			}
+			else
+			{
+				if (kind == 2)
+				{
+					scanRows.Add(entry);
+				}
+				else
+				{
+					if (kind == 3)
+					{
+						pendingRows.Add(entry);
+					}
+					else
+					{
+						if (kind == 4)
+						{
+							selectedRows.Add(entry);
+						}
+						else
+						{
+							if (kind == 9)
+							{
+								// filteredRows is filled and later decoded but is not bound to a
+								// grid here.
+								filteredRows.Add(entry);
+							}
+						}
+					}
+				}
+			}
+		}
+		// The factor cell is parsed as a hexadecimal byte, so a value such as "1F" gives 31. Text
+		// that is not hex, or is above FF, throws here.
+		byte value = byte.Parse(factor, NumberStyles.HexNumber);
+		gridTuning.DataSource = ByteFormatter.cfj(scanRows);
+		gridMain.DataSource = ByteFormatter.cfj(changedRows);
+		gridCalibration.DataSource = ByteFormatter.cfj(pendingRows);
+		gridDetails.DataSource = ByteFormatter.cfj(selectedRows);
+		// When either Localizer.cer check passes, environment details and the relative paths of
+		// matching files under the PortSettings.amw directory are written to the log. A directory
+		// error is logged instead of aborting the load.
+		if (Localizer.cer(display, StringTable.arr(-1452975733) + worker.brf, false) || Localizer.cer(worker.brf, StringTable.arr(-1452975733) + display, true))
+		{
+			Logger.bwd(ResourceStrings2.arg(2483), 0);
+			Logger.bwd(ResourceStrings2.arg(2484) + Logger.bvw, 0);
+			Logger.bwd(ResourceStrings2.arg(2485) + PortSettings.cka(), 0);
+			Logger.bwd(ResourceStrings2.arg(2486) + Logger.bvu, 0);
+			Logger.bwd(ResourceStrings2.arg(2487) + Environment.OSVersion.VersionString, 0);
+			Logger.bwd(ResourceStrings2.arg(2488) + Environment.UserName, 0);
+			Logger.bwd(ResourceStrings2.arg(2489) + Environment.UserDomainName, 0);
+			Logger.bwd(ResourceStrings2.arg(2490) + PortSettings.amw(), 0);
+			Logger.bwd(ResourceStrings2.arg(2491), 0);
+			try
+			{
+				DirectoryInfo directory = new DirectoryInfo(PortSettings.amw());
+				FileInfo[] files = directory.GetFiles(StringTable.arr(-1452980618), SearchOption.AllDirectories);
+				for (int i = 0; i < files.Length; i++)
+				{
+					FileInfo fileInfo = files[i];
+					// Removing the base directory leaves each path relative to it.
+					string text = fileInfo.FullName.Replace(PortSettings.amw(), string.Empty);
+					Logger.bwd(text, 0);
+				}
+			}
+			catch (Exception ex)
+			{
+				Logger.bwd(ex.Message, 0);
+			}
+			Logger.bwd(ResourceStrings2.arg(2492), 0);
+		}
+		// The worker thread is started last, after every list is built and bound, because it is
+		// given this form and the catalog name.
+		Thread thread = new Thread(new ThreadStart(worker.brh));
+		thread.Start();
+		// A Control-modified F10 start on the start page sets Logger.bun, which forces Logger.bve
+		// on after the value derived from the min-value cell.
+		if (Logger.bun)
+		{
+			Logger.bve = true;
+		}
+	}
+	/// <summary>
+	/// Replaces encoded fields in place. The label's first 6 characters are read as a number and
+	/// the rest as text, so a label shorter than 6 characters throws.
+	/// </summary>
+	private void DecodeItemFields(DeviceEntry entry)
+	{
+		entry.Label = Localizer.ceq(ByteFormatter.cqa(entry.Label.Substring(0, 6)), entry.Label.Substring(6));
+		entry.Description = Localizer.ceq(entry.Description, entry.Description);
+		entry.Tags = ByteFormatter.cpz(entry.Tags[0]);
+	}
+	/// <summary>
+	/// Decodes every loaded entry, then collects alias lines and configuration labels for the given
+	/// name. Entries must be decoded only once, because decoding replaces the stored fields.
+	/// </summary>
+	private void PopulateLists(string name)
+	{
+		foreach (DeviceEntry current in changedRows)
+		{
+			this.DecodeItemFields(current);
+		}
+		foreach (DeviceEntry current2 in scanRows)
+		{
+			this.DecodeItemFields(current2);
+		}
+		foreach (DeviceEntry current3 in pendingRows)
+		{
+			this.DecodeItemFields(current3);
+		}
+		foreach (DeviceEntry current4 in selectedRows)
+		{
+			this.DecodeItemFields(current4);
+		}
+		foreach (DeviceEntry current5 in filteredRows)
+		{
+			this.DecodeItemFields(current5);
+		}
+		logLines = new List<string>();
+		TableLoader loader = new TableLoader();
+		// Quotes are doubled for the Select expression. Further down, name.StartsWith is called
+		// directly, so a null name throws there.
+		string filterName = name == null ? null : name.Replace("'", "''");
+		DataRow[] array = loader.AliasTable.Select(ResourceStrings2.arg(2493) + filterName + StringTable.arr(-1452976064));
+		for (int i = 0; i < array.Length; i++)
+		{
+			DataRow dataRow = array[i];
+			logLines.Add(ByteFormatter.cfj(dataRow[StringTable.arr(-1453021236)]));
+		}
+		mapList = new List<LabelInfo>();
+		// Names with any of three prefixes skip the configuration file, leaving mapList empty.
+		if (!name.StartsWith(ResourceStrings2.arg(2494)) && !name.StartsWith(ResourceStrings2.arg(2495)) && !name.StartsWith(ResourceStrings2.arg(2496)))
+		{
+			ConfigFile config = new ConfigFile(name);
+			LabelInfo info = new LabelInfo();
+			DataView dataView = new DataView(config.aez);
+			bool found = false;
+			foreach (DataRowView dataRowView in dataView)
+			{
+				// One marker row carries licence data rather than a label. Each mismatch against
+				// PortSettings adds to Logger.but, and the cla check adds 3. Every other row
+				// becomes a LabelInfo.
+				if (ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513208)]) == StringTable.arr(-1452980612))
+				{
+					if (ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513224)]) != PortSettings.anc() && PortSettings.anc() != ResourceStrings2.arg(2497))
+					{
+						Logger.but++;
+					}
+					if (ByteFormatter.cqa(dataRowView[StringTable.arr(-1452517121)]) != PortSettings.cjy() && PortSettings.anc() != ResourceStrings2.arg(2498))
+					{
+						Logger.but++;
+					}
+					found = true;
+					if (PortSettings.cla())
+					{
+						Logger.but += 3;
+					}
+				}
+				else
+				{
+					info = new LabelInfo();
+					info.Key = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513208)]);
+					info.Label = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513224)]);
+					info.Priority = ByteFormatter.cqa(dataRowView[StringTable.arr(-1452517121)]);
+					info.Description = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452517367)]);
+					mapList.Add(info);
+				}
+			}
+			// A file without the marker row is only logged; the labels already collected are kept.
+			if (!found)
+			{
+				Logger.bwd(ResourceStrings2.arg(2499), 0);
+			}
+		}
+	}
+}

@@ -1,0 +1,633 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using FenviNor;
+
+public sealed partial class MainForm : Form {
+	private void UpdatePendingEntries(object sender, EventArgs e){
+		// The refresh runs only while the live tab is shown and the session reports true from
+		// ciq().
+		if (this.mainTabs.SelectedTab == this.tabPageLive)
+			if (this.session != null && this.session.ciq()){
+				string summary = string.Empty;
+				if (this.pendingEntries != null) {
+					foreach (LabelInfo entry in this.pendingEntries)
+						summary += entry.Key;
+				}
+				if (this.pendingEntries == null)
+					this.addButton.Enabled = false;
+				else if (summary != this.lastSummary || this.lastSummary == string.Empty) {
+					foreach (LabelInfo entry in this.pendingEntries) {
+						foreach (LabelInfo map in this.mapList) {
+							if (map.Key == entry.Key) {
+								// A line break goes in only when a label already has text, so the
+								// first map label is never preceded by an empty line.
+								if (entry.Label != string.Empty)
+									entry.Label += "\r\n";
+								entry.Label += Localizer.ceq(map.Priority, map.Label);
+								entry.Description = map.Description + Environment.NewLine + entry.Description;
+								// Only the first map whose key matches is merged into an entry.
+								break;
+							}
+						}
+					}
+					// With no entries, a single placeholder row is shown so the grid is never
+					// empty.
+					if (this.pendingEntries.Count == 0) {
+						this.pendingEntries.Add(new LabelInfo("02", Localizer.ceq("No SKC-7 connected"), Localizer.ceq("Cannot add ECUs to internal database")));
+						this.addButton.Enabled = false;
+						// isBusy makes sure the "not connected" lines are logged once per
+						// disconnected state, not on every tick. The non-empty branch clears it
+						// again.
+						if (!this.isBusy) {
+							Logger.bwd(Localizer.ceq("Last Modified Date"), 2);
+							Logger.bwd(Localizer.ceq("No SKC-7 connected"), 2);
+							Logger.bwd(string.Empty, 2);
+							this.isBusy = true;
+						}
+					} else {
+						this.addButton.Enabled = true;
+						Logger.bwd(Localizer.ceq("Last Modified Date"), 2);
+						for (int i = 0; i < this.pendingEntries.Count; i++) {
+							Logger.bwd(i + 1 + ") " + this.pendingEntries[i].GetLabel(), 2);
+							if (this.pendingEntries[i].Tag != string.Empty)
+								Logger.bwd(this.pendingEntries[i].Tag, 2);
+							Logger.bwd(this.pendingEntries[i].Description, 2);
+						}
+						Logger.bwd(string.Empty, 2);
+						this.isBusy = false;
+					}
+					// The summary is stored only after the grid data is built, so a failure above
+					// leaves the next tick to retry.
+					this.lastSummary = summary;
+					this.gridLog.DataSource = ByteFormatter.cfj(this.pendingEntries);
+					this.gridLog.Invalidate();
+				}
+				else {
+					this.addButton.Enabled = this.pendingEntries.Count > 0;
+				}
+				// A new background thread is started on every qualifying call.
+				new Thread(new ThreadStart(this.LoadRowsInBackground)).Start();
+			}
+	}
+	private void ConnectClick(object sender, EventArgs e){
+		this.addButton.Enabled = false;
+		this.connectForm = new CancelToken(Localizer.ceq("Adding ECUs to internal database"), Localizer.ceq("Please wait while adding ECUs..."), string.Empty, false, 0);
+		Logger.bwd(Localizer.ceq("Adding ECUs to internal database") + " (SKC-7)", 2);
+		Logger.bwd(string.Empty, 2);
+		this.isBusy = false;
+		new Thread(new ThreadStart(this.ConnectInBackground)).Start();
+		// ShowDialog blocks until the dialog closes, so the form reference is cleared only
+		// afterwards.
+		this.connectForm.ShowDialog();
+		this.connectForm = null;
+	}
+	private void ConnectInBackground()
+	{
+		// The short delays give the session time to settle after yt() before the call is
+		// marshalled back.
+		Thread.Sleep(500);
+		for (int attempt = 0; attempt < 2; attempt++) {
+			this.session.yt();
+			Thread.Sleep(900);
+			for (int retry = 0; retry < 5; retry++) {
+				for (int step = 0; step < 3; step++) {
+					// Invoke runs ConnectClick on the UI thread, because controls cannot be
+					// touched from this worker thread.
+					this.Invoke(new ConnectDelegate(this.ConnectClick), new object[0]);
+					return;
+				}
+			}
+		}
+	}
+	private void HistorySelectionChanged(object sender, EventArgs e){
+		if (this.gridLog.SelectedRows.Count > 0) {
+			this.codeBox.Text = ((TableDataRowE)this.gridLog.SelectedRows[0].DataBoundItem).getDataItem().GetDescription();
+			this.noteBox.Text = ((TableDataRowE)this.gridLog.SelectedRows[0].DataBoundItem).getDataItem().Tag;
+		} else {
+			this.codeBox.Text = string.Empty;
+			this.noteBox.Text = string.Empty;
+		}
+	}
+	private void ScanCellClick(object sender, DataGridViewCellEventArgs e){
+		if (e.ColumnIndex == 0 && e.RowIndex >= 0) {
+			TableDataRowP row = (TableDataRowP)this.gridTuning.Rows[e.RowIndex].DataBoundItem;
+			// Unmarking is always allowed, and with Logger.bvb set marking has no limit.
+			if (row.Selected || Logger.bvb) {
+				row.Selected = !row.Selected;
+			}
+			else {
+				// Without the override flag, at most 4 rows may be marked. Counting stops early
+				// once more than 4 are found, so a new row is accepted only while fewer than 4 are
+				// already marked.
+				int selectedCount = 0;
+				for (int i = 0; i < this.scanRows.Count; i++) {
+					if (this.scanRows[i].Selected) {
+						selectedCount++;
+						if (selectedCount > 4)
+							break;
+					}
+				}
+				if (selectedCount < 4)
+					row.Selected = !row.Selected;
+				else {
+					MessageBox.Show(Localizer.ceq("You cannot select more than 4 error codes"), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			}
+			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
+				int firstRow = this.gridTuning.FirstDisplayedScrollingRowIndex;
+				// Rebinding moves marked rows to the top. The previous scroll position and the
+				// current cell are restored by index afterwards.
+				this.RebindScanGrid(null, null);
+				// The index may fall outside the rebound rows, so it is checked before use.
+				if (this.gridTuning.Rows.Count > e.RowIndex) {
+					this.gridTuning.Rows[e.RowIndex].Selected = true;
+					this.gridTuning.FirstDisplayedScrollingRowIndex = firstRow;
+					this.gridTuning.CurrentCell = this.gridTuning.Rows[e.RowIndex].Cells[0];
+				}
+			}
+			else {
+				this.gridTuning.UpdateCellValue(0, this.gridTuning.SelectedRows[0].Index);
+			}
+		}
+	}
+	private void ScanKeyDown(object sender, KeyEventArgs e){
+		if (!e.Alt && !e.Control && e.KeyCode == Keys.Space && this.gridTuning.SelectedRows.Count > 0) {
+			TableDataRowP row = (TableDataRowP)this.gridTuning.SelectedRows[0].DataBoundItem;
+			if (row.Selected || Logger.bvb) {
+				row.Selected = !row.Selected;
+			}
+			else {
+				int selectedCount = 0;
+				for (int i = 0; i < this.scanRows.Count; i++) {
+					if (this.scanRows[i].Selected) {
+						selectedCount++;
+						if (selectedCount > 4)
+							break;
+					}
+				}
+				if (selectedCount < 4)
+					row.Selected = !row.Selected;
+				else {
+					MessageBox.Show(Localizer.ceq("You cannot select more than 4 error codes"), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			}
+			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
+				int firstRow = this.gridTuning.FirstDisplayedScrollingRowIndex;
+				// The row index is read before rebinding, because rebinding replaces the grid
+				// rows.
+				int rowIndex = this.gridTuning.SelectedRows[0].Index;
+				this.RebindScanGrid(null, null);
+				if (this.gridTuning.Rows.Count > rowIndex) {
+					this.gridTuning.Rows[rowIndex].Selected = true;
+					this.gridTuning.FirstDisplayedScrollingRowIndex = firstRow;
+					this.gridTuning.CurrentCell = this.gridTuning.Rows[rowIndex].Cells[0];
+				}
+			}
+			else {
+				this.gridTuning.UpdateCellValue(0, this.gridTuning.SelectedRows[0].Index);
+			}
+			// The Space key is marked handled so the grid does not apply its own Space behaviour
+			// as well.
+			e.Handled = true;
+		}
+	}
+	private void OnMainTick(object sender, EventArgs e){
+		// When the session is missing or disconnected, both timers stop and one message is logged.
+		// The ticks then end until something re-enables the timers.
+		if (this.session == null || !this.session.ciq()) {
+			this.refreshTimer.Enabled = false;
+			this.pollTimer.Enabled = false;
+			Logger.bwd(ResourceStrings2.arg(2549), 1);
+		}
+		else {
+			if (this.session.cil() > 0) {
+				if (!this.blinkStatus.Visible)
+					this.blinkStatus.Visible = true;
+				if (this.blinkStatus.ForeColor == Color.Red)
+					this.blinkStatus.ForeColor = Color.White;
+				else
+					this.blinkStatus.ForeColor = Color.Red;
+				// Each tick toggles the status colour and counts cil() down by one, so the
+				// blinking stops when the count reaches 0.
+				this.session.ym(this.session.cil() - 1);
+			}
+			else {
+				if (this.blinkStatus.Visible)
+					this.blinkStatus.Visible = false;
+			}
+			// The maps view refreshes when the session flags new data, or when more than 2000
+			// Logger.cod() units have passed since the last refresh.
+			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.ym() || Logger.bux + 2000 < Logger.cod())) {
+				int wait;
+				// This waits at most 100 iterations of Thread.Sleep(1) while the port settings and
+				// cis() indicate a transfer is in progress.
+				for (wait = 100; PortSettings.ckm() == 2 && PortSettings.cjx() == 1 && this.session.cis() && wait > 0; --wait)
+					Thread.Sleep(1);
+				// The update flag is read before it is cleared, so the log below runs only for
+				// data that actually arrived.
+				bool hadUpdate = this.session.ym();
+				this.session.ym(false);
+				Logger.bux = Logger.cod();
+				bool anySelected = false;
+				for (int i = 0; i < this.gridTuning.Rows.Count; i++) {
+					if (((TableDataRowP)this.gridTuning.Rows[i].DataBoundItem).Selected) {
+						this.gridTuning.UpdateCellValue(2, i);
+						anySelected = true;
+					}
+				}
+				// Values are logged only when a row is marked and new data came in, not on the
+				// timed refresh alone.
+				if (anySelected && hadUpdate) {
+					Logger.bwd(Localizer.ceq("SKC-7 Connection"), 2);
+					for (int i = 0; i < this.scanRows.Count; i++) {
+						if (this.scanRows[i].Selected)
+							Logger.bwd(this.scanRows[i].Label + this.ecuType + this.scanRows[i].GetTooltip() + this.ecuToken + this.scanRows[i].Description, 2);
+					}
+					Logger.bwd(this.footerText, 2);
+				}
+				if (Logger.bvf && this.session.yn() != this.footerText) {
+					this.detailLabel.Visible = true;
+					this.detailLabel.Text = Localizer.ceq(this.detailPrefix) + Environment.NewLine + this.session.yn();
+				}
+				else {
+					this.detailLabel.Visible = false;
+				}
+			}
+			if (this.mainTabs.SelectedTab == this.tabCalibration && this.session.ym()) {
+				this.session.ym(false);
+				this.gridResults.Invalidate();
+			}
+		}
+	}
+	private void NoOp(){
+	}
+	private void ScanSelectionChanged(object sender, EventArgs e){
+		if (this.gridTuning.SelectedRows.Count > 0)
+			this.detailBox.Text = ((TableDataRowP)this.gridTuning.SelectedRows[0].DataBoundItem).getDataItem().Address;
+		else
+			this.detailBox.Text = string.Empty;
+	}
+	private void ScanRowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e){
+		// The colour follows the row's marked state, not grid selection: marked rows are red and
+		// the rest are navy, including when highlighted.
+		if (((TableDataRowP)this.gridTuning.Rows[e.RowIndex].DataBoundItem).Selected) {
+			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Red;
+			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Red;
+		}
+		else {
+			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Navy;
+			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Navy;
+		}
+	}
+	private void RebindScanGrid(object sender, EventArgs e){
+		List<TableDataRowP> rows = new List<TableDataRowP>();
+		// The marked rows come first and the unmarked rows follow. Each group keeps its order in
+		// scanRows.
+		foreach (DeviceEntry entry in this.scanRows)
+			if (entry.Selected) {
+				rows.Add(new TableDataRowP(entry));
+			}
+		foreach (DeviceEntry entry in this.scanRows) {
+			if (!entry.Selected)
+				rows.Add(new TableDataRowP(entry));
+		}
+		// Row auto-sizing is turned off while the data source is swapped and restored afterwards,
+		// so rows are not measured during rebinding.
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridTuning.DataSource = rows;
+		this.gridTuning.Invalidate();
+		this.gridTuning.Focus();
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+	}
+	private void SortAscending(object sender, EventArgs e){
+		List<TableDataRowP> rows = ByteFormatter.cfj(this.scanRows);
+		List<TableDataRowP> sorted = rows;
+		if (MainForm.ascendingComparison == null)
+			MainForm.ascendingComparison = new Comparison<TableDataRowP>(MainForm.bhs);
+		// The comparison delegates are created on first use and cached in static fields.
+		sorted.Sort(MainForm.ascendingComparison);
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridTuning.DataSource = rows;
+		this.gridTuning.Invalidate();
+		this.gridTuning.Focus();
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+	}
+	private void SortDescending(object sender, EventArgs e){
+		List<TableDataRowP> rows = ByteFormatter.cfj(this.scanRows);
+		List<TableDataRowP> sorted = rows;
+		if (MainForm.descendingComparison == null)
+			MainForm.descendingComparison = new Comparison<TableDataRowP>(MainForm.bht);
+		sorted.Sort(MainForm.descendingComparison);
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridTuning.DataSource = rows;
+		this.gridTuning.Invalidate();
+		this.gridTuning.Focus();
+		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+	}
+	private void SelectAllRows(object sender, EventArgs e){
+		if (Logger.bvb) {
+			for (int i = 0; i < this.scanRows.Count; i++)
+				this.scanRows[i].Selected = true;
+			this.gridTuning.Refresh();
+		}
+	}
+	private void DeselectAllRows(object sender, EventArgs e){
+		if (Logger.bvb) {
+			for (int i = 0; i < this.scanRows.Count; i++)
+				this.scanRows[i].Selected = false;
+			this.gridTuning.Refresh();
+		}
+	}
+	private void SelectByCode(int slot){
+		bool match = false;
+		// Each row is marked exactly when its Index appears in the slot's code list; all other
+		// rows are unmarked.
+		int[] codes = PortSettings.cle(slot);
+		if (Logger.bvb) {
+			for (int i = 0; i < this.scanRows.Count; i++) {
+				match = false;
+				for (int j = 0; j < codes.Length; j++)
+					if (codes[j] == this.scanRows[i].Index)
+						match = true;
+				this.scanRows[i].Selected = match;
+			}
+			this.RebindScanGrid(null, null);
+		}
+	}
+	private void SendSelectedCodes(int slot){
+		List<int> codes = new List<int>();
+		if (Logger.bvb) {
+			for (int i = 0; i < this.scanRows.Count; i++)
+				if (this.scanRows[i].Selected)
+					codes.Add(this.scanRows[i].Index);
+			PortSettings.amp(slot, codes.ToArray());
+		}
+	}
+	private void ShowValueReport(object sender, EventArgs e){
+		List<SimpleValueData> items = new List<SimpleValueData>();
+		// The report always lists slots 0 to 9. A slot with no matching row shows "No ECU".
+		for (int slot = 0; slot < 10; slot++) {
+			int[] codes = PortSettings.cle(slot);
+			string names = string.Empty;
+			for (int i = 0; i < this.scanRows.Count; i++) {
+				for (int j = 0; j < codes.Length; j++) {
+					if (codes[j] == this.scanRows[i].Index) {
+						if (names.Length > 0)
+							names += ResourceStrings2.arg(2550);
+						names += this.scanRows[i].Label;
+						// The break stops a row from being added twice when its Index appears more
+						// than once in a slot.
+						break;
+					}
+				}
+			}
+			if (names == string.Empty)
+				names = "No ECU";
+			items.Add(new SimpleValueData(slot, names));
+		}
+		if (Logger.bvb) {
+			ValueReportForm report = new ValueReportForm(items);
+			report.ShowDialog();
+		}
+	}
+	private void VerifyCheckChanged(object sender, EventArgs e){
+		Logger.bvf = this.checkEnable.Checked;
+	}
+	private void PresetButtonClick(object sender, EventArgs e){
+		if (Logger.bvc) {
+			this.ResetPreset();
+			this.UpdateButtonStates();
+			// This selects the second-to-last filter entry, and only when there are at least two.
+			if (this.comboFilter.Items.Count > 1)
+				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 2;
+		}
+		else {
+			Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+			this.ApplyPreset(true, false);
+			Logger.bwd().Name = this.presetNameBox.Text;
+			this.comboFilter.Items[this.comboFilter.Items.Count - 1] = Logger.bwd()
+														.Name;
+			this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+			this.presetNameBox.Text = string.Empty;
+			this.editorHost.Invalidate();
+			Logger.bvc = true;
+			Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+			this.UpdateButtonStates();
+		}
+	}
+	private void UpdateButtonStates(){
+		this.buttonRead.Text = !Logger.bvc ? Localizer.ceq("Set") : Localizer.ceq("Unset");
+		this.buttonRead.Enabled = (!Logger.bvc && Logger.bwd().Sources.Count > 0 || Logger.bvc) && this.session != null;
+		this.comboPort.Enabled = !Logger.bvc && this.session != null;
+		this.labelStatus.Text = (Logger.bvc && this.session != null) ? ResourceStrings2.arg(2551) : ResourceStrings2.arg(2552);
+		this.labelStatus.ForeColor = (Logger.bvc && this.session != null) ? Color.Green : Color.Red;
+		this.buttonWrite.Enabled = (Logger.bwd() != null && !Logger.bvc && Logger.bwd().ColumnNames.Count > 0 && Logger.bwd().Snapshots.Count > 0);
+		this.buttonApply.Enabled = !Logger.bvc;
+		if (!Logger.bvc)
+			if (Logger.bwd() != null) {
+				// The integer division truncates, so an Offset of 2500 shows as 2.
+				this.labelConnection.Text = (Logger.bwd().Offset / 1000).ToString("(every {0} seconds)");
+			}
+			else {
+				this.labelConnection.Text = string.Empty;
+			}
+		this.presetNameBox.Enabled = !Logger.bvc;
+		this.comboFilter.Enabled = !Logger.bvc;
+	}
+	private void ScaleChanged(object sender, EventArgs e){
+		// The mode text is expected to be a number followed by " °C". Text that does not parse
+		// makes Convert.ToSingle throw.
+		float scale = Convert.ToSingle(this.comboMode.SelectedItem.ToString().Replace(" °C", string.Empty));
+		for (int i = 0; i < this.editorHost.Controls.Count; i++)
+			((GaugeControl)this.editorHost.Controls[i]).bwo(scale);
+		this.editorHost.Invalidate();
+		this.editorHost.Focus();
+	}
+	private void RateChanged(object sender, EventArgs e){
+		Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+		this.labelConnection.Text = string.Empty;
+		this.buttonWrite.Enabled = false;
+		this.editorHost.Invalidate();
+		this.editorHost.Focus();
+	}
+	private void RepaintCells(object sender, PaintEventArgs e){
+		for (int i = 0; i < this.editorHost.Controls.Count; i++)
+			this.editorHost.Controls[i].Invalidate();
+	}
+	private void LayoutChanged(object sender, EventArgs e){
+		int rows = ByteFormatter.cqa(this.comboTable.SelectedItem);
+		MetricTracker tracker = Logger.bwd();
+		if (tracker != null)
+			tracker.Step = rows;
+		this.secondaryHost.Refresh();
+		// Old gauges are removed before the new ones are added, so the host always holds exactly
+		// one gauge per row.
+		this.editorHost.Controls.Clear();
+		this.editorHost.RowStyles.Clear();
+		this.editorHost.RowCount = rows;
+		float scale = Convert.ToSingle(this.comboMode.SelectedItem.ToString().Replace(" °C", string.Empty));
+		// The integer division truncates: 3 rows give 33 percent each, and the grid layout absorbs
+		// the remaining 1 percent.
+		float percent = 100 / rows;
+		for (int i = 0; i < rows; i++) {
+			GaugeControl gauge = new GaugeControl(i);
+			gauge.Dock = DockStyle.Fill;
+			gauge.bwo(scale);
+			this.editorHost.Controls.Add(gauge);
+			this.editorHost.RowStyles.Add(new RowStyle(SizeType.Percent, percent));
+		}
+		this.editorHost.Focus();
+	}
+	private void HistoryChanged(object sender, EventArgs e){
+		// The work runs only when the chosen index actually changes, which also stops re-entry
+		// when ApplyPreset sets SelectedIndex.
+		if (Logger.bvo != this.comboFilter.SelectedIndex) {
+			Logger.bvo = this.comboFilter.SelectedIndex;
+			this.ApplyPreset(false, true);
+			this.comboTable.SelectedItem = string.Concat(Logger.bwd().Step);
+			this.UpdateButtonStates();
+			this.editorHost.Invalidate();
+		}
+	}
+	private void OnClockTick(object sender, EventArgs e){
+		// The status text is cleared once idleTicks has counted down to 0.
+		if (this.idleTicks > 0)
+			--this.idleTicks;
+		else
+			this.labelStatusText.Text = string.Empty;
+		// Without Logger.bvb, the timers stop and the form closes once Logger.cod() passes this
+		// threshold.
+		if (!Logger.bvb && Logger.cod() > 1201035) {
+			this.alertTimer.Enabled = false;
+			this.refreshTimer.Enabled = false;
+			MessageBox.Show(Localizer.ceq("Trial expired. Subscribe to the application to keep using it. Thank you."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			this.Close();
+		}
+		if (!Logger.bvb && Logger.cod() > 1135021 && !this.closeWarned) {
+			this.alertTimer.Enabled = false;
+			MessageBox.Show(Localizer.ceq("Please, update to the latest version of the application since there is a known bug with software updates. Pressing OK will close the application."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			if (this.closeWarned)
+				this.Close();
+			this.closeWarned = true;
+			this.alertTimer.Enabled = true;
+		}
+		// Everything below applies only while the history page is shown.
+		if (this.mainTabs.SelectedTab != this.historyPage)
+			return;
+		if (Logger.bvc && this.session != null && this.session.ym()) {
+			this.labelConnection.Text = (Logger.bwd().Offset / 1000).ToString("(every {0} seconds)");
+			this.editorHost.Invalidate();
+			this.secondaryHost.Invalidate();
+			Logger.bvd = false;
+		}
+		if (this.session != null && this.session.ym()) {
+			this.session.ym(false);
+			this.secondaryHost.Refresh();
+		}
+		// Logger.bvd is a one-shot request: it is cleared before the redraw and consumed by either
+		// path.
+		if (!Logger.bvd)
+			return;
+		Logger.bvd = false;
+		this.editorHost.Invalidate();
+	}
+	private void ApplyPreset(bool rebuild, bool refillRates){
+		List<DeviceEntry> selected;
+		int i;
+		DeviceEntry entry;
+		bool changed;
+		MetricTracker last;
+		int step;
+		ItemPanel panel;
+		// Applying a preset always leaves it in the unset state; PresetButtonClick sets Logger.bvc
+		// afterwards.
+		Logger.bvc = false;
+		if (rebuild) {
+			selected = new List<DeviceEntry>();
+			for (i = 0; i < this.scanRows.Count; i++) {
+				entry = this.scanRows[i];
+				if (entry.Selected) {
+					selected.Add(entry);
+					// Collection stops once the list holds more than 4 rows (5) without the
+					// override, or more than 10 (11) with it.
+					if (!Logger.bvb && selected.Count > 4)
+						break;
+					if (selected.Count > 10)
+						break;
+				}
+			}
+			if (refillRates) {
+				this.comboPort.Items.Clear();
+				// Each rate entry is shown as 60000 divided by the stored value; a value of 12000
+				// gives "5s". The entries stop at the first value not below Logger.buz.
+				this.comboPort.Items.Add((60000 / Logger.buv[0]) + "s");
+				for (i = 1; i < Logger.buv.Length && Logger.buv[i] < Logger.buz; i++)
+					this.comboPort.Items.Add((60000 / Logger.buv[i]) + "s");
+				// The last rate offered is preselected.
+				this.comboPort.SelectedIndex = this.comboPort.Items.Count - 1;
+			}
+			// An empty list gives 0 rather than -1.
+			Logger.bvo = Logger.bvn.Count == 0 ? 0 : Logger.bvn.Count - 1;
+			// A new tracker is appended when there is none yet or when the last one already holds
+			// snapshots. Otherwise the last tracker is reused.
+			if (Logger.bwd() == null || Logger.bwd().Snapshots.Count > 0) {
+				// Without the override, the oldest tracker is dropped once more than one exists.
+				// The combo box entry is removed with it so the two lists stay index-aligned.
+				if (!Logger.bvb && Logger.bvn.Count > 1) {
+					Logger.bvn.RemoveAt(0);
+					this.comboFilter.Items.RemoveAt(0);
+				}
+				Logger.bvn.Add(new MetricTracker(this.presetNameBox.Text, selected));
+				Logger.bvo = Logger.bvn.Count - 1;
+				this.comboFilter.Items.Add(ResourceStrings2.arg(2553));
+				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+				if (this.presetNameBox.Text == string.Empty)
+					this.presetNameBox.Text = ResourceStrings2.arg(2554) + (Logger.bvo + 1);
+			}
+			else {
+				changed = true;
+				last = Logger.bvn[Logger.bvn.Count - 1];
+				// The last tracker is replaced only when its sources differ from the new selection
+				// in count, or in Label, Index or Address at any position.
+				if (last != null && last.Sources != null && last.Sources.Count == selected.Count) {
+					changed = false;
+					for (i = 0; i < last.Sources.Count && i < selected.Count; i++)
+						if (last.Sources[i].Label != selected[i].Label || last.Sources[i].Index != selected[i].Index || last.Sources[i].Address != selected[i].Address) {
+							changed = true;
+							break;
+						}
+				}
+				if (changed)
+					Logger.bvn[Logger.bvn.Count - 1] = new MetricTracker(this.presetNameBox.Text, selected);
+				Logger.bvo = Logger.bvn.Count - 1;
+				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+			}
+			step = ByteFormatter.cqa(this.comboTable.SelectedItem);
+			Logger.bwd().Step = step;
+		}
+		this.secondaryHost.Controls.Clear();
+		this.secondaryHost.RowStyles.Clear();
+		// There is one panel of fixed 80-pixel height per source, coloured by its index.
+		this.secondaryHost.RowCount = Logger.bwd().Sources.Count;
+		for (i = 0; i < Logger.bwd().Sources.Count; i++) {
+			panel = new ItemPanel(i);
+			panel.Dock = DockStyle.Fill;
+			panel.ForeColor = PortSettings.cld(i);
+			this.secondaryHost.Controls.Add(panel);
+			this.secondaryHost.RowStyles.Add(new RowStyle(SizeType.Absolute, 80));
+		}
+		this.editorHost.Invalidate();
+	}
+	private void ResetPreset(){
+		// Nothing happens unless a preset is currently set.
+		if (!Logger.bvc)
+			return;
+		Logger.bvc = false;
+		if (Logger.bvb)
+			this.bht(string.Empty);
+		this.ApplyPreset(true, true);
+	}
+}

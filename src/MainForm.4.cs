@@ -1,0 +1,101 @@
+using System;
+using System.Management;
+using System.Threading;
+using System.Windows.Forms;
+
+public sealed partial class MainForm : Form
+{
+	/// <summary>
+	/// Runs on the session's thread; Invoke blocks it until ApplyFinishedState has finished on the
+	/// UI thread, so the session cannot be torn down mid-reset.
+	/// </summary>
+	private void PostResult(object sender, FrameArgs args)
+	{
+		MainForm.SetBoolDelegate id = new MainForm.SetBoolDelegate(this.ApplyFinishedState);
+		object[] array = new object[1];
+		array[0] = args.asy();
+		this.Invoke(id, array);
+	}
+
+	private void ApplyFinishedState(bool d)
+	{
+		this.SuspendLayout();
+		this.buttonStop.Enabled = true;
+		this.buttonReset.Enabled = true;
+		this.buttonRun.Enabled = Logger.bvb;
+		this.buttonRetry.Enabled = false;
+		this.buttonStart.Enabled = true;
+		this.statusLabel.Text = Localizer.ceq(StringTable.arr(-1452980488));
+		Logger.bva = Logger.but;
+		// The start tab is put back at index 0 only when it is missing, so repeated calls never
+		// add it twice.
+		bool flag = !this.mainTabs.TabPages.Contains(this.startPage);
+		if (flag)
+		{
+			this.loadingPanel.Visible = true;
+			this.mainTabs.TabPages.Insert(0, this.startPage);
+			this.mainTabs.SelectedTab = this.startPage;
+		}
+		// Tabs are hidden and timers stopped unless Logger.bun is set and d is false; the same
+		// test is repeated below.
+		flag = (!Logger.bun || d);
+		if (flag)
+		{
+			this.HideTabs(true);
+		}
+		this.ShowTab(this.historyPage);
+		this.ShowTab(this.outputPage);
+		this.ResumeLayout();
+		this.loadingPanel.Visible = false;
+		flag = (!Logger.bun || d);
+		if (flag)
+		{
+			this.pollTimer.Enabled = false;
+			this.refreshTimer.Enabled = false;
+		}
+		// The value is read from the session here, before session is set to null further down.
+		flag = (this.cachedValue == string.Empty && this.session != null);
+		if (flag)
+		{
+			this.cachedValue = this.session.yo();
+		}
+		this.buttonSkip.Visible = (Logger.cog() > 20);
+		Logger.bwg();
+		flag = (Logger.bva != 0);
+		if (flag)
+		{
+			new Thread(new ThreadStart(this.RunOnUiThread)).Start();
+		}
+		Logger.bun = false;
+		this.session = null;
+		// Helper windows are closed before their references are cleared, so a later call skips
+		// them.
+		flag = (this.connectForm != null);
+		if (flag)
+		{
+			this.connectForm.Close();
+		}
+		flag = (this.connectionState != null);
+		if (flag)
+		{
+			this.connectionState.Close();
+		}
+		this.connectForm = null;
+		this.connectionState = null;
+		flag = (Logger.bvv != -1);
+		if (flag)
+		{
+			base.Close();
+		}
+	}
+
+	protected override void Dispose(bool d)
+	{
+		bool flag = d && this.components != null;
+		if (flag)
+		{
+			this.components.Dispose();
+		}
+		base.Dispose(d);
+	}
+}

@@ -1,0 +1,1063 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Threading;
+
+public sealed class MeterReader : DeviceBase2
+{
+private int initReadTimeout = 1000;
+
+private int byteGap = 3;
+
+private int demoDelay = 41;
+
+private int frameGap = 3;
+
+private int keepAliveInterval = 400;
+
+private byte[] keepAliveFrame = new byte[] { 4, 3, 252, 0, 255 };
+
+private string[] demoResponses = new string[]
+{
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516167),
+    StringTable.arr(-1452516177),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452516195),
+    StringTable.arr(-1452516149),
+    StringTable.arr(-1452515981)
+};
+
+private string[] faultRequests = new string[]
+{
+    StringTable.arr(-1452515999),
+    StringTable.arr(-1452516012),
+    StringTable.arr(-1452516017),
+    StringTable.arr(-1452516062),
+    StringTable.arr(-1452516075),
+    StringTable.arr(-1452516088),
+    StringTable.arr(-1452515869),
+    StringTable.arr(-1452515882),
+    StringTable.arr(-1452515895),
+    StringTable.arr(-1452515908),
+    StringTable.arr(-1452515945),
+    StringTable.arr(-1452515958)
+};
+
+private string[] basicFaultRequests = new string[]
+{
+    StringTable.arr(-1452515999),
+    StringTable.arr(-1452516012),
+    StringTable.arr(-1452516017),
+    StringTable.arr(-1452516062),
+    StringTable.arr(-1452516075),
+    StringTable.arr(-1452516088)
+};
+
+private byte[] faultCodeBases = new byte[] { 128, 136, 144, 0, 8, 16, 152, 160, 152, 160, 24, 32 };
+
+private byte[] clearFaultsFrame = new byte[] { 4, 4, 251, 4, 251 };
+
+private int reconnectAttempts = 0;
+
+private byte[] bitMasks = new byte[] { 1, 2, 4, 8, 16, 32, 64, 128 };
+
+private string logSentPrefix = StringTable.arr(-1452966852);
+
+private string logSentSeparator = StringTable.arr(-1452966869);
+
+private string logEchoSeparator = StringTable.arr(-1452966892);
+
+private string echoErrorMessage = StringTable.arr(-1452966666);
+
+private string logReceivedPrefix = StringTable.arr(-1452975445);
+
+public MeterReader(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries) : base()
+{
+    this.xg = address;
+    this.xo = pollEntries;
+    this.xp = entries;
+}
+
+public override void Run()
+{
+    int i;
+    try
+    {
+        this.xr = 0;
+        if (this.yh == ConnectionMode.Normal)
+        {
+            for (i = 0; i < 5; i++)
+            {
+                if (Logger.bwc)
+                {
+                    throw new Exception(StringTable.arr(-1452517599));
+                }
+                Thread.Sleep(100);
+            }
+        }
+        if (!Logger.bun)
+        {
+            // Port kinds 4 and 5 need the device probed first; kind 5 also waits 2.5 s before and
+            // 3.5 s after, each wait abortable through Logger.bwc.
+            if (PortSettings.cjx() == 4 || PortSettings.cjx() == 5)
+            {
+                if (PortSettings.cjx() == 5)
+                {
+                    for (i = 0; i < 25; i++)
+                    {
+                        if (Logger.bwc)
+                        {
+                            throw new Exception(StringTable.arr(-1452517599));
+                        }
+                        Thread.Sleep(100);
+                    }
+                }
+                DeviceProbe2.ProbeDevice();
+                Thread.Sleep(500);
+                if (PortSettings.cjx() == 5)
+                {
+                    for (i = 0; i < 35; i++)
+                    {
+                        if (Logger.bwc)
+                        {
+                            throw new Exception(StringTable.arr(-1452517599));
+                        }
+                        Thread.Sleep(100);
+                    }
+                }
+            }
+            try
+            {
+                this.yc = new SerialPort(PortSettings.ana(), 1200, Parity.None, 8, StopBits.One);
+                // A 2-byte write buffer and a threshold of 1000 keep the port from batching; every
+                // byte is written and read one at a time with its echo.
+                this.yc.WriteBufferSize = 2;
+                this.yc.ReceivedBytesThreshold = 1000;
+                this.yc.Handshake = Handshake.None;
+                this.yc.Open();
+                Logger.bwd(StringTable.arr(-1453020271), 1);
+            }
+            catch (Exception ex)
+            {
+                this.xw = ex.Message;
+                Logger.bwd(ex.Message, 1);
+                throw new Exception(StringTable.arr(-1452518292));
+            }
+            if (Logger.bwc)
+            {
+                throw new Exception(StringTable.arr(-1452517599));
+            }
+            int attemptsLeft = 6;
+            int bitStart = 130;
+            int bitEnd = 200;
+            if (this.yh != ConnectionMode.Normal)
+            {
+                // Outside Normal mode a single handshake attempt is made, so one failure ends the
+                // session.
+                attemptsLeft = 1;
+            }
+            while (attemptsLeft > 0)
+            {
+                try
+                {
+                    BitArray addressBits = new BitArray(new byte[] { this.xg });
+                    this.xk = Logger.cod();
+                    this.yc.ReadTimeout = 1;
+                    Logger.bwd(StringTable.arr(-1452966678) + ByteFormatter.cfj(this.xg) + StringTable.arr(-1452966713), 1);
+                    // Index -1 is the start bit, always driven low, so the loop emits nine bit
+                    // periods in total.
+                    for (i = -1; i < addressBits.Length; i++)
+                    {
+                        if (i == -1)
+                        {
+                            this.yc.RtsEnable = true;
+                            this.yc.BreakState = true;
+                        }
+                        else
+                        {
+                            this.yc.RtsEnable = !addressBits[i];
+                            // The address byte is sent least significant bit first as 1 start bit
+                            // plus 8 data bits; a set bit releases the line (break off), a clear
+                            // bit holds it low.
+                            this.yc.BreakState = !addressBits[i];
+                        }
+                        // Each bit lasts until bitEnd milliseconds after the previous edge: the
+                        // first bitStart milliseconds are slept through cheaply, the rest is
+                        // busy-waited so the edge lands within a millisecond or two.
+                        while (this.xk + bitStart > Logger.cod())
+                        {
+                            Thread.Sleep(10);
+                        }
+                        // Busy wait on purpose; Thread.Sleep granularity would stretch the bit.
+                        // With bitEnd 200 the bit rate is 5 baud.
+                        while (this.xk + bitEnd > Logger.cod())
+                        {
+                        }
+                        this.xk = Logger.cod();
+                    }
+                    // Returning to idle (line high) forms the stop bit, after which the unit
+                    // answers at the port's 1200 baud.
+                    this.yc.RtsEnable = false;
+                    this.yc.BreakState = false;
+                    // Discards whatever the break toggling left in the receive buffer so the first
+                    // byte read is the unit's reply; a failed read here is ignored.
+                    try
+                    {
+                        this.yc.ReadExisting();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    this.yc.ReadTimeout = this.initReadTimeout;
+                    this.xk = Logger.cod();
+                    Logger.bwd(StringTable.arr(-1452966708), 1);
+                    byte sum = 0;
+                    // The reply is a sync byte that must be 85 (0x55), four key bytes, then a
+                    // check byte.
+                    byte sync = (byte)this.yc.ReadByte();
+                    Logger.bwd(StringTable.arr(-1452966508) + ByteFormatter.cfj(sync), 0);
+                    sum += sync;
+                    if (sync != 85)
+                    {
+                        Logger.bwd(StringTable.arr(-1452966738), 1);
+                        throw new Exception(StringTable.arr(-1452966540));
+                    }
+                    byte key1 = (byte)this.yc.ReadByte();
+                    sum += key1;
+                    byte key2 = (byte)this.yc.ReadByte();
+                    sum += key2;
+                    byte key3 = (byte)this.yc.ReadByte();
+                    sum += key3;
+                    byte key4 = (byte)this.yc.ReadByte();
+                    sum += key4;
+                    byte check = (byte)this.yc.ReadByte();
+                    byte rawCheck = check;
+                    // Only the low 7 bits of the check byte and of the byte-wrapping sum are
+                    // compared. Example: bytes summing to 0x1C5 wrap to 0xC5, masked to 0x45,
+                    // which must equal the check byte masked to 7 bits.
+                    check &= 127;
+                    sum &= 127;
+                    if (check != sum)
+                    {
+                        Logger.bwd(StringTable.arr(-1452966567), 1);
+                        throw new Exception(StringTable.arr(-1452966597));
+                    }
+                    // The key bytes and the unmasked check byte are kept as hex text; entries
+                    // whose first packet byte is 0 show this text instead of a live value.
+                    this.xv = ByteFormatter.cfj(new byte[] { key1, key2, key3, key4, rawCheck });
+                    Logger.bwd(StringTable.arr(-1452517487) + this.xv, 2);
+                    this.xk = Logger.cod();
+                    this.yc.ReadTimeout = 1000;
+                    attemptsLeft = 0;
+                }
+                catch (Exception)
+                {
+                    this.yc.BreakState = false;
+                    attemptsLeft--;
+                    if (attemptsLeft == 0)
+                    {
+                        throw new Exception(StringTable.arr(-1452517394));
+                    }
+                    if (Logger.bwc)
+                    {
+                        throw new Exception(StringTable.arr(-1452517599));
+                    }
+                    for (i = 0; i < 25; i++)
+                    {
+                        if (Logger.bwc)
+                        {
+                            throw new Exception(StringTable.arr(-1452517599));
+                        }
+                        Thread.Sleep(100);
+                    }
+                    // Each retry shifts the bit timing slightly (198, 196, 204, 194, then 100 to
+                    // 192 ms) so a unit that rejected one timing may accept another. The earlier
+                    // rejected attempts are separated by 2.5 s pauses.
+                    if (attemptsLeft == 5)
+                    {
+                        bitEnd = 198;
+                    }
+                    else if (attemptsLeft == 4)
+                    {
+                        bitEnd = 196;
+                    }
+                    else if (attemptsLeft == 3)
+                    {
+                        bitEnd = 204;
+                    }
+                    else if (attemptsLeft == 2)
+                    {
+                        bitEnd = 194;
+                    }
+                    else if (attemptsLeft == 1)
+                    {
+                        bitStart = 100;
+                        bitEnd = 192;
+                    }
+                }
+            }
+            Logger.bwd(StringTable.arr(-1453020683), 1);
+            if (this.yh == ConnectionMode.ReadErrors)
+            {
+                Thread.Sleep(200);
+                this.ya = this.ReadChannels();
+            }
+            if (this.yh != ConnectionMode.Normal)
+            {
+                this.yn(false);
+                return;
+            }
+            if (Logger.bwc)
+            {
+                throw new Exception(StringTable.arr(-1452517599));
+            }
+            // The keep-alive thread starts before polling and before the first value reads so the
+            // link never idles past keepAliveInterval while these run.
+            Thread keepAliveThread = new Thread(new ThreadStart(this.KeepAliveLoop));
+            keepAliveThread.Priority = ThreadPriority.Highest;
+            this.xi = false;
+            keepAliveThread.Start();
+            Thread pollThread = new Thread(new ThreadStart(this.PollLoop));
+            pollThread.Priority = ThreadPriority.Highest;
+            pollThread.Start();
+            for (i = 0; i < this.xp.Count; i++)
+            {
+                DeviceEntry entry = this.xp[i];
+                if (entry.Packets[0][0] == 0)
+                {
+                    entry.SetTooltip(this.xv);
+                }
+                else
+                {
+                    entry.SetTooltip(this.DecodeFrameRetry(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                }
+            }
+            this.xh = true;
+            this.yv();
+            return;
+        }
+        // Demo mode: frames shaped like real replies are decoded so the display looks live without
+        // a port.
+        byte[][] demoFrames = new byte[3][];
+        demoFrames[0] = new byte[] { 1, 2, 151, 50, 48, 9, 37, 0, 96, 101, 103, 103 };
+        demoFrames[1] = new byte[] { 11, 244, 170, 80 };
+        demoFrames[2] = new byte[] { 11, 244, 255, 0 };
+        for (i = 0; i < 20; i++)
+        {
+            if (Logger.bwc)
+            {
+                throw new Exception(StringTable.arr(-1452517599));
+            }
+            Thread.Sleep(100);
+        }
+        Logger.bwd(StringTable.arr(-1452517585), 1);
+        this.xv = StringTable.arr(-1452516739);
+        for (i = 0; i < this.xp.Count; i++)
+        {
+            DeviceEntry entry = this.xp[i];
+            if (entry.Packets[0][0] == 0)
+            {
+                entry.SetTooltip(this.xv);
+            }
+            else
+            {
+                entry.SetTooltip(this.DecodeFrame(demoFrames[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+            }
+        }
+        this.xi = false;
+        this.xh = true;
+        Thread thread = new Thread(new ThreadStart(this.PollLoop));
+        thread.Priority = ThreadPriority.Highest;
+        thread.Start();
+        this.yv();
+        // The demo branch always ends by throwing; the catch maps that message and passes false to
+        // yn, so the session is not treated as a lost connection.
+        throw new Exception(StringTable.arr(-1452517394));
+    }
+    catch (Exception ex)
+    {
+        if (ex.Message == StringTable.arr(-1452517599))
+        {
+            this.xw = StringTable.arr(-1452517500);
+        }
+        if (ex.Message == StringTable.arr(-1452517394))
+        {
+            this.xw = StringTable.arr(-1452966612);
+        }
+        Logger.bwd(ex.Message, 2);
+        Logger.bwd(StringTable.arr(-1452518274), 1);
+        // True only for unexpected failures; aborts, port open failures and handshake exhaustion
+        // pass false.
+        this.yn(ex.Message != StringTable.arr(-1452517394) && ex.Message != StringTable.arr(-1452518292) && ex.Message != StringTable.arr(-1452517599));
+    }
+}
+
+private bool TryReconnect()
+{
+    bool result = this.ReinitializeLink();
+    return result;
+}
+
+/// <summary>
+/// Repeats the handshake on the already open port. It gives up after 5 calls for the life of this
+/// object, and gives up early if a disconnect begins during the 1.8 s pause.
+/// </summary>
+private bool ReinitializeLink()
+{
+    this.reconnectAttempts++;
+    if (this.reconnectAttempts > 5)
+    {
+        return false;
+    }
+    for (int i = 0; i < 18; i++)
+    {
+        if (this.xi)
+        {
+            return false;
+        }
+        Thread.Sleep(100);
+    }
+    try
+    {
+        BitArray addressBits = new BitArray(new byte[] { this.xg });
+        this.xk = Logger.cod();
+        this.yc.ReadTimeout = 1;
+        Logger.bwd(StringTable.arr(-1452966678) + ByteFormatter.cfj(this.xg) + StringTable.arr(-1452966713), 1);
+        for (int i = -1; i < addressBits.Length; i++)
+        {
+            if (i == -1)
+            {
+                this.yc.RtsEnable = true;
+                this.yc.BreakState = true;
+            }
+            else
+            {
+                this.yc.RtsEnable = !addressBits[i];
+                this.yc.BreakState = !addressBits[i];
+            }
+            while (this.xk + 130 > Logger.cod())
+            {
+                Thread.Sleep(10);
+            }
+            while (this.xk + 200 > Logger.cod())
+            {
+            }
+            this.xk = Logger.cod();
+        }
+        this.yc.RtsEnable = false;
+        this.yc.BreakState = false;
+        try
+        {
+            this.yc.ReadExisting();
+        }
+        catch (Exception)
+        {
+        }
+        this.yc.ReadTimeout = this.initReadTimeout;
+        this.xk = Logger.cod();
+        Logger.bwd(StringTable.arr(-1452966708), 1);
+        byte sum = 0;
+        byte sync = (byte)this.yc.ReadByte();
+        sum += sync;
+        if (sync != 85)
+        {
+            Logger.bwd(StringTable.arr(-1452966738), 1);
+            throw new Exception(StringTable.arr(-1452966540));
+        }
+        byte key1 = (byte)this.yc.ReadByte();
+        sum += key1;
+        byte key2 = (byte)this.yc.ReadByte();
+        sum += key2;
+        byte key3 = (byte)this.yc.ReadByte();
+        sum += key3;
+        byte key4 = (byte)this.yc.ReadByte();
+        sum += key4;
+        byte check = (byte)this.yc.ReadByte();
+        byte rawCheck = check;
+        check &= 127;
+        sum &= 127;
+        if (check != sum)
+        {
+            Logger.bwd(StringTable.arr(-1452966567), 1);
+            throw new Exception(StringTable.arr(-1452966597));
+        }
+        this.xv = ByteFormatter.cfj(new byte[] { key1, key2, key3, key4, rawCheck });
+        // After a reconnect the read timeout is 400 ms, not the 1000 ms used after the first
+        // handshake.
+        this.yc.ReadTimeout = 400;
+    }
+    catch (Exception)
+    {
+        try
+        {
+            this.yc.BreakState = false;
+        }
+        catch (Exception)
+        {
+        }
+        return false;
+    }
+    return true;
+}
+
+/// <summary>
+/// Does nothing once a disconnect is under way. In demo mode only a forced call proceeds. The 500
+/// ms sleep lets the worker threads see xi and leave their loops before the port closes.
+/// </summary>
+public override void Disconnect(bool showReason, bool force)
+{
+    if (this.xi)
+    {
+        return;
+    }
+    Logger.bwd(StringTable.arr(-1452518316) + (showReason ? StringTable.arr(-1452518327) : string.Empty), 1);
+    if (Logger.bun && !force)
+    {
+        return;
+    }
+    this.xi = true;
+    this.xh = false;
+    Thread.Sleep(500);
+    if (this.yc != null && this.yc.IsOpen)
+    {
+        try
+        {
+            this.yc.Close();
+            Logger.bwd(StringTable.arr(-1452518377), 1);
+        }
+        catch (Exception ex)
+        {
+            Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
+        }
+        Logger.bwd(StringTable.arr(-1452518182), 1);
+        Logger.bwd(StringTable.arr(-1452517520), 1);
+    }
+    this.yo(force);
+}
+
+public List<LabelInfo> ProbeChannels()
+{
+    List<LabelInfo> list = new List<LabelInfo>();
+    List<byte> codes = new List<byte>();
+    for (int i = 0; i < this.basicFaultRequests.Length; i++)
+    {
+        byte[] array;
+        if (Logger.bun)
+        {
+            array = ByteFormatter.cfj(this.demoResponses[i]);
+        }
+        else
+        {
+            array = this.Transact(ByteFormatter.cfj(this.basicFaultRequests[i]));
+        }
+        // Only a 4-byte reply is parsed; byte 2 is a bitmask in which bit k marks fault code
+        // faultCodeBases[i] + k + 1.
+        if (array.Length == 4)
+        {
+            for (int k = 0; k < 8; k++)
+            {
+                if ((array[2] & this.bitMasks[k]) != 0)
+                {
+                    byte item = this.faultCodeBases[i];
+                    item += (byte)(k + 1);
+                    codes.Add(item);
+                }
+            }
+        }
+        else
+        {
+            Logger.bwd(StringTable.arr(-1452518234), 1);
+        }
+    }
+    for (int j = 0; j < codes.Count; j++)
+    {
+        try
+        {
+            // A code of 0 would wrap from base 255 plus 1; codes at 0 are skipped.
+            if (codes[j] > 0)
+            {
+                LabelInfo info = new LabelInfo();
+                byte code = codes[j];
+                // Bit 7 of the code is split off into Level and Source; the key and label use the
+                // 7-bit value. Example: base 128 with bit 2 set gives 131, shown as 3 with the
+                // flag set.
+                code &= 127;
+                bool flag = code != codes[j];
+                info.Key = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Level = (byte)(flag ? 1 : 0);
+                info.Flags = 0;
+                info.Source = string.Empty;
+                info.Target = string.Empty;
+                info.Owner = string.Empty;
+                info.Label = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Source = flag ? Localizer.ceq(StringTable.arr(-1452518926)) : Localizer.ceq(StringTable.arr(-1452516263));
+                list.Add(info);
+            }
+        }
+        catch (Exception)
+        {
+            Logger.bwd(StringTable.arr(-1452515394), 0);
+        }
+    }
+    return list;
+}
+
+public override List<LabelInfo> ReadChannels()
+{
+    // In this mode only the first six requests are sent, which are the basic set.
+    if (this.xl == StringTable.arr(-1452516788))
+    {
+        return this.ProbeChannels();
+    }
+    List<LabelInfo> list = new List<LabelInfo>();
+    List<byte> codes = new List<byte>();
+    for (int i = 0; i < this.faultRequests.Length; i++)
+    {
+        byte[] array;
+        if (Logger.bun)
+        {
+            array = ByteFormatter.cfj(this.demoResponses[i]);
+        }
+        else
+        {
+            array = this.Transact(ByteFormatter.cfj(this.faultRequests[i]));
+        }
+        if (array.Length == 4)
+        {
+            for (int k = 0; k < 8; k++)
+            {
+                if ((array[2] & this.bitMasks[k]) != 0)
+                {
+                    byte item = this.faultCodeBases[i];
+                    item += (byte)(k + 1);
+                    codes.Add(item);
+                }
+            }
+        }
+        else
+        {
+            Logger.bwd(StringTable.arr(-1452518234), 1);
+        }
+    }
+    for (int j = 0; j < codes.Count; j++)
+    {
+        try
+        {
+            if (codes[j] > 0)
+            {
+                LabelInfo info = new LabelInfo();
+                byte code = codes[j];
+                code &= 127;
+                bool flag = code != codes[j];
+                info.Key = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Level = (byte)(flag ? 1 : 0);
+                info.Flags = 0;
+                info.Source = string.Empty;
+                info.Target = string.Empty;
+                info.Owner = string.Empty;
+                info.Label = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Source = flag ? Localizer.ceq(StringTable.arr(-1452518926)) : Localizer.ceq(StringTable.arr(-1452516263));
+                list.Add(info);
+            }
+        }
+        catch (Exception)
+        {
+            Logger.bwd(StringTable.arr(-1452515394), 0);
+        }
+    }
+    return list;
+}
+
+public override void ResetProbeFrames()
+{
+    if (Logger.bun)
+    {
+        this.demoResponses = new string[]
+        {
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516195),
+            StringTable.arr(-1452516149),
+            StringTable.arr(-1452516149)
+        };
+    }
+    else
+    {
+        byte[] response = this.Transact(this.clearFaultsFrame);
+        // A clear is judged failed if the reply is shorter than 4 bytes or byte 3 is not 170; the
+        // failure is only logged.
+        if (response.Length < 4 || response[3] != 170)
+        {
+            Logger.bwd(StringTable.arr(-1452518015), 1);
+        }
+    }
+}
+
+protected override void OnRecordError(DeviceEntry entry)
+{
+    if (Logger.bun)
+    {
+        Thread.Sleep(3000);
+        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+    }
+    else
+    {
+        this.SendAndWait(entry);
+    }
+}
+
+private void SendAndWait(DeviceEntry entry)
+{
+    this.Transact(entry.Packets[0]);
+    // Waits up to 10 s after sending; once Logger.bwc is set the remaining passes skip the sleep
+    // and return at once.
+    for (int i = 0; i < 100; i++)
+    {
+        if (!Logger.bwc)
+        {
+            Thread.Sleep(100);
+        }
+    }
+    this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+}
+
+public override string DecodeFrameRetry(byte[] frame, string key, int offset, int length, string[] tags, string extra)
+{
+    byte[] response = this.Transact(frame);
+    // One retry when the first exchange returns nothing; a second empty reply decodes to an empty
+    // string.
+    if (response.Length == 0)
+    {
+        response = this.Transact(frame);
+    }
+    return this.DecodeFrame(response, key, offset, length, tags, extra);
+}
+
+/// <summary>
+/// xj is a busy flag shared by the poll and keep-alive threads so that only one exchange uses the
+/// port at a time. The check and set are separate steps, so they do not make a true lock.
+/// </summary>
+private byte[] Transact(byte[] frame)
+{
+    byte[] result = new byte[0];
+    try
+    {
+        while (this.xj)
+        {
+            Thread.Sleep(1);
+        }
+        this.xj = true;
+        result = this.TransactCore(frame);
+    }
+    finally
+    {
+        this.xj = false;
+    }
+    return result;
+}
+
+private byte[] TransactCore(byte[] frame)
+{
+    string log = string.Empty;
+    try
+    {
+        // Keeps at least frameGap ms after the last byte seen on the line before a new request
+        // begins.
+        while (Logger.cod() < this.xk + this.frameGap)
+        {
+            Thread.Sleep(1);
+        }
+        this.yc.ReadExisting();
+        // The first byte of a frame is the expected reply length and is never sent; only bytes 1
+        // onward go out.
+        byte expectedLength = frame[0];
+        for (int i = 1; i < frame.Length; i++)
+        {
+            log += this.SendEchoByte(frame[i]);
+        }
+        Logger.bwd(log, 0);
+        log = string.Empty;
+        byte[] result = this.ReadBytes(expectedLength);
+        this.xr = 0;
+        return result;
+    }
+    catch (Exception ex)
+    {
+        if (!this.xi)
+        {
+            if (log != string.Empty)
+            {
+                Logger.bwd(log, 0);
+            }
+            Logger.bwd(ex.Message + StringTable.arr(-1452518424), 1);
+            // The first two failures only drain up to 10 stray bytes. The third triggers a
+            // reconnect, and xr stays at 2 afterwards, so every later failure also reconnects
+            // until a success resets it to 0.
+            if (this.xr > 1)
+            {
+                if (this.TryReconnect())
+                {
+                    this.xr = 2;
+                }
+                else
+                {
+                    // xj is cleared here because yn may end the session before the finally in
+                    // Transact runs.
+                    this.xj = false;
+                    Logger.bwd(StringTable.arr(-1452518442), 1);
+                    this.yn(true);
+                }
+            }
+            else
+            {
+                this.xr++;
+                this.yc.ReadTimeout = 100;
+                try
+                {
+                    for (int i = 0; i < 10; i++)
+                    {
+                        this.yc.ReadByte();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                this.yc.ReadTimeout = 400;
+            }
+        }
+        return new byte[0];
+    }
+}
+
+public override string DecodeFrame(byte[] frame, string key, int offset, int length, string[] tags, string extra)
+{
+    string result = string.Empty;
+    // The frame's first byte is skipped, so offset counts from byte 1. Example: offset 2 with
+    // length 2 on a 6-byte frame takes bytes 3 and 4.
+    offset++;
+    if (frame.Length <= offset)
+    {
+        return result;
+    }
+    int num = frame.Length - offset;
+    if (length < num)
+    {
+        num = length;
+    }
+    byte[] array = new byte[num];
+    for (int i = 0; i < array.Length; i++)
+    {
+        array[i] = frame[i + offset];
+    }
+    result = this.ym(array, key, tags, extra);
+    return result;
+}
+
+/// <summary>
+/// The cable is half duplex and loops every sent byte back; the echo is read and must match,
+/// otherwise the exchange fails.
+/// </summary>
+private string SendEchoByte(byte value)
+{
+    string log = string.Empty;
+    while (Logger.cod() < this.xk + this.byteGap)
+    {
+    }
+    this.yc.Write(new byte[] { value }, 0, 1);
+    this.xk = Logger.cod();
+    log = string.Concat(this.logSentPrefix, this.xk, this.logSentSeparator, ByteFormatter.cfj(value));
+    byte echo = (byte)this.yc.ReadByte();
+    int elapsed = Logger.cod() - this.xk;
+    // The timestamp moves on by a third of the echo delay, so a slow echo pushes the next byte gap
+    // back. An echo over 15 ms sets xt to 25.
+    this.xk += elapsed / 3;
+    if (elapsed > 15)
+    {
+        this.xt = 25;
+    }
+    if (value != echo)
+    {
+        throw new Exception(this.echoErrorMessage);
+    }
+    return log;
+}
+
+private byte[] ReadBytes(int count)
+{
+    byte[] array = new byte[count];
+    if (count == 0)
+    {
+        return array;
+    }
+    int received = 0;
+    try
+    {
+        for (int i = 0; i < count; i++)
+        {
+            array[i] = (byte)this.yc.ReadByte();
+            received++;
+        }
+    }
+    catch (Exception)
+    {
+        // A partial reply is returned with zeros in the unread tail. Only a reply with no bytes at
+        // all rethrows.
+        Logger.bwd(string.Concat(StringTable.arr(-1452967320), received, StringTable.arr(-1452516506)), 0);
+        if (received == 0)
+        {
+            throw;
+        }
+    }
+    this.xk = Logger.cod();
+    Logger.bwd(this.logReceivedPrefix + ByteFormatter.cfj(array), 0);
+    return array;
+}
+
+private void PollLoop()
+{
+    Logger.bwd(StringTable.arr(-1452518479), 1);
+    Logger.buw = 0;
+    while (!this.xi)
+    {
+        Thread.Sleep(60);
+        if (!(this.yc != null && this.yc.IsOpen || Logger.bun))
+        {
+            Logger.bwd(StringTable.arr(-1452518496), 1);
+            return;
+        }
+        // A cycle starts only after buy ms have passed since the last one and the port is free.
+        if (Logger.cod() <= Logger.buw + Logger.buy || this.xj)
+        {
+            continue;
+        }
+        Logger.buw = Logger.cod();
+        if (!Logger.bvl)
+        {
+            Thread.Sleep(100);
+            continue;
+        }
+        for (int i = 0; i < this.xo.Count; i++)
+        {
+            DeviceEntry entry = this.xo[i];
+            if (!entry.Selected)
+            {
+                continue;
+            }
+            if (Logger.bun)
+            {
+                byte[][] array = new byte[7][];
+                array[0] = new byte[] { 4, 251, 69, 145 };
+                array[1] = new byte[] { 4, 251, 0, 198 };
+                array[2] = new byte[] { 4, 251, 0, 15 };
+                array[3] = new byte[] { 4, 251, 0, 92 };
+                array[4] = new byte[] { 4, 251, 0, 229 };
+                array[5] = new byte[] { 4, 251, 0, 128 };
+                array[6] = new byte[] { 6, 90, 153, 32, 3, 7, 19 };
+                entry.SetTooltip(string.Concat(this.yb.Next(0, 100)));
+                if (entry.Key.StartsWith(StringTable.arr(-1452516131)))
+                {
+                    entry.SetTooltip(this.DecodeFrame(array[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                }
+                Thread.Sleep(this.demoDelay);
+            }
+            else
+            {
+                entry.SetTooltip(this.DecodeFrameRetry(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                if (this.xi)
+                {
+                    Logger.bwd(StringTable.arr(-1452519344), 1);
+                    return;
+                }
+            }
+        }
+        if (Logger.bvf)
+        {
+            List<LabelInfo> list = this.ReadChannels();
+            string text = string.Empty;
+            for (int j = 0; j < list.Count; j++)
+            {
+                text = text + list[j].GetLabel() + StringTable.arr(-1452517520);
+            }
+            this.xz = text;
+        }
+        else
+        {
+            this.xz = string.Empty;
+        }
+        if (Logger.bvc && Logger.bvn.Count > 0)
+        {
+            Logger.bwd().aii(Logger.cod());
+        }
+        this.xq = true;
+        // buz keeps the longest cycle while bvc is set; otherwise it follows the latest cycle, and
+        // that becomes the spacing for the next cycle.
+        int elapsed = Logger.cod() - Logger.buw;
+        if (elapsed > Logger.buz)
+        {
+            Logger.buz = elapsed;
+        }
+        if (!Logger.bvc)
+        {
+            if (elapsed < Logger.buz)
+            {
+                Logger.buz = elapsed;
+            }
+            Logger.buy = Logger.buz;
+        }
+    }
+    Logger.bwd(StringTable.arr(-1452519356), 1);
+}
+
+private void KeepAliveLoop()
+{
+    Logger.bwd(StringTable.arr(-1452519365), 1);
+    while (!this.xi)
+    {
+        Thread.Sleep(20);
+        if (this.yc == null || !this.yc.IsOpen)
+        {
+            Logger.bwd(StringTable.arr(-1452519382), 1);
+            return;
+        }
+        // A keep-alive frame is sent only after keepAliveInterval ms with no traffic. A reply of
+        // at least 4 bytes starting with 0 counts as alive, and one retry is allowed.
+        if (Logger.cod() <= this.xk + this.keepAliveInterval || this.xj)
+        {
+            continue;
+        }
+        byte[] response = this.Transact(this.keepAliveFrame);
+        if (response.Length >= 4 && response[0] == 0)
+        {
+            continue;
+        }
+        response = this.Transact(this.keepAliveFrame);
+        if (response.Length >= 4 && response[0] == 0)
+        {
+            continue;
+        }
+        Logger.bwd(StringTable.arr(-1452519394), 1);
+        // The session is ended here only when the reply was empty and the error count is already
+        // past 2.
+        if (response.Length == 0 && this.xr > 2)
+        {
+            Logger.bwd(StringTable.arr(-1452519179), 1);
+            this.yn(true);
+        }
+    }
+    Logger.bwd(StringTable.arr(-1452519189), 1);
+}
+}

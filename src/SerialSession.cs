@@ -1,0 +1,73 @@
+using System;
+using System.IO.Ports;
+
+/// <summary>
+/// Opens the adapter link, configures it in stages and fails unless the final reply carries 80 and
+/// 3 at positions 1 and 2.
+/// </summary>
+public sealed class SerialSession : PortTaskBase {
+    protected override void Execute() {
+        string response;
+        bool flag;
+        try {
+            Port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
+            Port.WriteBufferSize = 2;
+            Port.ReceivedBytesThreshold = 1000;
+            Port.Handshake = Handshake.None;
+            Port.NewLine = StringTable.Get(-1453020246);
+            Port.Open();
+            Logger.Write(StringTable.Get(-1453020271), 1);
+            Logger.Write(StringTable.Get(-1452976941), 1);
+            flag = !PortSettings.UseLongTimeouts();
+            // Long-timeout connections get 5000 ms for the first exchange instead of 3000.
+            if (flag) { Port.ReadTimeout = 3000; } else { Port.ReadTimeout = 5000; }
+            WriteRaw(StringTable.Get(-1452518340));
+            Logger.Write(StringTable.Get(-1452976948), 1);
+            response = ReadResponse();
+            flag = response.Contains(StringTable.Get(-1452976984));
+            // A reply without the expected marker is logged but does not stop the setup.
+            if (!flag) { Logger.Write(StringTable.Get(-1452977004), 1); }
+            flag = Logger.ExtendedMode;
+            // These extra commands and the second write and read run only outside extended mode.
+            if (!flag) {
+                SendCommand(StringTable.Get(-1453021176));
+                SendCommand(StringTable.Get(-1453020957));
+                SendCommand(StringTable.Get(-1453020975));
+                SendCommand(StringTable.Get(-1453020988));
+                WriteRaw(StringTable.Get(-1452518340));
+                response = ReadResponse();
+            }
+            flag = !PortSettings.UseLongTimeouts();
+            // Later commands use shorter timeouts, 2000 ms or 1500 ms.
+            if (flag) { Port.ReadTimeout = 1500; } else { Port.ReadTimeout = 2000; }
+            SendCommand(StringTable.Get(-1452976777));
+            SendCommand(StringTable.Get(-1452976772));
+            SendCommand(StringTable.Get(-1452976791));
+            flag = !Logger.ExtendedMode;
+            if ((!flag)) { SendCommand(StringTable.Get(-1452976810)); } else { SendCommand(StringTable.Get(-1452976830)); }
+            SendCommand(StringTable.Get(-1452976818));
+            SendCommand(StringTable.Get(-1452976837));
+            SendCommand(StringTable.Get(-1452976864));
+            SendCommand(StringTable.Get(-1452976878) + ByteFormatter.ToHex(TargetAddress));
+            SendCommand(StringTable.Get(-1452976889) + ByteFormatter.ToHex(TargetAddress) + StringTable.Get(-1452517878));
+            SendCommand(StringTable.Get(-1452518404));
+            flag = Logger.ExtendedMode;
+            if ((!flag)) { SendCommand(StringTable.Get(-1452517734)); } else { SendCommand(StringTable.Get(-1452976655)); }
+            byte[] reply = ReadBytes(ExpectedLength);
+            // The length check comes first so a short reply fails here instead of throwing on the
+            // index.
+            flag = reply.Length >= 3 && reply[1] == 80 && reply[2] == 3;
+            if ((!flag)) { throw new Exception(StringTable.Get(-1452976644)); }
+        }
+        catch (Exception ex)
+        {
+            Logger.Write(ex.Message, 1);
+            LastError = ex.Message;
+            // Any failure, including the reply check, surfaces as one generic connection error;
+            // the specific message survives only in the log and LastError.
+            throw new Exception(StringTable.Get(-1452518292));
+        }
+        // Reached only when no step threw.
+        Logger.Write(StringTable.Get(-1453020683), 1);
+    }
+}

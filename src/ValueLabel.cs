@@ -1,0 +1,19 @@
+using System.Windows.Forms;
+
+public sealed class ValueLabel : Label {
+    private int value = 0;
+    public ValueLabel() {
+        // AutoSize off keeps the label's size fixed regardless of text.
+        this.AutoSize = false;
+    }
+    public int Value() {
+        int d = value;
+        return d;
+    }
+    /// <summary>
+    /// Setting the value does not change the displayed text.
+    /// </summary>
+    public void Value(int d) {
+        value = d;
+    }
+}
