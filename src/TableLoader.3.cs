@@ -5,7 +5,7 @@ using System.Text;
 /// Holds the lookup tables for control units. BuildTables must run before LoadRecords, because it
 /// creates RecordTable and sets the XOR key in buffer that DecodeText reads.
 /// </summary>
-public sealed class TableLoader
+public sealed partial class TableLoader
 {
 	/// <summary>
 	/// Split delimiters for a decoded record. When this is null, string.Split splits on white
