@@ -99,6 +99,18 @@ public sealed class MetricTracker
     {
         RecordWith(time, string.Empty);
     }
+    public void aii(int time)
+    {
+        Record(time);
+    }
+    public void AddSample(int time)
+    {
+        Record(time);
+    }
+    public void datalog(int time)
+    {
+        Record(time);
+    }
     public void RecordWith(int time, string caption)
     {
         if (Baseline == -1)

@@ -198,7 +198,6 @@ public static class DeviceProbe2
             }
             catch (Exception ex)
             {
-                flag2 = true;
                 throw ex;
             }
             Logger.bwd("TTY connection made", 1);
@@ -769,8 +768,8 @@ public static class DeviceProbe2
 
     /// <summary>
     /// Returns true as soon as any Plug and Play entity has both "USB" and "Serial" in its name or
-    /// caption. A WMI failure, or a null Name or Caption, lands in the catch and also yields true
-    /// after 300 ms.
+    /// caption. Entities without a name or caption are passed over. A WMI failure lands in the catch
+    /// and also yields true after 300 ms.
     /// </summary>
     public static bool FindMatchingDevice()
     {
@@ -790,13 +789,13 @@ public static class DeviceProbe2
                                 ManagementBaseObject managementObject = enumerator.Current;
                                 string text = (string)managementObject.GetPropertyValue("Name");
                                 string text2 = (string)managementObject.GetPropertyValue("Caption");
-                                bool flag = text.Contains("USB") && text.Contains("Serial");
+                                bool flag = text != null && text.Contains("USB") && text.Contains("Serial");
                                 if (flag)
                                 {
                                     result = true;
                                     break;
                                 }
-                                flag = (text2.Contains("USB") && text2.Contains("Serial"));
+                                flag = (text2 != null && text2.Contains("USB") && text2.Contains("Serial"));
                                 if (flag)
                                 {
                                     result = true;
@@ -838,7 +837,7 @@ public static class DeviceProbe2
                                 ManagementBaseObject managementBaseObject = enumerator.Current;
                                 string text = (string)managementBaseObject.GetPropertyValue("Name");
                                 string text2 = (string)managementBaseObject.GetPropertyValue("Caption");
-                                bool flag = text2.Contains("USB") && text2.Contains("Serial");
+                                bool flag = text2 != null && text2.Contains("USB") && text2.Contains("Serial");
                                 if (flag)
                                 {
                                     // Counts down so the longest number matches first. "COM12"

@@ -35,21 +35,6 @@ public sealed class FtpUploadJob : DeviceBase2
 
     public override void Execute()
     {
-        if (yh == ConnectionMode.None)
-        {
-            // This waits up to 5 × 100 ms while checking for cancellation. The loop always runs to
-            // the end unless it throws, so it also acts as a fixed 500 ms delay.
-            for (int i = 0; i < 5; i++)
-            {
-                if (Logger.bwc == true)
-                {
-                    throw new System.Exception(StringTable.arr(-1452517599));
-                }
-
-                Thread.Sleep(100);
-            }
-        }
-
         foreach (DeviceEntry item in xo)
         {
             modules.Add(item);
@@ -69,6 +54,21 @@ public sealed class FtpUploadJob : DeviceBase2
 
         try
         {
+            if (yh == ConnectionMode.None)
+            {
+                // This waits up to 5 × 100 ms while checking for cancellation. The loop always
+                // runs to the end unless it throws, so it also acts as a fixed 500 ms delay.
+                for (int i = 0; i < 5; i++)
+                {
+                    if (Logger.bwc == true)
+                    {
+                        throw new System.Exception(StringTable.arr(-1452517599));
+                    }
+
+                    Thread.Sleep(100);
+                }
+            }
+
             if (Logger.bwc == true)
             {
                 // Cancellation is signalled by throwing an exception with this exact message. The
@@ -118,9 +118,10 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            // The first read counts as usable only when the configuration block is longer than 25
-            // bytes. The later passes only compare against this first read.
-            bool valid = this.configBlock.Length > 25;
+            // The first read counts as usable only when the configuration block reaches index 32
+            // and the status block index 19, the last bytes used below. The later passes only
+            // compare against this first read.
+            bool valid = this.configBlock.Length > 32 && this.statusBlock.Length > 19;
 
             if (PortSettings.ckg() == true)
             {
@@ -842,6 +843,11 @@ public sealed class FtpUploadJob : DeviceBase2
         // start is 1-based. count is limited to the bytes left after start. For example, with 10
         // bytes of data, start 8 and length 5, the segment covers indexes 7..9, which is 3 bytes.
         start--;
+        if (start < 0 || data.Length <= start)
+        {
+            return text;
+        }
+
         int count = 0;
         count = data.Length - start;
         if (length < count)

@@ -387,7 +387,7 @@ public override void Run()
         {
             this.xw = StringTable.arr(-1452517500);
         }
-        if (ex.Message == StringTable.arr(-1452517394))
+        if (ex.Message == StringTable.arr(-1452517394) && !Logger.bun)
         {
             this.xw = StringTable.arr(-1452966612);
         }

@@ -29,6 +29,58 @@ public sealed class PortSession : DeviceBase
     private string ERROR_SENDED_DATA_CHECK_FAILED;
     private string RECEIVED_PREFIX;
 
+    /// <summary>
+    /// The protocol constants are those of the siblings that speak the same protocol: the block
+    /// requests, fault texts and simulated replies of AdapterDevice, the line timing and log texts
+    /// of MeterReader.
+    /// </summary>
+    public PortSession(byte address, List<DeviceEntry> macros, List<DeviceEntry> logs)
+    {
+        settings_PORT_BITS = address;
+        _Macros = macros;
+        _Logs = logs;
+        TIME_OUT_READ_BYTE = 1000;
+        DELAY_BETWEEN_BYTES = 3;
+        DELAY_BEFORE_COMMAND = 3;
+        DUMMY_READ_DELAY = 40;
+        KEEP_ALIVE_INTERVAL = 350;
+        REQUEST_KEEP_ALIVE = new byte[] { 2, 9 };
+        REQUEST_ERROR_CODES = new byte[] { 2, 7 };
+        REQUEST_CLEAR_ERRORS = new byte[] { 2, 5 };
+        // Simulated fault replies: four 5-byte records, the same records with a sixth byte, and
+        // two 8-byte bitmaps.
+        BlockConfigRaw = new byte[] { 21, 252, 60, 75, 49, 115, 8, 14, 71, 55, 161, 147, 14, 97, 63, 167, 170, 2, 70, 81, 188, 160 };
+        DUMMY_RECORD_BLOCK = new byte[] { 25, 252, 60, 75, 49, 115, 8, 0, 14, 71, 55, 161, 147, 0, 14, 97, 63, 167, 170, 0, 2, 70, 81, 188, 160, 0 };
+        DUMMY_BIT_TABLE = new byte[] { 18, 252, 9, 0, 0, 128, 0, 0, 0, 0, 1, 0, 32, 128, 0, 0, 0, 0 };
+        byteToBinary = new byte[] { 1, 2, 4, 8, 16, 32, 64, 128 };
+        ERROR_TYPE_NAMES = new string[] {
+            Localizer.Translate(StringTable.Get(-1452515793)),
+            Localizer.Translate(StringTable.Get(-1452519130)),
+            Localizer.Translate(StringTable.Get(-1452519092)),
+            Localizer.Translate(StringTable.Get(-1452519111)),
+            Localizer.Translate(StringTable.Get(-1452519163)),
+            Localizer.Translate(StringTable.Get(-1452519144)),
+            Localizer.Translate(StringTable.Get(-1452515820)),
+            Localizer.Translate(StringTable.Get(-1452515839)),
+            Localizer.Translate(StringTable.Get(-1452515826)),
+            Localizer.Translate(StringTable.Get(-1452519149)),
+            Localizer.Translate(StringTable.Get(-1452515589)),
+            Localizer.Translate(StringTable.Get(-1452515616)),
+            Localizer.Translate(StringTable.Get(-1452515603)),
+            Localizer.Translate(StringTable.Get(-1452515622)),
+            Localizer.Translate(StringTable.Get(-1452515641)),
+            Localizer.Translate(StringTable.Get(-1452515636)),
+            Localizer.Translate(StringTable.Get(-1452515655)),
+            Localizer.Translate(StringTable.Get(-1452515674)),
+            Localizer.Translate(StringTable.Get(-1452515693))
+        };
+        TIME_PREFIX = StringTable.Get(-1452966852);
+        SEND_PREFIX = StringTable.Get(-1452966869);
+        ECHO_PREFIX = StringTable.Get(-1452966892);
+        ERROR_SENDED_DATA_CHECK_FAILED = StringTable.Get(-1452966666);
+        RECEIVED_PREFIX = StringTable.Get(-1452975445);
+    }
+
     public override void RunSession(CancelToken token, bool initBenchMode)
     {
         try
@@ -286,7 +338,7 @@ public sealed class PortSession : DeviceBase
         {
             if (ex.Message == StringTable.Get(-1452517599))
                 LAST_ERROR_DESC = StringTable.Get(-1452517500);
-            if (ex.Message == StringTable.Get(-1452517394))
+            if (ex.Message == StringTable.Get(-1452517394) && !Logger.DemoMode)
                 LAST_ERROR_DESC = StringTable.Get(-1452966612);
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
@@ -537,9 +589,8 @@ public sealed class PortSession : DeviceBase
                 return null;
             }
             // Records are 5 bytes from offset 2: code, status, two bytes not used here, and a
-            // count. The bound data.Length-5 skips a final record that ends exactly at the end of
-            // the data.
-            for (int i = 2; i < data.Length - 5; i += 5)
+            // count.
+            for (int i = 2; i < data.Length - 4; i += 5)
             {
                 try
                 {

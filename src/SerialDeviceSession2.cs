@@ -18,6 +18,25 @@ public sealed class SerialDeviceSession2 : DeviceBase
    private byte[] clearCodesCommand;
 
    /// <summary>
+   /// Requests are [payload length, payload...]: session 0x10 0x03 (reply 0x50 0x03), tester
+   /// present 0x3E 0x00 (reply 0x7E) after 2 s without traffic, read DTCs 0x19 0x02 with the
+   /// test-failed and confirmed status bits (reply 0x59), clear all DTCs 0x14 FF FF FF (reply 0x54).
+   /// The simulated DTC reply holds three records.
+   /// </summary>
+   public SerialDeviceSession2(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries)
+   {
+      headerAddress = address;
+      ecuInfo = entries;
+      readItems = pollEntries;
+      presentTimeout = 2000;
+      programmingMessage1 = new byte[] { 0x02, 0x10, 0x03 };
+      testerPresentCommand = new byte[] { 0x02, 0x3E, 0x00 };
+      readableCodes = new byte[] { 0x03, 0x19, 0x02, 0x09 };
+      readableCodesData = new byte[] { 0x0F, 0x59, 0x02, 0xCF, 0x01, 0x15, 0x11, 0x09, 0x41, 0x23, 0x13, 0x08, 0x96, 0x01, 0x16, 0x89 };
+      clearCodesCommand = new byte[] { 0x04, 0x14, 0xFF, 0xFF, 0xFF };
+   }
+
+   /// <summary>
    /// Opens and configures the adapter, starts the keep-alive and reading threads when not loading,
    /// and reads the identification entries. Failures end in ecuGlobalDone. Its argument is false
    /// for a user cancel or a port setup error, and true for any other error.
@@ -294,7 +313,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
    }
 
    /// <summary>
-   /// Reply layout: element 2 is the number of codes, and entries start at element 4, four bytes
+   /// Reply layout: element 2 is the report type, and entries start at element 4, four bytes
    /// each. The four bytes are two code bytes, a sub code and a status byte. Returns null when the
    /// reply is shorter than 3 bytes.
    /// </summary>
@@ -319,14 +338,12 @@ public sealed class SerialDeviceSession2 : DeviceBase
          return null;
       }
 
-      // Number of codes
-      int dtcCount = response[2];
+      // Number of codes: the complete records after the status availability mask
+      int dtcCount = (response.Length - 4) / 4;
 
       int index = 4;
       int z = 0;
       byte by = 0;
-      // The loop stops at the declared count or when fewer than two bytes remain, whichever comes
-      // first. A declared count larger than the data is cut short quietly, and no error is raised.
       while (z < dtcCount && index < (response.Length - 2))
       {
          LabelInfo ca = new LabelInfo();
@@ -640,8 +657,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
          Thread.Sleep(500);
          Logger.Send(StringTable.Get(-1452518766), 1);
          arr = writePort(writeBytes);
-         // The reply is read at index 3 even when it is shorter than 4 bytes. An empty reply makes
-         // this throw out of the method.
+         // Index 3 is read only on a negative reply of 4 or more bytes; any other reply, also an
+         // empty one, ends the polling.
          if (!(arr.Length > 3 && arr[1] == 0x7F) || (arr[3] != 0x21 && arr[3] != 0x23))
          {
             flag = false;
@@ -817,9 +834,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
 
          byte consecutive = (byte)0x21;
-         // The marker stops before 0x2F. That caps the command at 7 + 14*7 = 105 bytes, and any
-         // bytes after that are never sent.
-         for (; commandindex < command.Length && consecutive < 0x2F; consecutive++ )
+         // The marker runs 0x21 to 0x2F and then wraps to 0x20.
+         for (; commandindex < command.Length; consecutive = (byte)(consecutive == 0x2F ? 0x20 : consecutive + 1))
          {
             // When more than 7 bytes remain, the block is 8 bytes long. Otherwise it is the
             // remainder plus the marker byte.

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Text;
 
@@ -22,6 +23,32 @@ public sealed partial class TableLoader
 	/// null, and DecodeText would throw NullReferenceException on its first byte.
 	/// </summary>
 	private byte[] buffer;
+
+	/// <summary>
+	/// Builds the tables, then fills RecordTable and AliasTable from the built-in entries. An
+	/// entry that does not parse ends the filling of its table; that is logged, and the tables
+	/// keep what loaded.
+	/// </summary>
+	public TableLoader()
+	{
+		BuildTables();
+		try
+		{
+			LoadRecords();
+		}
+		catch (Exception ex)
+		{
+			Logger.bwd(ex.Message, 2);
+		}
+		try
+		{
+			LoadData();
+		}
+		catch (Exception ex)
+		{
+			Logger.bwd(ex.Message, 2);
+		}
+	}
 
 	/// <summary>
 	/// Parses one decoded record and appends it to RecordTable as four columns: int, int, string,
@@ -58,6 +85,35 @@ public sealed partial class TableLoader
 	private void AddEncodedRecord(string d)
 	{
 		AddRecord(DecodeText(d), 0);
+	}
+
+	/// <summary>
+	/// Parses one alias entry and appends it to AliasTable as three columns: string, string, int.
+	/// At least three fields are needed; fewer throw IndexOutOfRangeException, and a third field
+	/// that is not a number throws FormatException. Fields past the third are ignored.
+	/// </summary>
+	private void AddAlias(string d, int a)
+	{
+		string[] s = d.Split(separators);
+		// As in AddRecord, only a split with exactly a fields is skipped.
+		if (a == s.Length)
+		{
+			return;
+		}
+		DataRowCollection rows = AliasTable.Rows;
+		object[] row = new object[3];
+		row[0] = ByteFormatter.cfj((object)s[0]);
+		row[1] = ByteFormatter.cfj((object)s[1]);
+		row[2] = ByteFormatter.cqa((object)s[2]);
+		rows.Add(row);
+	}
+
+	/// <summary>
+	/// Adds one alias entry as it is, without decoding, like ImportLine2.
+	/// </summary>
+	private void ImportLine(string d)
+	{
+		AddAlias(d, 0);
 	}
 
 	/// <summary>

@@ -1,0 +1,429 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Threading;
+
+/// <summary>
+/// Session body shared by the five adapter bases (EcuProtocolBase, EcuTransportBase, EcuCommandBase,
+/// EcuSessionBase, PortTaskBase). Each of them gives the text and frame helpers below its own names
+/// and hands its connect step to OpenLink; the session around that step follows AdapterDevice.
+/// </summary>
+public abstract class AdapterLinkBase : DeviceBase2
+{
+    protected SerialPort Port
+    {
+        get { return this.yc; }
+        set { this.yc = value; }
+    }
+
+    protected string LastError
+    {
+        get { return this.xw; }
+        set { this.xw = value; }
+    }
+
+    protected ConnectionMode Mode
+    {
+        get { return this.yh; }
+    }
+
+    protected List<DeviceEntry> PrimaryEntries
+    {
+        get { return this.xp; }
+    }
+
+    protected List<DeviceEntry> SecondaryEntries
+    {
+        get { return this.xo; }
+    }
+
+    /// <summary>
+    /// The subclass's connect step: opens and sets up the adapter, or throws the shared
+    /// port-failure message.
+    /// </summary>
+    protected abstract void OpenLink();
+
+    public override void yr()
+    {
+        try
+        {
+            // As in AdapterDevice, continuous mode gives the user 500 ms to cancel first.
+            if (this.yh == ConnectionMode.Continuous)
+            {
+                for (int index = 0; index < 5; index++)
+                {
+                    if (Logger.bwc)
+                    {
+                        throw new Exception(StringTable.arr(-1452517599));
+                    }
+
+                    Thread.Sleep(100);
+                }
+            }
+
+            // Simulation opens no port; Transfer answers in place of the control unit.
+            if (Logger.bun)
+            {
+                Thread.Sleep(2000);
+                Logger.bwd(StringTable.arr(-1452517585), 1);
+                this.xv = StringTable.arr(-1452515688);
+            }
+            else
+            {
+                this.OpenLink();
+            }
+
+            if (Logger.bwc)
+            {
+                throw new Exception(StringTable.arr(-1452517599));
+            }
+
+            // A one-shot run of yn(DeviceEntry) sends the entry's first packet and keeps the reply
+            // for yp().
+            if (this.yh != ConnectionMode.Normal && this.securityEntry != null)
+            {
+                this.secureQueryResult = ByteFormatter.cfj(this.Transfer(this.securityEntry.Packets[0]));
+            }
+
+            bool live = this.yh == ConnectionMode.Continuous;
+            if (live)
+            {
+                this.xi = false;
+                Thread pollThread = new Thread(new ThreadStart(this.PollLoop));
+                pollThread.Priority = ThreadPriority.Highest;
+                pollThread.Start();
+            }
+
+            foreach (DeviceEntry entry in this.xp)
+            {
+                if (entry.Packets[0][0] == 0)
+                {
+                    entry.SetTooltip(this.xv);
+                }
+                else
+                {
+                    entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                }
+            }
+
+            if (!live)
+            {
+                this.yn(false);
+            }
+            else
+            {
+                this.xh = true;
+                this.yv();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bwd(ex.Message, 2);
+            Logger.bwd(StringTable.arr(-1452518274), 1);
+            this.yn(ex.Message != StringTable.arr(-1452518292));
+        }
+    }
+
+    /// <summary>
+    /// Sends the closing command and closes the port. A second call, or a call in simulation
+    /// without force, does nothing.
+    /// </summary>
+    public override void yr(bool lostConnection, bool force)
+    {
+        if (this.xi)
+        {
+            return;
+        }
+
+        Logger.bwd(StringTable.arr(-1452518316) + (lostConnection ? StringTable.arr(-1452518327) : string.Empty), 1);
+        if (!Logger.bun || force)
+        {
+            this.xi = true;
+            this.xh = false;
+            Thread.Sleep(500);
+            if (this.yc != null && this.yc.IsOpen)
+            {
+                try
+                {
+                    this.QueryText(StringTable.arr(-1452518358));
+                    this.yc.Close();
+                    Logger.bwd(StringTable.arr(-1452518377), 1);
+                }
+                catch (Exception ex)
+                {
+                    Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
+                }
+
+                Logger.bwd(StringTable.arr(-1452518182), 1);
+                Logger.bwd(StringTable.arr(-1452517520), 1);
+            }
+
+            this.yo(force);
+        }
+    }
+
+    /// <summary>
+    /// No fault request of these adapters survives in the source, so there is no fault list
+    /// (null, as for a rejected reply).
+    /// </summary>
+    public override List<LabelInfo> ys()
+    {
+        return null;
+    }
+
+    /// <summary>
+    /// No clear request of these adapters survives in the source; this is logged as a clear that
+    /// was not acknowledged.
+    /// </summary>
+    public override void yt()
+    {
+        Logger.bwd(StringTable.arr(-1452518015), 1);
+    }
+
+    /// <summary>
+    /// Sends packet 0 of the entry, then every follow-up packet after 2 s each. A missing reply or
+    /// a negative response (0x7F) fails the command.
+    /// </summary>
+    protected override void yu(DeviceEntry entry)
+    {
+        byte[] response = this.Transfer(entry.Packets[0]);
+        if (response.Length == 0 || (response.Length > 1 && response[1] == 0x7F))
+        {
+            this.ym(false, Localizer.ceq(StringTable.arr(-1452518699)), string.Empty);
+            return;
+        }
+
+        for (int step = 1; step < entry.Packets.Length; step++)
+        {
+            Thread.Sleep(2000);
+            this.Transfer(entry.Packets[step]);
+        }
+
+        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+    }
+
+    public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.ys(this.Transfer(request), key, offset, length, tags, extra);
+    }
+
+    /// <summary>
+    /// Decodes at most length bytes from response[offset + 1]; byte 0 is the leading byte that
+    /// ExchangeFrame puts in front of the reply.
+    /// </summary>
+    public override string ys(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    {
+        string value = string.Empty;
+        offset++;
+        if (response.Length > offset)
+        {
+            int count = response.Length - offset;
+            if (length < count)
+            {
+                count = length;
+            }
+
+            byte[] data = new byte[count];
+            Array.Copy(response, offset, data, 0, count);
+            value = this.ym(data, key, tags, extra);
+        }
+
+        return value;
+    }
+
+    /// <summary>Writes one text line (the port's NewLine ends it).</summary>
+    protected void SendLineText(string line)
+    {
+        this.yc.WriteLine(line);
+    }
+
+    /// <summary>
+    /// Reads until the reply terminator. Only ReadTimeout ends the wait on a silent adapter.
+    /// </summary>
+    protected string ReadReplyText()
+    {
+        string response = string.Empty;
+        while (!response.EndsWith(StringTable.arr(-1452517558)))
+        {
+            response = response + (char)this.yc.ReadByte();
+        }
+
+        Logger.bwd(StringTable.arr(-1452517582) + response, 0);
+        return response;
+    }
+
+    /// <summary>
+    /// Sends a command line and returns its reply; a reply without the acknowledgement text is
+    /// only logged.
+    /// </summary>
+    protected string QueryText(string command)
+    {
+        this.yc.WriteLine(command);
+        Logger.bwd(StringTable.arr(-1452977660) + command, 0);
+        string response = this.ReadReplyText();
+        if (!response.Contains(StringTable.arr(-1452517525)))
+        {
+            Logger.bwd(StringTable.arr(-1452517550) + command + StringTable.arr(-1452517542), 0);
+        }
+
+        return response;
+    }
+
+    /// <summary>
+    /// Sends a request as one hex line and parses the first reply line. A packet {length,
+    /// payload...} goes out as the payload followed by the 8-bit sum of all request bytes, as in
+    /// AdapterDevice. A table reference ({0xFF, index} or {0xFF, 0xFF, index}, written by the
+    /// table-upload classes) names a command the adapter already holds and goes out unchanged.
+    /// The reply gets a leading byte, so its first byte is at index 1.
+    /// </summary>
+    protected byte[] ExchangeFrame(byte[] request)
+    {
+        byte[] frame = request;
+        if (request[0] != 0xFF)
+        {
+            frame = new byte[request.Length];
+            byte checksum = 0;
+            for (int index = 0; index < request.Length; index++)
+            {
+                if (index > 0)
+                {
+                    frame[index - 1] = request[index];
+                }
+
+                checksum += request[index];
+            }
+
+            frame[frame.Length - 1] = checksum;
+        }
+
+        this.yc.WriteLine(ByteFormatter.cfj(frame));
+        Logger.bwd(StringTable.arr(-1452517512) + ByteFormatter.cfj(frame), 0);
+        string reply = this.ReadReplyText();
+        int end = 0;
+        while (end < reply.Length && reply[end] != '\r' && reply[end] != '\n' && reply[end] != '>')
+        {
+            end++;
+        }
+
+        return ByteFormatter.cfj(StringTable.arr(-1452516138) + reply.Substring(0, end));
+    }
+
+    /// <summary>
+    /// One exchange under the busy flag xj, stamping xk. A failure outside a shutdown ends the
+    /// session as a lost connection and gives an empty reply.
+    /// </summary>
+    private byte[] Transfer(byte[] request)
+    {
+        try
+        {
+            while (this.xj)
+            {
+                Thread.Sleep(1);
+            }
+
+            this.xj = true;
+            this.xk = Logger.cod();
+            byte[] response = Logger.bun ? SimulatedReply(request) : this.ExchangeFrame(request);
+            this.xk = Logger.cod();
+            this.xj = false;
+            return response;
+        }
+        catch (Exception ex)
+        {
+            if (!this.xi)
+            {
+                Logger.bwd(ex.Message + StringTable.arr(-1452518424), 1);
+                Logger.bwd(StringTable.arr(-1452518442), 1);
+                this.yn(true);
+            }
+
+            this.xj = false;
+            return new byte[0];
+        }
+    }
+
+    /// <summary>
+    /// In simulation the control unit answers positively: the request comes back with its service
+    /// byte raised by 0x40, and its length byte stands in for the leading byte.
+    /// </summary>
+    private static byte[] SimulatedReply(byte[] request)
+    {
+        Thread.Sleep(40);
+        byte[] reply = (byte[])request.Clone();
+        if (reply.Length > 1)
+        {
+            reply[1] = (byte)(reply[1] + 0x40);
+        }
+
+        return reply;
+    }
+
+    /// <summary>
+    /// Live-value loop of continuous mode, as in AdapterDevice: reads every selected entry of xo
+    /// once per cycle and sets the cycle-done flag xq. There are no fault codes to add (ys()).
+    /// </summary>
+    private void PollLoop()
+    {
+        Logger.bwd(StringTable.arr(-1452518479), 1);
+        Logger.buw = 0;
+        while (!this.xi)
+        {
+            Thread.Sleep(50);
+            if ((this.yc == null || !this.yc.IsOpen) && !Logger.bun)
+            {
+                Logger.bwd(StringTable.arr(-1452518496), 1);
+                return;
+            }
+
+            if (Logger.cod() <= Logger.buw + Logger.buy || this.xj)
+            {
+                continue;
+            }
+
+            Logger.buw = Logger.cod();
+            if (!Logger.bvl)
+            {
+                Thread.Sleep(100);
+                continue;
+            }
+
+            for (int index = 0; index < this.xo.Count; index++)
+            {
+                DeviceEntry entry = this.xo[index];
+                if (entry.Selected)
+                {
+                    entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    if (this.xi)
+                    {
+                        Logger.bwd(StringTable.arr(-1452519344), 1);
+                        return;
+                    }
+                }
+            }
+
+            if (Logger.bvc && Logger.bvn.Count > 0)
+            {
+                Logger.bwd().aii(Logger.cod());
+            }
+
+            this.xq = true;
+            int elapsed = Logger.cod() - Logger.buw;
+            if (elapsed > Logger.buz)
+            {
+                Logger.buz = elapsed;
+            }
+
+            if (!Logger.bvc)
+            {
+                if (elapsed < Logger.buz)
+                {
+                    Logger.buz = elapsed;
+                }
+
+                Logger.buy = Logger.buz;
+            }
+        }
+
+        Logger.bwd(StringTable.arr(-1452519356), 1);
+    }
+}

@@ -1,0 +1,464 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO.Ports;
+using System.Threading;
+
+/// <summary>
+/// Base of every control-unit session. It holds the port and session state, the helpers the
+/// sessions report through, and the calls the forms make.
+/// Each sealed session overrides its jobs under one of several names. The names of one job call
+/// each other in a ring (yr() → Run() → Execute() → yr() ...), so a call under any name reaches the
+/// one override, which ends the ring. A session must override one name of every job it is used for.
+/// </summary>
+public class DeviceBase2
+{
+    /// <summary>Serial port of the session.</summary>
+    protected SerialPort yc;
+
+    /// <summary>Address of the control unit.</summary>
+    protected byte xg;
+
+    /// <summary>Identification (read) entries, factory argument 4.</summary>
+    protected List<DeviceEntry> xp;
+
+    /// <summary>Live-value (poll) entries, factory argument 5.</summary>
+    protected List<DeviceEntry> xo;
+
+    /// <summary>Connected.</summary>
+    protected bool xh;
+
+    /// <summary>Stop requested; ends the worker loops and makes a second disconnect a no-op.</summary>
+    protected bool xi;
+
+    /// <summary>Port busy with an exchange.</summary>
+    protected bool xj;
+
+    /// <summary>Time (Logger.cod) of the last traffic on the line.</summary>
+    protected int xk;
+
+    /// <summary>Protocol variant, factory argument 2.</summary>
+    protected string xl = string.Empty;
+
+    /// <summary>A poll cycle or a command has completed since the form last looked.</summary>
+    protected bool xq;
+
+    /// <summary>Consecutive exchange errors.</summary>
+    protected int xr;
+
+    /// <summary>Slow-echo marker; the form blinks its status while it counts down (cil / ym(int)).</summary>
+    protected int xt;
+
+    /// <summary>Identification text of the unit.</summary>
+    protected string xv = string.Empty;
+
+    /// <summary>Last error description.</summary>
+    protected string xw = string.Empty;
+
+    /// <summary>Overall result of the last coding write.</summary>
+    protected bool xy;
+
+    /// <summary>Fault labels read in the last poll cycle.</summary>
+    protected string xz = string.Empty;
+
+    /// <summary>Fault codes read by a ReadExtendedInfo run.</summary>
+    protected List<LabelInfo> ya;
+
+    /// <summary>Source of the simulated values.</summary>
+    protected Random yb = new Random();
+
+    /// <summary>What the run does after connecting.</summary>
+    protected ConnectionMode yh;
+
+    /// <summary>Adapter protocol, factory argument 6.</summary>
+    protected string ProtocolName = string.Empty;
+
+    /// <summary>Entry whose first packet a one-shot run (yn(DeviceEntry)) sends after connecting.</summary>
+    protected DeviceEntry securityEntry;
+
+    /// <summary>Hex text of the reply to securityEntry (yp).</summary>
+    protected string secureQueryResult = string.Empty;
+
+    /// <summary>Raised by yv() when the session has connected.</summary>
+    public event SessionEventHandler Connected;
+
+    /// <summary>Raised by ym(bool, string, string) when a command has finished.</summary>
+    public event MessageEventHandler CommandResult;
+
+    /// <summary>Raised by yn(string) with a progress text.</summary>
+    public event MessageStatusHandler StatusMessage;
+
+    /// <summary>Raised by yo(bool) when the session has ended.</summary>
+    public event FrameEventHandler Finished;
+
+    /// <summary>
+    /// Builds the session for a protocol on the current port settings, or null when none fits.
+    /// Interface kind 1 is a plain K-line cable, kinds 2, 3, 6 and 7 are text-command adapters,
+    /// and kinds 4 and 5 are adapters that work as text adapters and that the K-line sessions
+    /// switch to pass-through themselves (DeviceProbe2.ProbeDevice).
+    /// </summary>
+    public static DeviceBase2 ym(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
+    {
+        int kind = PortSettings.cjx();
+        bool kLine = kind == 1 || kind == 4 || kind == 5;
+        bool textAdapter = kind >= 2 && kind <= 7;
+        DeviceBase2 device = null;
+        if (protocol == StringTable.arr(-1453022462) && adapterProtocol != StringTable.arr(-1452975325))
+        {
+            // The coding job itself; the units it reads and writes are built with this protocol
+            // and the fixed adapter protocol, which gives the session below.
+            if (textAdapter)
+            {
+                device = new FtpUploadJob(address, variant, entries, extraEntries);
+            }
+        }
+        else if (protocol.Contains(StringTable.arr(-1452975203)) || protocol == StringTable.arr(-1453022462) || protocol == StringTable.arr(-1453022214))
+        {
+            // Service/session requests with segmented frames (0x10 0x03, 0x22, 0x3B): adapters only.
+            if (textAdapter)
+            {
+                device = new SerialDeviceSession2(address, entries, extraEntries);
+            }
+        }
+        else if (protocol == StringTable.arr(-1453022449))
+        {
+            // 1200 baud with the 5-baud wake-up: the line has to be driven directly.
+            if (kLine)
+            {
+                device = new MeterReader(address, entries, extraEntries);
+            }
+        }
+        else if (protocol == StringTable.arr(-1453022410) || protocol == StringTable.arr(-1453022428) || protocol == StringTable.arr(-1453022448) || protocol == StringTable.arr(-1452975216))
+        {
+            // Block protocol with title bytes (0x09 ack, 0x07/0xFC faults, 0x05 clear): driven
+            // directly on a K-line interface, through the adapter's commands otherwise.
+            if (kLine)
+            {
+                device = new PortSession(address, entries, extraEntries);
+            }
+            else if (textAdapter)
+            {
+                device = new AdapterDevice(address, entries, extraEntries);
+            }
+        }
+
+        if (device != null)
+        {
+            device.xl = variant;
+            device.ProtocolName = adapterProtocol;
+        }
+
+        return device;
+    }
+
+    public static DeviceBase2 Create(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
+    {
+        return DeviceBase2.ym(protocol, variant, address, entries, extraEntries, adapterProtocol);
+    }
+
+    // ---- Job A: connect and identify (then keep-alive and polling in the live mode) ----
+
+    public virtual void yr()
+    {
+        this.Run();
+    }
+
+    public virtual void Run()
+    {
+        this.Execute();
+    }
+
+    public virtual void Execute()
+    {
+        this.yr();
+    }
+
+    // ---- Job B: disconnect ----
+
+    public virtual void yr(bool lostConnection, bool force)
+    {
+        this.Disconnect(lostConnection, force);
+    }
+
+    public virtual void Disconnect(bool lostConnection, bool force)
+    {
+        this.Execute(lostConnection, force);
+    }
+
+    public virtual void Execute(bool lostConnection, bool force)
+    {
+        this.yr(lostConnection, force);
+    }
+
+    // ---- Job C: read the fault codes (null on a bad reply) ----
+
+    public virtual List<LabelInfo> ys()
+    {
+        return this.ReadChannels();
+    }
+
+    public virtual List<LabelInfo> ReadChannels()
+    {
+        return this.CreateItems();
+    }
+
+    public virtual List<LabelInfo> CreateItems()
+    {
+        return this.ys();
+    }
+
+    // ---- Job D: clear the fault codes ----
+
+    public virtual void yt()
+    {
+        this.ResetProbeFrames();
+    }
+
+    public virtual void ResetProbeFrames()
+    {
+        this.Cleanup();
+    }
+
+    public virtual void Cleanup()
+    {
+        this.yt();
+    }
+
+    // ---- Job E: run one command entry; the result comes through ym(bool, string, string) ----
+
+    protected virtual void yu(DeviceEntry entry)
+    {
+        this.OnRecordError(entry);
+    }
+
+    protected virtual void OnRecordError(DeviceEntry entry)
+    {
+        this.ProcessRecord(entry);
+    }
+
+    protected virtual void ProcessRecord(DeviceEntry entry)
+    {
+        this.yu(entry);
+    }
+
+    // ---- Job F: send a request and decode its reply ----
+
+    public virtual string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.DecodeFrameRetry(request, key, offset, length, tags, extra);
+    }
+
+    public virtual string DecodeFrameRetry(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.DecodeKeySegment(request, key, offset, length, tags, extra);
+    }
+
+    public virtual string DecodeKeySegment(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.yr(request, key, offset, length, tags, extra);
+    }
+
+    // ---- Job G: decode the value out of a reply ----
+
+    public virtual string ys(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.DecodeFrame(response, key, offset, length, tags, extra);
+    }
+
+    public virtual string DecodeFrame(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.DecodeSegment(response, key, offset, length, tags, extra);
+    }
+
+    public virtual string DecodeSegment(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    {
+        return this.ys(response, key, offset, length, tags, extra);
+    }
+
+    // ---- Calls made by the forms and by FtpUploadJob ----
+
+    /// <summary>One-shot run: connects, fills the identification entries and closes again.</summary>
+    public void cir()
+    {
+        this.yh = ConnectionMode.Identify;
+        this.yr();
+    }
+
+    public void ReadInfo()
+    {
+        this.cir();
+    }
+
+    /// <summary>One-shot run that also reads the fault codes where the session can (GetLabels).</summary>
+    public void ReadExtendedInfo()
+    {
+        this.yh = ConnectionMode.ReadErrors;
+        this.yr();
+    }
+
+    public string GetIdentifier()
+    {
+        return this.xv;
+    }
+
+    public List<LabelInfo> GetLabels()
+    {
+        return this.ya;
+    }
+
+    /// <summary>
+    /// One-shot run that, once connected, sends the entry's first packet; the reply is read with yp().
+    /// </summary>
+    public void yn(DeviceEntry entry)
+    {
+        this.securityEntry = entry;
+        this.secureQueryResult = string.Empty;
+        this.cir();
+    }
+
+    /// <summary>
+    /// Like yn(DeviceEntry) for retry number attempt: the unit gets attempt seconds longer to
+    /// settle before the session is opened.
+    /// </summary>
+    public void ym(DeviceEntry entry, int attempt)
+    {
+        Thread.Sleep(attempt * 1000);
+        this.yn(entry);
+    }
+
+    public string yp()
+    {
+        return this.secureQueryResult;
+    }
+
+    /// <summary>Runs one command entry (job E) on the caller's thread.</summary>
+    public void RunCommand(DeviceEntry entry)
+    {
+        this.yu(entry);
+    }
+
+    public bool ciq()
+    {
+        return this.xh;
+    }
+
+    public int cil()
+    {
+        return this.xt;
+    }
+
+    public void ym(int count)
+    {
+        this.xt = count;
+    }
+
+    public bool ym()
+    {
+        return this.xq;
+    }
+
+    public void ym(bool value)
+    {
+        this.xq = value;
+    }
+
+    public bool cis()
+    {
+        return this.xj;
+    }
+
+    public string yn()
+    {
+        return this.xz;
+    }
+
+    /// <summary>Why the session ended (empty when nothing went wrong).</summary>
+    public string yo()
+    {
+        return this.xw;
+    }
+
+    // ---- Helpers for the sessions ----
+
+    protected void yv()
+    {
+        SessionEventHandler handler = this.Connected;
+        if (handler != null)
+        {
+            handler(this, new SessionArgs());
+        }
+    }
+
+    /// <summary>
+    /// Ends the session. One-shot runs close for real; a live session that closes itself is
+    /// left running in simulation, where only a forced disconnect acts.
+    /// </summary>
+    protected void yn(bool lostConnection)
+    {
+        this.yr(lostConnection, this.yh != ConnectionMode.Normal);
+    }
+
+    protected void yn(string text)
+    {
+        MessageStatusHandler handler = this.StatusMessage;
+        if (handler != null)
+        {
+            handler(this, new MessageArgs(false, text, string.Empty));
+        }
+    }
+
+    protected void yo(bool forced)
+    {
+        FrameEventHandler handler = this.Finished;
+        if (handler != null)
+        {
+            handler(this, new FrameArgs(forced));
+        }
+    }
+
+    protected void ym(bool hasResult, string status, string details)
+    {
+        this.xq = true;
+        MessageEventHandler handler = this.CommandResult;
+        if (handler != null)
+        {
+            handler(this, new MessageArgs(hasResult, status, details));
+        }
+    }
+
+    /// <summary>
+    /// Formats value bytes. A tag "MMVVtext" whose mask MM and value VV (hex) match the first
+    /// byte gives its text. Identification entries and values wider than 32 bits are shown as hex
+    /// text; other values as their unsigned big-endian number.
+    /// </summary>
+    protected string ym(byte[] data, string key, string[] tags, string extra)
+    {
+        if (data.Length == 0)
+        {
+            return string.Empty;
+        }
+
+        for (int index = 0; tags != null && index < tags.Length; index++)
+        {
+            byte mask;
+            byte value;
+            if (tags[index] != null && tags[index].Length >= 4 && byte.TryParse(tags[index].Substring(0, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out mask) && byte.TryParse(tags[index].Substring(2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) && (data[0] & mask) == value)
+            {
+                return tags[index].Substring(4);
+            }
+        }
+
+        if (key == StringTable.arr(-1452517238) || data.Length > 4)
+        {
+            return ByteFormatter.cfj(data);
+        }
+
+        long number = 0;
+        for (int index = 0; index < data.Length; index++)
+        {
+            number = (number << 8) | data[index];
+        }
+
+        return number.ToString(CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,281 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+
+/// <summary>
+/// Program-wide log, millisecond clock and the flags and values the forms and sessions share.
+/// The files reach the same member under several names (see the aliases next to each one).
+/// </summary>
+internal static class Logger
+{
+    private static readonly object sync = new object();
+    private static readonly StringBuilder text = new StringBuilder();
+    private static int lineCount;
+    private static StreamWriter file;
+    private static bool fileOpened;
+
+    /// <summary>
+    /// Time base of cod(). MainForm replaces it with a fresh Stopwatch when the window loads.
+    /// </summary>
+    public static Stopwatch Stopwatch = Stopwatch.StartNew();
+
+    // Simulation mode: canned replies instead of a port. Aliases DemoMode, simulationMode.
+    public static bool bun;
+    public static bool DemoMode { get { return bun; } set { bun = value; } }
+    public static bool simulationMode { get { return bun; } set { bun = value; } }
+
+    /// <summary>Cancel request read by the session loops.</summary>
+    public static bool bwc;
+
+    // Activated copy. Alias ActivationValid.
+    public static bool bvb;
+    public static bool ActivationValid { get { return bvb; } set { bvb = value; } }
+    public static bool LicenseValid;
+    public static bool WasActivated;
+    /// <summary>Edition flag; nothing in the program sets it.</summary>
+    public static bool buu;
+    /// <summary>Licence gate for ActivationForm's built-in serial list.</summary>
+    public static bool bvg;
+    /// <summary>Licence mismatch points from the config file's marker row, and the copy bva.</summary>
+    public static int but;
+    public static int bva;
+
+    // Hardware id as compact hex. Alias HardwareId.
+    public static string bvw = string.Empty;
+    public static string HardwareId { get { return bvw; } set { bvw = value; } }
+    // Client id in the upload file name. Alias ClientId.
+    public static string bvq = string.Empty;
+    public static string ClientId { get { return bvq; } set { bvq = value; } }
+
+    // Start of the current read cycle (ms). Aliases LastReadTime, loadingCheckStart.
+    public static int buw;
+    public static int LastReadTime { get { return buw; } set { buw = value; } }
+    public static int loadingCheckStart { get { return buw; } set { buw = value; } }
+    // Wait between read cycles (ms). Aliases ReadInterval, givenTimeout.
+    public static int buy;
+    public static int ReadInterval { get { return buy; } set { buy = value; } }
+    public static int givenTimeout { get { return buy; } set { buy = value; } }
+    // Measured cycle time (ms). Aliases MaxLoopTime, dataCycleTime.
+    public static int buz;
+    public static int MaxLoopTime { get { return buz; } set { buz = value; } }
+    public static int dataCycleTime { get { return buz; } set { buz = value; } }
+    /// <summary>Recording intervals offered in the rate list (ms).</summary>
+    public static int[] buv = new int[] { 500, 1000, 2000, 3000, 6000, 12000 };
+    /// <summary>Time of the last map refresh (ms).</summary>
+    public static int bux;
+
+    // Live values are read in the poll loop. Aliases ReadingEnabled, dowork.
+    public static bool bvl = true;
+    public static bool ReadingEnabled { get { return bvl; } set { bvl = value; } }
+    public static bool dowork { get { return bvl; } set { bvl = value; } }
+    // Fault codes are read in the poll loop. Aliases ReadErrorsEnabled, detectingCodes.
+    public static bool bvf;
+    public static bool ReadErrorsEnabled { get { return bvf; } set { bvf = value; } }
+    public static bool detectingCodes { get { return bvf; } set { bvf = value; } }
+    // A recording is running. Aliases RecordingActive, eraseMyCodes.
+    public static bool bvc;
+    public static bool RecordingActive { get { return bvc; } set { bvc = value; } }
+    public static bool eraseMyCodes { get { return bvc; } set { bvc = value; } }
+    // The recordings. Aliases Recordings, detectedCodesHistory.
+    public static List<MetricTracker> bvn = new List<MetricTracker>();
+    public static List<MetricTracker> Recordings { get { return bvn; } set { bvn = value; } }
+    public static List<MetricTracker> detectedCodesHistory { get { return bvn; } set { bvn = value; } }
+    /// <summary>Index of the current recording in bvn.</summary>
+    public static int bvo;
+    // Adapter init variant. Aliases QuickInit, ExtendedMode, alternateProtocol.
+    public static bool bvm;
+    public static bool QuickInit { get { return bvm; } set { bvm = value; } }
+    public static bool ExtendedMode { get { return bvm; } set { bvm = value; } }
+    public static bool alternateProtocol { get { return bvm; } set { bvm = value; } }
+
+    /// <summary>One-shot redraw request.</summary>
+    public static bool bvd;
+    public static bool bve;
+    public static bool Acknowledged;
+    public static bool OfflineMode;
+    // Log slot given on the command line; -1 when none. Alias LogFileIndex.
+    public static int bvv = -1;
+    public static int LogFileIndex { get { return bvv; } set { bvv = value; } }
+
+    /// <summary>Solution name and device data from the adapter probe.</summary>
+    public static string bvt = string.Empty;
+    public static string bvz = string.Empty;
+    public static string buo = string.Empty;
+    public static string bvu = string.Empty;
+    public static string Title = string.Empty;
+    public static Architecture Platform;
+    public static List<DeviceEntry> ScanRows;
+
+    /// <summary>
+    /// XOR key of the project's table and catalogue data (TableLoader.DecodeText,
+    /// ProductCatalog.SlimDecrypt). The original key is not known; this one is the project's own.
+    /// </summary>
+    public static byte[] bvy = new byte[] { 0x4B, 0x1D, 0xA7, 0x62, 0xE9, 0x35 };
+
+    /// <summary>
+    /// Milliseconds since Stopwatch started. Aliases GetTime, currentTime.
+    /// </summary>
+    public static int cod()
+    {
+        return (int)Stopwatch.ElapsedMilliseconds;
+    }
+
+    public static int GetTime()
+    {
+        return cod();
+    }
+
+    public static int currentTime()
+    {
+        return cod();
+    }
+
+    /// <summary>
+    /// Appends one line, stamped with cod() and the level, to the log text and the log file.
+    /// Aliases Write, Send.
+    /// </summary>
+    public static void bwd(string message, int level)
+    {
+        string line = cod() + " " + level + " " + message;
+        lock (sync)
+        {
+            text.AppendLine(line);
+            lineCount++;
+            if (!fileOpened)
+            {
+                fileOpened = true;
+                try
+                {
+                    file = new StreamWriter(Path.ChangeExtension(typeof(Logger).Assembly.Location, ".log"), false, Encoding.UTF8);
+                }
+                catch (IOException)
+                {
+                    // The log then lives only in memory.
+                }
+                catch (System.UnauthorizedAccessException)
+                {
+                }
+            }
+            if (file != null)
+            {
+                file.WriteLine(line);
+            }
+        }
+    }
+
+    public static void Write(string message, int level)
+    {
+        bwd(message, level);
+    }
+
+    public static void Send(string message, int level)
+    {
+        bwd(message, level);
+    }
+
+    public static void Write(string message)
+    {
+        bwd(message, 0);
+    }
+
+    /// <summary>
+    /// The log text since the last Clear. Alias GetText.
+    /// </summary>
+    public static string cof()
+    {
+        lock (sync)
+        {
+            return text.ToString();
+        }
+    }
+
+    public static string GetText()
+    {
+        return cof();
+    }
+
+    /// <summary>
+    /// Lines in the log text since the last Clear. Alias GetUploadCount.
+    /// </summary>
+    public static int cog()
+    {
+        lock (sync)
+        {
+            return lineCount;
+        }
+    }
+
+    public static int GetUploadCount()
+    {
+        return cog();
+    }
+
+    /// <summary>
+    /// Empties the log text after it was uploaded. The log file keeps every line.
+    /// </summary>
+    public static void Clear()
+    {
+        lock (sync)
+        {
+            text.Length = 0;
+            lineCount = 0;
+        }
+    }
+
+    /// <summary>
+    /// Writes buffered lines to the log file. Alias bwg.
+    /// </summary>
+    public static void Commit()
+    {
+        lock (sync)
+        {
+            if (file != null)
+            {
+                file.Flush();
+            }
+        }
+    }
+
+    public static void bwg()
+    {
+        Commit();
+    }
+
+    /// <summary>
+    /// Closes the log file. Later lines go to the log text only.
+    /// </summary>
+    public static void Close()
+    {
+        lock (sync)
+        {
+            if (file != null)
+            {
+                file.Dispose();
+                file = null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The current recording, bvn[bvo], or null when there is none. Aliases GetRecorder,
+    /// Instance.
+    /// </summary>
+    public static MetricTracker bwd()
+    {
+        List<MetricTracker> list = bvn;
+        int index = bvo;
+        return index >= 0 && index < list.Count ? list[index] : null;
+    }
+
+    public static MetricTracker GetRecorder()
+    {
+        return bwd();
+    }
+
+    public static MetricTracker Instance()
+    {
+        return bwd();
+    }
+}
