@@ -27,6 +27,14 @@ public sealed class ActivationForm : Form
     private string releaseConfirmText;
     private string hardwareId;
 
+    public ActivationForm()
+    {
+        InitializeComponent();
+        this.statusMessages = new string[] { ResourceStrings2.arg(6724), ResourceStrings2.arg(6725), ResourceStrings2.arg(6726) };
+        this.deactivateConfirmText = ResourceStrings2.arg(6727);
+        this.releaseConfirmText = ResourceStrings2.arg(6728);
+    }
+
     protected override void Dispose(bool d)
     {
         if (d && (this.components != null))

@@ -447,6 +447,125 @@ public sealed partial class MainForm : Form
 			}
 		}
 	}
+	/// <summary>
+	/// Digits 0 to 9 on the history page mark the current recording with user text d from the
+	/// gridSimpleValues list, as a caption from its newest sample on.
+	/// </summary>
+	private void bhu(int slot)
+	{
+		bht(simpleValues[slot].Value);
+	}
+	/// <summary>
+	/// T on the history page (activated copies) shows or hides the list of the ten user texts for
+	/// editing.
+	/// </summary>
+	private void bie()
+	{
+		gridSimpleValues.Visible = !gridSimpleValues.Visible;
+		if (gridSimpleValues.Visible)
+		{
+			gridSimpleValues.BringToFront();
+			gridSimpleValues.Focus();
+		}
+	}
+	/// <summary>
+	/// Puts a removed page back into the tab control at its place in the designer order.
+	/// </summary>
+	private void ShowTab(TabPage page)
+	{
+		if (mainTabs.TabPages.Contains(page))
+		{
+			return;
+		}
+		TabPage[] order = new TabPage[] { startPage, tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
+		int index = 0;
+		for (int i = 0; i < order.Length && order[i] != page; i++)
+		{
+			if (mainTabs.TabPages.Contains(order[i]))
+			{
+				index++;
+			}
+		}
+		mainTabs.TabPages.Insert(index, page);
+	}
+	/// <summary>
+	/// Removes every session page from the tab control; the start page stays when keepStartPage is
+	/// set.
+	/// </summary>
+	private void HideTabs(bool keepStartPage)
+	{
+		TabPage[] pages = new TabPage[] { tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
+		foreach (TabPage page in pages)
+		{
+			mainTabs.TabPages.Remove(page);
+		}
+		if (!keepStartPage)
+		{
+			mainTabs.TabPages.Remove(startPage);
+		}
+	}
+	/// <summary>
+	/// The session's poll loop reads live values (Logger.bvl) only while a page shows them or a
+	/// recording runs. The calibration page lists the marked live values beside the commands, and
+	/// the output page shows the log.
+	/// </summary>
+	private void OnTabSelected(object sender, EventArgs e)
+	{
+		Logger.bvl = mainTabs.SelectedTab == tabMaps || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCalibration || Logger.bvc;
+		if (mainTabs.SelectedTab == tabCalibration)
+		{
+			List<TableDataRowP> rows = new List<TableDataRowP>();
+			foreach (DeviceEntry entry in scanRows)
+			{
+				if (entry.Selected)
+				{
+					rows.Add(new TableDataRowP(entry));
+				}
+			}
+			gridResults.DataSource = rows;
+		}
+		else if (mainTabs.SelectedTab == outputPage)
+		{
+			searchBox.Text = Logger.GetText();
+		}
+	}
+	/// <summary>
+	/// Typing a character in the maps grid selects the next row, after the selected one and
+	/// wrapping round, whose shown text starts with it.
+	/// </summary>
+	private void OnSearchKeyPress(object sender, KeyPressEventArgs e)
+	{
+		if (char.IsControl(e.KeyChar))
+		{
+			return;
+		}
+		int start = gridMaps.SelectedRows.Count > 0 ? gridMaps.SelectedRows[0].Index + 1 : 0;
+		for (int step = 0; step < gridMaps.Rows.Count; step++)
+		{
+			int index = (start + step) % gridMaps.Rows.Count;
+			object value = gridMaps.Rows[index].Cells[columnDataType.Name].Value;
+			if (value != null && value.ToString().StartsWith(e.KeyChar.ToString(), StringComparison.CurrentCultureIgnoreCase))
+			{
+				gridMaps.CurrentCell = gridMaps.Rows[index].Cells[columnDataType.Name];
+				gridMaps.Rows[index].Selected = true;
+				gridMaps.FirstDisplayedScrollingRowIndex = index;
+				e.Handled = true;
+				break;
+			}
+		}
+	}
+	/// <summary>
+	/// Units whose min-value cell holds the flag that LoadSelectedItem turns into Logger.bve are
+	/// written in green, the others in navy.
+	/// </summary>
+	private void ShadeRowByStatus(object sender, DataGridViewRowPrePaintEventArgs e)
+	{
+		DataGridViewRow row = gridSummary.Rows[e.RowIndex];
+		object flag = row.Cells[columnMinValue.Name].Value;
+		Color color = flag != null && flag.ToString() == StringTable.arr(-1452517394) ? Color.DarkGreen : Color.Navy;
+		row.DefaultCellStyle.ForeColor = color;
+		row.DefaultCellStyle.SelectionForeColor = color;
+	}
 	private void OpenHelpLink(object sender, MouseEventArgs e)
 	{
 		// Opens the linked resource with the shell's default handler, then returns focus to the

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using FenviNor;
@@ -94,13 +95,144 @@ public sealed partial class MainForm : Form {
 			Thread.Sleep(900);
 			for (int retry = 0; retry < 5; retry++) {
 				for (int step = 0; step < 3; step++) {
-					// Invoke runs ConnectClick on the UI thread, because controls cannot be
-					// touched from this worker thread.
-					this.Invoke(new ConnectDelegate(this.ConnectClick), new object[0]);
+					// Invoke runs CloseUploadDialog on the UI thread, because controls cannot be
+					// touched from this worker thread; it closes the wait dialog.
+					this.Invoke(new ConnectDelegate(this.CloseUploadDialog));
 					return;
 				}
 			}
 		}
+	}
+	/// <summary>Held while a fault-code read runs, so that ticks never start a second one.</summary>
+	private readonly object rowsLock = new object();
+	/// <summary>
+	/// Started by every qualifying poll tick: reads the unit's fault codes into pendingEntries
+	/// (null on a bad reply) for the next tick to show. A read still running from an earlier tick
+	/// is left to finish.
+	/// </summary>
+	private void LoadRowsInBackground(){
+		if (!Monitor.TryEnter(this.rowsLock))
+			return;
+		try {
+			DeviceBase2 current = this.session;
+			if (current != null)
+				this.pendingEntries = current.ys();
+		}
+		catch (Exception ex) {
+			Logger.bwd(ex.Message, 1);
+		}
+		finally {
+			Monitor.Exit(this.rowsLock);
+		}
+	}
+	/// <summary>The text box that shows the result of the command running on the unit.</summary>
+	private TextBox commandOutput = null;
+	/// <summary>
+	/// Runs the command or test selected on the calibration page on the unit (buttonConnect, F10).
+	/// </summary>
+	private void OnConnectButtonClick(object sender, EventArgs e){
+		this.RunSelectedCommand(this.gridCalibration, this.textFilter, this.buttonConnect);
+	}
+	private void bjc(object sender, EventArgs e){
+		this.OnConnectButtonClick(sender, e);
+	}
+	/// <summary>
+	/// Runs the function selected on the diagnostics page on the unit (buttonAdd, F10).
+	/// </summary>
+	private void AddClick(object sender, EventArgs e){
+		this.RunSelectedCommand(this.gridDetails, this.textNote, this.buttonAdd);
+	}
+	private void bje(object sender, EventArgs e){
+		this.AddClick(sender, e);
+	}
+	/// <summary>
+	/// Sends the selected entry to the session on a worker thread. Its button stays disabled until
+	/// the session has finished with it; the result texts arrive through the session's message
+	/// event and go to the output box.
+	/// </summary>
+	private void RunSelectedCommand(DataGridView grid, TextBox output, Button button){
+		DeviceEntry entry = ((TableDataRowP)grid.SelectedRows[0].DataBoundItem).getDataItem();
+		DeviceBase2 current = this.session;
+		button.Enabled = false;
+		this.commandOutput = output;
+		output.Text = entry.Address;
+		new Thread(delegate() {
+			current.RunCommand(entry);
+			this.Invoke(new UiAction(delegate() { button.Enabled = true; }));
+		}).Start();
+	}
+	/// <summary>
+	/// Saves the recording shown on the history page through saveDialog, as tab-separated text:
+	/// its name, the source names, the source descriptions, then one line per sample with its
+	/// offset, caption and the text of every source.
+	/// </summary>
+	private void WriteClick(object sender, EventArgs e){
+		MetricTracker tracker = Logger.bwd();
+		if (this.saveDialog.ShowDialog() != DialogResult.OK)
+			return;
+		using (StreamWriter writer = new StreamWriter(this.saveDialog.FileName)) {
+			writer.WriteLine(tracker.Name);
+			writer.WriteLine(string.Join("\t", tracker.ColumnNames.ToArray()));
+			writer.WriteLine(string.Join("\t", tracker.ColumnTitles.ToArray()));
+			foreach (Snapshot snapshot in tracker.Snapshots)
+				writer.WriteLine(snapshot.Offset + "\t" + snapshot.Caption + "\t" + string.Join("\t", snapshot.Texts.ToArray()));
+		}
+	}
+	private void biz(object sender, EventArgs e){
+		this.WriteClick(sender, e);
+	}
+	/// <summary>
+	/// Loads a recording saved by WriteClick through openDialog and shows it as the newest
+	/// recording. Without activation only the newest two recordings are kept, as in ApplyPreset.
+	/// </summary>
+	private void ApplyClick(object sender, EventArgs e){
+		if (this.openDialog.ShowDialog() != DialogResult.OK)
+			return;
+		string[] lines = File.ReadAllLines(this.openDialog.FileName);
+		string[] names = lines[1].Split('\t');
+		string[] titles = lines[2].Split('\t');
+		List<DeviceEntry> sources = new List<DeviceEntry>();
+		for (int i = 0; i < names.Length; i++) {
+			DeviceEntry entry = new DeviceEntry();
+			entry.Label = names[i];
+			entry.Description = titles[i];
+			sources.Add(entry);
+		}
+		MetricTracker tracker = new MetricTracker(lines[0], sources);
+		// Each sample is replayed through the sources' values, so the minimum and maximum come out
+		// as they did while recording.
+		for (int i = 3; i < lines.Length; i++) {
+			string[] fields = lines[i].Split('\t');
+			for (int j = 0; j < sources.Count; j++)
+				sources[j].SetTooltip(fields[j + 2]);
+			tracker.RecordWith(int.Parse(fields[0]), fields[1]);
+		}
+		tracker.Step = ByteFormatter.cqa(this.comboTable.SelectedItem);
+		if (!Logger.bvb && Logger.bvn.Count > 1) {
+			Logger.bvn.RemoveAt(0);
+			this.comboFilter.Items.RemoveAt(0);
+		}
+		Logger.bvn.Add(tracker);
+		this.comboFilter.Items.Add(tracker.Name);
+		this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+	}
+	private void DetailsSelectionChanged(object sender, EventArgs e){
+		if (this.gridDetails.SelectedRows.Count > 0)
+			this.textNote.Text = ((TableDataRowP)this.gridDetails.SelectedRows[0].DataBoundItem).getDataItem().Address;
+		else
+			this.textNote.Text = string.Empty;
+	}
+	private void CalibrationSelectionChanged(object sender, EventArgs e){
+		if (this.gridCalibration.SelectedRows.Count > 0)
+			this.textFilter.Text = ((TableDataRowP)this.gridCalibration.SelectedRows[0].DataBoundItem).getDataItem().Address;
+		else
+			this.textFilter.Text = string.Empty;
+	}
+	private void ShadeCatalogRow(object sender, DataGridViewRowPrePaintEventArgs e){
+		// Identification rows the unit gave no value for are grey.
+		Color color = string.IsNullOrEmpty(((TableDataRowP)this.gridMain.Rows[e.RowIndex].DataBoundItem).Value) ? Color.Gray : Color.Navy;
+		this.gridMain.Rows[e.RowIndex].DefaultCellStyle.ForeColor = color;
+		this.gridMain.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = color;
 	}
 	private void HistorySelectionChanged(object sender, EventArgs e){
 		if (this.gridLog.SelectedRows.Count > 0) {
@@ -326,6 +458,14 @@ public sealed partial class MainForm : Form {
 		this.gridTuning.Invalidate();
 		this.gridTuning.Focus();
 		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+	}
+	/// <summary>Orders live-value rows by label, A to Z.</summary>
+	private static int bhs(TableDataRowP a, TableDataRowP b){
+		return string.Compare(a.Label, b.Label, StringComparison.CurrentCulture);
+	}
+	/// <summary>Orders live-value rows by label, Z to A.</summary>
+	private static int bht(TableDataRowP a, TableDataRowP b){
+		return MainForm.bhs(b, a);
 	}
 	private void SelectAllRows(object sender, EventArgs e){
 		if (Logger.bvb) {
@@ -619,6 +759,16 @@ public sealed partial class MainForm : Form {
 			this.secondaryHost.Controls.Add(panel);
 			this.secondaryHost.RowStyles.Add(new RowStyle(SizeType.Absolute, 80));
 		}
+		this.editorHost.Invalidate();
+	}
+	/// <summary>
+	/// Marks the newest sample of the recording with a caption; the graphs write it where it
+	/// starts. An empty text ends the captioned stretch, as when a recording stops.
+	/// </summary>
+	private void bht(string caption){
+		MetricTracker tracker = Logger.bwd();
+		if (tracker != null)
+			tracker.SetCaption(caption);
 		this.editorHost.Invalidate();
 	}
 	private void ResetPreset(){

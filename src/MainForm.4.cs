@@ -5,6 +5,84 @@ using System.Windows.Forms;
 
 public sealed partial class MainForm : Form
 {
+	/// <summary>Target type of the end-of-session call that PostResult marshals to the UI thread.</summary>
+	private delegate void SetBoolDelegate(bool d);
+
+	/// <summary>
+	/// Ends the session on the user's request (buttonRetry, F11). The forced disconnect also acts
+	/// in simulation; the session then reports its end through PostResult.
+	/// </summary>
+	private void OnCloseClick(object sender, EventArgs e)
+	{
+		this.buttonRetry.Enabled = false;
+		this.session.Disconnect(false, true);
+	}
+
+	/// <summary>Raised by the session once it is connected; runs on the session's thread.</summary>
+	private void OnSessionConnected(object sender, SessionArgs args)
+	{
+		this.Invoke(new UiAction(this.ApplyConnectedState));
+	}
+
+	/// <summary>
+	/// Counterpart of ApplyFinishedState: closes the connect wait dialog, replaces the start page
+	/// with the session pages, and starts the timers that refresh live values (refreshTimer), fault
+	/// codes (pollTimer) and recordings and the trial clock (alertTimer).
+	/// </summary>
+	private void ApplyConnectedState()
+	{
+		if (this.connectionState != null)
+		{
+			this.connectionState.Close();
+			this.connectionState = null;
+		}
+		this.SuspendLayout();
+		this.mainTabs.TabPages.Remove(this.startPage);
+		this.ShowTab(this.tabHome);
+		this.ShowTab(this.tabPageLive);
+		this.ShowTab(this.tabMaps);
+		this.ShowTab(this.historyPage);
+		this.ShowTab(this.tabCalibration);
+		this.ShowTab(this.tabDiagnostics);
+		this.ShowTab(this.outputPage);
+		this.mainTabs.SelectedTab = this.tabHome;
+		this.ResumeLayout();
+		this.gridMain.Refresh();
+		this.buttonRetry.Enabled = true;
+		this.autoSelectCheck.Enabled = true;
+		this.checkEnable.Enabled = true;
+		this.refreshTimer.Enabled = true;
+		this.pollTimer.Enabled = true;
+		this.alertTimer.Enabled = true;
+	}
+
+	/// <summary>
+	/// Raised by the session with a command result (CommandResult) or a progress text
+	/// (StatusMessage); runs on the session's or the command's thread.
+	/// </summary>
+	private void OnSessionMessage(object sender, MessageArgs args)
+	{
+		string text = args.Details == string.Empty ? args.Status : args.Status + Environment.NewLine + args.Details;
+		this.Invoke(new UiAction(delegate() { this.ShowSessionMessage(text); }));
+	}
+
+	/// <summary>
+	/// Adds a session text below the running command's description, or puts it into the status
+	/// bar when no command has run yet.
+	/// </summary>
+	private void ShowSessionMessage(string text)
+	{
+		if (this.commandOutput != null)
+		{
+			this.commandOutput.AppendText(Environment.NewLine + text);
+		}
+		else
+		{
+			this.statusLabel.Text = text;
+		}
+		this.gridResults.Invalidate();
+	}
+
 	/// <summary>
 	/// Runs on the session's thread; Invoke blocks it until ApplyFinishedState has finished on the
 	/// UI thread, so the session cannot be torn down mid-reset.

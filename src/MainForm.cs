@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -272,6 +274,170 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
+    /// Binds the four start-page grids to the unit tables: values, maps, history and summary, each
+    /// through a DataView that the cascade filters narrow down, then restores the last unit. The
+    /// summary is bound first and the values grid last, because binding a grid selects its first
+    /// row and runs the filter of the grid below it. Rows that do not load are logged and the page
+    /// opens with what loaded.
+    /// </summary>
+    private void InitializeViews()
+    {
+        TableLoader loader = null;
+        try
+        {
+            loader = new TableLoader();
+        }
+        catch (Exception ex)
+        {
+            Logger.Write(ex.Message, 0);
+        }
+        if (loader == null)
+        {
+            return;
+        }
+        try
+        {
+            gridSummary.DataSource = new DataView(loader.Destination);
+            gridHistory.DataSource = new DataView(loader.CodeTable);
+            gridMaps.DataSource = new DataView(loader.RecordTable);
+            gridValues.DataSource = new DataView(loader.FirstTable);
+            if (gridValues.Rows.Count > 0)
+            {
+                SelectRowById();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.Write(ex.Message, 0);
+        }
+    }
+
+    /// <summary>
+    /// Last step of loading: the program version goes into the status bar and the loading panel
+    /// that covered the form since the constructor is hidden.
+    /// </summary>
+    private void ShowVersion(string version)
+    {
+        statusDetail.Text = version;
+        loadingPanel.Visible = false;
+    }
+
+    /// <summary>
+    /// Called when the licence or activation data cannot be loaded, or when the built-in check
+    /// fails under an unexpected executable name. It logs that and sets Logger.bvg, which keeps
+    /// ActivationForm from accepting the offline serial list, so only an online activation can
+    /// make this copy activated.
+    /// </summary>
+    private void RequireActivation()
+    {
+        Logger.Write(ResourceStrings2.Get(2466), 0);
+        Logger.bvg = true;
+    }
+
+    /// <summary>
+    /// Runs after a session whose unit configuration did not match this installation's licence
+    /// data (Logger.bva points). The activated features are withdrawn for the rest of the run and
+    /// activation is required again.
+    /// </summary>
+    private void RefreshStatus()
+    {
+        RequireActivation();
+        Logger.bvb = false;
+        buttonRun.Enabled = false;
+    }
+
+    /// <summary>
+    /// Puts new texts into the open wait dialog. The user may already have closed it.
+    /// </summary>
+    private void ShowUploadStatus(string caption, string text, string buttonText, bool closable, int timeout)
+    {
+        if (connectForm != null)
+        {
+            connectForm.SetStatus(caption, text, buttonText, closable, timeout);
+        }
+    }
+
+    /// <summary>
+    /// Closes the open wait dialog (log upload or clearing fault codes), which ends its
+    /// ShowDialog. The user may already have closed it.
+    /// </summary>
+    private void CloseUploadDialog()
+    {
+        if (connectForm != null)
+        {
+            connectForm.Close();
+        }
+    }
+
+    /// <summary>
+    /// Starts a session with the unit selected in the summary grid. LoadSelectedItem fills the
+    /// entry lists from the unit's catalog; the factory then builds the session from the row's
+    /// protocol, variant and hexadecimal address, and the session connects on a worker thread while
+    /// the wait dialog is open. Its events bring up the session tabs (ApplyConnectedState), report
+    /// command results and progress texts (ShowSessionMessage) and put the start page back (PostResult). Logger.bun,
+    /// set by Ctrl+F10, makes it a simulated session.
+    /// </summary>
+    private void OnStartClick(object sender, EventArgs e)
+    {
+        Logger.bwc = false;
+        buttonStop.Enabled = false;
+        buttonStart.Enabled = false;
+        buttonReset.Enabled = false;
+        buttonRun.Enabled = false;
+        LoadSelectedItem();
+        // A catalog that cannot be opened has closed the form.
+        if (IsDisposed)
+        {
+            return;
+        }
+        DataGridViewRow row = gridSummary.SelectedRows[0];
+        string unit = row.Cells[columnMode.Name].Value.ToString();
+        string protocol = row.Cells[columnDisplay.Name].Value.ToString();
+        string variant = row.Cells[columnUnitValue.Name].Value.ToString();
+        byte address = byte.Parse(row.Cells[columnFactor.Name].Value.ToString(), NumberStyles.HexNumber);
+        session = DeviceBase2.ym(protocol, variant, address, changedRows, scanRows, string.Empty);
+        // The factory has no session for this unit with the current interface settings.
+        if (session == null)
+        {
+            ApplyFinishedState(true);
+            return;
+        }
+        session.Finished += new FrameEventHandler(PostResult);
+        session.Connected += new SessionEventHandler(OnSessionConnected);
+        session.CommandResult += new MessageEventHandler(OnSessionMessage);
+        session.StatusMessage += new MessageStatusHandler(OnSessionMessage);
+        statusLabel.Text = unit;
+        TableDataDialog dialog = new TableDataDialog(unit);
+        connectionState = dialog;
+        new Thread(new ThreadStart(session.yr)).Start();
+        // The session's events reach the form through Invoke, so they run inside this modal loop,
+        // once the dialog is shown.
+        dialog.ShowDialog();
+    }
+
+    private void OnSettingsClick(object sender, EventArgs e)
+    {
+        new SettingsDialog().ShowDialog();
+        // The dialog may have changed the language and the fonts.
+        ApplyFontsAndTexts();
+    }
+
+    /// <summary>Scans for the units on the interface (buttonReset, F11).</summary>
+    private void OnLicenseDialogClosed(object sender, EventArgs e)
+    {
+        new ProgressLogForm(false).ShowDialog();
+    }
+
+    /// <summary>
+    /// The extended scan, which also reads each unit's labels (buttonRun, F12; enabled only for an
+    /// activated copy).
+    /// </summary>
+    private void OnUnlockClick(object sender, EventArgs e)
+    {
+        new ProgressLogForm(true).ShowDialog();
+    }
+
+    /// <summary>
     /// Marshals RefreshStatus onto the UI thread only when ByteFormatter reports the UI as ready.
     /// Any exception from Invoke, such as after the handle is gone, is swallowed.
     /// </summary>
@@ -351,12 +517,21 @@ public sealed partial class MainForm : Form
 
         labelStatus.Text = string.Empty;
         labelConnection.Text = StringTable.Get(-1452518292);
-        comboMode.SelectedIndex = 2;
-        // Selects the last port entry. If the list is empty this becomes -1, which clears the
-        // selection.
-        comboPort.SelectedIndex = comboPort.Items.Count - 1;
-        comboTable.SelectedIndex = 0;
-        LayoutChanged(null, null);
+        // The scale and row items of the history page must parse as numbers; where they do not,
+        // that is logged and the page keeps its designer layout.
+        try
+        {
+            comboMode.SelectedIndex = 2;
+            // Selects the last port entry. If the list is empty this becomes -1, which clears the
+            // selection.
+            comboPort.SelectedIndex = comboPort.Items.Count - 1;
+            comboTable.SelectedIndex = 0;
+            LayoutChanged(null, null);
+        }
+        catch (FormatException ex)
+        {
+            Logger.Write(ex.Message, 0);
+        }
 
         Logger.ActivationValid = Localizer.Verify(activation, activationKey, false);
         // Activation is required only when this check fails and the process is running under
@@ -377,7 +552,7 @@ public sealed partial class MainForm : Form
         // form repaint after the modal dialog closes.
         if (PortSettings.NoticeEnabled() && !Logger.WasActivated)
         {
-            new NoticeDialog().ShowDialog();
+            new FlashCountdownForm().ShowDialog();
             System.Windows.Forms.Application.DoEvents();
         }
     }

@@ -295,16 +295,16 @@ public sealed class SettingsDialog : Form
         PortSettings.amp(2, FindInterfaceIndex(ByteFormatter.cfj(interface3TypeCombo.SelectedItem)));
         PortSettings.amp(3, FindInterfaceIndex(ByteFormatter.cfj(interface4TypeCombo.SelectedItem)));
 
-        // When no port is selected, the port already stored for that slot is kept.
+        // When no port or speed is selected, the one already stored for that slot is kept.
         PortSettings.amp(0, ByteFormatter.cfj(this.interface1PortCombo.SelectedItem, PortSettings.clb(0)));
         PortSettings.amp(1, ByteFormatter.cfj(this.interface2PortCombo.SelectedItem, PortSettings.clb(1)));
         PortSettings.amp(2, ByteFormatter.cfj(this.interface3PortCombo.SelectedItem, PortSettings.clb(2)));
         PortSettings.amp(3, ByteFormatter.cfj(this.interface4PortCombo.SelectedItem, PortSettings.clb(3)));
 
-        PortSettings.amq(0, ByteFormatter.cqa(this.interface1SpeedCombo.SelectedItem.ToString()));
-        PortSettings.amq(1, ByteFormatter.cqa(this.interface2SpeedCombo.SelectedItem.ToString()));
-        PortSettings.amq(2, ByteFormatter.cqa(this.interface3SpeedCombo.SelectedItem.ToString()));
-        PortSettings.amq(3, ByteFormatter.cqa(this.interface4SpeedCombo.SelectedItem.ToString()));
+        PortSettings.amq(0, ByteFormatter.cqa(ByteFormatter.cfj(this.interface1SpeedCombo.SelectedItem, PortSettings.amq(0) + "")));
+        PortSettings.amq(1, ByteFormatter.cqa(ByteFormatter.cfj(this.interface2SpeedCombo.SelectedItem, PortSettings.amq(1) + "")));
+        PortSettings.amq(2, ByteFormatter.cqa(ByteFormatter.cfj(this.interface3SpeedCombo.SelectedItem, PortSettings.amq(2) + "")));
+        PortSettings.amq(3, ByteFormatter.cqa(ByteFormatter.cfj(this.interface4SpeedCombo.SelectedItem, PortSettings.amq(3) + "")));
 
         PortSettings.amp(this.listAvailablePortsCheckBox.Checked);
         PortSettings.amr(this.monitorModeCombo.SelectedIndex);
@@ -887,7 +887,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface1PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(interface1SpeedCombo.SelectedItem.ToString());
+        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface1SpeedCombo.SelectedItem, PortSettings.amq(0) + ""));
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface1TypeCombo.SelectedItem.ToString()));
 
@@ -907,7 +907,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface2PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(interface2SpeedCombo.SelectedItem.ToString());
+        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface2SpeedCombo.SelectedItem, PortSettings.amq(1) + ""));
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface2TypeCombo.SelectedItem.ToString()));
 
@@ -927,7 +927,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface3PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(interface3SpeedCombo.SelectedItem.ToString());
+        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface3SpeedCombo.SelectedItem, PortSettings.amq(2) + ""));
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface3TypeCombo.SelectedItem.ToString()));
 
@@ -947,7 +947,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface4PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(interface4SpeedCombo.SelectedItem.ToString());
+        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface4SpeedCombo.SelectedItem, PortSettings.amq(3) + ""));
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface4TypeCombo.SelectedItem.ToString()));
 

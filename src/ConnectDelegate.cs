@@ -1,0 +1,2 @@
+/// <summary>Parameterless call that closes MainForm's wait dialog from a worker thread.</summary>
+public delegate void ConnectDelegate();

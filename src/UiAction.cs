@@ -1,0 +1,2 @@
+/// <summary>Parameterless call marshalled onto the UI thread (MainForm.RunOnUiThread).</summary>
+public delegate void UiAction();
