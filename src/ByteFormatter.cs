@@ -190,12 +190,17 @@ internal static partial class ByteFormatter
     }
 
     /// <summary>
-    /// Names of the catalogue data files: every file in PortSettings.amw() that ends with the
-    /// data-file suffix, without that suffix, in ordinal order. No folder gives no names.
+    /// Names of the catalogue data files, in ordinal order: name is listed when the file
+    /// PortSettings.amw() + StringTable.arr(-1452517184) + name + StringTable.arr(-1452517198),
+    /// the path ProductCatalog opens, exists. No folder gives no names.
     /// </summary>
     public static string[] cqc()
     {
-        string folder = PortSettings.amw();
+        // The path up to the name, split into its folder and the start of the file name.
+        string lead = PortSettings.amw() + StringTable.arr(-1452517184) + "_";
+        string folder = Path.GetDirectoryName(lead);
+        string start = Path.GetFileName(lead);
+        start = start.Substring(0, start.Length - 1);
         string suffix = StringTable.arr(-1452517198);
         List<string> names = new List<string>();
         if (Directory.Exists(folder))
@@ -203,9 +208,9 @@ internal static partial class ByteFormatter
             foreach (string path in Directory.GetFiles(folder))
             {
                 string name = Path.GetFileName(path);
-                if (name.EndsWith(suffix, StringComparison.Ordinal))
+                if (name.Length >= start.Length + suffix.Length && name.StartsWith(start, StringComparison.Ordinal) && name.EndsWith(suffix, StringComparison.Ordinal))
                 {
-                    names.Add(name.Substring(0, name.Length - suffix.Length));
+                    names.Add(name.Substring(start.Length, name.Length - start.Length - suffix.Length));
                 }
             }
         }

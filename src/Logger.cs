@@ -4,6 +4,8 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("FenviNor.Tests")]
+
 /// <summary>
 /// Program-wide log, millisecond clock and the flags and values the forms and sessions share.
 /// The files reach the same member under several names (see the aliases next to each one).
@@ -15,6 +17,8 @@ internal static class Logger
     private static int lineCount;
     private static StreamWriter file;
     private static bool fileOpened;
+    // After Close, the next line opens the log file again and appends to it.
+    private static bool appendToFile;
 
     /// <summary>
     /// Time base of cod(). MainForm replaces it with a fresh Stopwatch when the window loads.
@@ -134,7 +138,8 @@ internal static class Logger
 
     /// <summary>
     /// Appends one line, stamped with cod() and the level, to the log text and the log file.
-    /// Aliases Write, Send.
+    /// The log file is MainForm's logFile beside the program (PortSettings.GetStartupPath()); the
+    /// first line of a run starts it afresh. Aliases Write, Send.
     /// </summary>
     public static void bwd(string message, int level)
     {
@@ -148,7 +153,7 @@ internal static class Logger
                 fileOpened = true;
                 try
                 {
-                    file = new StreamWriter(Path.ChangeExtension(typeof(Logger).Assembly.Location, ".log"), false, Encoding.UTF8);
+                    file = new StreamWriter(Path.Combine(PortSettings.GetStartupPath(), ResourceStrings2.arg(2501)), appendToFile, Encoding.UTF8);
                 }
                 catch (IOException)
                 {
@@ -244,7 +249,8 @@ internal static class Logger
     }
 
     /// <summary>
-    /// Closes the log file. Later lines go to the log text only.
+    /// Writes out and closes the log file. A later line opens it again, in the folder the
+    /// program then has, and appends to it.
     /// </summary>
     public static void Close()
     {
@@ -255,6 +261,8 @@ internal static class Logger
                 file.Dispose();
                 file = null;
             }
+            fileOpened = false;
+            appendToFile = true;
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
@@ -24,10 +25,12 @@ internal static class PortSettings
         StringTable.arr(-1453022328), StringTable.arr(-1453023106), StringTable.arr(-1453023144), StringTable.arr(-1453023176)
     };
 
-    private static string startupPath = string.Empty;
+    // The program's folder until MainForm sets it; the log opens there before that.
+    private static string startupPath = AppDomain.CurrentDomain.BaseDirectory;
     private static string executablePath = string.Empty;
-    // Every key read from or written to the file, so a save keeps the keys of the other groups.
-    private static Dictionary<string, string> stored = null;
+    // The keys of the file as the running Load or Save method read it, so that a save keeps
+    // the keys of the other groups.
+    private static Dictionary<string, string> stored = new Dictionary<string, string>();
 
     // Current connection: the slot copied in by DeviceProbe2.ScanPorts, kept as the working one.
     private static int currentKind = 0;
@@ -56,7 +59,7 @@ internal static class PortSettings
     private static string deactivationCode = string.Empty;
     private static string deviceData = string.Empty;
 
-    private static Color[] colours = new Color[] { Color.Red, Color.Blue, Color.Green, Color.Orange, Color.Purple, Color.DarkCyan, Color.Brown, Color.Black };
+    private static Color[] colours = DefaultColours();
     private static Color backgroundColour = Color.White;
     private static Color highlightColour = Color.Yellow;
     private static Color secondFontColour = Color.Black;
@@ -103,25 +106,21 @@ internal static class PortSettings
         return Path.Combine(startupPath, ResourceStrings2.arg(2500));
     }
 
-    /// <summary>Reads the file once; every Load method takes its keys from the result.</summary>
-    private static Dictionary<string, string> Read()
+    /// <summary>Reads the file into stored; no file gives no keys.</summary>
+    private static void Read()
     {
-        if (stored == null)
+        stored = new Dictionary<string, string>();
+        if (File.Exists(SettingsFile()))
         {
-            stored = new Dictionary<string, string>();
-            if (File.Exists(SettingsFile()))
+            foreach (string line in File.ReadAllLines(SettingsFile()))
             {
-                foreach (string line in File.ReadAllLines(SettingsFile()))
+                int at = line.IndexOf('=');
+                if (at > 0)
                 {
-                    int at = line.IndexOf('=');
-                    if (at > 0)
-                    {
-                        stored[line.Substring(0, at)] = Unescape(line.Substring(at + 1));
-                    }
+                    stored[line.Substring(0, at)] = Unescape(line.Substring(at + 1));
                 }
             }
         }
-        return stored;
     }
 
     private static void Write()
@@ -160,7 +159,7 @@ internal static class PortSettings
     private static string Text(string key, string fallback)
     {
         string text;
-        return Read().TryGetValue(key, out text) ? text : fallback;
+        return stored.TryGetValue(key, out text) ? text : fallback;
     }
 
     private static int Number(string key, int fallback)
@@ -188,17 +187,17 @@ internal static class PortSettings
 
     private static void Put(string key, object value)
     {
-        Read()[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
+        stored[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     private static void PutColour(string key, Color value)
     {
-        Read()[key] = TypeDescriptor.GetConverter(typeof(Color)).ConvertToInvariantString(value);
+        stored[key] = TypeDescriptor.GetConverter(typeof(Color)).ConvertToInvariantString(value);
     }
 
     private static void PutFont(string key, Font value)
     {
-        Read()[key] = TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(value);
+        stored[key] = TypeDescriptor.GetConverter(typeof(Font)).ConvertToInvariantString(value);
     }
 
     private static int ParseInt(string text, int fallback)
@@ -222,6 +221,11 @@ internal static class PortSettings
         return ParseInt(StringTable.arr(-1452979236), 115200);
     }
 
+    private static Color[] DefaultColours()
+    {
+        return new Color[] { Color.Red, Color.Blue, Color.Green, Color.Orange, Color.Purple, Color.DarkCyan, Color.Brown, Color.Black };
+    }
+
     private static Font DefaultFont(float size, FontStyle style)
     {
         return new Font(FontFamily.GenericSansSerif, size, style);
@@ -234,69 +238,72 @@ internal static class PortSettings
     /// <summary>Connection, slots, options, languages and licence identity.</summary>
     public static void LoadSettings()
     {
+        Read();
         for (int i = 0; i < 4; i++)
         {
-            slotKinds[i] = Number("SlotType" + i, slotKinds[i]);
-            slotPorts[i] = Text("SlotPort" + i, slotPorts[i]);
-            slotBauds[i] = Number("SlotSpeed" + i, slotBauds[i]);
+            slotKinds[i] = Number("SlotType" + i, 0);
+            slotPorts[i] = Text("SlotPort" + i, DefaultPort());
+            slotBauds[i] = Number("SlotSpeed" + i, DefaultSpeed());
         }
         // The working connection of the last run; the first slot when there is none.
         currentKind = Number("Type", slotKinds[0]);
         currentPort = Text("Port", slotPorts[0]);
         currentBaud = Number("Speed", slotBauds[0]);
-        fastSend = Flag("FastSend", fastSend);
-        slowLink = Flag("SlowLink", slowLink);
-        listAvailablePorts = Flag("ListAvailablePorts", listAvailablePorts);
-        monitorMode = Number("MonitorMode", monitorMode);
-        monitorOption = Flag("MonitorOption", monitorOption);
-        firstOption = Flag("FirstOption", firstOption);
-        refreshRate = Number("RefreshRate", refreshRate);
-        secondOption = Flag("SecondOption", secondOption);
-        identification = Text("Identification", identification);
-        firstIdentifier = Text("FirstIdentifier", firstIdentifier);
-        secondIdentifier = Text("SecondIdentifier", secondIdentifier);
-        language = Text("Language", language);
-        secondaryLanguage = Text("SecondaryLanguage", secondaryLanguage);
-        serial = Text("Serial", serial);
-        deactivationCode = Text("DeactivationCode", deactivationCode);
+        fastSend = Flag("FastSend", false);
+        slowLink = Flag("SlowLink", false);
+        listAvailablePorts = Flag("ListAvailablePorts", false);
+        monitorMode = Number("MonitorMode", 0);
+        monitorOption = Flag("MonitorOption", false);
+        firstOption = Flag("FirstOption", false);
+        refreshRate = Number("RefreshRate", 0);
+        secondOption = Flag("SecondOption", false);
+        identification = Text("Identification", StringTable.arr(-1453022862));
+        firstIdentifier = Text("FirstIdentifier", string.Empty);
+        secondIdentifier = Text("SecondIdentifier", string.Empty);
+        language = Text("Language", null);
+        secondaryLanguage = Text("SecondaryLanguage", null);
+        serial = Text("Serial", string.Empty);
+        deactivationCode = Text("DeactivationCode", string.Empty);
         // The stored values and code lists are the "recent" group, written by SaveRecent.
         for (int i = 0; i < 10; i++)
         {
-            values[i] = Text("Value" + i, values[i]);
+            values[i] = Text("Value" + i, string.Empty);
             string codes = Text("Codes" + i, null);
-            if (codes != null)
-            {
-                codeLists[i] = Array.ConvertAll(codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), c => ParseInt(c, 0));
-            }
+            codeLists[i] = codes == null ? null : Array.ConvertAll(codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), c => ParseInt(c, 0));
         }
-        lastRowId = Number("LastRow", lastRowId);
-        filterText = Text("Filter", filterText);
+        lastRowId = Number("LastRow", 0);
+        filterText = Text("Filter", string.Empty);
     }
 
     /// <summary>Colours and display mode.</summary>
     public static void LoadLayout()
     {
+        Read();
+        Color[] defaults = DefaultColours();
         for (int i = 0; i < colours.Length; i++)
         {
-            colours[i] = Colour("Colour" + i, colours[i]);
+            colours[i] = Colour("Colour" + i, defaults[i]);
         }
-        backgroundColour = Colour("Background", backgroundColour);
-        highlightColour = Colour("Highlight", highlightColour);
-        secondFontColour = Colour("SecondFontColour", secondFontColour);
-        displayMode = Number("DisplayMode", displayMode);
+        backgroundColour = Colour("Background", Color.White);
+        highlightColour = Colour("Highlight", Color.Yellow);
+        secondFontColour = Colour("SecondFontColour", Color.Black);
+        displayMode = Number("DisplayMode", ParseInt(StringTable.arr(-1452517394), 0));
     }
 
+    /// <summary>The five fonts; a font that is not stored is made on first use.</summary>
     public static void LoadFonts()
     {
-        upperFont = FontValue("UpperFont", cjw());
-        lowerFont = FontValue("LowerFont", ckc());
-        firstFont = FontValue("FirstFont", ckj());
-        secondFont = FontValue("SecondFont", ckn());
-        thirdFont = FontValue("ThirdFont", ckr());
+        Read();
+        upperFont = FontValue("UpperFont", null);
+        lowerFont = FontValue("LowerFont", null);
+        firstFont = FontValue("FirstFont", null);
+        secondFont = FontValue("SecondFont", null);
+        thirdFont = FontValue("ThirdFont", null);
     }
 
     public static void SaveSettings()
     {
+        Read();
         for (int i = 0; i < 4; i++)
         {
             Put("SlotType" + i, slotKinds[i]);
@@ -327,6 +334,7 @@ internal static class PortSettings
     /// <summary>Colours, display mode and fonts.</summary>
     public static void SaveWindow()
     {
+        Read();
         for (int i = 0; i < colours.Length; i++)
         {
             PutColour("Colour" + i, colours[i]);
@@ -346,6 +354,7 @@ internal static class PortSettings
     /// <summary>The ten stored values, the code lists, the last row and the filter text.</summary>
     public static void SaveRecent()
     {
+        Read();
         for (int i = 0; i < 10; i++)
         {
             Put("Value" + i, values[i]);
@@ -801,15 +810,19 @@ internal static class PortSettings
         return lastRowId;
     }
 
-    /// <summary>Text filter of category 4.</summary>
+    /// <summary>Text filter of category 4; it comes from the settings file only.</summary>
     public static string ane()
     {
         return filterText;
     }
 
-    public static void ane(string text)
+    /// <summary>
+    /// Opens a web address in the browser (the settings dialog's Help button). Not the setter of
+    /// ane(): the help address is no filter text.
+    /// </summary>
+    public static void ane(string address)
     {
-        filterText = text;
+        Process.Start(address);
     }
 
     #endregion Stored values, code lists, row and filter

@@ -26,8 +26,8 @@ public sealed partial class TableLoader
 
 	/// <summary>
 	/// Builds the tables, then fills RecordTable and AliasTable from the built-in entries. An
-	/// entry that does not parse ends the filling of its table; that is logged, and the tables
-	/// keep what loaded.
+	/// entry that does not parse ends the filling of its table; that is logged, the table leaves
+	/// load mode and keeps what loaded.
 	/// </summary>
 	public TableLoader()
 	{
@@ -39,6 +39,7 @@ public sealed partial class TableLoader
 		catch (Exception ex)
 		{
 			Logger.bwd(ex.Message, 2);
+			RecordTable.EndLoadData();
 		}
 		try
 		{
@@ -47,6 +48,7 @@ public sealed partial class TableLoader
 		catch (Exception ex)
 		{
 			Logger.bwd(ex.Message, 2);
+			AliasTable.EndLoadData();
 		}
 	}
 
@@ -125,7 +127,7 @@ public sealed partial class TableLoader
 		Logger.bwd(StringTable.arr(-1453050376), 0);
 		// BeginLoadData turns off notifications, index upkeep and constraint checks for the bulk
 		// insert, and EndLoadData turns them back on. If any AddEncodedRecord throws, EndLoadData
-		// is never reached and the table stays in load mode.
+		// is not reached here; the constructor then ends the load mode.
 		RecordTable.BeginLoadData();
 		// Each call adds one row, so the row order in RecordTable follows the order of these
 		// calls. Inserting or moving a line changes that order.

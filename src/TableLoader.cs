@@ -1235,7 +1235,7 @@ public sealed partial class TableLoader
 		// Ends loading mode. Indexes are rebuilt, notifications resume and constraints are checked
 		// against every row added above. If an added row breaks a constraint, the exception is
 		// raised here rather than at the ImportLine call that added it. An exception thrown by an
-		// earlier ImportLine skips this call and leaves the table in loading mode.
+		// earlier ImportLine skips this call; the constructor then ends the loading mode.
 		this.AliasTable.EndLoadData();
 	}
 }
