@@ -341,8 +341,9 @@ public sealed class AdapterDevice : DeviceBase2 {
         int offset = 2;
         // Each fault record is five bytes, read as code, level, two unread bytes and flags. With
         // the 22-byte simulated reply, offsets 2, 7, 12 and 17 are read. At offset 17 the flags
-        // read hits index 21, the last byte. A tail shorter than five bytes is not read.
-        while (offset < response.Length - 4) {
+        // read hits index 21, the last byte. The loop condition only checks offset against Length
+        // - 1, so a reply whose tail is shorter than five bytes fails on the flags read.
+        while (offset < response.Length - 1) {
             LabelInfo fault = new LabelInfo();
             codeBytes = new byte[] {
                     response [offset]
@@ -463,8 +464,8 @@ public sealed class AdapterDevice : DeviceBase2 {
 
     /// <summary>
     /// The outgoing frame drops the first request byte and puts the byte-wrapping sum of all
-    /// request bytes, including the dropped one, in the slot this frees at the end. For example,
-    /// {2, 7} becomes {7, 9} and {2, 9} becomes {9, 11}.
+    /// request bytes, including the dropped one, in the last slot. For example, {2, 7} becomes {9}
+    /// and {2, 9} becomes {11}, so the checksum overwrites the final payload byte.
     /// </summary>
     private byte[] SendFrame(byte[] request) {
         byte[] frame = new byte[request.Length];

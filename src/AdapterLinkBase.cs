@@ -104,6 +104,12 @@ public abstract class AdapterLinkBase : DeviceBase2
                 {
                     entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
+
+                // As in SerialDeviceSession2, the identifier entry gives the unit's identification.
+                if (entry.Index == 1770)
+                {
+                    this.xv = entry.GetTooltip();
+                }
             }
 
             if (!live)

@@ -92,58 +92,91 @@ public class DeviceBase2
     public event FrameEventHandler Finished;
 
     /// <summary>
-    /// Builds the session for a protocol on the current port settings, or null when none fits.
-    /// Interface kind 1 is a plain K-line cable, kinds 2, 3, 6 and 7 are text-command adapters,
-    /// and kinds 4 and 5 are adapters that work as text adapters and that the K-line sessions
-    /// switch to pass-through themselves (DeviceProbe2.ProbeDevice).
+    /// Builds the class that fits the protocol and the current interface kind (PortSettings.cjx),
+    /// or null when none does. The evidence, from the callers and from what each class sends:
+    /// <para>Kinds (DeviceProbe2.ScanPorts): 1 a plain cable, the line driven by MeterReader or
+    /// PortSession; 2, 3, 7 text-command adapters; 4, 5 the adapter those two switch to
+    /// pass-through (ProbeDevice) and that EcuIdentifyCommand and DeviceProbe switch to 250000 baud
+    /// on kind 4; 6 the adapter that takes a command table: only there does ProgressLogForm probe
+    /// rows that differ in the adapter protocol alone, and only the table classes read it.</para>
+    /// <para>Protocols (ProgressLogForm's rows): -1453022410, -1453022428, -1453022448 and
+    /// -1452975216 get the settle pause of slow-initialised units and the adapter protocols
+    /// SerialLink and SerialBlockWriter select: the block protocol of AdapterDevice and PortSession,
+    /// whose init and identification commands EcuCommandBase's classes share. Only -1453022462's
+    /// rows carry a target: EcuHandshakeCommand sends no unit address and opens the 0x10 0x81
+    /// session of FtpUploadJob's 0x3B writes. -1453022214 and the protocols marked -1452975203
+    /// (read with 0x22 F1A5) are SerialDeviceSession2's 0x10 0x03 session, whose init DeviceProbe
+    /// and SerialModemProbe share. -1453022449 is MeterReader's.</para>
+    /// <para>The live session (MainForm; DeviceProbe2.ScanPorts only tests for null) gives no adapter
+    /// protocol and gets the full sessions, FtpUploadJob for -1453022462; the scan rows and
+    /// FtpUploadJob's reads and writes give one and get the connect-and-identify classes. On kind 6
+    /// it picks the table class: DeviceProgrammer always selects -1452976469's protocol,
+    /// SerialBlockWriter none for -1452976452, SerialLink any other. No protocol is known for
+    /// AdapterProtocol, EcuInitCommand, EcuReadCommand and SerialSession.</para>
     /// </summary>
     public static DeviceBase2 ym(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
     {
         int kind = PortSettings.cjx();
-        bool kLine = kind == 1 || kind == 4 || kind == 5;
-        bool textAdapter = kind >= 2 && kind <= 7;
+        bool cable = kind == 1;
+        bool passThrough = kind == 4 || kind == 5;
+        bool adapter = kind >= 2 && kind <= 7;
+        bool slow = protocol == StringTable.arr(-1453022410) || protocol == StringTable.arr(-1453022428) || protocol == StringTable.arr(-1453022448) || protocol == StringTable.arr(-1452975216);
+        bool meter = protocol == StringTable.arr(-1453022449);
+        bool target = protocol == StringTable.arr(-1453022462);
+        bool can = protocol == StringTable.arr(-1453022214) || protocol.Contains(StringTable.arr(-1452975203));
         DeviceBase2 device = null;
-        if (protocol == StringTable.arr(-1453022462) && adapterProtocol != StringTable.arr(-1452975325))
+        if (meter && (cable || passThrough))
         {
-            // The coding job itself; the units it reads and writes are built with this protocol
-            // and the fixed adapter protocol, which gives the session below.
-            if (textAdapter)
+            device = new MeterReader(address, entries, extraEntries);
+        }
+        else if (slow && (cable || (passThrough && adapterProtocol == string.Empty)))
+        {
+            device = new PortSession(address, entries, extraEntries);
+        }
+        else if (adapterProtocol == string.Empty && adapter)
+        {
+            if (target)
             {
                 device = new FtpUploadJob(address, variant, entries, extraEntries);
             }
-        }
-        else if (protocol.Contains(StringTable.arr(-1452975203)) || protocol == StringTable.arr(-1453022462) || protocol == StringTable.arr(-1453022214))
-        {
-            // Service/session requests with segmented frames (0x10 0x03, 0x22, 0x3B): adapters only.
-            if (textAdapter)
+            else if (slow)
+            {
+                device = new AdapterDevice(address, entries, extraEntries);
+            }
+            else if (can)
             {
                 device = new SerialDeviceSession2(address, entries, extraEntries);
             }
         }
-        else if (protocol == StringTable.arr(-1453022449))
+        else if (kind == 6 && (slow || target || can))
         {
-            // 1200 baud with the 5-baud wake-up: the line has to be driven directly.
-            if (kLine)
+            if (adapterProtocol == StringTable.arr(-1452976469))
             {
-                device = new MeterReader(address, entries, extraEntries);
+                device = new DeviceProgrammer();
+            }
+            else if (adapterProtocol == StringTable.arr(-1452976452))
+            {
+                device = new SerialBlockWriter();
+            }
+            else
+            {
+                device = new SerialLink();
             }
         }
-        else if (protocol == StringTable.arr(-1453022410) || protocol == StringTable.arr(-1453022428) || protocol == StringTable.arr(-1453022448) || protocol == StringTable.arr(-1452975216))
+        else if (adapter && slow)
         {
-            // Block protocol with title bytes (0x09 ack, 0x07/0xFC faults, 0x05 clear): driven
-            // directly on a K-line interface, through the adapter's commands otherwise.
-            if (kLine)
-            {
-                device = new PortSession(address, entries, extraEntries);
-            }
-            else if (textAdapter)
-            {
-                device = new AdapterDevice(address, entries, extraEntries);
-            }
+            device = passThrough ? (DeviceBase2)new EcuIdentifyCommand() : new EcuSecurityCommand();
+        }
+        else if (adapter && (target || can))
+        {
+            device = passThrough ? (DeviceBase2)new DeviceProbe() : target ? (DeviceBase2)new EcuHandshakeCommand() : new SerialModemProbe();
         }
 
         if (device != null)
         {
+            device.xg = address;
+            device.xp = entries;
+            device.xo = extraEntries;
             device.xl = variant;
             device.ProtocolName = adapterProtocol;
         }

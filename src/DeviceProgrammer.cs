@@ -37,11 +37,10 @@ public sealed class DeviceProgrammer : EcuTransportBase
                 // entries are placed first and secondary ones fill what is left.
                 if ((list.Count <= 100) && (num >= 80))
                 {
-                    // A one-byte packet has no command after its length byte (the {0} identification
-                    // placeholder), so it is left as it is.
-                    if ((entry.Packets.Length == 1) && (entry.Packets[0].Length > 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
+                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
                     {
                         string item = ByteFormatter.ToText(entry.Packets[0]);
+                        // Substring(3) throws if the packet text is shorter than three characters.
                         string str5 = item.Substring(3);
                         if (item.Length > 4)
                         {
@@ -81,7 +80,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
                 entry = entry3;
                 if ((list.Count <= 250) && (num >= 10))
                 {
-                    if ((entry.Packets.Length == 1) && (entry.Packets[0].Length > 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
+                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
                     {
                         string item = ByteFormatter.ToText(entry.Packets[0]);
                         string str = item.Substring(3);

@@ -13,6 +13,7 @@ public sealed class EcuHandshakeCommand : EcuTransportBase
             yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
             yc.WriteBufferSize = 2;
             yc.ReceivedBytesThreshold = 1000;
+            // The read buffer is capped at 1000 bytes, matching the threshold.
             yc.ReadBufferSize = 1000;
             yc.Handshake = Handshake.None;
             yc.NewLine = StringTable.arr(-1453020246);

@@ -13,6 +13,8 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
         try
         {
             yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+            // A 2-byte write buffer means writes are handed to the driver almost as soon as they
+            // are made.
             yc.WriteBufferSize = 2;
             // A threshold of 1000 bytes keeps DataReceived from firing for short replies, which
             // are read directly instead.

@@ -843,11 +843,6 @@ public sealed class FtpUploadJob : DeviceBase2
         // start is 1-based. count is limited to the bytes left after start. For example, with 10
         // bytes of data, start 8 and length 5, the segment covers indexes 7..9, which is 3 bytes.
         start--;
-        if (start < 0 || data.Length <= start)
-        {
-            return text;
-        }
-
         int count = 0;
         count = data.Length - start;
         if (length < count)

@@ -54,8 +54,8 @@ public sealed class SerialBlockWriter : EcuCommandBase
 						num -= text.Length + 1;
 					}
 					// The entry's packets are replaced by the three bytes 255, 255, slot. This
-					// overwrites caller-owned state: the reference still passes the Length > 2 test,
-					// so the same entries passed a second time are folded again as its hex text.
+					// overwrites caller-owned state, so the same entries passed a second time no
+					// longer match the Length > 2 test.
 					entry = item;
 					byte[][] obj = new byte[1][] { new byte[3] { 255, 255, b } };
 					entry.Packets = obj;
@@ -85,6 +85,10 @@ public sealed class SerialBlockWriter : EcuCommandBase
 						b2 = (byte)(list.Count() - 1);
 						num -= text.Length + 1;
 					}
+					// This charges num on every secondary match, so a new string is charged twice
+					// and a repeated string once. The loop's num < 10 stop depends on this running
+					// total.
+					num -= text.Length + 1;
 					entry = item2;
 					byte[][] obj2 = new byte[1][] { new byte[3] { 255, 255, b2 } };
 					entry.Packets = obj2;

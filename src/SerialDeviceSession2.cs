@@ -657,8 +657,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
          Thread.Sleep(500);
          Logger.Send(StringTable.Get(-1452518766), 1);
          arr = writePort(writeBytes);
-         // Index 3 is read only on a negative reply of 4 or more bytes; any other reply, also an
-         // empty one, ends the polling.
+         // The reply is read at index 3 even when it is shorter than 4 bytes. An empty reply makes
+         // this throw out of the method.
          if (!(arr.Length > 3 && arr[1] == 0x7F) || (arr[3] != 0x21 && arr[3] != 0x23))
          {
             flag = false;
@@ -834,8 +834,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
 
          byte consecutive = (byte)0x21;
-         // The marker runs 0x21 to 0x2F and then wraps to 0x20.
-         for (; commandindex < command.Length; consecutive = (byte)(consecutive == 0x2F ? 0x20 : consecutive + 1))
+         // The marker stops before 0x2F. That caps the command at 7 + 14*7 = 105 bytes, and any
+         // bytes after that are never sent.
+         for (; commandindex < command.Length && consecutive < 0x2F; consecutive++ )
          {
             // When more than 7 bytes remain, the block is 8 bytes long. Otherwise it is the
             // remainder plus the marker byte.
