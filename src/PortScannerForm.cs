@@ -24,6 +24,8 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
     private Button cancelButton;
     private System.Windows.Forms.Timer scanTimer;
     private string[] ports = new string[0];
+    private int[] kinds;
+    private int[] bauds;
     private volatile int portsTried = 0;
     private volatile bool stopRequested = false;
     private volatile bool finished = false;
@@ -31,14 +33,26 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
     public List<string> FoundPorts = new List<string>();
     public List<string> FoundBauds = new List<string>();
 
+    /// <summary>
+    /// Types 2, 3 and 7 share one handshake, as do 4 and 5, so one of each is tried: 2, 4 and
+    /// the echo test of 1 last, since any echoing line passes it. When Logger.buu is set the type
+    /// lists hold only type 6, which is given twice so the handshake runs (SlotDialog.TryAdapters).
+    /// Each is tried at the speed the settings dialog picks for it.
+    /// </summary>
     public PortScannerForm()
     {
         InitializeComponent();
+        kinds = Logger.buu ? new int[] { 6, 6 } : new int[] { 2, 4, 1 };
+        bauds = new int[kinds.Length];
+        for (int i = 0; i < kinds.Length; i++)
+        {
+            bauds[i] = ByteFormatter.cqa(SpeedItem(kinds[i]));
+        }
     }
 
     /// <summary>
-    /// The speed item the settings dialog selects when a type is chosen: entry 2 for type 2,
-    /// entry 0 for type 4, entry 4 for the others.
+    /// The speed item the settings dialog selects when a type above 1 is chosen: entry 2 for type
+    /// 2, entry 0 for type 4, entry 4 for the others (and for type 1, which shows no speed).
     /// </summary>
     private static string SpeedItem(int kind)
     {
@@ -139,25 +153,9 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
         new Thread(RunScan).Start();
     }
 
-    /// <summary>
-    /// One ScanPorts call per port. Types 2, 3 and 7 share one handshake, as do 4 and 5, so one
-    /// of each is tried: 2, 4 and the echo test of 1 last, since any echoing line passes it. When
-    /// Logger.buu is set the type lists hold only type 6, which is given twice so the handshake
-    /// runs.
-    /// </summary>
+    /// <summary>One ScanPorts call per port.</summary>
     private void RunScan()
     {
-        int[] kinds = Logger.buu ? new int[] { 6, 6 } : new int[] { 2, 4, 1 };
-        int[] bauds = new int[kinds.Length];
-        for (int i = 0; i < kinds.Length; i++)
-        {
-            // A speed item that is not a number (ByteFormatter.cqa would throw on this thread)
-            // leaves the current speed.
-            if (!int.TryParse(SpeedItem(kinds[i]), out bauds[i]))
-            {
-                bauds[i] = PortSettings.ckd();
-            }
-        }
         for (int i = 0; i < ports.Length && !stopRequested && FoundKinds.Count < 4; i++)
         {
             int kind;

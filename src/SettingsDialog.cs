@@ -887,7 +887,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface1PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface1SpeedCombo.SelectedItem, PortSettings.amq(0) + ""));
+        int speedV = ByteFormatter.cqa(interface1SpeedCombo.SelectedItem.ToString());
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface1TypeCombo.SelectedItem.ToString()));
 
@@ -907,7 +907,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface2PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface2SpeedCombo.SelectedItem, PortSettings.amq(1) + ""));
+        int speedV = ByteFormatter.cqa(interface2SpeedCombo.SelectedItem.ToString());
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface2TypeCombo.SelectedItem.ToString()));
 
@@ -927,7 +927,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface3PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface3SpeedCombo.SelectedItem, PortSettings.amq(2) + ""));
+        int speedV = ByteFormatter.cqa(interface3SpeedCombo.SelectedItem.ToString());
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface3TypeCombo.SelectedItem.ToString()));
 
@@ -947,7 +947,7 @@ public sealed class SettingsDialog : Form
 
         String port = interface4PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.cqa(ByteFormatter.cfj(interface4SpeedCombo.SelectedItem, PortSettings.amq(3) + ""));
+        int speedV = ByteFormatter.cqa(interface4SpeedCombo.SelectedItem.ToString());
 
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface4TypeCombo.SelectedItem.ToString()));
 
