@@ -630,7 +630,7 @@ public sealed partial class MainForm : Form
 			{
 				if ((int)gridSummary.Rows[index].Cells[columnRow.Name].Value == id)
 				{
-					gridSummary.CurrentCell = gridSummary.Rows[index].Cells[3];
+					gridSummary.CurrentCell = gridSummary.Rows[index].Cells[2];
 					gridSummary.Rows[index].Selected = true;
 					gridSummary.FirstDisplayedScrollingRowIndex = index;
 					break;

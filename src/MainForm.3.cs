@@ -114,12 +114,10 @@ public sealed partial class MainForm : Form {
 		if (!Monitor.TryEnter(this.rowsLock))
 			return;
 		try {
+			// The session may have ended since the tick that started this thread.
 			DeviceBase2 current = this.session;
 			if (current != null)
 				this.pendingEntries = current.ys();
-		}
-		catch (Exception ex) {
-			Logger.bwd(ex.Message, 1);
 		}
 		finally {
 			Monitor.Exit(this.rowsLock);
@@ -569,7 +567,7 @@ public sealed partial class MainForm : Form {
 		if (!Logger.bvc)
 			if (Logger.bwd() != null) {
 				// The integer division truncates, so an Offset of 2500 shows as 2.
-				this.labelConnection.Text = (Logger.bwd().Offset / 1000).ToString("(every {0} seconds)");
+				this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.bwd().Offset / 1000);
 			}
 			else {
 				this.labelConnection.Text = string.Empty;
@@ -649,16 +647,16 @@ public sealed partial class MainForm : Form {
 		if (!Logger.bvb && Logger.cod() > 1135021 && !this.closeWarned) {
 			this.alertTimer.Enabled = false;
 			MessageBox.Show(Localizer.ceq("Please, update to the latest version of the application since there is a known bug with software updates. Pressing OK will close the application."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			this.closeWarned = true;
 			if (this.closeWarned)
 				this.Close();
-			this.closeWarned = true;
 			this.alertTimer.Enabled = true;
 		}
 		// Everything below applies only while the history page is shown.
 		if (this.mainTabs.SelectedTab != this.historyPage)
 			return;
 		if (Logger.bvc && this.session != null && this.session.ym()) {
-			this.labelConnection.Text = (Logger.bwd().Offset / 1000).ToString("(every {0} seconds)");
+			this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.bwd().Offset / 1000);
 			this.editorHost.Invalidate();
 			this.secondaryHost.Invalidate();
 			Logger.bvd = false;

@@ -37,7 +37,6 @@ public sealed partial class MainForm : Form
 			this.connectionState = null;
 		}
 		this.SuspendLayout();
-		this.mainTabs.TabPages.Remove(this.startPage);
 		this.ShowTab(this.tabHome);
 		this.ShowTab(this.tabPageLive);
 		this.ShowTab(this.tabMaps);
@@ -45,7 +44,10 @@ public sealed partial class MainForm : Form
 		this.ShowTab(this.tabCalibration);
 		this.ShowTab(this.tabDiagnostics);
 		this.ShowTab(this.outputPage);
+		// The tab control shows a page only when the selection moves to it, so the start page
+		// goes once tabHome is selected.
 		this.mainTabs.SelectedTab = this.tabHome;
+		this.mainTabs.TabPages.Remove(this.startPage);
 		this.ResumeLayout();
 		this.gridMain.Refresh();
 		this.buttonRetry.Enabled = true;
@@ -111,6 +113,9 @@ public sealed partial class MainForm : Form
 		if (flag)
 		{
 			this.loadingPanel.Visible = true;
+			// Cleared first, so that the selection below moves and shows the page even when the
+			// page at index 0 was selected.
+			this.mainTabs.SelectedIndex = -1;
 			this.mainTabs.TabPages.Insert(0, this.startPage);
 			this.mainTabs.SelectedTab = this.startPage;
 		}

@@ -226,7 +226,6 @@ public sealed partial class MainForm
         mainTabs.Size       = new Size(857, 460);
         mainTabs.TabIndex   = 0;
         mainTabs.Tag        = string.Empty;
-        mainTabs.KeyUp      += new KeyEventHandler(this.OnFormKeyDown);
         mainTabs.KeyPress   += new KeyPressEventHandler(this.HandleKeyPress);
         mainTabs.SelectedIndexChanged += new EventHandler(this.OnTabSelected);
         mainTabs.KeyDown    += new KeyEventHandler(this.HandleArrowNavigation);
@@ -324,7 +323,7 @@ public sealed partial class MainForm
         gridMaps.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridMaps.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridMaps.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridMaps.RowTemplate.Height     = 24;
+        gridMaps.RowTemplate.Height     = 32;
         gridMaps.ScrollBars             = ScrollBars.Vertical;
         gridMaps.SelectionMode          = DataGridViewSelectionMode.FullRowSelect;
         gridMaps.ShowEditingIcon        = false;
@@ -385,7 +384,7 @@ public sealed partial class MainForm
         gridValues.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridValues.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridValues.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridValues.RowTemplate.Height     = 24;
+        gridValues.RowTemplate.Height     = 32;
         gridValues.ScrollBars             = ScrollBars.Vertical;
         gridValues.SelectionMode          = DataGridViewSelectionMode.FullRowSelect;
         gridValues.ShowEditingIcon        = false;
@@ -635,7 +634,7 @@ public sealed partial class MainForm
         gridSummary.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridSummary.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridSummary.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridSummary.RowTemplate.Height      = 24;
+        gridSummary.RowTemplate.Height      = 32;
         gridSummary.ScrollBars              = ScrollBars.Vertical;
         gridSummary.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridSummary.ShowEditingIcon         = false;
@@ -732,7 +731,7 @@ public sealed partial class MainForm
         gridHistory.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridHistory.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridHistory.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridHistory.RowTemplate.Height      = 24;
+        gridHistory.RowTemplate.Height      = 32;
         gridHistory.ScrollBars              = ScrollBars.Vertical;
         gridHistory.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridHistory.ShowEditingIcon         = false;
@@ -851,7 +850,7 @@ public sealed partial class MainForm
         gridMain.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridMain.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridMain.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridMain.RowTemplate.Height      = 24;
+        gridMain.RowTemplate.Height      = 32;
         gridMain.ScrollBars              = ScrollBars.Vertical;
         gridMain.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridMain.ShowEditingIcon         = false;
@@ -924,7 +923,7 @@ public sealed partial class MainForm
         gridLog.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridLog.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridLog.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridLog.RowTemplate.Height      = 24;
+        gridLog.RowTemplate.Height      = 32;
         gridLog.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridLog.ShowEditingIcon         = false;
         gridLog.Size                    = new Size(837, 201);
@@ -1074,7 +1073,7 @@ public sealed partial class MainForm
         gridTuning.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridTuning.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridTuning.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridTuning.RowTemplate.Height      = 24;
+        gridTuning.RowTemplate.Height      = 32;
         gridTuning.ScrollBars              = ScrollBars.Vertical;
         gridTuning.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridTuning.ShowEditingIcon         = false;
@@ -1638,7 +1637,7 @@ public sealed partial class MainForm
         gridCalibration.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridCalibration.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridCalibration.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridCalibration.RowTemplate.Height      = 24;
+        gridCalibration.RowTemplate.Height      = 32;
         gridCalibration.ScrollBars              = ScrollBars.Vertical;
         gridCalibration.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridCalibration.ShowEditingIcon         = false;
@@ -1818,7 +1817,7 @@ public sealed partial class MainForm
         gridDetails.RowTemplate.DefaultCellStyle.ForeColor = Color.Navy;
         gridDetails.RowTemplate.DefaultCellStyle.SelectionBackColor = Color.FromArgb(255, 255, 128);
         gridDetails.RowTemplate.DefaultCellStyle.SelectionForeColor = Color.Navy;
-        gridDetails.RowTemplate.Height      = 24;
+        gridDetails.RowTemplate.Height      = 32;
         gridDetails.ScrollBars              = ScrollBars.Vertical;
         gridDetails.SelectionMode           = DataGridViewSelectionMode.FullRowSelect;
         gridDetails.ShowEditingIcon         = false;
@@ -1984,6 +1983,9 @@ public sealed partial class MainForm
         this.Text = ResourceStrings2.GetString(4927);
         WindowState = FormWindowState.Maximized;
         Shown           += new EventHandler(this.HandleFormLoad);
+        // The shortcuts act wherever the focus is, so the form sees every key before the control.
+        this.KeyPreview = true;
+        this.KeyUp      += new KeyEventHandler(this.OnFormKeyDown);
         this.KeyUp      += new KeyEventHandler(this.HandleKeyDown);
         FormClosing     += new FormClosingEventHandler(this.HandleFormClosing);
 

@@ -274,37 +274,21 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Binds the four start-page grids to the unit tables: values, maps, history and summary, each
-    /// through a DataView that the cascade filters narrow down, then restores the last unit. The
-    /// summary is bound first and the values grid last, because binding a grid selects its first
-    /// row and runs the filter of the grid below it. Rows that do not load are logged and the page
-    /// opens with what loaded.
+    /// Binds the four start-page grids to the unit tables, each through a DataView that the cascade
+    /// filters narrow down, then restores the last unit. The values grid is bound last: binding it
+    /// selects its first row, which runs the cascade over the three grids below, already bound. A
+    /// cascade that fails is logged and the page opens with what loaded.
     /// </summary>
     private void InitializeViews()
     {
-        TableLoader loader = null;
+        TableLoader loader = new TableLoader();
         try
         {
-            loader = new TableLoader();
-        }
-        catch (Exception ex)
-        {
-            Logger.Write(ex.Message, 0);
-        }
-        if (loader == null)
-        {
-            return;
-        }
-        try
-        {
-            gridSummary.DataSource = new DataView(loader.Destination);
-            gridHistory.DataSource = new DataView(loader.CodeTable);
             gridMaps.DataSource = new DataView(loader.RecordTable);
+            gridHistory.DataSource = new DataView(loader.CodeTable);
+            gridSummary.DataSource = new DataView(loader.Destination);
             gridValues.DataSource = new DataView(loader.FirstTable);
-            if (gridValues.Rows.Count > 0)
-            {
-                SelectRowById();
-            }
+            SelectRowById();
         }
         catch (Exception ex)
         {

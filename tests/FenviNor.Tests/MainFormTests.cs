@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public class MainFormTests
+{
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
+
+    private static IEnumerable<Control> Inside(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Inside(c)));
+    }
+
+    /// <summary>
+    /// Runs Program.Main on this thread. Once the main window has loaded (the start-up notice has
+    /// closed itself and the loading panel is gone), whileShown runs on it and every window closes.
+    /// The program's files (log, settings) go to the fresh folder returned, not beside the test host.
+    /// </summary>
+    private static string RunProgram(Action<MainForm> whileShown)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        PortSettings.SetStartupPath(dir);
+        Exception failure = null;
+        DateTime end = DateTime.Now.AddSeconds(60);
+        Timer timer = new Timer();
+        timer.Interval = 200;
+        timer.Tick += (s, e) =>
+        {
+            MainForm form = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
+            bool loaded = form != null && form.Visible && !Field<Panel>(form, "loadingPanel").Visible && Application.OpenForms.Count == 1;
+            if (!loaded && DateTime.Now < end)
+            {
+                return;
+            }
+            timer.Stop();
+            PortSettings.SetStartupPath(dir);
+            try
+            {
+                Assert.True(loaded, "the main window did not load");
+                whileShown(form);
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+            {
+                open.Close();
+            }
+        };
+        timer.Start();
+        typeof(MainForm).Assembly.GetType("Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        timer.Dispose();
+        if (failure != null)
+        {
+            throw failure;
+        }
+        return dir;
+    }
+
+    [Fact]
+    public void ProgramMainOpensTheStartPageAndClosingSavesTheSettings()
+    {
+        string dir = RunProgram(form =>
+        {
+            TabControl tabs = Field<TabControl>(form, "mainTabs");
+            Assert.Equal(new[] { Field<TabPage>(form, "startPage"), Field<TabPage>(form, "historyPage") }, tabs.TabPages.Cast<TabPage>());
+            // Without the hidden unit rows the fixed tables still show: 4 levels, 11 categories.
+            Assert.Equal(4, Field<DataGridView>(form, "gridValues").Rows.Count);
+            Assert.Equal(11, Field<DataGridView>(form, "gridHistory").Rows.Count);
+            ((List<SimpleValueData>)Field<DataGridView>(form, "gridSimpleValues").DataSource)[3].Value = "note";
+        });
+        Assert.Contains("Value3=note", File.ReadAllLines(Path.Combine(dir, ResourceStrings2.arg(2500))));
+    }
+
+    [Fact]
+    public void FunctionKeysMoveBetweenTheSessionPagesWhereverTheFocusIsAndTheEndShowsTheStartPage()
+    {
+        RunProgram(form =>
+        {
+            // No unit can connect with placeholder strings, so the session's event is raised here.
+            form.GetType().GetMethod("OnSessionConnected", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new SessionArgs() });
+            TabControl tabs = Field<TabControl>(form, "mainTabs");
+            string[] pages = { "tabHome", "tabPageLive", "tabMaps", "historyPage", "tabCalibration", "tabDiagnostics", "outputPage" };
+            Assert.Equal(pages.Select(p => Field<TabPage>(form, p)), tabs.TabPages.Cast<TabPage>());
+            Keys[] keys = { Keys.F3, Keys.F4, Keys.F5, Keys.F6, Keys.F7, Keys.F2 };
+            int[] targets = { 1, 2, 3, 4, 5, 0 };
+            for (int i = 0; i < keys.Length; i++)
+            {
+                // The focus is inside the page, as after a click in it; the key goes to the
+                // focused control's window as the keyboard delivers it.
+                Control focused = Inside(tabs.SelectedTab).First(c => c.CanSelect);
+                Assert.True(focused.Focus());
+                foreach (int message in new[] { 0x0100, 0x0101 })
+                {
+                    Message press = Message.Create(focused.Handle, message, (IntPtr)keys[i], IntPtr.Zero);
+                    focused.WindowTarget.OnMessage(ref press);
+                }
+                Assert.Same(Field<TabPage>(form, pages[targets[i]]), tabs.SelectedTab);
+            }
+            // The session's end, here from tabHome at index 0, shows the start page again.
+            form.GetType().GetMethod("PostResult", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new FrameArgs(true) });
+            Assert.True(Field<TabPage>(form, "startPage").Visible);
+        });
+    }
+
+    [Fact]
+    public void AFailedLogUploadShowsItsStatusAndClosesItsDialog()
+    {
+        RunProgram(form =>
+        {
+            // The button shows after a session that logged more than 20 lines; none can run here.
+            Button upload = Field<Button>(form, "buttonSkip");
+            upload.Visible = true;
+            bool failureShown = false;
+            Stopwatch watch = Stopwatch.StartNew();
+            Ui.CloseModals(upload.PerformClick, dialog =>
+            {
+                Button confirm = dialog.Controls.OfType<Button>().FirstOrDefault(b => b.Visible);
+                if (confirm != null)
+                {
+                    confirm.PerformClick();
+                }
+                // The failure status takes the close box away.
+                failureShown |= confirm == null && !dialog.ControlBox;
+                return watch.ElapsedMilliseconds > 10000;
+            });
+            Assert.True(failureShown);
+            Assert.InRange(watch.ElapsedMilliseconds, 2000, 10000);
+            Assert.Null(Field<CancelToken>(form, "connectForm"));
+        });
+    }
+
+    [Fact]
+    public void ARecordingSavedFromTheHistoryPageLoadsBackTheSame()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        RunProgram(form =>
+        {
+            DeviceEntry speed = new DeviceEntry { Label = "speed", Description = "engine" };
+            DeviceEntry heat = new DeviceEntry { Label = "heat", Description = "coolant" };
+            MetricTracker saved = new MetricTracker("drive", new List<DeviceEntry> { speed, heat });
+            speed.SetTooltip("800");
+            heat.SetTooltip("20");
+            saved.RecordWith(1000, string.Empty);
+            speed.SetTooltip("2500");
+            heat.SetTooltip("n/a");
+            saved.RecordWith(1750, "climb");
+            Logger.bvn.Add(saved);
+            Logger.bvo = -1;
+            Field<TabControl>(form, "mainTabs").SelectedTab = Field<TabPage>(form, "historyPage");
+            ComboBox recordings = Field<ComboBox>(form, "comboFilter");
+            recordings.Items.Add(saved.Name);
+            recordings.SelectedIndex = 0;
+            Func<Form, bool> accept = dialog =>
+            {
+                dialog.AcceptButton.PerformClick();
+                return false;
+            };
+            Field<SaveFileDialog>(form, "saveDialog").FileName = file;
+            Ui.CloseModals(Field<Button>(form, "buttonWrite").PerformClick, accept);
+            Logger.bvn.Clear();
+            recordings.Items.Clear();
+            Field<OpenFileDialog>(form, "openDialog").FileName = file;
+            Ui.CloseModals(Field<Button>(form, "buttonApply").PerformClick, accept);
+            MetricTracker loaded = Logger.bwd();
+            Logger.bvn.Clear();
+            Assert.Equal("drive", loaded.Name);
+            Assert.Equal(saved.ColumnNames, loaded.ColumnNames);
+            Assert.Equal(saved.ColumnTitles, loaded.ColumnTitles);
+            Assert.Equal(new[] { 0, 750 }, loaded.Snapshots.Select(s => s.Offset));
+            Assert.Equal(new[] { string.Empty, "climb" }, loaded.Snapshots.Select(s => s.Caption));
+            Assert.Equal(saved.Snapshots.SelectMany(s => s.Texts), loaded.Snapshots.SelectMany(s => s.Texts));
+            Assert.Equal(saved.MinTexts.Concat(saved.MaxTexts), loaded.MinTexts.Concat(loaded.MaxTexts));
+        });
+    }
+}
