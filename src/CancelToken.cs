@@ -87,9 +87,13 @@ public sealed class CancelToken : Form
         return IsCancelled();
     }
 
+    /// <summary>
+    /// Also acknowledges the prompt for a worker that polls Logger.Acknowledged (ProgressLogForm).
+    /// </summary>
     private void ConfirmClick(object sender, EventArgs e)
     {
         confirmed = true;
+        Logger.Acknowledged = true;
         DialogResult = DialogResult.OK;
     }
 

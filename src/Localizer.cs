@@ -12,7 +12,8 @@ using System.Text;
 /// </summary>
 internal static class Localizer
 {
-    private static Dictionary<string, string> texts = new Dictionary<string, string>();
+    /// <summary>Texts of the live language; null while it is the base language.</summary>
+    private static Dictionary<string, string> texts;
 
     /// <summary>Message and caption shown when a catalogue cannot be opened.</summary>
     public static string cem = string.Empty;
@@ -74,6 +75,11 @@ internal static class Localizer
     /// </summary>
     public static void cps(string name)
     {
+        if (name == StringTable.arr(-1453023088))
+        {
+            texts = null;
+            return;
+        }
         Dictionary<string, string> loaded = new Dictionary<string, string>(StringComparer.Ordinal);
         string path;
         if (Files().TryGetValue(name, out path))
@@ -109,11 +115,16 @@ internal static class Localizer
     }
 
     /// <summary>
-    /// Translation of text, or null when there is none. Alias Translate.
+    /// Translation of text, or null when there is none. In the base language every text is its
+    /// own translation. Alias Translate.
     /// </summary>
     public static string ceq(string text)
     {
         string value;
+        if (texts == null)
+        {
+            return text;
+        }
         return text != null && texts.TryGetValue(text, out value) ? value : null;
     }
 

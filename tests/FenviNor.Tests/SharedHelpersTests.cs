@@ -208,9 +208,12 @@ public class SharedHelpersTests : IDisposable
     [Fact]
     public void TranslateIsNullWithoutATranslation()
     {
-        Localizer.cps(Localizer.ceq()[0]);
-        Assert.Null(Localizer.Translate(StringTable.Get(-1453021490)));
+        string text = StringTable.Get(-1453021490);
+        Localizer.cps("English");
+        Assert.Null(Localizer.Translate(text));
         Assert.Equal("fallback", Localizer.Translate(12, "fallback"));
+        Localizer.cps(Localizer.ceq()[0]);
+        Assert.Equal(text, Localizer.Translate(text));
         Assert.Equal(StringTable.arr(-1453023088), Localizer.cer()[0]);
     }
 }
