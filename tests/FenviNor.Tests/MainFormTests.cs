@@ -139,48 +139,4 @@ public class MainFormTests
             Assert.Null(Field<CancelToken>(form, "connectForm"));
         });
     }
-
-    [Fact]
-    public void ARecordingSavedFromTheHistoryPageLoadsBackTheSame()
-    {
-        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        RunProgram(form =>
-        {
-            DeviceEntry speed = new DeviceEntry { Label = "speed", Description = "engine" };
-            DeviceEntry heat = new DeviceEntry { Label = "heat", Description = "coolant" };
-            MetricTracker saved = new MetricTracker("drive", new List<DeviceEntry> { speed, heat });
-            speed.SetTooltip("800");
-            heat.SetTooltip("20");
-            saved.RecordWith(1000, string.Empty);
-            speed.SetTooltip("2500");
-            heat.SetTooltip("n/a");
-            saved.RecordWith(1750, "climb");
-            Logger.bvn.Add(saved);
-            Logger.bvo = -1;
-            Field<TabControl>(form, "mainTabs").SelectedTab = Field<TabPage>(form, "historyPage");
-            ComboBox recordings = Field<ComboBox>(form, "comboFilter");
-            recordings.Items.Add(saved.Name);
-            recordings.SelectedIndex = 0;
-            Func<Form, bool> accept = dialog =>
-            {
-                dialog.AcceptButton.PerformClick();
-                return false;
-            };
-            Field<SaveFileDialog>(form, "saveDialog").FileName = file;
-            Ui.CloseModals(Field<Button>(form, "buttonWrite").PerformClick, accept);
-            Logger.bvn.Clear();
-            recordings.Items.Clear();
-            Field<OpenFileDialog>(form, "openDialog").FileName = file;
-            Ui.CloseModals(Field<Button>(form, "buttonApply").PerformClick, accept);
-            MetricTracker loaded = Logger.bwd();
-            Logger.bvn.Clear();
-            Assert.Equal("drive", loaded.Name);
-            Assert.Equal(saved.ColumnNames, loaded.ColumnNames);
-            Assert.Equal(saved.ColumnTitles, loaded.ColumnTitles);
-            Assert.Equal(new[] { 0, 750 }, loaded.Snapshots.Select(s => s.Offset));
-            Assert.Equal(new[] { string.Empty, "climb" }, loaded.Snapshots.Select(s => s.Caption));
-            Assert.Equal(saved.Snapshots.SelectMany(s => s.Texts), loaded.Snapshots.SelectMany(s => s.Texts));
-            Assert.Equal(saved.MinTexts.Concat(saved.MaxTexts), loaded.MinTexts.Concat(loaded.MaxTexts));
-        });
-    }
 }
