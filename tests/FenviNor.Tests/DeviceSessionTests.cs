@@ -19,6 +19,8 @@ public class DeviceSessionTests : IDisposable
         PortSettings.SetStartupPath(dir);
         Logger.Close();
         Logger.bun = true;
+        // Live values are read while their page is shown; a window test may have left another.
+        Logger.bvl = true;
     }
 
     public void Dispose()
