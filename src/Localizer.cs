@@ -147,11 +147,11 @@ internal static class Localizer
     }
 
     /// <summary>
-    /// Translation of key, or fallback.
+    /// Translation of key, or fallback; in the base language the fallback is the text itself.
     /// </summary>
     public static string ceq(string key, string fallback)
     {
-        return ceq(key) ?? fallback;
+        return texts == null ? fallback : ceq(key) ?? fallback;
     }
 
     /// <summary>

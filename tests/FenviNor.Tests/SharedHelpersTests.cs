@@ -214,6 +214,7 @@ public class SharedHelpersTests : IDisposable
         Assert.Equal("fallback", Localizer.Translate(12, "fallback"));
         Localizer.cps(Localizer.ceq()[0]);
         Assert.Equal(text, Localizer.Translate(text));
+        Assert.Equal("fallback", Localizer.Translate(12, "fallback"));
         Assert.Equal(StringTable.arr(-1453023088), Localizer.cer()[0]);
     }
 }
