@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -40,7 +39,7 @@ public class ConfigFile
             // A line with fewer than four fields throws IndexOutOfRangeException, a number that
             // does not parse FormatException.
             string[] fields = line.Split('\t');
-            Table.Rows.Add(fields[0], fields[1], int.Parse(fields[2], NumberStyles.Integer, CultureInfo.InvariantCulture), fields[3]);
+            Table.Rows.Add(fields[0], fields[1], ByteFormatter.cqa(fields[2]), fields[3]);
         }
     }
 

@@ -514,15 +514,7 @@ public sealed partial class MainForm : Form
 		Logger.bvl = mainTabs.SelectedTab == tabMaps || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCalibration || Logger.bvc;
 		if (mainTabs.SelectedTab == tabCalibration)
 		{
-			List<TableDataRowP> rows = new List<TableDataRowP>();
-			foreach (DeviceEntry entry in scanRows)
-			{
-				if (entry.Selected)
-				{
-					rows.Add(new TableDataRowP(entry));
-				}
-			}
-			gridResults.DataSource = rows;
+			gridResults.DataSource = ByteFormatter.cfj(scanRows.FindAll(entry => entry.Selected));
 		}
 		else if (mainTabs.SelectedTab == outputPage)
 		{

@@ -648,8 +648,7 @@ public sealed partial class MainForm : Form {
 			this.alertTimer.Enabled = false;
 			MessageBox.Show(Localizer.ceq("Please, update to the latest version of the application since there is a known bug with software updates. Pressing OK will close the application."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			this.closeWarned = true;
-			if (this.closeWarned)
-				this.Close();
+			this.Close();
 			this.alertTimer.Enabled = true;
 		}
 		// Everything below applies only while the history page is shown.
