@@ -501,14 +501,14 @@ public sealed partial class MainForm : Form
 
         labelStatus.Text = string.Empty;
         labelConnection.Text = StringTable.Get(-1452518292);
+        // Selects the last port entry. If the list is empty this becomes -1, which clears the
+        // selection.
+        comboPort.SelectedIndex = comboPort.Items.Count - 1;
         // The scale and row items of the history page must parse as numbers; where they do not,
         // that is logged and the page keeps its designer layout.
         try
         {
             comboMode.SelectedIndex = 2;
-            // Selects the last port entry. If the list is empty this becomes -1, which clears the
-            // selection.
-            comboPort.SelectedIndex = comboPort.Items.Count - 1;
             comboTable.SelectedIndex = 0;
             LayoutChanged(null, null);
         }

@@ -70,8 +70,13 @@ public class MainFormTests
     [Fact]
     public void ProgramMainOpensTheStartPageAndClosingSavesTheSettings()
     {
+        Logger.buy = 0;
         string dir = RunProgram(form =>
         {
+            // The history page's rate is set at start-up, whether or not its scale items parse.
+            ComboBox rate = Field<ComboBox>(form, "comboPort");
+            Assert.Equal(rate.Items.Count - 1, rate.SelectedIndex);
+            Assert.Equal(Logger.buv[rate.SelectedIndex], Logger.buy);
             TabControl tabs = Field<TabControl>(form, "mainTabs");
             Assert.Equal(new[] { Field<TabPage>(form, "startPage"), Field<TabPage>(form, "historyPage") }, tabs.TabPages.Cast<TabPage>());
             // Without the hidden unit rows the fixed tables still show: 4 levels, 11 categories.
