@@ -19,8 +19,10 @@ public class DeviceSessionTests : IDisposable
         PortSettings.SetStartupPath(dir);
         Logger.Close();
         Logger.bun = true;
-        // Live values are read while their page is shown; a window test may have left another.
+        // Live values are read while their page is shown, one cycle per wait (buy); a window test
+        // may have left another page and its rate's long wait.
         Logger.bvl = true;
+        Logger.buy = 0;
     }
 
     public void Dispose()
