@@ -469,6 +469,13 @@ public sealed partial class MainForm : Form
 		}
 	}
 	/// <summary>
+	/// The pages in the designer order: the start page, then the session pages.
+	/// </summary>
+	private TabPage[] PageOrder()
+	{
+		return new TabPage[] { startPage, tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
+	}
+	/// <summary>
 	/// Puts a removed page back into the tab control at its place in the designer order.
 	/// </summary>
 	private void ShowTab(TabPage page)
@@ -477,7 +484,7 @@ public sealed partial class MainForm : Form
 		{
 			return;
 		}
-		TabPage[] order = new TabPage[] { startPage, tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
+		TabPage[] order = PageOrder();
 		int index = 0;
 		for (int i = 0; i < order.Length && order[i] != page; i++)
 		{
@@ -494,10 +501,10 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void HideTabs(bool keepStartPage)
 	{
-		TabPage[] pages = new TabPage[] { tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
-		foreach (TabPage page in pages)
+		TabPage[] order = PageOrder();
+		for (int i = 1; i < order.Length; i++)
 		{
-			mainTabs.TabPages.Remove(page);
+			mainTabs.TabPages.Remove(order[i]);
 		}
 		if (!keepStartPage)
 		{

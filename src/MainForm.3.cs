@@ -215,16 +215,10 @@ public sealed partial class MainForm : Form {
 		this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
 	}
 	private void DetailsSelectionChanged(object sender, EventArgs e){
-		if (this.gridDetails.SelectedRows.Count > 0)
-			this.textNote.Text = ((TableDataRowP)this.gridDetails.SelectedRows[0].DataBoundItem).getDataItem().Address;
-		else
-			this.textNote.Text = string.Empty;
+		ShowSelectedAddress(this.gridDetails, this.textNote);
 	}
 	private void CalibrationSelectionChanged(object sender, EventArgs e){
-		if (this.gridCalibration.SelectedRows.Count > 0)
-			this.textFilter.Text = ((TableDataRowP)this.gridCalibration.SelectedRows[0].DataBoundItem).getDataItem().Address;
-		else
-			this.textFilter.Text = string.Empty;
+		ShowSelectedAddress(this.gridCalibration, this.textFilter);
 	}
 	private void ShadeCatalogRow(object sender, DataGridViewRowPrePaintEventArgs e){
 		// Identification rows the unit gave no value for are grey.
@@ -395,10 +389,14 @@ public sealed partial class MainForm : Form {
 	private void NoOp(){
 	}
 	private void ScanSelectionChanged(object sender, EventArgs e){
-		if (this.gridTuning.SelectedRows.Count > 0)
-			this.detailBox.Text = ((TableDataRowP)this.gridTuning.SelectedRows[0].DataBoundItem).getDataItem().Address;
+		ShowSelectedAddress(this.gridTuning, this.detailBox);
+	}
+	/// <summary>Shows the address of the grid's selected entry in the box, or nothing.</summary>
+	private static void ShowSelectedAddress(DataGridView grid, TextBox box){
+		if (grid.SelectedRows.Count > 0)
+			box.Text = ((TableDataRowP)grid.SelectedRows[0].DataBoundItem).getDataItem().Address;
 		else
-			this.detailBox.Text = string.Empty;
+			box.Text = string.Empty;
 	}
 	private void ScanRowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e){
 		// The colour follows the row's marked state, not grid selection: marked rows are red and

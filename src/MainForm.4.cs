@@ -37,13 +37,9 @@ public sealed partial class MainForm : Form
 			this.connectionState = null;
 		}
 		this.SuspendLayout();
-		this.ShowTab(this.tabHome);
-		this.ShowTab(this.tabPageLive);
-		this.ShowTab(this.tabMaps);
-		this.ShowTab(this.historyPage);
-		this.ShowTab(this.tabCalibration);
-		this.ShowTab(this.tabDiagnostics);
-		this.ShowTab(this.outputPage);
+		TabPage[] order = this.PageOrder();
+		for (int i = 1; i < order.Length; i++)
+			this.ShowTab(order[i]);
 		// The tab control shows a page only when the selection moves to it, so the start page
 		// goes once tabHome is selected.
 		this.mainTabs.SelectedTab = this.tabHome;
