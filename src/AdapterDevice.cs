@@ -305,8 +305,11 @@ public sealed class AdapterDevice : DeviceBase2 {
             System.Threading.Thread.Sleep(500);
             if (this.yc != null && this.yc.IsOpen) {
                 try {
-                    this.SendCommand(StringTable.arr(-1452518358));
-                    this.yc.Close();
+                    try {
+                        this.SendCommand(StringTable.arr(-1452518358));
+                    } finally {
+                        this.yc.Close();
+                    }
                     Logger.bwd(StringTable.arr(-1452518377), 1);
                 } catch (System.Exception ex) {
                     Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
@@ -341,9 +344,9 @@ public sealed class AdapterDevice : DeviceBase2 {
         int offset = 2;
         // Each fault record is five bytes, read as code, level, two unread bytes and flags. With
         // the 22-byte simulated reply, offsets 2, 7, 12 and 17 are read. At offset 17 the flags
-        // read hits index 21, the last byte. The loop condition only checks offset against Length
-        // - 1, so a reply whose tail is shorter than five bytes fails on the flags read.
-        while (offset < response.Length - 1) {
+        // read hits index 21, the last byte. The loop runs only while a whole record is left, so
+        // a tail shorter than five bytes is not read.
+        while (offset + 4 < response.Length) {
             LabelInfo fault = new LabelInfo();
             codeBytes = new byte[] {
                     response [offset]
@@ -496,17 +499,19 @@ public sealed class AdapterDevice : DeviceBase2 {
 
     /// <summary>
     /// xj is a busy flag shared by the poll, keep-alive and command paths. It is tested and set
-    /// without a lock, and it is cleared on both the success and failure paths so the other threads
-    /// cannot spin forever.
+    /// under a lock, so only one thread takes it, and it is cleared on both the success and failure
+    /// paths so the other threads cannot spin forever.
     /// </summary>
     private byte[] Transfer(byte[] request) {
         byte[] response, result;
         try {
-            while (this.xj) {
-                System.Threading.Thread.Sleep(1);
-            }
+            lock (this) {
+                while (this.xj) {
+                    System.Threading.Thread.Sleep(1);
+                }
 
-            this.xj = true;
+                this.xj = true;
+            }
             // xk is stamped before and after each exchange, and KeepAliveLoop measures idle time
             // from it. Any traffic therefore postpones the next keep-alive by keepAliveInterval
             // ms.

@@ -151,8 +151,14 @@ public abstract class AdapterLinkBase : DeviceBase2
             {
                 try
                 {
-                    this.QueryText(StringTable.arr(-1452518358));
-                    this.yc.Close();
+                    try
+                    {
+                        this.QueryText(StringTable.arr(-1452518358));
+                    }
+                    finally
+                    {
+                        this.yc.Close();
+                    }
                     Logger.bwd(StringTable.arr(-1452518377), 1);
                 }
                 catch (Exception ex)
@@ -315,19 +321,22 @@ public abstract class AdapterLinkBase : DeviceBase2
     }
 
     /// <summary>
-    /// One exchange under the busy flag xj, stamping xk. A failure outside a shutdown ends the
-    /// session as a lost connection and gives an empty reply.
+    /// One exchange under the busy flag xj, taken under a lock, stamping xk. A failure outside a
+    /// shutdown ends the session as a lost connection and gives an empty reply.
     /// </summary>
     private byte[] Transfer(byte[] request)
     {
         try
         {
-            while (this.xj)
+            lock (this)
             {
-                Thread.Sleep(1);
-            }
+                while (this.xj)
+                {
+                    Thread.Sleep(1);
+                }
 
-            this.xj = true;
+                this.xj = true;
+            }
             this.xk = Logger.cod();
             byte[] response = Logger.bun ? SimulatedReply(request) : this.ExchangeFrame(request);
             this.xk = Logger.cod();

@@ -198,7 +198,7 @@ public static class DeviceProbe2
             }
             catch (Exception ex)
             {
-                flag2 = true;
+                flag2 = false;
                 throw ex;
             }
             Logger.bwd("TTY connection made", 1);

@@ -508,7 +508,7 @@ public sealed class FtpUploadJob : DeviceBase2
         // 81 bytes or more keep their size. For example, 40 bytes pad to 57, making a 60-byte
         // request with a first byte of 59.
         int length = configBlock.Length;
-        if (length < 57)
+        if (length <= 57)
         {
             length = 57;
         }
@@ -752,6 +752,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte[] data = Encoding.Unicode.GetBytes(Logger.cof());
                 writer.Write(data, 0, data.Length);
             }
+            request.GetResponse().Close();
         }
         catch (Exception excp)
         {
@@ -781,10 +782,15 @@ public sealed class FtpUploadJob : DeviceBase2
         {
             byte current = 0x00;
 
-            // A position beyond the block's current length starts from 0x00.
+            // A position beyond the block's current length starts from 0x00, and the block grows
+            // to hold it.
             if (configBlock.Length > i)
             {
                 current = configBlock[i];
+            }
+            else
+            {
+                Array.Resize(ref configBlock, i + 1);
             }
 
             byte newBits = entry.Packets[1][(i + 3)];

@@ -749,18 +749,21 @@ public override string DecodeFrameRetry(byte[] frame, string key, int offset, in
 
 /// <summary>
 /// xj is a busy flag shared by the poll and keep-alive threads so that only one exchange uses the
-/// port at a time. The check and set are separate steps, so they do not make a true lock.
+/// port at a time. The check and set run under a lock, so two threads cannot both take it.
 /// </summary>
 private byte[] Transact(byte[] frame)
 {
     byte[] result = new byte[0];
     try
     {
-        while (this.xj)
+        lock (this)
         {
-            Thread.Sleep(1);
+            while (this.xj)
+            {
+                Thread.Sleep(1);
+            }
+            this.xj = true;
         }
-        this.xj = true;
         result = this.TransactCore(frame);
     }
     finally

@@ -825,12 +825,15 @@ public sealed class PortSession : DeviceBase
         byte[] block;
         try
         {
-            // isPortBusy is a plain flag rather than a lock. The keep-alive thread and the data
-            // thread both check it, so any new caller that talks to the port must go through
+            // isPortBusy is tested and set under a lock, so only one of the keep-alive and data
+            // threads takes it. Any new caller that talks to the port must go through
             // ReadAllBlocks or set the flag itself.
-            while (isPortBusy)
-                Thread.Sleep(1);
-            isPortBusy = true;
+            lock (this)
+            {
+                while (isPortBusy)
+                    Thread.Sleep(1);
+                isPortBusy = true;
+            }
             block = SendRequest(req_bytes);
             for (int i = 0; i < block.Length; i++)
                 result.Add(block[i]);
@@ -839,7 +842,7 @@ public sealed class PortSession : DeviceBase
             // with 9 as its second byte arrives, or ten extra blocks have been read. Only the
             // payload from byte 2 onward of each follow-on block is appended, so the concatenated
             // result keeps the first block's header.
-            while (block.Length > 0 && block[1] != 9 && tries > 0)
+            while (block.Length > 1 && block[1] != 9 && tries > 0)
             {
                 block = SendRequest(REQUEST_KEEP_ALIVE);
                 if (block.Length > 2)

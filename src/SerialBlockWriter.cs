@@ -85,10 +85,6 @@ public sealed class SerialBlockWriter : EcuCommandBase
 						b2 = (byte)(list.Count() - 1);
 						num -= text.Length + 1;
 					}
-					// This charges num on every secondary match, so a new string is charged twice
-					// and a repeated string once. The loop's num < 10 stop depends on this running
-					// total.
-					num -= text.Length + 1;
 					entry = item2;
 					byte[][] obj2 = new byte[1][] { new byte[3] { 255, 255, b2 } };
 					entry.Packets = obj2;

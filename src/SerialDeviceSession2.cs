@@ -289,15 +289,25 @@ public sealed class SerialDeviceSession2 : DeviceBase
       {
          ecuDone = true; // Stops the reading threads
          commEnabled = false;
-         // The pause lets the reader and keep-alive threads see ecuDone and leave writePort before
-         // the port is closed.
+         // The pause lets the reader and keep-alive threads see ecuDone, and an exchange that
+         // still holds the port is waited for before the port is closed.
          Thread.Sleep(500);
+         while (portBusy)
+         {
+            Thread.Sleep(1);
+         }
          if (this.myPort != null && this.myPort.IsOpen)
          {
             try
             {
-               writePort(StringTable.Get(-1452518358));
-               this.myPort.Close();
+               try
+               {
+                  writePort(StringTable.Get(-1452518358));
+               }
+               finally
+               {
+                  this.myPort.Close();
+               }
                Logger.Send(StringTable.Get(-1452518377), 1);
             }
             catch (Exception ex)
@@ -1018,15 +1028,17 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
       try
       {
-         // This busy-wait stands in for a lock. The check and the set on the next line are
-         // separate steps, so two threads can both see the port as free. doRead and atPresent both
-         // skip their work while portBusy is set.
-         while (portBusy) // Wait for the port to be free
+         // The check and the set run under a lock, so only one thread sees the port as free and
+         // takes it. doRead and atPresent both skip their work while portBusy is set.
+         lock (this)
          {
-            Thread.Sleep(1);
-         }
+            while (portBusy) // Wait for the port to be free
+            {
+               Thread.Sleep(1);
+            }
 
-         portBusy = true;
+            portBusy = true;
+         }
          lastTransfer = Logger.currentTime();
 
          result = writeBinary(binaryCommand);

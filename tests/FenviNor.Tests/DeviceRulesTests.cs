@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -56,6 +57,12 @@ public class DeviceRulesTests : IDisposable
         // 5-byte records from offset 2, repeated codes merged; the last one ends the reply.
         DeviceBase2 records = DeviceBase2.Create(S(-1453022410), S(-1452516311), 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
         Assert.Equal(new[] { "3C", "0E", "02" }, records.ys().Select(fault => fault.Key));
+        // The same layout through the adapter: a reply whose last record is cut short gives only
+        // its whole records.
+        PortSettings.clc(2);
+        DeviceBase2 adapter = DeviceBase2.Create(S(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
+        typeof(AdapterDevice).GetField("simulatedFaultResponse", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adapter, new byte[] { 8, 252, 60, 75, 49, 115, 8, 14, 71 });
+        Assert.Equal(new[] { "3C" }, adapter.ys().Select(fault => fault.Key));
 
         // 4-byte records after the status mask; the code's top two bits pick its letter.
         PortSettings.clc(2);

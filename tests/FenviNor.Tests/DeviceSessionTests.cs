@@ -154,6 +154,13 @@ public class DeviceSessionTests : IDisposable
         bits.Tags = new[] { "0F" };
         Invoke(job, "ApplyBits", bits);
         Assert.Equal("A5", job.DecodeKeySegment(null, S(-1452517238), 1, 1, null, string.Empty));
+        // An edit past the end of the block grows it.
+        DeviceEntry tail = Entry(new byte[] { 0 }, 100, 1, "tail");
+        tail.Packets = new byte[][] { new byte[] { 0 }, new byte[103] };
+        tail.Packets[1][102] = 0x05;
+        tail.Tags = new[] { "0F" };
+        Invoke(job, "ApplyBits", tail);
+        Assert.Equal("05", job.DecodeKeySegment(null, S(-1452517238), 100, 1, null, string.Empty));
 
         Invoke(job, "WriteCoding", bits);
         Assert.Equal(2, progress.Count);

@@ -75,4 +75,34 @@ public class ProgressLogFormTests : IDisposable
         Assert.Equal(25, programLog.Split(new[] { failure }, StringSplitOptions.None).Length - 1);
         Assert.True(form.IsDisposed);
     }
+
+    /// <summary>
+    /// An adapter of interface kind 4 in the first slot: the scan first opens the default port,
+    /// and when that port does not open (under Mono it cannot be set up) it asks for the adapter
+    /// with the wait dialog.
+    /// </summary>
+    [Fact]
+    public void AdapterScanAsksForTheAdapterWhenItsPortDoesNotOpen()
+    {
+        for (int slot = 0; slot < 4; slot++)
+        {
+            PortSettings.amp(slot, slot == 0 ? 4 : 0);
+        }
+        ProgressLogForm form = new ProgressLogForm(false);
+        bool asked = false;
+        try
+        {
+            Ui.CloseModals(() =>
+            {
+                form.Show();
+                Ui.WaitFor(() => asked, 15000);
+            }, modal => asked |= modal is CancelToken);
+        }
+        finally
+        {
+            form.Close();
+        }
+
+        Assert.True(asked);
+    }
 }
