@@ -29,7 +29,8 @@ public sealed class DigitEntryDialog : Form
 		InitializeComponent();
 		titleLabel.Text = title;
 		options = choices;
-		digitCount = count;
+		// There are nine boxes, so at most nine selections are returned.
+		digitCount = Math.Min(count, 9);
 		okButton.Enabled = true;
 		// Boxes are listed in visual order, which differs from the order they were added to the
 		// panel.

@@ -638,8 +638,11 @@ public sealed partial class MainForm : Form
 		}
 		catch (Exception)
 		{
-			gridValues.Rows[0].Selected = false;
-			gridValues.Rows[0].Selected = true;
+			if (gridValues.Rows.Count > 0)
+			{
+				gridValues.Rows[0].Selected = false;
+				gridValues.Rows[0].Selected = true;
+			}
 		}
 	}
 	/// <summary>
@@ -674,8 +677,7 @@ public sealed partial class MainForm : Form
 	}
 	/// <summary>
 	/// Filters the history grid by the text in the selected map row's minimum column, then cascades
-	/// to the summary filter. Unlike the category filter, this value is inserted without quote
-	/// escaping.
+	/// to the summary filter. As in the category filter, single quotes are doubled.
 	/// </summary>
 	private void ApplySecondaryFilter(object sender, EventArgs e)
 	{
@@ -691,7 +693,7 @@ public sealed partial class MainForm : Form
 		{
 			return;
 		}
-		view.RowFilter = ResourceStrings2.arg(2478) + minimum + StringTable.arr(-1453022739);
+		view.RowFilter = ResourceStrings2.arg(2478) + minimum.Replace("'", "''") + StringTable.arr(-1453022739);
 		gridHistory.DataSource = view;
 		ApplyTertiaryFilter(null, null);
 	}

@@ -83,6 +83,7 @@ public sealed partial class MainForm : Form {
 		// ShowDialog blocks until the dialog closes, so the form reference is cleared only
 		// afterwards.
 		this.connectForm.ShowDialog();
+		this.connectForm.Dispose();
 		this.connectForm = null;
 	}
 	private void ConnectInBackground()
@@ -527,6 +528,7 @@ public sealed partial class MainForm : Form {
 		if (Logger.bvb) {
 			ValueReportForm report = new ValueReportForm(items);
 			report.ShowDialog();
+			report.Dispose();
 		}
 	}
 	private void VerifyCheckChanged(object sender, EventArgs e){
@@ -599,8 +601,10 @@ public sealed partial class MainForm : Form {
 		if (tracker != null)
 			tracker.Step = rows;
 		this.secondaryHost.Refresh();
-		// Old gauges are removed before the new ones are added, so the host always holds exactly
-		// one gauge per row.
+		// Old gauges are disposed and removed before the new ones are added, so the host always
+		// holds exactly one gauge per row.
+		for (int old = this.editorHost.Controls.Count - 1; old >= 0; old--)
+			this.editorHost.Controls[old].Dispose();
 		this.editorHost.Controls.Clear();
 		this.editorHost.RowStyles.Clear();
 		this.editorHost.RowCount = rows;
@@ -743,6 +747,8 @@ public sealed partial class MainForm : Form {
 			step = ByteFormatter.cqa(this.comboTable.SelectedItem);
 			Logger.bwd().Step = step;
 		}
+		for (i = this.secondaryHost.Controls.Count - 1; i >= 0; i--)
+			this.secondaryHost.Controls[i].Dispose();
 		this.secondaryHost.Controls.Clear();
 		this.secondaryHost.RowStyles.Clear();
 		// There is one panel of fixed 80-pixel height per source, coloured by its index.

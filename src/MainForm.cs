@@ -588,7 +588,7 @@ public sealed partial class MainForm : Form
 
             FtpWebRequest request = (FtpWebRequest)WebRequest.Create(ResourceStrings2.Get(2470) + fileName);
             request.Method = StringTable.Get(-1452975847);
-            request.Credentials = new NetworkCredential(ResourceStrings2.Get(2471), ResourceStrings2.Get(2471));
+            request.Credentials = new NetworkCredential(ResourceStrings2.Get(2471), ResourceStrings2.Get(2472));
             Stream stream = request.GetRequestStream();
             try
             {
@@ -602,6 +602,7 @@ public sealed partial class MainForm : Form
             {
                 stream.Close();
             }
+            request.GetResponse().Close();
         }
         catch (Exception ex)
         {

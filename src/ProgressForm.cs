@@ -166,5 +166,7 @@ public sealed class ProgressForm : System.Windows.Forms.Form
 	private void ProgressForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 	{
 		progressTimer.Enabled = false;
+		// Closing by any means, the title-bar close box included, ends the search thread.
+		finished = true;
 	}
 }

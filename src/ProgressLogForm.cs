@@ -455,7 +455,10 @@ public sealed class ProgressLogForm : Form
 		if (waitDialogPending)
 		{
 			waitDialogPending = false;
-			new CancelToken(Localizer.Translate(StringTable.Get(-1452976113)), Localizer.Translate(StringTable.Get(-1452975884)), Localizer.Translate(StringTable.Get(-1452975903)), true, 120000).ShowDialog();
+			using (CancelToken waitDialog = new CancelToken(Localizer.Translate(StringTable.Get(-1452976113)), Localizer.Translate(StringTable.Get(-1452975884)), Localizer.Translate(StringTable.Get(-1452975903)), true, 120000))
+			{
+				waitDialog.ShowDialog();
+			}
 		}
 		if (!logUpToDate)
 		{

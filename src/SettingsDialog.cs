@@ -892,6 +892,7 @@ public sealed class SettingsDialog : Form
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface1TypeCombo.SelectedItem.ToString()));
 
         v.ShowDialog();
+        v.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -912,6 +913,7 @@ public sealed class SettingsDialog : Form
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface2TypeCombo.SelectedItem.ToString()));
 
         v.ShowDialog();
+        v.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -932,6 +934,7 @@ public sealed class SettingsDialog : Form
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface3TypeCombo.SelectedItem.ToString()));
 
         v.ShowDialog();
+        v.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -952,6 +955,7 @@ public sealed class SettingsDialog : Form
         SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface4TypeCombo.SelectedItem.ToString()));
 
         v.ShowDialog();
+        v.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -1860,6 +1864,7 @@ public sealed class SettingsDialog : Form
         this.listAvailablePortsCheckBox.Tag = StringTable.arr(-1452979715);
         this.listAvailablePortsCheckBox.Text = StringTable.arr(-1452979734);
         this.listAvailablePortsCheckBox.UseVisualStyleBackColor = true;
+        this.listAvailablePortsCheckBox.CheckedChanged += new System.EventHandler(this.RefreshPortLists);
         // 
         // displayTab
         // 

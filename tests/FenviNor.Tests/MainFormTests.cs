@@ -118,6 +118,43 @@ public class MainFormTests
         });
     }
 
+    /// <summary>
+    /// Clearing the fault codes (addButton's handler; the button shows on a session page) of a
+    /// simulated session: the worker clears them and closes the one wait dialog itself.
+    /// </summary>
+    [Fact]
+    public void ClearingTheFaultCodesClosesItsWaitDialogWhenDone()
+    {
+        RunProgram(form =>
+        {
+            Logger.bun = true;
+            PortSettings.clc(2);
+            DeviceBase2 session = DeviceBase2.Create(StringTable.arr(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
+            form.GetType().GetField("session", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, session);
+            List<Form> dialogs = new List<Form>();
+            Stopwatch watch = Stopwatch.StartNew();
+            try
+            {
+                Ui.CloseModals(() => form.GetType().GetMethod("ConnectClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }), dialog =>
+                {
+                    if (!dialogs.Contains(dialog))
+                    {
+                        dialogs.Add(dialog);
+                    }
+                    return watch.ElapsedMilliseconds > 10000;
+                });
+                Assert.InRange(watch.ElapsedMilliseconds, 1000, 10000);
+                Assert.Single(dialogs);
+                Assert.Empty(session.ys());
+            }
+            finally
+            {
+                Logger.bun = false;
+                PortSettings.clc(0);
+            }
+        });
+    }
+
     [Fact]
     public void AFailedLogUploadShowsItsStatusAndClosesItsDialog()
     {
