@@ -498,20 +498,14 @@ public sealed class AdapterDevice : DeviceBase2 {
     }
 
     /// <summary>
-    /// xj is a busy flag shared by the poll, keep-alive and command paths. It is tested and set
-    /// under a lock, so only one thread takes it, and it is cleared on both the success and failure
-    /// paths so the other threads cannot spin forever.
+    /// xj is a busy flag shared by the poll, keep-alive and command paths. TakePort tests and sets
+    /// it under a lock, so only one thread takes it, and it is cleared on both the success and
+    /// failure paths so the other threads cannot spin forever.
     /// </summary>
     private byte[] Transfer(byte[] request) {
         byte[] response, result;
         try {
-            lock (this) {
-                while (this.xj) {
-                    System.Threading.Thread.Sleep(1);
-                }
-
-                this.xj = true;
-            }
+            this.TakePort();
             // xk is stamped before and after each exchange, and KeepAliveLoop measures idle time
             // from it. Any traffic therefore postpones the next keep-alive by keepAliveInterval
             // ms.

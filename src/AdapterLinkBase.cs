@@ -321,22 +321,14 @@ public abstract class AdapterLinkBase : DeviceBase2
     }
 
     /// <summary>
-    /// One exchange under the busy flag xj, taken under a lock, stamping xk. A failure outside a
+    /// One exchange under the busy flag xj (TakePort), stamping xk. A failure outside a
     /// shutdown ends the session as a lost connection and gives an empty reply.
     /// </summary>
     private byte[] Transfer(byte[] request)
     {
         try
         {
-            lock (this)
-            {
-                while (this.xj)
-                {
-                    Thread.Sleep(1);
-                }
-
-                this.xj = true;
-            }
+            this.TakePort();
             this.xk = Logger.cod();
             byte[] response = Logger.bun ? SimulatedReply(request) : this.ExchangeFrame(request);
             this.xk = Logger.cod();

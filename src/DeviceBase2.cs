@@ -400,6 +400,23 @@ public class DeviceBase2
         return this.xj;
     }
 
+    /// <summary>
+    /// Waits until no other exchange holds the port and takes it (xj). The wait and the take run
+    /// under a lock, so of the threads that find the port free only one takes it.
+    /// </summary>
+    protected void TakePort()
+    {
+        lock (this)
+        {
+            while (this.xj)
+            {
+                Thread.Sleep(1);
+            }
+
+            this.xj = true;
+        }
+    }
+
     public string yn()
     {
         return this.xz;

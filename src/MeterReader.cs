@@ -749,21 +749,14 @@ public override string DecodeFrameRetry(byte[] frame, string key, int offset, in
 
 /// <summary>
 /// xj is a busy flag shared by the poll and keep-alive threads so that only one exchange uses the
-/// port at a time. The check and set run under a lock, so two threads cannot both take it.
+/// port at a time. TakePort checks and sets it under a lock, so two threads cannot both take it.
 /// </summary>
 private byte[] Transact(byte[] frame)
 {
     byte[] result = new byte[0];
     try
     {
-        lock (this)
-        {
-            while (this.xj)
-            {
-                Thread.Sleep(1);
-            }
-            this.xj = true;
-        }
+        this.TakePort();
         result = this.TransactCore(frame);
     }
     finally

@@ -825,15 +825,10 @@ public sealed class PortSession : DeviceBase
         byte[] block;
         try
         {
-            // isPortBusy is tested and set under a lock, so only one of the keep-alive and data
-            // threads takes it. Any new caller that talks to the port must go through
+            // TakePort tests and sets isPortBusy under a lock, so only one of the keep-alive and
+            // data threads takes it. Any new caller that talks to the port must go through
             // ReadAllBlocks or set the flag itself.
-            lock (this)
-            {
-                while (isPortBusy)
-                    Thread.Sleep(1);
-                isPortBusy = true;
-            }
+            TakePort();
             block = SendRequest(req_bytes);
             for (int i = 0; i < block.Length; i++)
                 result.Add(block[i]);

@@ -1028,17 +1028,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
       try
       {
-         // The check and the set run under a lock, so only one thread sees the port as free and
-         // takes it. doRead and atPresent both skip their work while portBusy is set.
-         lock (this)
-         {
-            while (portBusy) // Wait for the port to be free
-            {
-               Thread.Sleep(1);
-            }
-
-            portBusy = true;
-         }
+         // TakePort checks and sets portBusy under a lock, so only one thread sees the port as
+         // free and takes it. doRead and atPresent both skip their work while portBusy is set.
+         TakePort();
          lastTransfer = Logger.currentTime();
 
          result = writeBinary(binaryCommand);
