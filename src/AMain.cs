@@ -99,18 +99,6 @@ public sealed class MetricTracker
     {
         RecordWith(time, string.Empty);
     }
-    public void aii(int time)
-    {
-        Record(time);
-    }
-    public void AddSample(int time)
-    {
-        Record(time);
-    }
-    public void datalog(int time)
-    {
-        Record(time);
-    }
     public void RecordWith(int time, string caption)
     {
         if (Baseline == -1)

@@ -1,5 +1,5 @@
 /// <summary>
-/// Adapter-backed control unit session. When Logger.bun is set, every exchange uses the canned byte
+/// Adapter-backed control unit session. When Logger.SimulationMode is set, every exchange uses the canned byte
 /// arrays below and no serial port is opened.
 /// </summary>
 public sealed class AdapterDevice : DeviceBase2 {
@@ -48,25 +48,25 @@ public sealed class AdapterDevice : DeviceBase2 {
     };
 
     private string[] faultStatusTexts = new string[] {
-            Localizer.ceq(StringTable.arr(-1452515793)),
-            Localizer.ceq(StringTable.arr(-1452519130)),
-            Localizer.ceq(StringTable.arr(-1452519092)),
-            Localizer.ceq(StringTable.arr(-1452519111)),
-            Localizer.ceq(StringTable.arr(-1452519163)),
-            Localizer.ceq(StringTable.arr(-1452519144)),
-            Localizer.ceq(StringTable.arr(-1452515820)),
-            Localizer.ceq(StringTable.arr(-1452515839)),
-            Localizer.ceq(StringTable.arr(-1452515826)),
-            Localizer.ceq(StringTable.arr(-1452519149)),
-            Localizer.ceq(StringTable.arr(-1452515589)),
-            Localizer.ceq(StringTable.arr(-1452515616)),
-            Localizer.ceq(StringTable.arr(-1452515603)),
-            Localizer.ceq(StringTable.arr(-1452515622)),
-            Localizer.ceq(StringTable.arr(-1452515641)),
-            Localizer.ceq(StringTable.arr(-1452515636)),
-            Localizer.ceq(StringTable.arr(-1452515655)),
-            Localizer.ceq(StringTable.arr(-1452515674)),
-            Localizer.ceq(StringTable.arr(-1452515693))
+            Localizer.Translate(StringTable.Get(-1452515793)),
+            Localizer.Translate(StringTable.Get(-1452519130)),
+            Localizer.Translate(StringTable.Get(-1452519092)),
+            Localizer.Translate(StringTable.Get(-1452519111)),
+            Localizer.Translate(StringTable.Get(-1452519163)),
+            Localizer.Translate(StringTable.Get(-1452519144)),
+            Localizer.Translate(StringTable.Get(-1452515820)),
+            Localizer.Translate(StringTable.Get(-1452515839)),
+            Localizer.Translate(StringTable.Get(-1452515826)),
+            Localizer.Translate(StringTable.Get(-1452519149)),
+            Localizer.Translate(StringTable.Get(-1452515589)),
+            Localizer.Translate(StringTable.Get(-1452515616)),
+            Localizer.Translate(StringTable.Get(-1452515603)),
+            Localizer.Translate(StringTable.Get(-1452515622)),
+            Localizer.Translate(StringTable.Get(-1452515641)),
+            Localizer.Translate(StringTable.Get(-1452515636)),
+            Localizer.Translate(StringTable.Get(-1452515655)),
+            Localizer.Translate(StringTable.Get(-1452515674)),
+            Localizer.Translate(StringTable.Get(-1452515693))
     };
 
     public AdapterDevice(
@@ -83,12 +83,12 @@ public sealed class AdapterDevice : DeviceBase2 {
         byte[][] simulatedResponses;
         try {
             // In continuous mode this gives the user 500 ms, in five 100 ms steps, to cancel
-            // through Logger.bwc before anything starts.
+            // through Logger.CancelRequested before anything starts.
             if (this.yh == ConnectionMode.Continuous) {
                 index = 0;
                 while (index < 5) {
-                    if (Logger.bwc) {
-                        throw new System.Exception(StringTable.arr(-1452517599));
+                    if (Logger.CancelRequested) {
+                        throw new System.Exception(StringTable.Get(-1452517599));
                     }
 
                     System.Threading.Thread.Sleep(100);
@@ -96,7 +96,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                 }
             }
 
-            if (Logger.bun) {
+            if (Logger.SimulationMode) {
                 simulatedResponses = new byte[][] {
                     new byte[] {
                             26,
@@ -174,8 +174,8 @@ public sealed class AdapterDevice : DeviceBase2 {
             }
                 };
                 System.Threading.Thread.Sleep(2000);
-                Logger.bwd(StringTable.arr(-1452517585), 1);
-                this.xv = StringTable.arr(-1452515688);
+                Logger.Write(StringTable.Get(-1452517585), 1);
+                this.xv = StringTable.Get(-1452515688);
                 for (index = 0; index < this.xp.Count; index++) {
                     DeviceEntry entry = this.xp [index];
                     bool isVersion = entry.Packets [0] [0] == 0;
@@ -194,64 +194,64 @@ public sealed class AdapterDevice : DeviceBase2 {
                 this.yv();
                 // The simulated run ends by throwing. The outer handler passes true to yn because
                 // this message differs from the port-failure message.
-                throw new System.Exception(StringTable.arr(-1452517394));
+                throw new System.Exception(StringTable.Get(-1452517394));
             }
 
             try {
-                this.yc = new System.IO.Ports.SerialPort(PortSettings.ana(), PortSettings.ckd(), System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+                this.yc = new System.IO.Ports.SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
                 // A two-byte write buffer and a threshold of 1000 bytes leave DataReceived unused.
                 // Replies are read synchronously by ReadResponse.
                 this.yc.WriteBufferSize = 2;
                 this.yc.ReceivedBytesThreshold = 1000;
                 this.yc.Handshake = System.IO.Ports.Handshake.None;
-                this.yc.NewLine = StringTable.arr(-1453020246);
+                this.yc.NewLine = StringTable.Get(-1453020246);
                 this.yc.Open();
-                Logger.bwd(StringTable.arr(-1453020271), 1);
-                Logger.bwd(StringTable.arr(-1452976941), 1);
+                Logger.Write(StringTable.Get(-1453020271), 1);
+                Logger.Write(StringTable.Get(-1452976941), 1);
                 // The reset reply gets a 3 s timeout. Later setup commands drop to 1 s.
                 this.yc.ReadTimeout = 3000;
-                this.yc.WriteLine(StringTable.arr(-1452518340));
-                Logger.bwd(StringTable.arr(-1452976948), 1);
+                this.yc.WriteLine(StringTable.Get(-1452518340));
+                Logger.Write(StringTable.Get(-1452976948), 1);
                 string resetResponse = this.ReadResponse();
-                if (!resetResponse.Contains(StringTable.arr(-1452976984))) {
-                    Logger.bwd(StringTable.arr(-1452977004), 1);
+                if (!resetResponse.Contains(StringTable.Get(-1452976984))) {
+                    Logger.Write(StringTable.Get(-1452977004), 1);
                 }
 
                 this.yc.ReadTimeout = 1000;
-                this.SendCommand(StringTable.arr(-1452976777));
-                this.SendCommand(StringTable.arr(-1452976772));
-                this.SendCommand(StringTable.arr(-1452977538));
-                this.SendCommand(StringTable.arr(-1452977558));
-                this.SendCommand(StringTable.arr(-1452977574));
-                this.SendCommand(StringTable.arr(-1452977596));
-                this.SendCommand(StringTable.arr(-1452977616) + ByteFormatter.cfj(this.xg));
+                this.SendCommand(StringTable.Get(-1452976777));
+                this.SendCommand(StringTable.Get(-1452976772));
+                this.SendCommand(StringTable.Get(-1452977538));
+                this.SendCommand(StringTable.Get(-1452977558));
+                this.SendCommand(StringTable.Get(-1452977574));
+                this.SendCommand(StringTable.Get(-1452977596));
+                this.SendCommand(StringTable.Get(-1452977616) + ByteFormatter.ToHex(this.xg));
                 System.Threading.Thread.Sleep(100);
                 System.Threading.Thread.Sleep(100);
-                this.SendCommand(StringTable.arr(-1452977629));
-                this.SendCommand(StringTable.arr(-1452976430));
-                string identification = this.SendCommand(StringTable.arr(-1452976457));
+                this.SendCommand(StringTable.Get(-1452977629));
+                this.SendCommand(StringTable.Get(-1452976430));
+                string identification = this.SendCommand(StringTable.Get(-1452976457));
                 System.Threading.Thread.Sleep(100);
-                this.SendCommand(StringTable.arr(-1452977647));
+                this.SendCommand(StringTable.Get(-1452977647));
                 System.Threading.Thread.Sleep(100);
-                this.xv = identification.Replace(StringTable.arr(-1452976380), string.Empty).Replace(StringTable.arr(-1452976141), string.Empty).Replace(StringTable.arr(-1452976134), string.Empty).Replace(StringTable.arr(-1452976159), string.Empty).Replace(StringTable.arr(-1452977635), string.Empty).Replace(StringTable.arr(-1452517558), string.Empty).Replace(StringTable.arr(-1452976169), string.Empty).Replace(StringTable.arr(-1452976161), string.Empty);
+                this.xv = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
                 try {
                     // The cleaned text is round-tripped through ByteFormatter. Any failure keeps
                     // the cleaned text unchanged.
-                    this.xv = ByteFormatter.cfj(ByteFormatter.cfj(this.xv));
+                    this.xv = ByteFormatter.ToHex(ByteFormatter.FromHex(this.xv));
                 } catch (System.Exception ) {
                 }
 
-                Logger.bwd(StringTable.arr(-1452517487) + this.xv, 2);
+                Logger.Write(StringTable.Get(-1452517487) + this.xv, 2);
             } catch (System.Exception portError) {
-                Logger.bwd(portError.Message, 1);
+                Logger.Write(portError.Message, 1);
                 // This exact message lets the outer catch pass false to yn for a port failure and
                 // true for any other error.
-                throw new System.Exception(StringTable.arr(-1452518292));
+                throw new System.Exception(StringTable.Get(-1452518292));
             }
 
-            Logger.bwd(StringTable.arr(-1453020683), 1);
-            if (Logger.bwc) {
-                throw new System.Exception(StringTable.arr(-1452517599));
+            Logger.Write(StringTable.Get(-1453020683), 1);
+            if (Logger.CancelRequested) {
+                throw new System.Exception(StringTable.Get(-1452517599));
             }
 
             // Keep-alive and polling threads run only in continuous mode. In other modes the
@@ -283,9 +283,9 @@ public sealed class AdapterDevice : DeviceBase2 {
                 this.yv();
             }
         } catch (System.Exception ex) {
-            Logger.bwd(ex.Message, 2);
-            Logger.bwd(StringTable.arr(-1452518274), 1);
-            this.yn(ex.Message != StringTable.arr(-1452518292));
+            Logger.Write(ex.Message, 2);
+            Logger.Write(StringTable.Get(-1452518274), 1);
+            this.yn(ex.Message != StringTable.Get(-1452518292));
         }
     }
 
@@ -298,25 +298,25 @@ public sealed class AdapterDevice : DeviceBase2 {
             return;
         }
 
-        Logger.bwd(StringTable.arr(-1452518316) + (lostConnection ? StringTable.arr(-1452518327) : string.Empty), 1);
-        if (!Logger.bun || force) {
+        Logger.Write(StringTable.Get(-1452518316) + (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
+        if (!Logger.SimulationMode || force) {
             this.xi = true;
             this.xh = false;
             System.Threading.Thread.Sleep(500);
             if (this.yc != null && this.yc.IsOpen) {
                 try {
                     try {
-                        this.SendCommand(StringTable.arr(-1452518358));
+                        this.SendCommand(StringTable.Get(-1452518358));
                     } finally {
                         this.yc.Close();
                     }
-                    Logger.bwd(StringTable.arr(-1452518377), 1);
+                    Logger.Write(StringTable.Get(-1452518377), 1);
                 } catch (System.Exception ex) {
-                    Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
+                    Logger.Write(StringTable.Get(-1452518387) + ex.Message, 1);
                 }
 
-                Logger.bwd(StringTable.arr(-1452518182), 1);
-                Logger.bwd(StringTable.arr(-1452517520), 1);
+                Logger.Write(StringTable.Get(-1452518182), 1);
+                Logger.Write(StringTable.Get(-1452517520), 1);
             }
 
             this.yo(force);
@@ -327,7 +327,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         byte[] codeBytes;
         System.Collections.Generic.List<LabelInfo> faults = new System.Collections.Generic.List<LabelInfo>();
         byte[] response;
-        if (Logger.bun) {
+        if (Logger.SimulationMode) {
             response = this.simulatedFaultResponse;
         } else {
             response = this.Transfer(this.readFaultsRequest);
@@ -337,7 +337,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         // Anything else is logged and yields null rather than an empty list, and PollLoop treats
         // null as no fault labels.
         if (response.Length < 2 || response [1] != 252) {
-            Logger.bwd(StringTable.arr(-1452518234), 1);
+            Logger.Write(StringTable.Get(-1452518234), 1);
             return null;
         }
 
@@ -351,7 +351,7 @@ public sealed class AdapterDevice : DeviceBase2 {
             codeBytes = new byte[] {
                     response [offset]
             };
-            fault.Key = ByteFormatter.cfj(codeBytes).Replace(StringTable.arr(-1452517520), string.Empty);
+            fault.Key = ByteFormatter.ToHex(codeBytes).Replace(StringTable.Get(-1452517520), string.Empty);
             fault.Level = response [offset + 1];
             fault.Flags = response [offset + 4];
             fault.Source = string.Empty;
@@ -360,8 +360,8 @@ public sealed class AdapterDevice : DeviceBase2 {
             codeBytes = new byte[] {
                     response [offset]
             };
-            fault.Label = ByteFormatter.cfj(codeBytes).Replace(StringTable.arr(-1452517520), string.Empty);
-            string status = Localizer.ceq(StringTable.arr(-1452515444));
+            fault.Label = ByteFormatter.ToHex(codeBytes).Replace(StringTable.Get(-1452517520), string.Empty);
+            string status = Localizer.Translate(StringTable.Get(-1452515444));
             // The low five bits of the level select a status text, values 0 to 31. The table holds
             // 19 entries, so codes 19 to 31 fall back to the generic text set just above.
             if ((fault.Level & 31) < this.faultStatusTexts.Length) {
@@ -369,25 +369,25 @@ public sealed class AdapterDevice : DeviceBase2 {
             }
 
             fault.Source = status;
-            fault.Description = fault.Description + Localizer.ceq(StringTable.arr(-1452516231)) + StringTable.arr(-1452517520) + status + StringTable.arr(-1452515401);
+            fault.Description = fault.Description + Localizer.Translate(StringTable.Get(-1452516231)) + StringTable.Get(-1452517520) + status + StringTable.Get(-1452515401);
             string states = string.Empty;
             // Bits 0x80, 0x40 and 0x20 each add one state name, joined by a separator only after
             // the first name, so an empty state set leaves Target empty.
             if ((fault.Level & 0x80) != 0) {
-                states += Localizer.ceq(StringTable.arr(-1452516250));
+                states += Localizer.Translate(StringTable.Get(-1452516250));
             }
 
             if ((fault.Level & 0x40) != 0) {
-                states = states + (states.Length > 0 ? StringTable.arr(-1452516269) : string.Empty) + Localizer.ceq(StringTable.arr(-1452516263));
+                states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) + Localizer.Translate(StringTable.Get(-1452516263));
             }
 
             if ((fault.Level & 0x20) != 0) {
-                states = states + (states.Length > 0 ? StringTable.arr(-1452516269) : string.Empty) + Localizer.ceq(StringTable.arr(-1452518926));
+                states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) + Localizer.Translate(StringTable.Get(-1452518926));
             }
 
             fault.Target = states;
-            fault.Description = fault.Description + Localizer.ceq(StringTable.arr(-1452516282)) + StringTable.arr(-1452517520) + states + StringTable.arr(-1452515401);
-            fault.Description = fault.Description + Localizer.ceq(StringTable.arr(-1452516301)) + StringTable.arr(-1452517520) + fault.Flags + StringTable.arr(-1452515401);
+            fault.Description = fault.Description + Localizer.Translate(StringTable.Get(-1452516282)) + StringTable.Get(-1452517520) + states + StringTable.Get(-1452515401);
+            fault.Description = fault.Description + Localizer.Translate(StringTable.Get(-1452516301)) + StringTable.Get(-1452517520) + fault.Flags + StringTable.Get(-1452515401);
             fault.Owner = fault.Flags + string.Empty;
             faults.Add(fault);
             offset += 5;
@@ -397,7 +397,7 @@ public sealed class AdapterDevice : DeviceBase2 {
     }
 
     public override void yt() {
-        if (Logger.bun) {
+        if (Logger.SimulationMode) {
             // In simulation, clearing replaces the canned reply with a bare two-byte header. A
             // later read then passes the 252 check and returns an empty list.
             this.simulatedFaultResponse = new byte[] {
@@ -409,18 +409,18 @@ public sealed class AdapterDevice : DeviceBase2 {
             // The clear, keep-alive and command replies all use 9 in byte 1 as the acknowledgement
             // value.
             if (response.Length < 2 || response [1] != 9) {
-                Logger.bwd(StringTable.arr(-1452518015), 1);
+                Logger.Write(StringTable.Get(-1452518015), 1);
             }
         }
     }
 
     protected override void yu(DeviceEntry entry) {
-        if (Logger.bun) {
+        if (Logger.SimulationMode) {
             System.Threading.Thread.Sleep(3000);
-            if (entry.Key.Contains(StringTable.arr(-1452518807))) {
-                this.ym(true, Localizer.ceq(StringTable.arr(-1452518826)), Localizer.ceq(StringTable.arr(-1452518845)) + StringTable.arr(-1452517844));
+            if (entry.Key.Contains(StringTable.Get(-1452518807))) {
+                this.ym(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
             } else {
-                this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+                this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
             }
         } else {
             this.ExecuteCommand(entry);
@@ -433,7 +433,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         // this check.
         if (response.Length == 0 || (response.Length > 1 && response [1] != 9)) {
             string details = string.Empty;
-            this.ym(false, Localizer.ceq(StringTable.arr(-1452518699)), details);
+            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), details);
             System.Threading.Thread.Sleep(1800);
             return;
         }
@@ -456,7 +456,7 @@ public sealed class AdapterDevice : DeviceBase2 {
             System.Threading.Thread.Sleep(9000);
         }
 
-        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
     public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra) {
@@ -482,8 +482,8 @@ public sealed class AdapterDevice : DeviceBase2 {
         }
 
         frame [frame.Length - 1] = checksum;
-        this.yc.WriteLine(ByteFormatter.cfj(frame));
-        Logger.bwd(StringTable.arr(-1452517512) + ByteFormatter.cfj(frame), 0);
+        this.yc.WriteLine(ByteFormatter.ToHex(frame));
+        Logger.Write(StringTable.Get(-1452517512) + ByteFormatter.ToHex(frame), 0);
         string reply = this.ReadResponse();
         int end = 0;
         // Only the reply text up to the first CR, LF or prompt character is parsed as hex. The
@@ -492,8 +492,8 @@ public sealed class AdapterDevice : DeviceBase2 {
             end++;
         }
 
-        string hex = StringTable.arr(-1452516138) + reply.Substring(0, end);
-        byte[] result = ByteFormatter.cfj(hex);
+        string hex = StringTable.Get(-1452516138) + reply.Substring(0, end);
+        byte[] result = ByteFormatter.FromHex(hex);
         return result;
     }
 
@@ -509,18 +509,18 @@ public sealed class AdapterDevice : DeviceBase2 {
             // xk is stamped before and after each exchange, and KeepAliveLoop measures idle time
             // from it. Any traffic therefore postpones the next keep-alive by keepAliveInterval
             // ms.
-            this.xk = Logger.cod();
+            this.xk = Logger.GetTime();
             response = this.SendFrame(request);
-            this.xk = Logger.cod();
+            this.xk = Logger.GetTime();
             this.xj = false;
             result = response;
         } catch (System.Exception ex) {
             // A failed exchange forces a disconnect only when no shutdown is already in progress
             // (xi). It always returns an empty array, which callers treat as failure.
             if (!this.xi) {
-                Logger.bwd(ex.Message + StringTable.arr(-1452518424), 1);
+                Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
                 this.xj = false;
-                Logger.bwd(StringTable.arr(-1452518442), 1);
+                Logger.Write(StringTable.Get(-1452518442), 1);
                 this.yn(true);
             }
 
@@ -555,11 +555,11 @@ public sealed class AdapterDevice : DeviceBase2 {
 
     private string SendCommand(string command) {
         this.yc.WriteLine(command);
-        Logger.bwd(StringTable.arr(-1452977660) + command, 0);
+        Logger.Write(StringTable.Get(-1452977660) + command, 0);
         string response = this.ReadResponse();
-        Logger.bwd(StringTable.arr(-1452517582) + response, 0);
-        if (!response.Contains(StringTable.arr(-1452517525))) {
-            Logger.bwd(StringTable.arr(-1452517550) + command + StringTable.arr(-1452517542), 0);
+        Logger.Write(StringTable.Get(-1452517582) + response, 0);
+        if (!response.Contains(StringTable.Get(-1452517525))) {
+            Logger.Write(StringTable.Get(-1452517550) + command + StringTable.Get(-1452517542), 0);
         }
 
         return response;
@@ -570,32 +570,32 @@ public sealed class AdapterDevice : DeviceBase2 {
         // Bytes are read one at a time until the terminator arrives. ReadTimeout is the only way
         // out when the adapter stays silent, and the TimeoutException it raises reaches the
         // caller's catch.
-        while (!response.EndsWith(StringTable.arr(-1452517558))) {
+        while (!response.EndsWith(StringTable.Get(-1452517558))) {
             response = response + (char)this.yc.ReadByte();
         }
 
-        Logger.bwd(StringTable.arr(-1452517582) + response, 0);
+        Logger.Write(StringTable.Get(-1452517582) + response, 0);
         return response;
     }
 
     private void PollLoop() {
-        Logger.bwd(StringTable.arr(-1452518479), 1);
-        Logger.buw = 0;
+        Logger.Write(StringTable.Get(-1452518479), 1);
+        Logger.LastReadTime = 0;
         while (!this.xi) {
             System.Threading.Thread.Sleep(50);
-            if ((this.yc == null || !this.yc.IsOpen) && !Logger.bun) {
-                Logger.bwd(StringTable.arr(-1452518496), 1);
+            if ((this.yc == null || !this.yc.IsOpen) && !Logger.SimulationMode) {
+                Logger.Write(StringTable.Get(-1452518496), 1);
                 return;
             }
 
-            // A poll cycle starts only after buw plus buy ms have passed since the last start, and
+            // A poll cycle starts only after LastReadTime plus buy ms have passed since the last start, and
             // never while an exchange is in flight.
-            if (Logger.cod() <= Logger.buw + Logger.buy || this.xj) {
+            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj) {
                 continue;
             }
 
-            Logger.buw = Logger.cod();
-            if (!Logger.bvl) {
+            Logger.LastReadTime = Logger.GetTime();
+            if (!Logger.ReadingEnabled) {
                 System.Threading.Thread.Sleep(100);
                 continue;
             }
@@ -604,7 +604,7 @@ public sealed class AdapterDevice : DeviceBase2 {
             while (index < this.xo.Count) {
                 DeviceEntry entry = this.xo [index];
                 if (entry.Selected) {
-                    if (Logger.bun) {
+                    if (Logger.SimulationMode) {
                         byte[][] simulatedResponses = new byte[][] {
                             new byte[] {
                                 4,
@@ -672,7 +672,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                             } else {
                                 entry.SetTooltip(this.ys(simulatedResponses [5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             }
-                        } else if (entry.Key.StartsWith(StringTable.arr(-1452516131))) {
+                        } else if (entry.Key.StartsWith(StringTable.Get(-1452516131))) {
                             entry.SetTooltip(this.ys(simulatedResponses [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                         }
 
@@ -680,7 +680,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                     } else {
                         entry.SetTooltip(this.yr(entry.Packets [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                         if (this.xi) {
-                            Logger.bwd(StringTable.arr(-1452519344), 1);
+                            Logger.Write(StringTable.Get(-1452519344), 1);
                             return;
                         }
                     }
@@ -689,12 +689,12 @@ public sealed class AdapterDevice : DeviceBase2 {
                 index++;
             }
 
-            if (Logger.bvf) {
+            if (Logger.ReadErrorsEnabled) {
                 System.Collections.Generic.List<LabelInfo> faults = this.ys();
                 string labels = string.Empty;
                 int faultIndex = 0;
                 while (faults != null && faultIndex < faults.Count) {
-                    labels = labels + faults [faultIndex].GetLabel() + StringTable.arr(-1452517520);
+                    labels = labels + faults [faultIndex].GetLabel() + StringTable.Get(-1452517520);
                     faultIndex++;
                 }
 
@@ -703,58 +703,58 @@ public sealed class AdapterDevice : DeviceBase2 {
                 this.xz = string.Empty;
             }
 
-            if (Logger.bvc) {
-                if (Logger.bvn.Count > 0) {
-                    Logger.bwd().aii(Logger.cod());
+            if (Logger.RecordingActive) {
+                if (Logger.Recordings.Count > 0) {
+                    Logger.CurrentRecording().Record(Logger.GetTime());
                 }
             }
 
             this.xq = true;
-            // buz grows to the slowest cycle seen. When bvc is off it also shrinks to the latest
+            // CycleTime grows to the slowest cycle seen. When RecordingActive is off it also shrinks to the latest
             // time, and it becomes the next wait buy, so the poll rate tracks the measured cycle
             // time.
-            int elapsed = Logger.cod() - Logger.buw;
-            if (elapsed > Logger.buz) {
-                Logger.buz = elapsed;
+            int elapsed = Logger.GetTime() - Logger.LastReadTime;
+            if (elapsed > Logger.CycleTime) {
+                Logger.CycleTime = elapsed;
             }
 
-            if (!Logger.bvc) {
-                if (elapsed < Logger.buz) {
-                    Logger.buz = elapsed;
+            if (!Logger.RecordingActive) {
+                if (elapsed < Logger.CycleTime) {
+                    Logger.CycleTime = elapsed;
                 }
 
-                Logger.buy = Logger.buz;
+                Logger.ReadInterval = Logger.CycleTime;
             }
         }
 
-        Logger.bwd(StringTable.arr(-1452519356), 1);
+        Logger.Write(StringTable.Get(-1452519356), 1);
     }
 
     private void KeepAliveLoop() {
-        Logger.bwd(StringTable.arr(-1452519365), 1);
+        Logger.Write(StringTable.Get(-1452519365), 1);
         while (!this.xi) {
             System.Threading.Thread.Sleep(20);
             if (this.yc == null || !this.yc.IsOpen) {
-                Logger.bwd(StringTable.arr(-1452519382), 1);
+                Logger.Write(StringTable.Get(-1452519382), 1);
                 return;
             }
 
             // Keep-alive is sent only after keepAliveInterval ms without traffic and while no
             // other exchange holds xj.
-            if (Logger.cod() > this.xk + this.keepAliveInterval && !this.xj) {
+            if (Logger.GetTime() > this.xk + this.keepAliveInterval && !this.xj) {
                 byte[] response = this.Transfer(this.keepAliveRequest);
                 if (response.Length < 2 || response [1] != 9) {
-                    Logger.bwd(StringTable.arr(-1452519394), 1);
+                    Logger.Write(StringTable.Get(-1452519394), 1);
                     // Only an empty reply, meaning the exchange itself failed, counts as a lost
                     // link, and only when xr exceeds 1. A wrong acknowledgement is just logged.
                     if (response.Length == 0 && this.xr > 1) {
-                        Logger.bwd(StringTable.arr(-1452519179), 1);
+                        Logger.Write(StringTable.Get(-1452519179), 1);
                         this.yn(true);
                     }
                 }
             }
         }
 
-        Logger.bwd(StringTable.arr(-1452519189), 1);
+        Logger.Write(StringTable.Get(-1452519189), 1);
     }
 }

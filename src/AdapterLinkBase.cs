@@ -52,9 +52,9 @@ public abstract class AdapterLinkBase : DeviceBase2
             {
                 for (int index = 0; index < 5; index++)
                 {
-                    if (Logger.bwc)
+                    if (Logger.CancelRequested)
                     {
-                        throw new Exception(StringTable.arr(-1452517599));
+                        throw new Exception(StringTable.Get(-1452517599));
                     }
 
                     Thread.Sleep(100);
@@ -62,27 +62,27 @@ public abstract class AdapterLinkBase : DeviceBase2
             }
 
             // Simulation opens no port; Transfer answers in place of the control unit.
-            if (Logger.bun)
+            if (Logger.SimulationMode)
             {
                 Thread.Sleep(2000);
-                Logger.bwd(StringTable.arr(-1452517585), 1);
-                this.xv = StringTable.arr(-1452515688);
+                Logger.Write(StringTable.Get(-1452517585), 1);
+                this.xv = StringTable.Get(-1452515688);
             }
             else
             {
                 this.OpenLink();
             }
 
-            if (Logger.bwc)
+            if (Logger.CancelRequested)
             {
-                throw new Exception(StringTable.arr(-1452517599));
+                throw new Exception(StringTable.Get(-1452517599));
             }
 
             // A one-shot run of yn(DeviceEntry) sends the entry's first packet and keeps the reply
             // for yp().
             if (this.yh != ConnectionMode.Normal && this.securityEntry != null)
             {
-                this.secureQueryResult = ByteFormatter.cfj(this.Transfer(this.securityEntry.Packets[0]));
+                this.secureQueryResult = ByteFormatter.ToHex(this.Transfer(this.securityEntry.Packets[0]));
             }
 
             bool live = this.yh == ConnectionMode.Continuous;
@@ -124,9 +124,9 @@ public abstract class AdapterLinkBase : DeviceBase2
         }
         catch (Exception ex)
         {
-            Logger.bwd(ex.Message, 2);
-            Logger.bwd(StringTable.arr(-1452518274), 1);
-            this.yn(ex.Message != StringTable.arr(-1452518292));
+            Logger.Write(ex.Message, 2);
+            Logger.Write(StringTable.Get(-1452518274), 1);
+            this.yn(ex.Message != StringTable.Get(-1452518292));
         }
     }
 
@@ -141,8 +141,8 @@ public abstract class AdapterLinkBase : DeviceBase2
             return;
         }
 
-        Logger.bwd(StringTable.arr(-1452518316) + (lostConnection ? StringTable.arr(-1452518327) : string.Empty), 1);
-        if (!Logger.bun || force)
+        Logger.Write(StringTable.Get(-1452518316) + (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
+        if (!Logger.SimulationMode || force)
         {
             this.xi = true;
             this.xh = false;
@@ -153,21 +153,21 @@ public abstract class AdapterLinkBase : DeviceBase2
                 {
                     try
                     {
-                        this.QueryText(StringTable.arr(-1452518358));
+                        this.QueryText(StringTable.Get(-1452518358));
                     }
                     finally
                     {
                         this.yc.Close();
                     }
-                    Logger.bwd(StringTable.arr(-1452518377), 1);
+                    Logger.Write(StringTable.Get(-1452518377), 1);
                 }
                 catch (Exception ex)
                 {
-                    Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
+                    Logger.Write(StringTable.Get(-1452518387) + ex.Message, 1);
                 }
 
-                Logger.bwd(StringTable.arr(-1452518182), 1);
-                Logger.bwd(StringTable.arr(-1452517520), 1);
+                Logger.Write(StringTable.Get(-1452518182), 1);
+                Logger.Write(StringTable.Get(-1452517520), 1);
             }
 
             this.yo(force);
@@ -189,7 +189,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// </summary>
     public override void yt()
     {
-        Logger.bwd(StringTable.arr(-1452518015), 1);
+        Logger.Write(StringTable.Get(-1452518015), 1);
     }
 
     /// <summary>
@@ -201,7 +201,7 @@ public abstract class AdapterLinkBase : DeviceBase2
         byte[] response = this.Transfer(entry.Packets[0]);
         if (response.Length == 0 || (response.Length > 1 && response[1] == 0x7F))
         {
-            this.ym(false, Localizer.ceq(StringTable.arr(-1452518699)), string.Empty);
+            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
             return;
         }
 
@@ -211,7 +211,7 @@ public abstract class AdapterLinkBase : DeviceBase2
             this.Transfer(entry.Packets[step]);
         }
 
-        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
     public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
@@ -255,12 +255,12 @@ public abstract class AdapterLinkBase : DeviceBase2
     protected string ReadReplyText()
     {
         string response = string.Empty;
-        while (!response.EndsWith(StringTable.arr(-1452517558)))
+        while (!response.EndsWith(StringTable.Get(-1452517558)))
         {
             response = response + (char)this.yc.ReadByte();
         }
 
-        Logger.bwd(StringTable.arr(-1452517582) + response, 0);
+        Logger.Write(StringTable.Get(-1452517582) + response, 0);
         return response;
     }
 
@@ -271,11 +271,11 @@ public abstract class AdapterLinkBase : DeviceBase2
     protected string QueryText(string command)
     {
         this.yc.WriteLine(command);
-        Logger.bwd(StringTable.arr(-1452977660) + command, 0);
+        Logger.Write(StringTable.Get(-1452977660) + command, 0);
         string response = this.ReadReplyText();
-        if (!response.Contains(StringTable.arr(-1452517525)))
+        if (!response.Contains(StringTable.Get(-1452517525)))
         {
-            Logger.bwd(StringTable.arr(-1452517550) + command + StringTable.arr(-1452517542), 0);
+            Logger.Write(StringTable.Get(-1452517550) + command + StringTable.Get(-1452517542), 0);
         }
 
         return response;
@@ -308,8 +308,8 @@ public abstract class AdapterLinkBase : DeviceBase2
             frame[frame.Length - 1] = checksum;
         }
 
-        this.yc.WriteLine(ByteFormatter.cfj(frame));
-        Logger.bwd(StringTable.arr(-1452517512) + ByteFormatter.cfj(frame), 0);
+        this.yc.WriteLine(ByteFormatter.ToHex(frame));
+        Logger.Write(StringTable.Get(-1452517512) + ByteFormatter.ToHex(frame), 0);
         string reply = this.ReadReplyText();
         int end = 0;
         while (end < reply.Length && reply[end] != '\r' && reply[end] != '\n' && reply[end] != '>')
@@ -317,7 +317,7 @@ public abstract class AdapterLinkBase : DeviceBase2
             end++;
         }
 
-        return ByteFormatter.cfj(StringTable.arr(-1452516138) + reply.Substring(0, end));
+        return ByteFormatter.FromHex(StringTable.Get(-1452516138) + reply.Substring(0, end));
     }
 
     /// <summary>
@@ -329,9 +329,9 @@ public abstract class AdapterLinkBase : DeviceBase2
         try
         {
             this.TakePort();
-            this.xk = Logger.cod();
-            byte[] response = Logger.bun ? SimulatedReply(request) : this.ExchangeFrame(request);
-            this.xk = Logger.cod();
+            this.xk = Logger.GetTime();
+            byte[] response = Logger.SimulationMode ? SimulatedReply(request) : this.ExchangeFrame(request);
+            this.xk = Logger.GetTime();
             this.xj = false;
             return response;
         }
@@ -339,8 +339,8 @@ public abstract class AdapterLinkBase : DeviceBase2
         {
             if (!this.xi)
             {
-                Logger.bwd(ex.Message + StringTable.arr(-1452518424), 1);
-                Logger.bwd(StringTable.arr(-1452518442), 1);
+                Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
+                Logger.Write(StringTable.Get(-1452518442), 1);
                 this.yn(true);
             }
 
@@ -371,24 +371,24 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// </summary>
     private void PollLoop()
     {
-        Logger.bwd(StringTable.arr(-1452518479), 1);
-        Logger.buw = 0;
+        Logger.Write(StringTable.Get(-1452518479), 1);
+        Logger.LastReadTime = 0;
         while (!this.xi)
         {
             Thread.Sleep(50);
-            if ((this.yc == null || !this.yc.IsOpen) && !Logger.bun)
+            if ((this.yc == null || !this.yc.IsOpen) && !Logger.SimulationMode)
             {
-                Logger.bwd(StringTable.arr(-1452518496), 1);
+                Logger.Write(StringTable.Get(-1452518496), 1);
                 return;
             }
 
-            if (Logger.cod() <= Logger.buw + Logger.buy || this.xj)
+            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj)
             {
                 continue;
             }
 
-            Logger.buw = Logger.cod();
-            if (!Logger.bvl)
+            Logger.LastReadTime = Logger.GetTime();
+            if (!Logger.ReadingEnabled)
             {
                 Thread.Sleep(100);
                 continue;
@@ -402,35 +402,35 @@ public abstract class AdapterLinkBase : DeviceBase2
                     entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                     if (this.xi)
                     {
-                        Logger.bwd(StringTable.arr(-1452519344), 1);
+                        Logger.Write(StringTable.Get(-1452519344), 1);
                         return;
                     }
                 }
             }
 
-            if (Logger.bvc && Logger.bvn.Count > 0)
+            if (Logger.RecordingActive && Logger.Recordings.Count > 0)
             {
-                Logger.bwd().aii(Logger.cod());
+                Logger.CurrentRecording().Record(Logger.GetTime());
             }
 
             this.xq = true;
-            int elapsed = Logger.cod() - Logger.buw;
-            if (elapsed > Logger.buz)
+            int elapsed = Logger.GetTime() - Logger.LastReadTime;
+            if (elapsed > Logger.CycleTime)
             {
-                Logger.buz = elapsed;
+                Logger.CycleTime = elapsed;
             }
 
-            if (!Logger.bvc)
+            if (!Logger.RecordingActive)
             {
-                if (elapsed < Logger.buz)
+                if (elapsed < Logger.CycleTime)
                 {
-                    Logger.buz = elapsed;
+                    Logger.CycleTime = elapsed;
                 }
 
-                Logger.buy = Logger.buz;
+                Logger.ReadInterval = Logger.CycleTime;
             }
         }
 
-        Logger.bwd(StringTable.arr(-1452519356), 1);
+        Logger.Write(StringTable.Get(-1452519356), 1);
     }
 }

@@ -7,7 +7,7 @@ internal static class ByteCodec
     /// <summary>
     /// Decodes one field into a new array of the same length; data is left as it was.
     /// </summary>
-    public static byte[] bte(byte[] data)
+    public static byte[] Decode(byte[] data)
     {
         byte[] plain = new byte[data.Length];
         for (int i = 0; i < data.Length; i++)

@@ -13,12 +13,12 @@ using System.Windows.Forms;
 /// <summary>
 /// Conversions between bytes, hex text, cell values and numbers, the byte scrambles of the
 /// adapter upload, and the hardware id and key helpers of the licence check. Hex text separates
-/// bytes with StringTable.arr(-1452517520). The grid-row conversions are in
+/// bytes with StringTable.Get(-1452517520). The grid-row conversions are in
 /// ByteFormatter.Rows.cs.
 /// </summary>
 internal static partial class ByteFormatter
 {
-    /// <summary>Separator between the list items of cpy and cpz.</summary>
+    /// <summary>Separator between the list items of ToPackets and SplitTags.</summary>
     private const char ListSeparator = ';';
     private static string hardwareId;
 
@@ -30,47 +30,22 @@ internal static partial class ByteFormatter
     /// <summary>
     /// Bytes as upper-case hex pairs joined by the separator. Aliases ToHex, ToText, Convert.
     /// </summary>
-    public static string cfj(byte[] data)
+    public static string ToHex(byte[] data)
     {
         string[] pairs = new string[data.Length];
         for (int i = 0; i < data.Length; i++)
         {
-            pairs[i] = cfj(data[i]);
+            pairs[i] = ToHex(data[i]);
         }
-        return string.Join(StringTable.arr(-1452517520), pairs);
-    }
-
-    public static string ToHex(byte[] data)
-    {
-        return cfj(data);
-    }
-
-    public static string ToText(byte[] data)
-    {
-        return cfj(data);
-    }
-
-    public static string Convert(byte[] data)
-    {
-        return cfj(data);
+        return string.Join(StringTable.Get(-1452517520), pairs);
     }
 
     /// <summary>
     /// One byte as two upper-case hex digits. Aliases ToHex, ToText.
     /// </summary>
-    public static string cfj(byte value)
-    {
-        return value.ToString("X2", CultureInfo.InvariantCulture);
-    }
-
     public static string ToHex(byte value)
     {
-        return cfj(value);
-    }
-
-    public static string ToText(byte value)
-    {
-        return cfj(value);
+        return value.ToString("X2", CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -78,9 +53,9 @@ internal static partial class ByteFormatter
     /// FormatException; an odd digit count throws ArgumentOutOfRangeException. Aliases FromHex,
     /// ToBytes, Convert.
     /// </summary>
-    public static byte[] cfj(string hex)
+    public static byte[] FromHex(string hex)
     {
-        string digits = hex.Replace(StringTable.arr(-1452517520), string.Empty);
+        string digits = hex.Replace(StringTable.Get(-1452517520), string.Empty);
         byte[] data = new byte[(digits.Length + 1) / 2];
         for (int i = 0; i < data.Length; i++)
         {
@@ -89,38 +64,18 @@ internal static partial class ByteFormatter
         return data;
     }
 
-    public static byte[] FromHex(string hex)
-    {
-        return cfj(hex);
-    }
-
-    public static byte[] ToBytes(string hex)
-    {
-        return cfj(hex);
-    }
-
-    public static byte[] Convert(string hex)
-    {
-        return cfj(hex);
-    }
-
     /// <summary>
     /// Text of a cell or list item; null and DBNull give an empty string. Alias ToText.
     /// </summary>
-    public static string cfj(object value)
-    {
-        return value == null || value is DBNull ? string.Empty : value.ToString();
-    }
-
     public static string ToText(object value)
     {
-        return cfj(value);
+        return value == null || value is DBNull ? string.Empty : value.ToString();
     }
 
     /// <summary>
     /// Text of a list item, or fallback when nothing is selected.
     /// </summary>
-    public static string cfj(object value, string fallback)
+    public static string ToText(object value, string fallback)
     {
         return value == null ? fallback : value.ToString();
     }
@@ -128,7 +83,7 @@ internal static partial class ByteFormatter
     /// <summary>
     /// Font description for the font samples.
     /// </summary>
-    public static string cfj(Font font)
+    public static string DescribeFont(Font font)
     {
         return new FontConverter().ConvertToString(font);
     }
@@ -136,39 +91,29 @@ internal static partial class ByteFormatter
     /// <summary>
     /// Number in a cell; null and DBNull give 0. Alias ToNumber.
     /// </summary>
-    public static int cqa(object value)
-    {
-        return value == null || value is DBNull ? 0 : System.Convert.ToInt32(value, CultureInfo.InvariantCulture);
-    }
-
     public static int ToNumber(object value)
     {
-        return cqa(value);
+        return value == null || value is DBNull ? 0 : System.Convert.ToInt32(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
     /// Decimal number in text. Text that is not a number throws FormatException. Alias ToInt.
     /// </summary>
-    public static int cqa(string text)
-    {
-        return int.Parse(text, NumberStyles.Integer, CultureInfo.InvariantCulture);
-    }
-
     public static int ToInt(string text)
     {
-        return cqa(text);
+        return int.Parse(text, NumberStyles.Integer, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
     /// Request text of a catalogue row to packets: hex packets separated by ListSeparator.
     /// </summary>
-    public static byte[][] cpy(string text)
+    public static byte[][] ToPackets(string text)
     {
         string[] parts = text.Split(ListSeparator);
         byte[][] packets = new byte[parts.Length][];
         for (int i = 0; i < parts.Length; i++)
         {
-            packets[i] = cfj(parts[i]);
+            packets[i] = FromHex(parts[i]);
         }
         return packets;
     }
@@ -176,7 +121,7 @@ internal static partial class ByteFormatter
     /// <summary>
     /// Tag text of a catalogue row to its tags, separated by ListSeparator.
     /// </summary>
-    public static string[] cpz(string text)
+    public static string[] SplitTags(string text)
     {
         return text.Split(ListSeparator);
     }
@@ -184,24 +129,24 @@ internal static partial class ByteFormatter
     /// <summary>
     /// Adapter device data as hex of its UTF-16 text.
     /// </summary>
-    public static string cqj(string text)
+    public static string ToUnicodeHex(string text)
     {
-        return cfj(Encoding.Unicode.GetBytes(text));
+        return ToHex(Encoding.Unicode.GetBytes(text));
     }
 
     /// <summary>
     /// Names of the catalogue data files, in ordinal order: name is listed when the file
-    /// PortSettings.amw() + StringTable.arr(-1452517184) + name + StringTable.arr(-1452517198),
+    /// PortSettings.GetDataFolder() + StringTable.Get(-1452517184) + name + StringTable.Get(-1452517198),
     /// the path ProductCatalog opens, exists. No folder gives no names.
     /// </summary>
-    public static string[] cqc()
+    public static string[] GetCatalogueNames()
     {
         // The path up to the name, split into its folder and the start of the file name.
-        string lead = PortSettings.amw() + StringTable.arr(-1452517184) + "_";
+        string lead = PortSettings.GetDataFolder() + StringTable.Get(-1452517184) + "_";
         string folder = Path.GetDirectoryName(lead);
         string start = Path.GetFileName(lead);
         start = start.Substring(0, start.Length - 1);
-        string suffix = StringTable.arr(-1452517198);
+        string suffix = StringTable.Get(-1452517198);
         List<string> names = new List<string>();
         if (Directory.Exists(folder))
         {
@@ -220,7 +165,7 @@ internal static partial class ByteFormatter
 
     /// <summary>
     /// Scrambles the 64-byte upload header in place: each byte is XORed with the byte before
-    /// it, as already scrambled. ByteCodec.bte undoes it. Aliases Transform, Convert.
+    /// it, as already scrambled. ByteCodec.Decode undoes it. Aliases Transform, Convert.
     /// </summary>
     public static void Encode(ref byte[] data)
     {
@@ -230,20 +175,10 @@ internal static partial class ByteFormatter
         }
     }
 
-    public static void Transform(ref byte[] data)
-    {
-        Encode(ref data);
-    }
-
-    public static void Convert(ref byte[] data)
-    {
-        Encode(ref data);
-    }
-
     /// <summary>
     /// XORs data in place with key, repeating the key; applying it twice restores data.
     /// </summary>
-    public static void cfj(ref byte[] data, byte[] key)
+    public static void XorWithKey(ref byte[] data, byte[] key)
     {
         for (int i = 0; i < data.Length; i++)
         {
@@ -268,7 +203,7 @@ internal static partial class ByteFormatter
                 .FirstOrDefault() ?? string.Empty;
             using (MD5 md5 = MD5.Create())
             {
-                id = cfj(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "\n" + mac)));
+                id = ToHex(md5.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "\n" + mac)));
             }
             hardwareId = id;
         }
@@ -356,7 +291,7 @@ internal static partial class ByteFormatter
     {
         using (SHA1 sha1 = SHA1.Create())
         {
-            return cfj(sha1.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace(StringTable.arr(-1452517520), string.Empty);
+            return ToHex(sha1.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace(StringTable.Get(-1452517520), string.Empty);
         }
     }
 }

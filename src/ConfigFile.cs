@@ -5,7 +5,7 @@ using System.Text;
 
 /// <summary>
 /// Labels of one configuration, read from the file &lt;name&gt;.txt in the data folder
-/// (PortSettings.amw()) or, failing that, beside the program. Each non-empty line holds four
+/// (PortSettings.GetDataFolder()) or, failing that, beside the program. Each non-empty line holds four
 /// tab-separated fields: key, label, number, description. A configuration without a file has
 /// no rows.
 /// </summary>
@@ -17,11 +17,11 @@ public class ConfigFile
     public ConfigFile(string name)
     {
         Table = new DataTable();
-        Table.Columns.Add(StringTable.arr(-1452513208), typeof(string));
-        Table.Columns.Add(StringTable.arr(-1452513224), typeof(string));
-        Table.Columns.Add(StringTable.arr(-1452517121), typeof(int));
-        Table.Columns.Add(StringTable.arr(-1452517367), typeof(string));
-        string path = Path.Combine(PortSettings.amw(), name + ".txt");
+        Table.Columns.Add(StringTable.Get(-1452513208), typeof(string));
+        Table.Columns.Add(StringTable.Get(-1452513224), typeof(string));
+        Table.Columns.Add(StringTable.Get(-1452517121), typeof(int));
+        Table.Columns.Add(StringTable.Get(-1452517367), typeof(string));
+        string path = Path.Combine(PortSettings.GetDataFolder(), name + ".txt");
         if (!File.Exists(path))
         {
             path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".txt");
@@ -39,12 +39,7 @@ public class ConfigFile
             // A line with fewer than four fields throws IndexOutOfRangeException, a number that
             // does not parse FormatException.
             string[] fields = line.Split('\t');
-            Table.Rows.Add(fields[0], fields[1], ByteFormatter.cqa(fields[2]), fields[3]);
+            Table.Rows.Add(fields[0], fields[1], ByteFormatter.ToInt(fields[2]), fields[3]);
         }
-    }
-
-    public DataTable aez
-    {
-        get { return Table; }
     }
 }

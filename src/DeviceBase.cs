@@ -5,7 +5,7 @@ using System.IO.Ports;
 /// <summary>
 /// Base of PortSession and SerialDeviceSession2: the DeviceBase2 state and jobs under the readable
 /// names these sessions use. Its connect takes a cancel token and a one-shot flag instead of
-/// reading Logger.bwc and yh.
+/// reading Logger.CancelRequested and yh.
 /// DecodeFrame is the decode-only job in DeviceBase2 but the send-and-decode job here, so this
 /// class declares a new DecodeFrame; through a DeviceBase2 reference DecodeFrame still decodes only.
 /// </summary>

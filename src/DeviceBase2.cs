@@ -34,7 +34,7 @@ public class DeviceBase2
     /// <summary>Port busy with an exchange.</summary>
     protected bool xj;
 
-    /// <summary>Time (Logger.cod) of the last traffic on the line.</summary>
+    /// <summary>Time (Logger.GetTime) of the last traffic on the line.</summary>
     protected int xk;
 
     /// <summary>Protocol variant, factory argument 2.</summary>
@@ -92,7 +92,7 @@ public class DeviceBase2
     public event FrameEventHandler Finished;
 
     /// <summary>
-    /// Builds the class that fits the protocol and the current interface kind (PortSettings.cjx),
+    /// Builds the class that fits the protocol and the current interface kind (PortSettings.GetInterfaceType),
     /// or null when none does. The evidence, from the callers and from what each class sends:
     /// <para>Kinds (DeviceProbe2.ScanPorts): 1 a plain cable, the line driven by MeterReader or
     /// PortSession; 2, 3, 7 text-command adapters; 4, 5 the adapter those two switch to
@@ -116,14 +116,14 @@ public class DeviceBase2
     /// </summary>
     public static DeviceBase2 ym(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
     {
-        int kind = PortSettings.cjx();
+        int kind = PortSettings.GetInterfaceType();
         bool cable = kind == 1;
         bool passThrough = kind == 4 || kind == 5;
         bool adapter = kind >= 2 && kind <= 7;
-        bool slow = protocol == StringTable.arr(-1453022410) || protocol == StringTable.arr(-1453022428) || protocol == StringTable.arr(-1453022448) || protocol == StringTable.arr(-1452975216);
-        bool meter = protocol == StringTable.arr(-1453022449);
-        bool target = protocol == StringTable.arr(-1453022462);
-        bool can = protocol == StringTable.arr(-1453022214) || protocol.Contains(StringTable.arr(-1452975203));
+        bool slow = protocol == StringTable.Get(-1453022410) || protocol == StringTable.Get(-1453022428) || protocol == StringTable.Get(-1453022448) || protocol == StringTable.Get(-1452975216);
+        bool meter = protocol == StringTable.Get(-1453022449);
+        bool target = protocol == StringTable.Get(-1453022462);
+        bool can = protocol == StringTable.Get(-1453022214) || protocol.Contains(StringTable.Get(-1452975203));
         DeviceBase2 device = null;
         if (meter && (cable || passThrough))
         {
@@ -150,11 +150,11 @@ public class DeviceBase2
         }
         else if (kind == 6 && (slow || target || can))
         {
-            if (adapterProtocol == StringTable.arr(-1452976469))
+            if (adapterProtocol == StringTable.Get(-1452976469))
             {
                 device = new DeviceProgrammer();
             }
-            else if (adapterProtocol == StringTable.arr(-1452976452))
+            else if (adapterProtocol == StringTable.Get(-1452976452))
             {
                 device = new SerialBlockWriter();
             }
@@ -498,9 +498,9 @@ public class DeviceBase2
             }
         }
 
-        if (key == StringTable.arr(-1452517238) || data.Length > 4)
+        if (key == StringTable.Get(-1452517238) || data.Length > 4)
         {
-            return ByteFormatter.cfj(data);
+            return ByteFormatter.ToHex(data);
         }
 
         long number = 0;

@@ -22,8 +22,8 @@ public static class DeviceProbe2
         string text = string.Empty;
         try
         {
-            Logger.bwd("********Attempting pre Neutron connection**********", 1);
-            serialPort = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One)
+            Logger.Write("********Attempting pre Neutron connection**********", 1);
+            serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One)
             {
                 WriteBufferSize = 2,
                 ReceivedBytesThreshold = 1000,
@@ -31,7 +31,7 @@ public static class DeviceProbe2
                 NewLine = "\r\n"
             };
             serialPort.Open();
-            Logger.bwd("TTY connection made", 1);
+            Logger.Write("TTY connection made", 1);
             serialPort.ReadTimeout = 5000;
             DeviceProbe2.SendCommand(serialPort, "250000");
             string text2 = DeviceProbe2.ReadResponse(serialPort);
@@ -41,7 +41,7 @@ public static class DeviceProbe2
             bool flag2 = !text.Contains("opened");
             if (flag2)
             {
-                Logger.bwd("We don't know what mode the Neutron is in", 1);
+                Logger.Write("We don't know what mode the Neutron is in", 1);
                 throw new Exception("We don't know what mode the Neutron is in");
             }
             DeviceProbe2.SendCommand(serialPort, "250000");
@@ -52,24 +52,24 @@ public static class DeviceProbe2
             while (b != 6)
             {
                 b = (byte)serialPort.ReadByte();
-                Logger.bwd("Received = " + ByteFormatter.cfj(b), 0);
+                Logger.Write("Received = " + ByteFormatter.ToHex(b), 0);
             }
             serialPort.Write(new byte[]
             {
                 3
             }, 0, 1);
-            Logger.bwd("Sent ETX", 0);
+            Logger.Write("Sent ETX", 0);
             serialPort.Write(new byte[]
             {
                 3
             }, 0, 1);
-            Logger.bwd("Sent ETX", 0);
-            Logger.bwd("Connection point BC is now opened, ready for upload", 1);
+            Logger.Write("Sent ETX", 0);
+            Logger.Write("Connection point BC is now opened, ready for upload", 1);
         }
         catch (Exception ex)
         {
-            Logger.bwd(ex.Message, 1);
-            Logger.bwd("********************************************************", 1);
+            Logger.Write(ex.Message, 1);
+            Logger.Write("********************************************************", 1);
         }
         finally
         {
@@ -79,14 +79,14 @@ public static class DeviceProbe2
                 try
                 {
                     serialPort.Close();
-                    Logger.bwd("TTY connection closed", 1);
+                    Logger.Write("TTY connection closed", 1);
                 }
                 catch (Exception ex2)
                 {
-                    Logger.bwd("Serial port Close() error: " + ex2.Message, 1);
+                    Logger.Write("Serial port Close() error: " + ex2.Message, 1);
                 }
-                Logger.bwd("", 1);
-                Logger.bwd("", 1);
+                Logger.Write("", 1);
+                Logger.Write("", 1);
             }
         }
     }
@@ -105,7 +105,7 @@ public static class DeviceProbe2
         SerialPort serialPort = null;
         try
         {
-            Logger.bwd("********Attempting pre Neutron connection**********", 1);
+            Logger.Write("********Attempting pre Neutron connection**********", 1);
             bool flag;
             if (flag = !(text == string.Empty))
             {
@@ -113,7 +113,7 @@ public static class DeviceProbe2
             }
             else
             {
-                serialPort = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+                serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             }
             checked
             {
@@ -122,7 +122,7 @@ public static class DeviceProbe2
                 serialPort.Handshake = Handshake.None;
                 serialPort.NewLine = "\r\n";
                 serialPort.Open();
-                Logger.bwd("TTY connection made", 1);
+                Logger.Write("TTY connection made", 1);
                 // Only the write matters here, since nothing is read back.
                 serialPort.ReadTimeout = 50;
                 DeviceProbe2.SendCommand(serialPort, "250000");
@@ -131,13 +131,13 @@ public static class DeviceProbe2
                 {
                     Thread.Sleep(2000);
                 }
-                Logger.bwd("Connection point BC is now opened, ready for upload", 1);
+                Logger.Write("Connection point BC is now opened, ready for upload", 1);
             }
         }
         catch (Exception ex)
         {
-            Logger.bwd(ex.Message, 1);
-            Logger.bwd("********************************************************", 1);
+            Logger.Write(ex.Message, 1);
+            Logger.Write("********************************************************", 1);
         }
         finally
         {
@@ -147,14 +147,14 @@ public static class DeviceProbe2
                 try
                 {
                     serialPort.Close();
-                    Logger.bwd("TTY connection closed", 1);
+                    Logger.Write("TTY connection closed", 1);
                 }
                 catch (Exception ex2)
                 {
-                    Logger.bwd("Serial port Close() error: " + ex2.Message, 1);
+                    Logger.Write("Serial port Close() error: " + ex2.Message, 1);
                 }
-                Logger.bwd("", 1);
-                Logger.bwd("", 1);
+                Logger.Write("", 1);
+                Logger.Write("", 1);
             }
         }
     }
@@ -175,7 +175,7 @@ public static class DeviceProbe2
         string text2;
         try
         {
-            Logger.bwd("********Attempting connection to EDM***********", 1);
+            Logger.Write("********Attempting connection to EDM***********", 1);
             try
             {
                 bool flag;
@@ -185,7 +185,7 @@ public static class DeviceProbe2
                 }
                 else
                 {
-                    serialPort = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+                    serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
                 }
                 checked
                 {
@@ -201,8 +201,8 @@ public static class DeviceProbe2
                 flag2 = false;
                 throw ex;
             }
-            Logger.bwd("TTY connection made", 1);
-            bool flag3 = PortSettings.cjx() == 5;
+            Logger.Write("TTY connection made", 1);
+            bool flag3 = PortSettings.GetInterfaceType() == 5;
             if (flag3)
             {
                 serialPort.ReadTimeout = 1000;
@@ -215,13 +215,13 @@ public static class DeviceProbe2
             // line is skipped.
             text2 = DeviceProbe2.SendCheckedCommand(serialPort, "AT I");
             flag2 = (text2.Contains("EDM") || text2.Contains("trueARM"));
-            Logger.bwd("Solution is connected : " + (flag2 ? "YES" : "NO"), 1);
-            Logger.bwd("Connection point BC is now opened, ready for upload", 1);
+            Logger.Write("Solution is connected : " + (flag2 ? "YES" : "NO"), 1);
+            Logger.Write("Connection point BC is now opened, ready for upload", 1);
         }
         catch (Exception ex2)
         {
-            Logger.bwd(ex2.Message, 1);
-            Logger.bwd("********************************************************", 1);
+            Logger.Write(ex2.Message, 1);
+            Logger.Write("********************************************************", 1);
         }
         finally
         {
@@ -231,14 +231,14 @@ public static class DeviceProbe2
                 try
                 {
                     serialPort.Close();
-                    Logger.bwd("TTY connection closed", 1);
+                    Logger.Write("TTY connection closed", 1);
                 }
                 catch (Exception ex3)
                 {
-                    Logger.bwd("Serial port Close() error: " + ex3.Message, 1);
+                    Logger.Write("Serial port Close() error: " + ex3.Message, 1);
                 }
-                Logger.bwd("", 1);
-                Logger.bwd("", 1);
+                Logger.Write("", 1);
+                Logger.Write("", 1);
             }
         }
         return flag2;
@@ -260,7 +260,7 @@ public static class DeviceProbe2
         {
             for (int i = 0; i < 4; i++)
             {
-                flag2 = PortSettings.amp(i) > 0;
+                flag2 = PortSettings.GetSlotType(i) > 0;
                 if (flag2)
                 {
                     num++;
@@ -268,27 +268,27 @@ public static class DeviceProbe2
             }
             for (int i = 0; i < 4; i++)
             {
-                flag2 = PortSettings.amp(i) == 0;
+                flag2 = PortSettings.GetSlotType(i) == 0;
                 if (!flag2)
                 {
                     // The config under test is copied into the current settings before the try.
                     // After the loop the current settings are those of the last config tried,
                     // which is the working one when the result is true.
-                    PortSettings.clc(PortSettings.amp(i));
-                    PortSettings.ana(PortSettings.clb(i));
-                    PortSettings.clf(PortSettings.amq(i));
+                    PortSettings.SetInterfaceType(PortSettings.GetSlotType(i));
+                    PortSettings.SetPortName(PortSettings.GetSlotPort(i));
+                    PortSettings.SetBaudRate(PortSettings.GetSlotBaudRate(i));
                     try
                     {
-                        Logger.bwd("********Attempting connection to ECU using config #" + (i + 1), 0);
-                        Logger.bwd("   Port mode             = " + PortSettings.ako[PortSettings.amp(i)], 0);
+                        Logger.Write("********Attempting connection to ECU using config #" + (i + 1), 0);
+                        Logger.Write("   Port mode             = " + PortSettings.InterfaceTypeNames[PortSettings.GetSlotType(i)], 0);
                         flag2 = (DeviceBase2.ym(comport, string.Empty, 0, null, null, string.Empty) == null);
                         if (flag2)
                         {
                             throw new Exception("Unable to locate the DiagDevice.");
                         }
-                        // When Logger.bun is set, the method returns true right after the device
+                        // When Logger.SimulationMode is set, the method returns true right after the device
                         // is located, without the handshake or the closing log lines.
-                        flag2 = Logger.bun;
+                        flag2 = Logger.SimulationMode;
                         if (flag2)
                         {
                             bool result = true;
@@ -301,16 +301,16 @@ public static class DeviceProbe2
                         }
                         else
                         {
-                            serialPort = new SerialPort(PortSettings.clb(i), PortSettings.amq(i), Parity.None, 8, StopBits.One);
+                            serialPort = new SerialPort(PortSettings.GetSlotPort(i), PortSettings.GetSlotBaudRate(i), Parity.None, 8, StopBits.One);
                             serialPort.WriteBufferSize = 2;
                             serialPort.ReceivedBytesThreshold = 1000;
                             serialPort.Handshake = Handshake.None;
                             serialPort.NewLine = "\n";
                             serialPort.Open();
-                            Logger.bwd("TTY connection made", 0);
+                            Logger.Write("TTY connection made", 0);
                             // Modes 2, 3 and 7 must report "STN" in the answer to the second "AT
                             // I". A reply without "OK" is checked as it stands.
-                            flag2 = (PortSettings.amp(i) == 2 || PortSettings.amp(i) == 3 || PortSettings.amp(i) == 7);
+                            flag2 = (PortSettings.GetSlotType(i) == 2 || PortSettings.GetSlotType(i) == 3 || PortSettings.GetSlotType(i) == 7);
                             if (flag2)
                             {
                                 serialPort.NewLine = "\n";
@@ -340,7 +340,7 @@ public static class DeviceProbe2
                             {
                                 // Mode 6 accepts either an "OBDLink" reply or, when no text
                                 // arrives at all, a device that echoes byte 1.
-                                flag2 = (PortSettings.amp(i) == 6);
+                                flag2 = (PortSettings.GetSlotType(i) == 6);
                                 byte b;
                                 if (flag2)
                                 {
@@ -384,7 +384,7 @@ public static class DeviceProbe2
                                         flag2 = (b != 1);
                                         if (flag2)
                                         {
-                                            throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.cfj(b) + ".");
+                                            throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.ToHex(b) + ".");
                                         }
                                     }
                                     else
@@ -401,7 +401,7 @@ public static class DeviceProbe2
                                     // Modes 4 and 5 use the "\r\n" terminator and accept either a
                                     // "trueARM" reply or the byte 1 echo when nothing textual came
                                     // back.
-                                    flag2 = (PortSettings.amp(i) == 4 || PortSettings.amp(i) == 5);
+                                    flag2 = (PortSettings.GetSlotType(i) == 4 || PortSettings.GetSlotType(i) == 5);
                                     if (flag2)
                                     {
                                         serialPort.NewLine = "\r\n";
@@ -442,7 +442,7 @@ public static class DeviceProbe2
                                             flag2 = (b != 1);
                                             if (flag2)
                                             {
-                                                throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.cfj(b) + ".");
+                                                throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.ToHex(b) + ".");
                                             }
                                         }
                                         else
@@ -458,7 +458,7 @@ public static class DeviceProbe2
                                     {
                                         // Mode 1 must echo byte 0 within 50 ms. Any mode not
                                         // listed here passes with no check.
-                                        flag2 = (PortSettings.amp(i) == 1);
+                                        flag2 = (PortSettings.GetSlotType(i) == 1);
                                         if (flag2)
                                         {
                                             serialPort.ReadTimeout = 50;
@@ -470,7 +470,7 @@ public static class DeviceProbe2
                                             flag2 = (b != 0);
                                             if (flag2)
                                             {
-                                                throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.cfj(b) + " expected 0x00.");
+                                                throw new Exception("Serial connection with your ECU failed, can not communicate with DiagDevice, are you sure its a COPS aware device?, we have received the following byte in error : " + ByteFormatter.ToHex(b) + " expected 0x00.");
                                             }
                                         }
                                     }
@@ -479,13 +479,13 @@ public static class DeviceProbe2
                             // Reached only when no check above threw, and this ends the loop after
                             // the finally block.
                             flag = true;
-                            Logger.bwd("Connection point BC is now opened, ready for upload", 0);
+                            Logger.Write("Connection point BC is now opened, ready for upload", 0);
                         }
                     }
                     catch (Exception ex2)
                     {
-                        Logger.bwd(ex2.Message, 0);
-                        Logger.bwd("********************************************************", 0);
+                        Logger.Write(ex2.Message, 0);
+                        Logger.Write("********************************************************", 0);
                     }
                     finally
                     {
@@ -495,14 +495,14 @@ public static class DeviceProbe2
                             try
                             {
                                 serialPort.Close();
-                                Logger.bwd("TTY connection closed", 0);
+                                Logger.Write("TTY connection closed", 0);
                             }
                             catch (Exception ex3)
                             {
-                                Logger.bwd("Serial port Close() error: " + ex3.Message, 0);
+                                Logger.Write("Serial port Close() error: " + ex3.Message, 0);
                             }
-                            Logger.bwd("", 0);
-                            Logger.bwd("", 0);
+                            Logger.Write("", 0);
+                            Logger.Write("", 0);
                         }
                     }
                     // Stopping here keeps the settings of this config as the current ones.
@@ -513,18 +513,18 @@ public static class DeviceProbe2
                     }
                 }
             }
-            Logger.bwd("Autoselect finished.", 0);
-            Logger.bwd(Logger.buo, 0);
+            Logger.Write("Autoselect finished.", 0);
+            Logger.Write(Logger.buo, 0);
             flag2 = flag;
             if (flag2)
             {
-                Logger.bwd("Taking the working device setting of : " + PortSettings.ako[PortSettings.cjx()], 0);
+                Logger.Write("Taking the working device setting of : " + PortSettings.InterfaceTypeNames[PortSettings.GetInterfaceType()], 0);
             }
             else
             {
-                Logger.bwd("No device connected.", 0);
+                Logger.Write("No device connected.", 0);
             }
-            Logger.bwd("Autoselect finished.", 0);
+            Logger.Write("Autoselect finished.", 0);
             return flag;
         }
     }
@@ -557,10 +557,10 @@ public static class DeviceProbe2
         bool flag2;
         try
         {
-            Logger.bwd("Attempting to query the DiagDevice with request : ", 1);
+            Logger.Write("Attempting to query the DiagDevice with request : ", 1);
             try
             {
-                serialPort = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+                serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
                 checked
                 {
                     serialPort.WriteBufferSize = 2;
@@ -575,7 +575,7 @@ public static class DeviceProbe2
                 ex = ex2;
                 throw ex;
             }
-            Logger.bwd("TTY connection made", 1);
+            Logger.Write("TTY connection made", 1);
             serialPort.ReadTimeout = 1000;
             flag2 = (req == DeviceProbe2.SecondaryTag);
             // This reply may end in "\r>" as well as "\r\r>", so the looser reader is used.
@@ -593,8 +593,8 @@ public static class DeviceProbe2
         }
         catch (Exception ex3)
         {
-            Logger.bwd(ex3.Message, 1);
-            Logger.bwd("********************************************************", 1);
+            Logger.Write(ex3.Message, 1);
+            Logger.Write("********************************************************", 1);
             flag = true;
         }
         finally
@@ -605,11 +605,11 @@ public static class DeviceProbe2
                 try
                 {
                     serialPort.Close();
-                    Logger.bwd("TTY connection closed", 1);
+                    Logger.Write("TTY connection closed", 1);
                 }
                 catch (Exception ex4)
                 {
-                    Logger.bwd("Serial port Close() error: " + ex4.Message, 1);
+                    Logger.Write("Serial port Close() error: " + ex4.Message, 1);
                 }
             }
         }
@@ -622,10 +622,10 @@ public static class DeviceProbe2
             flag = false;
             try
             {
-                Logger.bwd("Attempting to query the DiagDevice with request : ", 1);
+                Logger.Write("Attempting to query the DiagDevice with request : ", 1);
                 try
                 {
-                    serialPort = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+                    serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
                     serialPort.WriteBufferSize = 2;
                     serialPort.ReceivedBytesThreshold = 1000;
                     serialPort.Handshake = Handshake.None;
@@ -637,7 +637,7 @@ public static class DeviceProbe2
                     ex = ex5;
                     throw ex;
                 }
-                Logger.bwd("TTY connection made", 1);
+                Logger.Write("TTY connection made", 1);
                 serialPort.ReadTimeout = 1000;
                 flag2 = (req == DeviceProbe2.SecondaryTag);
                 if (flag2)
@@ -654,8 +654,8 @@ public static class DeviceProbe2
             }
             catch (Exception ex6)
             {
-                Logger.bwd(ex6.Message, 1);
-                Logger.bwd("********************************************************", 1);
+                Logger.Write(ex6.Message, 1);
+                Logger.Write("********************************************************", 1);
                 flag = true;
             }
             finally
@@ -666,11 +666,11 @@ public static class DeviceProbe2
                     try
                     {
                         serialPort.Close();
-                        Logger.bwd("TTY connection closed", 1);
+                        Logger.Write("TTY connection closed", 1);
                     }
                     catch (Exception ex7)
                     {
-                        Logger.bwd("Serial port Close() error: " + ex7.Message, 1);
+                        Logger.Write("Serial port Close() error: " + ex7.Message, 1);
                     }
                 }
             }
@@ -734,11 +734,11 @@ public static class DeviceProbe2
                 {
                     for (int k = 0; k < array.Length; k++)
                     {
-                        Logger.bwd(array[k], 1);
+                        Logger.Write(array[k], 1);
                     }
                 }
             }
-            Logger.bvt = array[2];
+            Logger.SolutionName = array[2];
             // Removes the echoed command and the prompt so only the voltage text is left.
             text2 = text2.Replace("ATRV", string.Empty).Replace("\r\r>", string.Empty);
             text2 = text2.Trim(DeviceProbe2.TrimChars);
@@ -747,10 +747,10 @@ public static class DeviceProbe2
             {
                 // For the secondary tag no voltage was read, so the stored device data is built
                 // from the solution name instead.
-                text2 = "AT IPH " + Logger.bvt;
+                text2 = "AT IPH " + Logger.SolutionName;
             }
             string text5 = str + " - DevData=" + text2;
-            Logger.bvz = ByteFormatter.cqj(text5);
+            Logger.DeviceDataHex = ByteFormatter.ToUnicodeHex(text5);
             // Waits 2000 ms when the "ECU connected is " line does not mention req, including when
             // that line was never received.
             flag2 = !array[6].Contains(req);
@@ -758,10 +758,10 @@ public static class DeviceProbe2
             {
                 Thread.Sleep(2000);
             }
-            PortSettings.anb(text2);
-            Logger.bwd("Connection point BC is now opened, ready for upload", 1);
-            Logger.bwd("", 1);
-            Logger.bwd("", 1);
+            PortSettings.SetDeviceData(text2);
+            Logger.Write("Connection point BC is now opened, ready for upload", 1);
+            Logger.Write("", 1);
+            Logger.Write("", 1);
             result = true;
         }
         return result;
@@ -852,12 +852,12 @@ public static class DeviceProbe2
                                             break;
                                         }
                                     }
-                                    PortSettings.amp(0, 6);
-                                    PortSettings.amp(1, 0);
-                                    PortSettings.amp(2, 0);
-                                    PortSettings.amp(3, 0);
-                                    PortSettings.amp(0, text);
-                                    PortSettings.amq(0, 115200);
+                                    PortSettings.SetSlotType(0, 6);
+                                    PortSettings.SetSlotType(1, 0);
+                                    PortSettings.SetSlotType(2, 0);
+                                    PortSettings.SetSlotType(3, 0);
+                                    PortSettings.SetSlotPort(0, text);
+                                    PortSettings.SetSlotBaudRate(0, 115200);
                                     break;
                                 }
                             }
@@ -892,7 +892,7 @@ public static class DeviceProbe2
             // as '?'.
             list.Add(0);
         }
-        Logger.bwd("Num OBD commands in request was  : " + list.Count, 0);
+        Logger.Write("Num OBD commands in request was  : " + list.Count, 0);
         while (list.Count < 1984)
         {
             list.Add(0);
@@ -908,7 +908,7 @@ public static class DeviceProbe2
         byte[] value = list.ToArray();
         // The scramble uses the same key that is sent in front of the body, so the receiver can
         // undo it.
-        ByteFormatter.cfj(ref value, array);
+        ByteFormatter.XorWithKey(ref value, array);
         list.Clear();
         list.AddRange(array);
         list.AddRange(value);
@@ -957,7 +957,7 @@ public static class DeviceProbe2
     /// </summary>
     private static void SendCommand(SerialPort d, string req)
     {
-        Logger.bwd("Sending request : " + req, 0);
+        Logger.Write("Sending request : " + req, 0);
         checked
         {
             for (int i = 0; i < req.Length; i++)
@@ -975,7 +975,7 @@ public static class DeviceProbe2
         bool flag = !text.Contains("OK");
         if (flag)
         {
-            Logger.bwd("WARNING " + req + " request did not return OK", 0);
+            Logger.Write("WARNING " + req + " request did not return OK", 0);
         }
         return text;
     }
@@ -992,7 +992,7 @@ public static class DeviceProbe2
         {
             text += (char)d.ReadByte();
         }
-        Logger.bwd("Response        = " + text, 0);
+        Logger.Write("Response        = " + text, 0);
         return text;
     }
 
@@ -1006,7 +1006,7 @@ public static class DeviceProbe2
         {
             text += (char)d.ReadByte();
         }
-        Logger.bwd("Response        = " + text, 0);
+        Logger.Write("Response        = " + text, 0);
         return text;
     }
 

@@ -15,12 +15,12 @@ public sealed class DeviceProgrammer : EcuTransportBase
         // Remaining room in the table, starting at 0x640 = 1600. Each newly added string costs its
         // length plus one.
         int num = 0x640;
-        string text = ByteFormatter.ToText(HeaderCommand);
+        string text = ByteFormatter.ToHex(HeaderCommand);
         string text2 = StringTable.Get(-1453020543);
         string text3 = StringTable.Get(-1453020536);
         List<string> list = new List<string>();
         list.Add(StringTable.Get(-1453020718) + DeviceName + StringTable.Get(-1453020747));
-        list.Add(text + ByteFormatter.ToText(IdentCommand).Replace(StringTable.Get(-1452517520), string.Empty));
+        list.Add(text + ByteFormatter.ToHex(IdentCommand).Replace(StringTable.Get(-1452517520), string.Empty));
         list.Add(StringTable.Get(-1453020770));
         list.Add(StringTable.Get(-1453020386));
         list.Add(StringTable.Get(-1453020407));
@@ -37,9 +37,9 @@ public sealed class DeviceProgrammer : EcuTransportBase
                 // entries are placed first and secondary ones fill what is left.
                 if ((list.Count <= 100) && (num >= 80))
                 {
-                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
+                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToHex(entry.Packets[0]) != string.Empty))
                     {
-                        string item = ByteFormatter.ToText(entry.Packets[0]);
+                        string item = ByteFormatter.ToHex(entry.Packets[0]);
                         // Substring(3) throws if the packet text is shorter than three characters.
                         string str5 = item.Substring(3);
                         if (item.Length > 4)
@@ -80,9 +80,9 @@ public sealed class DeviceProgrammer : EcuTransportBase
                 entry = entry3;
                 if ((list.Count <= 250) && (num >= 10))
                 {
-                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToText(entry.Packets[0]) != string.Empty))
+                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToHex(entry.Packets[0]) != string.Empty))
                     {
-                        string item = ByteFormatter.ToText(entry.Packets[0]);
+                        string item = ByteFormatter.ToHex(entry.Packets[0]);
                         string str = item.Substring(3);
                         if (item.Length > 4)
                         {
@@ -134,7 +134,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
             this.Port.Open();
             Logger.Write(StringTable.Get(-1453020271), 1);
             Logger.Write(StringTable.Get(-1453020273), 1);
-            if (PortSettings.UseLongTimeout())
+            if (PortSettings.UseLongTimeouts())
             {
                 this.Port.ReadTimeout = 0x1770;
             }
@@ -169,7 +169,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
             {
                 src[i] = data[i];
             }
-            ByteFormatter.Transform(ref src);
+            ByteFormatter.Encode(ref src);
             Logger.Write(StringTable.Get(-1453021009) + data.Count + StringTable.Get(-1453021050), 0);
             this.Port.Write(src, 0, src.Length);
             this.Port.Write(data.ToArray(), src.Length, data.Count - src.Length);
@@ -181,7 +181,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
             this.SendCommand(StringTable.Get(-1453020839));
             string str8 = this.SendCommand(StringTable.Get(-1453020853));
             string str9 = this.SendCommand(StringTable.Get(-1453020874));
-            byte[] buffer3 = this.Exchange(ByteFormatter.ToBytes(StringTable.Get(-1452976531)));
+            byte[] buffer3 = this.Exchange(ByteFormatter.FromHex(StringTable.Get(-1452976531)));
             // The adapter counts as ready only if the exchange reply has at least three bytes with
             // 80 and 0x81 at positions 1 and 2, and both command replies hold their expected text.
             if ((buffer3.Length < 3) || (buffer3[1] != 80) || (buffer3[2] != 0x81) || !str8.Contains(str3) || !str9.Contains(StringTable.Get(-1452522374)))

@@ -12,7 +12,7 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
     {
         try
         {
-            yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+            yc = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             // A 2-byte write buffer means writes are handed to the driver almost as soon as they
             // are made.
             yc.WriteBufferSize = 2;
@@ -20,30 +20,30 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
             // are read directly instead.
             yc.ReceivedBytesThreshold = 1000;
             yc.Handshake = Handshake.None;
-            yc.NewLine = StringTable.arr(-1452976169);
+            yc.NewLine = StringTable.Get(-1452976169);
             yc.Open();
-            Logger.bwd(StringTable.arr(-1453020271), 1);
-            Logger.bwd(StringTable.arr(-1452868192), 1);
+            Logger.Write(StringTable.Get(-1453020271), 1);
+            Logger.Write(StringTable.Get(-1452868192), 1);
             yc.ReadTimeout = 5000;
-            abu(StringTable.arr(-1452518340));
-            Logger.bwd(StringTable.arr(-1452868218), 1);
+            abu(StringTable.Get(-1452518340));
+            Logger.Write(StringTable.Get(-1452868218), 1);
             string response = ciz();
             // If the reset reply lacks the expected marker, the step is logged and the connection
             // attempt is abandoned.
-            if (!response.Contains(StringTable.arr(-1452974696)))
+            if (!response.Contains(StringTable.Get(-1452974696)))
             {
-                Logger.bwd(StringTable.arr(-1452869022), 1);
-                throw new Exception(StringTable.arr(-1452869022));
+                Logger.Write(StringTable.Get(-1452869022), 1);
+                throw new Exception(StringTable.Get(-1452869022));
             }
 
             // Only mode 4 switches speed. The old-rate reply is read up to one of two markers,
             // capped at 20 characters.
-            if (PortSettings.cjx() == 4)
+            if (PortSettings.GetInterfaceType() == 4)
             {
                 yc.ReadTimeout = 100;
-                yc.WriteLine(StringTable.arr(-1452968825));
+                yc.WriteLine(StringTable.Get(-1452968825));
                 string reply = string.Concat((char)yc.ReadByte());
-                while (!reply.Contains(StringTable.arr(-1452968591)) && !reply.Contains(StringTable.arr(-1452517825)) && reply.Length < 20)
+                while (!reply.Contains(StringTable.Get(-1452968591)) && !reply.Contains(StringTable.Get(-1452517825)) && reply.Length < 20)
                 {
                     reply = string.Concat(reply, (char)yc.ReadByte());
                 }
@@ -53,7 +53,7 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
                 yc.BaudRate = 250000;
                 yc.ReadTimeout = 80;
                 reply = string.Concat((char)yc.ReadByte());
-                while (!reply.Contains(StringTable.arr(-1452976169)) && reply.Length < 20)
+                while (!reply.Contains(StringTable.Get(-1452976169)) && reply.Length < 20)
                 {
                     reply = string.Concat(reply, (char)yc.ReadByte());
                 }
@@ -64,69 +64,69 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
             }
 
             yc.ReadTimeout = 3000;
-            cjb(StringTable.arr(-1452976777));
-            cjb(StringTable.arr(-1452976772));
-            cjb(StringTable.arr(-1452977616) + ByteFormatter.cfj(xg));
-            cjb(StringTable.arr(-1452874082));
-            cjb(StringTable.arr(-1452977420));
+            cjb(StringTable.Get(-1452976777));
+            cjb(StringTable.Get(-1452976772));
+            cjb(StringTable.Get(-1452977616) + ByteFormatter.ToHex(xg));
+            cjb(StringTable.Get(-1452874082));
+            cjb(StringTable.Get(-1452977420));
             // The xl value decides which of two setup commands is sent here, and also which check
             // command is used below.
-            if (xl == StringTable.arr(-1452515469))
+            if (xl == StringTable.Get(-1452515469))
             {
-                cjb(StringTable.arr(-1452874102));
+                cjb(StringTable.Get(-1452874102));
             }
             else
             {
-                cjb(StringTable.arr(-1452873858));
+                cjb(StringTable.Get(-1452873858));
             }
 
-            cjb(StringTable.arr(-1452873876));
-            cjb(StringTable.arr(-1452873895));
-            cjb(StringTable.arr(-1452873914));
+            cjb(StringTable.Get(-1452873876));
+            cjb(StringTable.Get(-1452873895));
+            cjb(StringTable.Get(-1452873914));
             Thread.Sleep(100);
-            cjb(StringTable.arr(-1452873933));
+            cjb(StringTable.Get(-1452873933));
             // The identification is captured here, before the variant-specific commands and the
             // echo check.
-            string identification = cjb(StringTable.arr(-1452873927));
-            string checkCommand = StringTable.arr(-1452873946);
-            if (xl == StringTable.arr(-1452515469))
+            string identification = cjb(StringTable.Get(-1452873927));
+            string checkCommand = StringTable.Get(-1452873946);
+            if (xl == StringTable.Get(-1452515469))
             {
-                cjb(StringTable.arr(-1452976327));
-                cjb(StringTable.arr(-1452976342));
-                checkCommand = StringTable.arr(-1452976312);
+                cjb(StringTable.Get(-1452976327));
+                cjb(StringTable.Get(-1452976342));
+                checkCommand = StringTable.Get(-1452976312);
             }
 
             Thread.Sleep(100);
             string echo = cjb(checkCommand);
             // One substring is removed from the echo before the test, so the check command must
             // appear in what remains.
-            if (!echo.Replace(StringTable.arr(-1452517520), string.Empty).Contains(checkCommand))
+            if (!echo.Replace(StringTable.Get(-1452517520), string.Empty).Contains(checkCommand))
             {
-                throw new Exception(StringTable.arr(-1452977428));
+                throw new Exception(StringTable.Get(-1452977428));
             }
 
             // Eight substrings are removed in turn, leaving only the payload in xv.
-            xv = identification.Replace(StringTable.arr(-1452976380), string.Empty).Replace(StringTable.arr(-1452976141), string.Empty).Replace(StringTable.arr(-1452976134), string.Empty).Replace(StringTable.arr(-1452976159), string.Empty).Replace(StringTable.arr(-1452977635), string.Empty).Replace(StringTable.arr(-1452517558), string.Empty).Replace(StringTable.arr(-1452976169), string.Empty).Replace(StringTable.arr(-1452976161), string.Empty);
+            xv = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
             try
             {
                 // Two cfj passes are made. If either fails, the catch keeps the cleaned text as it
                 // is.
-                xv = ByteFormatter.cfj(ByteFormatter.cfj(xv));
+                xv = ByteFormatter.ToHex(ByteFormatter.FromHex(xv));
             }
             catch (Exception)
             {
             }
 
-            Logger.bwd(StringTable.arr(-1452517487) + xv, 2);
+            Logger.Write(StringTable.Get(-1452517487) + xv, 2);
         }
         catch (Exception ex)
         {
-            Logger.bwd(ex.Message, 1);
+            Logger.Write(ex.Message, 1);
             // Every failure is logged with its own message and then re-thrown as one generic
             // exception.
-            throw new Exception(StringTable.arr(-1452518292));
+            throw new Exception(StringTable.Get(-1452518292));
         }
 
-        Logger.bwd(StringTable.arr(-1453020683), 1);
+        Logger.Write(StringTable.Get(-1453020683), 1);
     }
 }

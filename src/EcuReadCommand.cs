@@ -11,57 +11,57 @@ public sealed class EcuReadCommand : EcuSessionBase
     {
         try
         {
-            yc = new SerialPort(PortSettings.ana(), PortSettings.ckd(), Parity.None, 8, StopBits.One);
+            yc = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             yc.WriteBufferSize = 2;
             yc.ReceivedBytesThreshold = 1000;
             yc.Handshake = Handshake.None;
-            yc.NewLine = StringTable.arr(-1452976169);
+            yc.NewLine = StringTable.Get(-1452976169);
             yc.Open();
-            Logger.bwd(StringTable.arr(-1453020271), 1);
-            Logger.bwd(StringTable.arr(-1452868192), 1);
+            Logger.Write(StringTable.Get(-1453020271), 1);
+            Logger.Write(StringTable.Get(-1452868192), 1);
             yc.ReadTimeout = 5000;
-            aeb(StringTable.arr(-1452518340));
-            Logger.bwd(StringTable.arr(-1452868218), 1);
+            aeb(StringTable.Get(-1452518340));
+            Logger.Write(StringTable.Get(-1452868218), 1);
             string response = cjg();
-            if (!response.Contains(StringTable.arr(-1452974696)))
+            if (!response.Contains(StringTable.Get(-1452974696)))
             {
-                Logger.bwd(StringTable.arr(-1452869022), 1);
-                throw new Exception(StringTable.arr(-1452869022));
+                Logger.Write(StringTable.Get(-1452869022), 1);
+                throw new Exception(StringTable.Get(-1452869022));
             }
 
             yc.ReadTimeout = 3000;
-            cjh(StringTable.arr(-1452976777));
-            cjh(StringTable.arr(-1452976772));
-            cjh(StringTable.arr(-1452874082));
-            cjh(StringTable.arr(-1452873876));
-            cjh(StringTable.arr(-1452873740) + ByteFormatter.cfj(xg));
-            cjh(StringTable.arr(-1452873895));
-            cjh(StringTable.arr(-1452873755));
+            cjh(StringTable.Get(-1452976777));
+            cjh(StringTable.Get(-1452976772));
+            cjh(StringTable.Get(-1452874082));
+            cjh(StringTable.Get(-1452873876));
+            cjh(StringTable.Get(-1452873740) + ByteFormatter.ToHex(xg));
+            cjh(StringTable.Get(-1452873895));
+            cjh(StringTable.Get(-1452873755));
             // A 200 ms pause comes before the identification request, longer than the 100 ms used
             // elsewhere.
             Thread.Sleep(200);
-            string identification = cjh(StringTable.arr(-1452873927));
+            string identification = cjh(StringTable.Get(-1452873927));
             // The same eight substrings are stripped as in the identify command.
-            xv = identification.Replace(StringTable.arr(-1452976380), string.Empty).Replace(StringTable.arr(-1452976141), string.Empty).Replace(StringTable.arr(-1452976134), string.Empty).Replace(StringTable.arr(-1452976159), string.Empty).Replace(StringTable.arr(-1452977635), string.Empty).Replace(StringTable.arr(-1452517558), string.Empty).Replace(StringTable.arr(-1452976169), string.Empty).Replace(StringTable.arr(-1452976161), string.Empty);
+            xv = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
             try
             {
                 // If decoding fails, the cleaned text is kept.
-                xv = ByteFormatter.cfj(ByteFormatter.cfj(xv));
+                xv = ByteFormatter.ToHex(ByteFormatter.FromHex(xv));
             }
             catch (Exception)
             {
             }
 
-            Logger.bwd(StringTable.arr(-1452517487) + xv, 2);
+            Logger.Write(StringTable.Get(-1452517487) + xv, 2);
         }
         catch (Exception ex)
         {
-            Logger.bwd(ex.Message, 1);
+            Logger.Write(ex.Message, 1);
             // The original message is written only to the log, and callers see the generic
             // exception.
-            throw new Exception(StringTable.arr(-1452518292));
+            throw new Exception(StringTable.Get(-1452518292));
         }
 
-        Logger.bwd(StringTable.arr(-1453020683), 1);
+        Logger.Write(StringTable.Get(-1453020683), 1);
     }
 }

@@ -32,7 +32,7 @@ public abstract class EcuTransportBase : AdapterLinkBase
     /// <summary>The unit address as hex text, for the first entry of the table.</summary>
     protected string DeviceName
     {
-        get { return ByteFormatter.cfj(this.xg); }
+        get { return ByteFormatter.ToHex(this.xg); }
     }
 
     protected override void OpenLink()

@@ -8,10 +8,10 @@ using System.Threading;
 
 public sealed class FtpUploadJob : DeviceBase2
 {
-    private string targetAddress = StringTable.arr(-1452976697);
+    private string targetAddress = StringTable.Get(-1452976697);
     private List<DeviceEntry> modules = new List<DeviceEntry>();
     private List<DeviceEntry> readItems = new List<DeviceEntry>();
-    private string protocolName = StringTable.arr(-1453022462);
+    private string protocolName = StringTable.Get(-1453022462);
     private byte[] configBlock = { };
     private byte[] infoBlock = { };
     private byte[] statusBlock = { };
@@ -45,12 +45,12 @@ public sealed class FtpUploadJob : DeviceBase2
             readItems.Add(item);
         }
 
-        if (PortSettings.cjx() == 4 || PortSettings.cjx() == 5)
+        if (PortSettings.GetInterfaceType() == 4 || PortSettings.GetInterfaceType() == 5)
         {
             DeviceProbe2.OpenDefaultPort(false);
         }
 
-        Logger.bwd(Localizer.ceq(StringTable.arr(-1452874385)), 2);
+        Logger.Write(Localizer.Translate(StringTable.Get(-1452874385)), 2);
 
         try
         {
@@ -60,24 +60,24 @@ public sealed class FtpUploadJob : DeviceBase2
                 // runs to the end unless it throws, so it also acts as a fixed 500 ms delay.
                 for (int i = 0; i < 5; i++)
                 {
-                    if (Logger.bwc == true)
+                    if (Logger.CancelRequested == true)
                     {
-                        throw new System.Exception(StringTable.arr(-1452517599));
+                        throw new System.Exception(StringTable.Get(-1452517599));
                     }
 
                     Thread.Sleep(100);
                 }
             }
 
-            if (Logger.bwc == true)
+            if (Logger.CancelRequested == true)
             {
                 // Cancellation is signalled by throwing an exception with this exact message. The
                 // catch block compares the message text to tell a cancel apart from a real
                 // failure, so every cancel throw must use the same string.
-                throw new System.Exception(StringTable.arr(-1452517599));
+                throw new System.Exception(StringTable.Get(-1452517599));
             }
 
-            if (PortSettings.cjx() == 5)
+            if (PortSettings.GetInterfaceType() == 5)
             {
                 // This adds a 4 s pause (40 × 100 ms) for port mode 5 and stays responsive to
                 // cancellation throughout.
@@ -85,36 +85,36 @@ public sealed class FtpUploadJob : DeviceBase2
                 {
                     Thread.Sleep(100);
 
-                    if (Logger.bwc == true)
+                    if (Logger.CancelRequested == true)
                     {
-                        throw new System.Exception(StringTable.arr(-1452517599));
+                        throw new System.Exception(StringTable.Get(-1452517599));
                     }
                 }
             }
 
-            DeviceBase2 device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.arr(-1452975325));
+            DeviceBase2 device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
             device.cir();
 
-            if (Logger.bwc == true)
+            if (Logger.CancelRequested == true)
             {
-                throw new System.Exception(StringTable.arr(-1452517599));
+                throw new System.Exception(StringTable.Get(-1452517599));
             }
 
             // The three blocks are matched by the Address of each read item. A block with no
             // matching item stays an empty array.
             for (int i = 0; i < readItems.Count; i++)
             {
-                if (readItems[i].Address == StringTable.arr(-1452874412))
+                if (readItems[i].Address == StringTable.Get(-1452874412))
                 {
-                    this.configBlock = ByteFormatter.cfj(readItems[i].GetTooltip());
+                    this.configBlock = ByteFormatter.FromHex(readItems[i].GetTooltip());
                 }
-                else if (readItems[i].Address == StringTable.arr(-1452874432))
+                else if (readItems[i].Address == StringTable.Get(-1452874432))
                 {
-                    this.infoBlock = ByteFormatter.cfj(readItems[i].GetTooltip());
+                    this.infoBlock = ByteFormatter.FromHex(readItems[i].GetTooltip());
                 }
-                else if (readItems[i].Address == StringTable.arr(-1452874420))
+                else if (readItems[i].Address == StringTable.Get(-1452874420))
                 {
-                    this.statusBlock = ByteFormatter.cfj(readItems[i].GetTooltip());
+                    this.statusBlock = ByteFormatter.FromHex(readItems[i].GetTooltip());
                 }
             }
 
@@ -123,15 +123,15 @@ public sealed class FtpUploadJob : DeviceBase2
             // compare against this first read.
             bool valid = this.configBlock.Length > 32 && this.statusBlock.Length > 19;
 
-            if (PortSettings.ckg() == true)
+            if (PortSettings.UseLongTimeouts() == true)
             {
                 for (int i = 0; i < 40; i++)
                 {
                     Thread.Sleep(100);
 
-                    if (Logger.bwc == true)
+                    if (Logger.CancelRequested == true)
                     {
-                        throw new System.Exception(StringTable.arr(-1452517599));
+                        throw new System.Exception(StringTable.Get(-1452517599));
                     }
                 }
             }
@@ -139,35 +139,35 @@ public sealed class FtpUploadJob : DeviceBase2
             //Second attempt
             if (valid == true)
             {
-                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.arr(-1452975325));
+                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
                 device.cir();
 
-                if (Logger.bwc == true)
+                if (Logger.CancelRequested == true)
                 {
-                    throw new System.Exception(StringTable.arr(-1452517599));
+                    throw new System.Exception(StringTable.Get(-1452517599));
                 }
 
                 for (int i = 0; i < readItems.Count; i++)
                 {
-                    if (readItems[i].Address == StringTable.arr(-1452874412))
+                    if (readItems[i].Address == StringTable.Get(-1452874412))
                     {
-                        if (ByteFormatter.cfj(configBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(configBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
                         }
                     }
-                    else if (readItems[i].Address == StringTable.arr(-1452874432))
+                    else if (readItems[i].Address == StringTable.Get(-1452874432))
                     {
-                        if (ByteFormatter.cfj(infoBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(infoBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
                         }
                     }
-                    else if (readItems[i].Address == StringTable.arr(-1452874420))
+                    else if (readItems[i].Address == StringTable.Get(-1452874420))
                     {
-                        if (ByteFormatter.cfj(statusBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(statusBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
@@ -178,48 +178,48 @@ public sealed class FtpUploadJob : DeviceBase2
 
             if (valid == true)
             {
-                if (PortSettings.ckg() == true)
+                if (PortSettings.UseLongTimeouts() == true)
                 {
                     for (int i = 0; i < 40; i++)
                     {
                         Thread.Sleep(100);
 
-                        if (Logger.bwc == true)
+                        if (Logger.CancelRequested == true)
                         {
-                            throw new System.Exception(StringTable.arr(-1452517599));
+                            throw new System.Exception(StringTable.Get(-1452517599));
                         }
                     }
                 }
 
-                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.arr(-1452975325));
+                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
                 device.cir();
 
-                if (Logger.bwc == true)
+                if (Logger.CancelRequested == true)
                 {
-                    throw new System.Exception(StringTable.arr(-1452517599));
+                    throw new System.Exception(StringTable.Get(-1452517599));
                 }
 
                 for (int i = 0; i < readItems.Count; i++)
                 {
-                    if (readItems[i].Address == StringTable.arr(-1452874412))
+                    if (readItems[i].Address == StringTable.Get(-1452874412))
                     {
-                        if (ByteFormatter.cfj(configBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(configBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
                         }
                     }
-                    else if (readItems[i].Address == StringTable.arr(-1452874432))
+                    else if (readItems[i].Address == StringTable.Get(-1452874432))
                     {
-                        if (ByteFormatter.cfj(infoBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(infoBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
                         }
                     }
-                    else if (readItems[i].Address == StringTable.arr(-1452874420))
+                    else if (readItems[i].Address == StringTable.Get(-1452874420))
                     {
-                        if (ByteFormatter.cfj(statusBlock) != readItems[i].GetTooltip())
+                        if (ByteFormatter.ToHex(statusBlock) != readItems[i].GetTooltip())
                         {
                             valid = false;
                             break;
@@ -230,16 +230,16 @@ public sealed class FtpUploadJob : DeviceBase2
 
             if (valid == false)
             {
-                Logger.bwd(Localizer.ceq(StringTable.arr(-1452874440)), 2);
-                xw = Localizer.ceq(StringTable.arr(-1452874440));
-                throw new System.Exception(StringTable.arr(-1452517394));
+                Logger.Write(Localizer.Translate(StringTable.Get(-1452874440)), 2);
+                xw = Localizer.Translate(StringTable.Get(-1452874440));
+                throw new System.Exception(StringTable.Get(-1452517394));
             }
 
-            Logger.bwd(StringTable.arr(-1452874459), 2);
+            Logger.Write(StringTable.Get(-1452874459), 2);
 
-            Logger.bwd(ByteFormatter.cfj(infoBlock), 2);
-            Logger.bwd(ByteFormatter.cfj(statusBlock), 2);
-            Logger.bwd(ByteFormatter.cfj(configBlock), 2);
+            Logger.Write(ByteFormatter.ToHex(infoBlock), 2);
+            Logger.Write(ByteFormatter.ToHex(statusBlock), 2);
+            Logger.Write(ByteFormatter.ToHex(configBlock), 2);
 
             // The status block gives bytes 8..11 in forward order, while the configuration block
             // stores the same four bytes reversed at 28..25. Both arrays are therefore indexed
@@ -314,9 +314,9 @@ public sealed class FtpUploadJob : DeviceBase2
 
             byte[][] emptyPackets = { new byte[] { 0 } };
             string[] noTags = new string[] { };
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.ceq(StringTable.arr(-1452874489)), StringTable.arr(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874489)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
 
-            Logger.bwd(Localizer.ceq(StringTable.arr(-1452874489)), 2);
+            Logger.Write(Localizer.Translate(StringTable.Get(-1452874489)), 2);
             for (int i = 0; i < modules.Count; i++)
             {
                 DeviceEntry module = modules[i];
@@ -327,13 +327,13 @@ public sealed class FtpUploadJob : DeviceBase2
                 if ((codedModules[module.Rank - 1] & mask) != 0)
                 {
                     xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                    Logger.bwd(module.Label, 2);
+                    Logger.Write(module.Label, 2);
                 }
             }
             xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
 
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.ceq(StringTable.arr(-1452874241)), StringTable.arr(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
-            Logger.bwd(Localizer.ceq(StringTable.arr(-1452874241)), 2);
+            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874241)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            Logger.Write(Localizer.Translate(StringTable.Get(-1452874241)), 2);
 
             for (int i = 0; i < modules.Count; i++)
             {
@@ -343,7 +343,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 if ((detectedModules[module.Rank - 1] & mask) != 0)
                 {
                     xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                    Logger.bwd(module.Label, 2);
+                    Logger.Write(module.Label, 2);
                 }
             }
 
@@ -363,12 +363,12 @@ public sealed class FtpUploadJob : DeviceBase2
                     {
                         headerAdded = true;
                         xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.ceq(StringTable.arr(-1452874268)), StringTable.arr(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
-                        Logger.bwd(Localizer.ceq(StringTable.arr(-1452874268)), 2);
+                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874268)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+                        Logger.Write(Localizer.Translate(StringTable.Get(-1452874268)), 2);
                     }
 
                     xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                    Logger.bwd(module.Label, 2);
+                    Logger.Write(module.Label, 2);
                 }
             }
 
@@ -386,19 +386,19 @@ public sealed class FtpUploadJob : DeviceBase2
                     {
                         headerAdded = true;
                         xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.ceq(StringTable.arr(-1452874287)), StringTable.arr(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
-                        Logger.bwd(Localizer.ceq(StringTable.arr(-1452874287)), 2);
+                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874287)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+                        Logger.Write(Localizer.Translate(StringTable.Get(-1452874287)), 2);
                     }
 
                     xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                    Logger.bwd(module.Label, 2);
+                    Logger.Write(module.Label, 2);
                 }
             }
 
             xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
 
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.ceq(StringTable.arr(-1452874274)), StringTable.arr(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
-            Logger.bwd(Localizer.ceq(StringTable.arr(-1452874274)), 2);
+            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874274)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            Logger.Write(Localizer.Translate(StringTable.Get(-1452874274)), 2);
 
             for (int i = 0; i < modules.Count; i++)
             {
@@ -408,13 +408,13 @@ public sealed class FtpUploadJob : DeviceBase2
                 if ((respondingModules[module.Rank - 1] & mask) != 0)
                 {
                     xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                    Logger.bwd(module.Label, 2);
+                    Logger.Write(module.Label, 2);
                 }
             }
 
-            if (Logger.bwc == true)
+            if (Logger.CancelRequested == true)
             {
-                throw new System.Exception(StringTable.arr(-1452517599));
+                throw new System.Exception(StringTable.Get(-1452517599));
             }
 
             xh = true;
@@ -424,13 +424,13 @@ public sealed class FtpUploadJob : DeviceBase2
         {
             // Only a cancel sets xw to the cancel text. Any other failure keeps whatever xw
             // already holds, such as the mismatch text set above.
-            if (ex.Message == StringTable.arr(-1452517599))
+            if (ex.Message == StringTable.Get(-1452517599))
             {
-                xw = StringTable.arr(-1452517500);
+                xw = StringTable.Get(-1452517500);
             }
 
-            Logger.bwd(ex.Message, 2);
-            Logger.bwd(StringTable.arr(-1452518274), 1);
+            Logger.Write(ex.Message, 2);
+            Logger.Write(StringTable.Get(-1452518274), 1);
             yn(false);
         }
     }
@@ -456,24 +456,24 @@ public sealed class FtpUploadJob : DeviceBase2
     protected override void ProcessRecord(DeviceEntry entry)
     {
         // In this branch no data is written. Each entry only reports an outcome after a 3 s delay.
-        if (Logger.bun == true || Logger.bvm == true)
+        if (Logger.SimulationMode == true || Logger.QuickInit == true)
         {
             Thread.Sleep(3000);
 
-            if (entry.Key.Contains(StringTable.arr(-1452518807)))
+            if (entry.Key.Contains(StringTable.Get(-1452518807)))
             {
-                this.ym(true, Localizer.ceq(StringTable.arr(-1452518826)), Localizer.ceq(StringTable.arr(-1452518845)) + StringTable.arr(-1452517844));
+                this.ym(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
             }
             else
             {
-                this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+                this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
             }
         }
-        else if (entry.Key.Contains(StringTable.arr(-1452874293)))
+        else if (entry.Key.Contains(StringTable.Get(-1452874293)))
         {
             WriteCoding(entry);
         }
-        else if (entry.Key.Contains(StringTable.arr(-1452518855)))
+        else if (entry.Key.Contains(StringTable.Get(-1452518855)))
         {
             ApplyBits(entry);
         }
@@ -487,7 +487,7 @@ public sealed class FtpUploadJob : DeviceBase2
     {
         Thread.Sleep(500);
 
-        Logger.bwd(Localizer.ceq(StringTable.arr(-1452874309)), 2);
+        Logger.Write(Localizer.Translate(StringTable.Get(-1452874309)), 2);
 
         DeviceBase2 device;
 
@@ -537,8 +537,8 @@ public sealed class FtpUploadJob : DeviceBase2
         fullEntry.Packets = new byte[][] { fullRequest };
         fullEntry.Rank = 1;
         fullEntry.Level = 1;
-        fullEntry.Label = StringTable.arr(-1452874336);
-        fullEntry.Key = StringTable.arr(-1452517238);
+        fullEntry.Label = StringTable.Get(-1452874336);
+        fullEntry.Key = StringTable.Get(-1452517238);
         fullEntry.Description = string.Empty;
         fullEntry.Memo = string.Empty;
         fullEntry.Tags = new string[] { string.Empty };
@@ -549,8 +549,8 @@ public sealed class FtpUploadJob : DeviceBase2
         paddedEntry.Packets = new byte[][] { paddedRequest };
         paddedEntry.Rank = 1;
         paddedEntry.Level = 1;
-        paddedEntry.Label = StringTable.arr(-1452874336);
-        paddedEntry.Key = StringTable.arr(-1452517238);
+        paddedEntry.Label = StringTable.Get(-1452874336);
+        paddedEntry.Key = StringTable.Get(-1452517238);
         paddedEntry.Description = string.Empty;
         paddedEntry.Memo = string.Empty;
         paddedEntry.Tags = new string[] { string.Empty };
@@ -577,8 +577,8 @@ public sealed class FtpUploadJob : DeviceBase2
 
                 string response = string.Empty;
 
-                yn(Localizer.ceq(StringTable.arr(-1452874324)) + StringTable.arr(-1452517520) + module.Label);
-                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                yn(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label);
+                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                 device.yn(fullEntry);
 
                 Thread.Sleep(1000);
@@ -587,7 +587,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 // as a failure. The attempts then escalate in order: full request, padded request,
                 // then the full request with arguments 1 to 4. Each retry opens a fresh device
                 // after a 2 s pause.
-                if (device.yp().Length < 5 || device.yp().Contains(StringTable.arr(-1452874343)))
+                if (device.yp().Length < 5 || device.yp().Contains(StringTable.Get(-1452874343)))
                 {
                     // Only the first substantial reply (more than 4 characters) is kept. The
                     // failure reason therefore comes from the earliest rejection, not the last
@@ -598,12 +598,12 @@ public sealed class FtpUploadJob : DeviceBase2
                     }
 
                     Thread.Sleep(2000);
-                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                     device.yn(paddedEntry);
 
                     // The padded attempt is also accepted when the reply contains this second
                     // marker, even if it would otherwise count as a failure.
-                    if ((device.yp().Length < 5 || device.yp().Contains(StringTable.arr(-1452874343))) && !device.yp().Contains(StringTable.arr(-1452874363)))
+                    if ((device.yp().Length < 5 || device.yp().Contains(StringTable.Get(-1452874343))) && !device.yp().Contains(StringTable.Get(-1452874363)))
                     {
                         if (response == string.Empty && device.yp().Length > 4)
                         {
@@ -611,10 +611,10 @@ public sealed class FtpUploadJob : DeviceBase2
                         }
 
                         Thread.Sleep(2000);
-                        device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                        device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                         device.ym(fullEntry, 1);
 
-                        if (device.yp().Length < 5 || (device.yp().Contains(StringTable.arr(-1452874343)) || device.yp().Contains(StringTable.arr(-1452875146))))
+                        if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
                         {
                             if (response == string.Empty && device.yp().Length > 4)
                             {
@@ -622,10 +622,10 @@ public sealed class FtpUploadJob : DeviceBase2
                             }
 
                             Thread.Sleep(2000);
-                            device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                            device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                             device.ym(fullEntry, 2);
 
-                            if (device.yp().Length < 5 || (device.yp().Contains(StringTable.arr(-1452874343)) || device.yp().Contains(StringTable.arr(-1452875146))))
+                            if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
                             {
                                 if (response == string.Empty && device.yp().Length > 4)
                                 {
@@ -633,10 +633,10 @@ public sealed class FtpUploadJob : DeviceBase2
                                 }
 
                                 Thread.Sleep(2000);
-                                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                                 device.ym(fullEntry, 3);
 
-                                if (device.yp().Length < 5 || (device.yp().Contains(StringTable.arr(-1452874343)) || device.yp().Contains(StringTable.arr(-1452875146))))
+                                if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
                                 {
                                     if (response == string.Empty && device.yp().Length > 4)
                                     {
@@ -644,12 +644,12 @@ public sealed class FtpUploadJob : DeviceBase2
                                     }
 
                                     Thread.Sleep(2000);
-                                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.arr(-1452975325));
+                                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
                                     device.ym(fullEntry, 4);
 
                                     Thread.Sleep(1000);
 
-                                    if (device.yp().Length < 5 || (device.yp().Contains(StringTable.arr(-1452874343)) || device.yp().Contains(StringTable.arr(-1452875146))))
+                                    if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
                                     {
                                         if (response == string.Empty && device.yp().Length > 4)
                                         {
@@ -669,46 +669,46 @@ public sealed class FtpUploadJob : DeviceBase2
 
                 // The reason is computed for every written module but is only used when the module
                 // failed. An empty captured response picks the no-reply text.
-                string reason = Localizer.ceq(StringTable.arr(-1452875166));
+                string reason = Localizer.Translate(StringTable.Get(-1452875166));
 
                 if (response == string.Empty)
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875153));
+                    reason = Localizer.Translate(StringTable.Get(-1452875153));
                 }
-                else if (response.Contains(StringTable.arr(-1452875180)))
+                else if (response.Contains(StringTable.Get(-1452875180)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875195));
+                    reason = Localizer.Translate(StringTable.Get(-1452875195));
                 }
-                else if (response.Contains(StringTable.arr(-1452875214)))
+                else if (response.Contains(StringTable.Get(-1452875214)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875229));
+                    reason = Localizer.Translate(StringTable.Get(-1452875229));
                 }
-                else if (response.Contains(StringTable.arr(-1452875224)))
+                else if (response.Contains(StringTable.Get(-1452875224)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875239));
+                    reason = Localizer.Translate(StringTable.Get(-1452875239));
                 }
-                else if (response.Contains(StringTable.arr(-1452875258)))
+                else if (response.Contains(StringTable.Get(-1452875258)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875017));
+                    reason = Localizer.Translate(StringTable.Get(-1452875017));
                 }
-                else if (response.Contains(StringTable.arr(-1452875012)))
+                else if (response.Contains(StringTable.Get(-1452875012)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875027));
+                    reason = Localizer.Translate(StringTable.Get(-1452875027));
                 }
-                else if (response.Contains(StringTable.arr(-1452875046)))
+                else if (response.Contains(StringTable.Get(-1452875046)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875061));
+                    reason = Localizer.Translate(StringTable.Get(-1452875061));
                 }
-                else if (response.Contains(StringTable.arr(-1452875088)))
+                else if (response.Contains(StringTable.Get(-1452875088)))
                 {
-                    reason = Localizer.ceq(StringTable.arr(-1452875103));
+                    reason = Localizer.Translate(StringTable.Get(-1452875103));
                 }
 
-                string result = Localizer.ceq(StringTable.arr(-1452981082));
+                string result = Localizer.Translate(StringTable.Get(-1452981082));
 
                 if (moduleOk == true)
                 {
-                    Logger.bwd(Localizer.ceq(StringTable.arr(-1452874324)) + StringTable.arr(-1452517520) + module.Label + StringTable.arr(-1452517520) + Localizer.ceq(StringTable.arr(-1452981082)) + StringTable.arr(-1452875090), 2);
+                    Logger.Write(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label + StringTable.Get(-1452517520) + Localizer.Translate(StringTable.Get(-1452981082)) + StringTable.Get(-1452875090), 2);
                 }
                 else
                 {
@@ -716,15 +716,15 @@ public sealed class FtpUploadJob : DeviceBase2
                     // in the log but not in the final report.
                     if (failureDetails == string.Empty)
                     {
-                        failureDetails = module.Label + StringTable.arr(-1452517520) + Localizer.ceq(StringTable.arr(-1452980869)) + StringTable.arr(-1452875114) + reason;
+                        failureDetails = module.Label + StringTable.Get(-1452517520) + Localizer.Translate(StringTable.Get(-1452980869)) + StringTable.Get(-1452875114) + reason;
                     }
 
-                    result = Localizer.ceq(StringTable.arr(-1452980869)) + StringTable.arr(-1452875114) + reason;
+                    result = Localizer.Translate(StringTable.Get(-1452980869)) + StringTable.Get(-1452875114) + reason;
 
-                    Logger.bwd(Localizer.ceq(StringTable.arr(-1452874324)) + StringTable.arr(-1452517520) + module.Label + StringTable.arr(-1452517520) + Localizer.ceq(StringTable.arr(-1452980869)) + StringTable.arr(-1452875114) + reason, 2);
+                    Logger.Write(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label + StringTable.Get(-1452517520) + Localizer.Translate(StringTable.Get(-1452980869)) + StringTable.Get(-1452875114) + reason, 2);
                 }
 
-                yn(module.Label + StringTable.arr(-1452875133) + result);
+                yn(module.Label + StringTable.Get(-1452875133) + result);
 
                 // There is a 5 s pause after each written module before the next one is addressed.
                 Thread.Sleep(5000);
@@ -738,35 +738,35 @@ public sealed class FtpUploadJob : DeviceBase2
         #region Send Report to remote server
         try
         {
-            // The log name is built from a fixed prefix, the current time, and Logger.bvq, with
+            // The log name is built from a fixed prefix, the current time, and Logger.ClientId, with
             // two substrings then removed from it. The log is sent as UTF-16 text.
-            string fileName = StringTable.arr(-1452975853) + DateTime.Now.ToString(StringTable.arr(-1452875128)) + StringTable.arr(-1453022093) + Logger.bvq + StringTable.arr(-1452874883);
+            string fileName = StringTable.Get(-1452975853) + DateTime.Now.ToString(StringTable.Get(-1452875128)) + StringTable.Get(-1453022093) + Logger.ClientId + StringTable.Get(-1452874883);
 
-            fileName = fileName.Replace(StringTable.arr(-1452515377), string.Empty).Replace(StringTable.arr(-1453020460), string.Empty);
+            fileName = fileName.Replace(StringTable.Get(-1452515377), string.Empty).Replace(StringTable.Get(-1453020460), string.Empty);
 
-            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(StringTable.arr(-1452874900) + fileName);
-            request.Method = StringTable.arr(-1452975847);
-            request.Credentials = new NetworkCredential(StringTable.arr(-1452874957), StringTable.arr(-1452874957));
+            FtpWebRequest request = (FtpWebRequest)WebRequest.Create(StringTable.Get(-1452874900) + fileName);
+            request.Method = StringTable.Get(-1452975847);
+            request.Credentials = new NetworkCredential(StringTable.Get(-1452874957), StringTable.Get(-1452874957));
             using (Stream writer = request.GetRequestStream())
             {
-                byte[] data = Encoding.Unicode.GetBytes(Logger.cof());
+                byte[] data = Encoding.Unicode.GetBytes(Logger.GetText());
                 writer.Write(data, 0, data.Length);
             }
             request.GetResponse().Close();
         }
         catch (Exception excp)
         {
-            Logger.bwd(StringTable.arr(-1452874947) + excp.Message, 0);
+            Logger.Write(StringTable.Get(-1452874947) + excp.Message, 0);
         }
         #endregion
 
         if (allOk == false)
         {
-            this.ym(false, Localizer.ceq(StringTable.arr(-1452518699)), failureDetails);
+            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), failureDetails);
         }
         else
         {
-            this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+            this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
         }
     }
 
@@ -810,7 +810,7 @@ public sealed class FtpUploadJob : DeviceBase2
             i++;
         }
 
-        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
     /// <summary>

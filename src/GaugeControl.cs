@@ -49,7 +49,7 @@ public sealed class GaugeControl : UserControl
     /// <summary>Moves the cursor one sample (ten with Ctrl) towards the newest; past it, follows again.</summary>
     public void StepForward(bool ctrl)
     {
-        MetricTracker tracker = Logger.bwd();
+        MetricTracker tracker = Logger.CurrentRecording();
         if (tracker == null || cursor == -1)
         {
             return;
@@ -65,7 +65,7 @@ public sealed class GaugeControl : UserControl
     /// <summary>Moves the cursor one sample (ten with Ctrl) back in time, stopping at the first.</summary>
     public void StepBack(bool ctrl)
     {
-        MetricTracker tracker = Logger.bwd();
+        MetricTracker tracker = Logger.CurrentRecording();
         if (tracker == null || tracker.Snapshots.Count == 0)
         {
             return;
@@ -85,7 +85,7 @@ public sealed class GaugeControl : UserControl
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
-        MetricTracker tracker = Logger.bwd();
+        MetricTracker tracker = Logger.CurrentRecording();
         if (tracker == null || tracker.Snapshots.Count == 0 || scale <= 0f)
         {
             return;
@@ -116,7 +116,7 @@ public sealed class GaugeControl : UserControl
             }
             decimal minimum = tracker.Minimums[source];
             decimal range = tracker.Maximums[source] - minimum;
-            Color color = PortSettings.cld(source);
+            Color color = PortSettings.GetColour(source);
             using (Pen pen = new Pen(color))
             {
                 PointF previous = PointF.Empty;

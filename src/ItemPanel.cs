@@ -19,7 +19,7 @@ public sealed class ItemPanel : Panel
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
-        MetricTracker tracker = Logger.bwd();
+        MetricTracker tracker = Logger.CurrentRecording();
         if (tracker == null || index >= tracker.Sources.Count)
         {
             return;

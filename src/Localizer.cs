@@ -6,7 +6,7 @@ using System.Text;
 
 /// <summary>
 /// Translations and languages. The program's own texts are in the base language
-/// StringTable.arr(-1453023088), which needs no file. Every other language is a file
+/// StringTable.Get(-1453023088), which needs no file. Every other language is a file
 /// lang/&lt;language&gt;.txt beside the program, UTF-8, one "key=value" per line (lines that are
 /// empty or start with '#' are skipped). A text without an entry has no translation.
 /// </summary>
@@ -16,8 +16,8 @@ internal static class Localizer
     private static Dictionary<string, string> texts;
 
     /// <summary>Message and caption shown when a catalogue cannot be opened.</summary>
-    public static string cem = string.Empty;
-    public static string cel = string.Empty;
+    public static string CatalogueErrorMessage = string.Empty;
+    public static string CatalogueErrorCaption = string.Empty;
 
     private static string Folder
     {
@@ -45,7 +45,7 @@ internal static class Localizer
     /// </summary>
     private static string[] Languages()
     {
-        string baseLanguage = StringTable.arr(-1453023088);
+        string baseLanguage = StringTable.Get(-1453023088);
         List<string> names = new List<string>();
         names.Add(baseLanguage);
         foreach (string name in Files().Keys)
@@ -59,13 +59,13 @@ internal static class Localizer
     }
 
     /// <summary>User-interface languages; [0] is the base language.</summary>
-    public static string[] ceq()
+    public static string[] UiLanguages()
     {
         return Languages();
     }
 
     /// <summary>Catalogue (secondary) languages; [0] is the base language.</summary>
-    public static string[] cer()
+    public static string[] CatalogueLanguages()
     {
         return Languages();
     }
@@ -73,9 +73,9 @@ internal static class Localizer
     /// <summary>
     /// Switches the live language. A language without a file has no translations.
     /// </summary>
-    public static void cps(string name)
+    public static void SetLanguage(string name)
     {
-        if (name == StringTable.arr(-1453023088))
+        if (name == StringTable.Get(-1453023088))
         {
             texts = null;
             return;
@@ -101,9 +101,9 @@ internal static class Localizer
     /// Applies the stored languages. Only the first one has texts; the secondary language
     /// selects catalogue records, which ProductCatalog reads from PortSettings.amu().
     /// </summary>
-    public static void cpr(string name, string secondaryName)
+    public static void SetLanguages(string name, string secondaryName)
     {
-        cps(name);
+        SetLanguage(name);
     }
 
     /// <summary>
@@ -111,14 +111,14 @@ internal static class Localizer
     /// </summary>
     public static void Initialize()
     {
-        cpr(PortSettings.amt(), PortSettings.amu());
+        SetLanguages(PortSettings.GetLanguage(), PortSettings.GetSecondaryLanguage());
     }
 
     /// <summary>
     /// Translation of text, or null when there is none. In the base language every text is its
     /// own translation. Alias Translate.
     /// </summary>
-    public static string ceq(string text)
+    public static string Translate(string text)
     {
         string value;
         if (texts == null)
@@ -128,30 +128,20 @@ internal static class Localizer
         return text != null && texts.TryGetValue(text, out value) ? value : null;
     }
 
-    public static string Translate(string text)
-    {
-        return ceq(text);
-    }
-
     /// <summary>
     /// Translation of the numbered text id, or fallback. Alias Translate.
     /// </summary>
-    public static string ceq(int id, string fallback)
-    {
-        return ceq(id.ToString(CultureInfo.InvariantCulture), fallback);
-    }
-
     public static string Translate(int id, string fallback)
     {
-        return ceq(id, fallback);
+        return Translate(id.ToString(CultureInfo.InvariantCulture), fallback);
     }
 
     /// <summary>
     /// Translation of key, or fallback; in the base language the fallback is the text itself.
     /// </summary>
-    public static string ceq(string key, string fallback)
+    public static string Translate(string key, string fallback)
     {
-        return texts == null ? fallback : ceq(key) ?? fallback;
+        return texts == null ? fallback : Translate(key) ?? fallback;
     }
 
     /// <summary>

@@ -26,12 +26,10 @@ internal static class Logger
     public static Stopwatch Stopwatch = Stopwatch.StartNew();
 
     // Simulation mode: canned replies instead of a port. Aliases DemoMode, simulationMode.
-    public static bool bun;
-    public static bool DemoMode { get { return bun; } set { bun = value; } }
-    public static bool simulationMode { get { return bun; } set { bun = value; } }
+    public static bool SimulationMode;
 
     /// <summary>Cancel request read by the session loops.</summary>
-    public static bool bwc;
+    public static bool CancelRequested;
 
     // Activated copy. Alias ActivationValid.
     public static bool bvb;
@@ -50,62 +48,43 @@ internal static class Logger
     public static string bvw = string.Empty;
     public static string HardwareId { get { return bvw; } set { bvw = value; } }
     // Client id in the upload file name. Alias ClientId.
-    public static string bvq = string.Empty;
-    public static string ClientId { get { return bvq; } set { bvq = value; } }
+    public static string ClientId = string.Empty;
 
     // Start of the current read cycle (ms). Aliases LastReadTime, loadingCheckStart.
-    public static int buw;
-    public static int LastReadTime { get { return buw; } set { buw = value; } }
-    public static int loadingCheckStart { get { return buw; } set { buw = value; } }
+    public static int LastReadTime;
     // Wait between read cycles (ms). Aliases ReadInterval, givenTimeout.
-    public static int buy;
-    public static int ReadInterval { get { return buy; } set { buy = value; } }
-    public static int givenTimeout { get { return buy; } set { buy = value; } }
+    public static int ReadInterval;
     // Measured cycle time (ms). Aliases MaxLoopTime, dataCycleTime.
-    public static int buz;
-    public static int MaxLoopTime { get { return buz; } set { buz = value; } }
-    public static int dataCycleTime { get { return buz; } set { buz = value; } }
+    public static int CycleTime;
     /// <summary>Recording intervals offered in the rate list (ms).</summary>
-    public static int[] buv = new int[] { 500, 1000, 2000, 3000, 6000, 12000 };
+    public static int[] ReadIntervals = new int[] { 500, 1000, 2000, 3000, 6000, 12000 };
     /// <summary>Time of the last map refresh (ms).</summary>
-    public static int bux;
+    public static int LastMapRefresh;
 
     // Live values are read in the poll loop. Aliases ReadingEnabled, dowork.
-    public static bool bvl = true;
-    public static bool ReadingEnabled { get { return bvl; } set { bvl = value; } }
-    public static bool dowork { get { return bvl; } set { bvl = value; } }
+    public static bool ReadingEnabled = true;
     // Fault codes are read in the poll loop. Aliases ReadErrorsEnabled, detectingCodes.
-    public static bool bvf;
-    public static bool ReadErrorsEnabled { get { return bvf; } set { bvf = value; } }
-    public static bool detectingCodes { get { return bvf; } set { bvf = value; } }
+    public static bool ReadErrorsEnabled;
     // A recording is running. Aliases RecordingActive, eraseMyCodes.
-    public static bool bvc;
-    public static bool RecordingActive { get { return bvc; } set { bvc = value; } }
-    public static bool eraseMyCodes { get { return bvc; } set { bvc = value; } }
+    public static bool RecordingActive;
     // The recordings. Aliases Recordings, detectedCodesHistory.
-    public static List<MetricTracker> bvn = new List<MetricTracker>();
-    public static List<MetricTracker> Recordings { get { return bvn; } set { bvn = value; } }
-    public static List<MetricTracker> detectedCodesHistory { get { return bvn; } set { bvn = value; } }
-    /// <summary>Index of the current recording in bvn.</summary>
-    public static int bvo;
+    public static List<MetricTracker> Recordings = new List<MetricTracker>();
+    /// <summary>Index of the current recording in Recordings.</summary>
+    public static int RecordingIndex;
     // Adapter init variant. Aliases QuickInit, ExtendedMode, alternateProtocol.
-    public static bool bvm;
-    public static bool QuickInit { get { return bvm; } set { bvm = value; } }
-    public static bool ExtendedMode { get { return bvm; } set { bvm = value; } }
-    public static bool alternateProtocol { get { return bvm; } set { bvm = value; } }
+    public static bool QuickInit;
 
     /// <summary>One-shot redraw request.</summary>
-    public static bool bvd;
+    public static bool RedrawRequested;
     public static bool bve;
     public static bool Acknowledged;
     public static bool OfflineMode;
     // Log slot given on the command line; -1 when none. Alias LogFileIndex.
-    public static int bvv = -1;
-    public static int LogFileIndex { get { return bvv; } set { bvv = value; } }
+    public static int LogFileIndex = -1;
 
     /// <summary>Solution name and device data from the adapter probe.</summary>
-    public static string bvt = string.Empty;
-    public static string bvz = string.Empty;
+    public static string SolutionName = string.Empty;
+    public static string DeviceDataHex = string.Empty;
     public static string buo = string.Empty;
     public static string bvu = string.Empty;
     public static string Title = string.Empty;
@@ -116,24 +95,14 @@ internal static class Logger
     /// XOR key of the project's table and catalogue data (TableLoader.DecodeText,
     /// ProductCatalog.SlimDecrypt). The original key is not known; this one is the project's own.
     /// </summary>
-    public static byte[] bvy = new byte[] { 0x4B, 0x1D, 0xA7, 0x62, 0xE9, 0x35 };
+    public static byte[] DataKey = new byte[] { 0x4B, 0x1D, 0xA7, 0x62, 0xE9, 0x35 };
 
     /// <summary>
     /// Milliseconds since Stopwatch started. Aliases GetTime, currentTime.
     /// </summary>
-    public static int cod()
-    {
-        return (int)Stopwatch.ElapsedMilliseconds;
-    }
-
     public static int GetTime()
     {
-        return cod();
-    }
-
-    public static int currentTime()
-    {
-        return cod();
+        return (int)Stopwatch.ElapsedMilliseconds;
     }
 
     /// <summary>
@@ -141,9 +110,9 @@ internal static class Logger
     /// The log file is MainForm's logFile beside the program (PortSettings.GetStartupPath()); the
     /// first line of a run starts it afresh. Aliases Write, Send.
     /// </summary>
-    public static void bwd(string message, int level)
+    public static void Write(string message, int level)
     {
-        string line = cod() + " " + level + " " + message;
+        string line = GetTime() + " " + level + " " + message;
         lock (sync)
         {
             text.AppendLine(line);
@@ -153,7 +122,7 @@ internal static class Logger
                 fileOpened = true;
                 try
                 {
-                    file = new StreamWriter(Path.Combine(PortSettings.GetStartupPath(), ResourceStrings2.arg(2501)), appendToFile, Encoding.UTF8);
+                    file = new StreamWriter(Path.Combine(PortSettings.GetStartupPath(), ResourceStrings2.Get(2501)), appendToFile, Encoding.UTF8);
                 }
                 catch (IOException)
                 {
@@ -170,25 +139,15 @@ internal static class Logger
         }
     }
 
-    public static void Write(string message, int level)
-    {
-        bwd(message, level);
-    }
-
-    public static void Send(string message, int level)
-    {
-        bwd(message, level);
-    }
-
     public static void Write(string message)
     {
-        bwd(message, 0);
+        Write(message, 0);
     }
 
     /// <summary>
     /// The log text since the last Clear. Alias GetText.
     /// </summary>
-    public static string cof()
+    public static string GetText()
     {
         lock (sync)
         {
@@ -196,25 +155,15 @@ internal static class Logger
         }
     }
 
-    public static string GetText()
-    {
-        return cof();
-    }
-
     /// <summary>
     /// Lines in the log text since the last Clear. Alias GetUploadCount.
     /// </summary>
-    public static int cog()
+    public static int GetLineCount()
     {
         lock (sync)
         {
             return lineCount;
         }
-    }
-
-    public static int GetUploadCount()
-    {
-        return cog();
     }
 
     /// <summary>
@@ -243,11 +192,6 @@ internal static class Logger
         }
     }
 
-    public static void bwg()
-    {
-        Commit();
-    }
-
     /// <summary>
     /// Writes out and closes the log file. A later line opens it again, in the folder the
     /// program then has, and appends to it.
@@ -267,23 +211,13 @@ internal static class Logger
     }
 
     /// <summary>
-    /// The current recording, bvn[bvo], or null when there is none. Aliases GetRecorder,
+    /// The current recording, Recordings[RecordingIndex], or null when there is none. Aliases GetRecorder,
     /// Instance.
     /// </summary>
-    public static MetricTracker bwd()
+    public static MetricTracker CurrentRecording()
     {
-        List<MetricTracker> list = bvn;
-        int index = bvo;
+        List<MetricTracker> list = Recordings;
+        int index = RecordingIndex;
         return index >= 0 && index < list.Count ? list[index] : null;
-    }
-
-    public static MetricTracker GetRecorder()
-    {
-        return bwd();
-    }
-
-    public static MetricTracker Instance()
-    {
-        return bwd();
     }
 }

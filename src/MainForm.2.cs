@@ -97,12 +97,12 @@ public sealed partial class MainForm : Form
 							{
 								// F10 is reused on several tabs; the tab test decides which action
 								// runs. On the start page Control is allowed here and is recorded
-								// in Logger.bun before the enabled check.
+								// in Logger.SimulationMode before the enabled check.
 								skip = (e.KeyCode != Keys.F10 || e.Alt || mainTabs.SelectedTab != startPage);
 								if (!skip)
 								{
 									e.Handled = true;
-									Logger.bun = e.Control;
+									Logger.SimulationMode = e.Control;
 									skip = !buttonStop.Enabled;
 									if (!skip)
 									{
@@ -512,16 +512,16 @@ public sealed partial class MainForm : Form
 		}
 	}
 	/// <summary>
-	/// The session's poll loop reads live values (Logger.bvl) only while a page shows them or a
+	/// The session's poll loop reads live values (Logger.ReadingEnabled) only while a page shows them or a
 	/// recording runs. The calibration page lists the marked live values beside the commands, and
 	/// the output page shows the log.
 	/// </summary>
 	private void OnTabSelected(object sender, EventArgs e)
 	{
-		Logger.bvl = mainTabs.SelectedTab == tabMaps || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCalibration || Logger.bvc;
+		Logger.ReadingEnabled = mainTabs.SelectedTab == tabMaps || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCalibration || Logger.RecordingActive;
 		if (mainTabs.SelectedTab == tabCalibration)
 		{
-			gridResults.DataSource = ByteFormatter.cfj(scanRows.FindAll(entry => entry.Selected));
+			gridResults.DataSource = ByteFormatter.ToRows(scanRows.FindAll(entry => entry.Selected));
 		}
 		else if (mainTabs.SelectedTab == outputPage)
 		{
@@ -561,7 +561,7 @@ public sealed partial class MainForm : Form
 	{
 		DataGridViewRow row = gridSummary.Rows[e.RowIndex];
 		object flag = row.Cells[columnMinValue.Name].Value;
-		Color color = flag != null && flag.ToString() == StringTable.arr(-1452517394) ? Color.DarkGreen : Color.Navy;
+		Color color = flag != null && flag.ToString() == StringTable.Get(-1452517394) ? Color.DarkGreen : Color.Navy;
 		row.DefaultCellStyle.ForeColor = color;
 		row.DefaultCellStyle.SelectionForeColor = color;
 	}
@@ -569,7 +569,7 @@ public sealed partial class MainForm : Form
 	{
 		// Opens the linked resource with the shell's default handler, then returns focus to the
 		// summary grid.
-		Process.Start(ResourceStrings2.arg(2475));
+		Process.Start(ResourceStrings2.Get(2475));
 		gridSummary.Focus();
 	}
 	/// <summary>
@@ -580,16 +580,16 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void SelectRowById()
 	{
-		int id = PortSettings.ckq();
+		int id = PortSettings.GetLastRowId();
 		try
 		{
 			// Select returns an empty array when nothing matches, so rows[0] throws; the catch
 			// then falls back to reselecting the first value row.
-			DataRow[] rows = ((DataView)gridSummary.DataSource).Table.Select(string.Concat(StringTable.arr(-1452975649), id), string.Empty);
-			int historyId = (int)rows[0][StringTable.arr(-1453021462)];
-			int mapId = (int)rows[0][StringTable.arr(-1453021666)];
-			rows = ((DataView)gridMaps.DataSource).Table.Select(string.Concat(StringTable.arr(-1452975665), mapId), string.Empty);
-			int valueId = (int)rows[0][StringTable.arr(-1453021612)];
+			DataRow[] rows = ((DataView)gridSummary.DataSource).Table.Select(string.Concat(StringTable.Get(-1452975649), id), string.Empty);
+			int historyId = (int)rows[0][StringTable.Get(-1453021462)];
+			int mapId = (int)rows[0][StringTable.Get(-1453021666)];
+			rows = ((DataView)gridMaps.DataSource).Table.Select(string.Concat(StringTable.Get(-1452975665), mapId), string.Empty);
+			int valueId = (int)rows[0][StringTable.Get(-1453021612)];
 			for (int index = 0; index < gridValues.Rows.Count; index++)
 			{
 				if ((int)gridValues.Rows[index].Cells[columnName.Name].Value == valueId)
@@ -664,13 +664,13 @@ public sealed partial class MainForm : Form
 		}
 		// Category 4 uses a text filter instead of the numeric one. Single quotes are doubled so
 		// the value stays a valid string literal in the RowFilter expression.
-		if (category == 4 && PortSettings.ane().Length > 0)
+		if (category == 4 && PortSettings.GetFilterText().Length > 0)
 		{
-			view.RowFilter = ResourceStrings2.arg(2476) + PortSettings.ane().Replace("'", "''") + StringTable.arr(-1453022739);
+			view.RowFilter = ResourceStrings2.Get(2476) + PortSettings.GetFilterText().Replace("'", "''") + StringTable.Get(-1453022739);
 		}
 		else
 		{
-			view.RowFilter = string.Concat(ResourceStrings2.arg(2477), category);
+			view.RowFilter = string.Concat(ResourceStrings2.Get(2477), category);
 		}
 		gridMaps.DataSource = view;
 		HighlightSelectedRows(null, null);
@@ -681,7 +681,7 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void ApplySecondaryFilter(object sender, EventArgs e)
 	{
-		string minimum = StringTable.arr(-1452975688);
+		string minimum = StringTable.Get(-1452975688);
 		int length = -1;
 		if (gridMaps.SelectedRows.Count > 0)
 		{
@@ -693,7 +693,7 @@ public sealed partial class MainForm : Form
 		{
 			return;
 		}
-		view.RowFilter = ResourceStrings2.arg(2478) + minimum.Replace("'", "''") + StringTable.arr(-1453022739);
+		view.RowFilter = ResourceStrings2.Get(2478) + minimum.Replace("'", "''") + StringTable.Get(-1453022739);
 		gridHistory.DataSource = view;
 		ApplyTertiaryFilter(null, null);
 	}
@@ -713,8 +713,8 @@ public sealed partial class MainForm : Form
 		{
 			return;
 		}
-		view.RowFilter = string.Concat(ResourceStrings2.arg(2479), mapId, ResourceStrings2.arg(2480), historyId);
-		view.Sort = ResourceStrings2.arg(2481);
+		view.RowFilter = string.Concat(ResourceStrings2.Get(2479), mapId, ResourceStrings2.Get(2480), historyId);
+		view.Sort = ResourceStrings2.Get(2481);
 		gridSummary.DataSource = view;
 		HighlightSelectedRows(null, null);
 	}
@@ -756,7 +756,7 @@ public sealed partial class MainForm : Form
 		string factor = gridSummary.SelectedRows[0].Cells[columnFactor.Name].Value.ToString();
 		string unitValue = gridSummary.SelectedRows[0].Cells[columnUnitValue.Name].Value.ToString();
 		string minValue = gridSummary.SelectedRows[0].Cells[columnMinValue.Name].Value.ToString();
-		Logger.bve = (minValue == StringTable.arr(-1452517394));
+		Logger.bve = (minValue == StringTable.Get(-1452517394));
 		// The lists are cleared before the load, so a failed or repeated load never keeps entries
 		// from the previous unit.
 		changedRows.Clear();
@@ -773,39 +773,39 @@ public sealed partial class MainForm : Form
 		{
 			// A catalog that cannot be opened is treated as fatal: the form closes after the
 			// message.
-			MessageBox.Show(Localizer.cem, Localizer.cel, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			MessageBox.Show(Localizer.CatalogueErrorMessage, Localizer.CatalogueErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			Close();
 			return;
 		}
 		DataView view = new DataView(catalog.Records);
 		foreach (DataRowView row in view)
 		{
-			int kind = ByteFormatter.cqa(row[StringTable.arr(-1452516436)]);
+			int kind = ByteFormatter.ToNumber(row[StringTable.Get(-1452516436)]);
 			DeviceEntry entry = new DeviceEntry();
-			entry.Packets = ByteFormatter.cpy(ByteFormatter.cfj(row[StringTable.arr(-1452516465)]));
-			entry.Rank = ByteFormatter.cqa(row[StringTable.arr(-1452517256)]);
-			entry.Level = ByteFormatter.cqa(row[StringTable.arr(-1452517272)]);
-			entry.Label = string.Format(StringTable.arr(-1452975705), ByteFormatter.cqa(row[StringTable.arr(-1452517121)])) + ByteFormatter.cfj(row[StringTable.arr(-1452517281)]);
-			entry.Key = ByteFormatter.cfj(row[StringTable.arr(-1452517297)]);
-			entry.Description = ByteFormatter.cfj(row[StringTable.arr(-1452517316)]);
-			entry.Memo = ByteFormatter.cfj(row[StringTable.arr(-1452517336)]);
+			entry.Packets = ByteFormatter.ToPackets(ByteFormatter.ToText(row[StringTable.Get(-1452516465)]));
+			entry.Rank = ByteFormatter.ToNumber(row[StringTable.Get(-1452517256)]);
+			entry.Level = ByteFormatter.ToNumber(row[StringTable.Get(-1452517272)]);
+			entry.Label = string.Format(StringTable.Get(-1452975705), ByteFormatter.ToNumber(row[StringTable.Get(-1452517121)])) + ByteFormatter.ToText(row[StringTable.Get(-1452517281)]);
+			entry.Key = ByteFormatter.ToText(row[StringTable.Get(-1452517297)]);
+			entry.Description = ByteFormatter.ToText(row[StringTable.Get(-1452517316)]);
+			entry.Memo = ByteFormatter.ToText(row[StringTable.Get(-1452517336)]);
 			// Only the raw first tag is kept here. DecodeItemFields later replaces Tags with the
 			// parsed array.
 			string[] tags = new string[1];
-			tags[0] = ByteFormatter.cfj(row[StringTable.arr(-1452517350)]);
+			tags[0] = ByteFormatter.ToText(row[StringTable.Get(-1452517350)]);
 			entry.Tags = tags;
-			entry.Address = ByteFormatter.cfj(row[StringTable.arr(-1452517367)]);
-			entry.Index = ByteFormatter.cqa(row[StringTable.arr(-1452517121)]);
+			entry.Address = ByteFormatter.ToText(row[StringTable.Get(-1452517367)]);
+			entry.Index = ByteFormatter.ToNumber(row[StringTable.Get(-1452517121)]);
 			entry.Extra = entry.Description.ToLower();
-			if (PortSettings.cky())
+			if (PortSettings.GetSecondOption())
 			{
-				if (entry.Extra == ResourceStrings2.arg(2482))
+				if (entry.Extra == ResourceStrings2.Get(2482))
 				{
-					entry.Description = StringTable.arr(-1452975722);
+					entry.Description = StringTable.Get(-1452975722);
 				}
-				if (entry.Extra == StringTable.arr(-1452521970))
+				if (entry.Extra == StringTable.Get(-1452521970))
 				{
-					entry.Description = StringTable.arr(-1452975716);
+					entry.Description = StringTable.Get(-1452975716);
 				}
 			}
 			// Kinds 1, 2, 3, 4 and 9 go to their own lists; any other kind is dropped.
@@ -847,49 +847,49 @@ public sealed partial class MainForm : Form
 		// The factor cell is parsed as a hexadecimal byte, so a value such as "1F" gives 31. Text
 		// that is not hex, or is above FF, throws here.
 		byte value = byte.Parse(factor, NumberStyles.HexNumber);
-		gridTuning.DataSource = ByteFormatter.cfj(scanRows);
-		gridMain.DataSource = ByteFormatter.cfj(changedRows);
-		gridCalibration.DataSource = ByteFormatter.cfj(pendingRows);
-		gridDetails.DataSource = ByteFormatter.cfj(selectedRows);
+		gridTuning.DataSource = ByteFormatter.ToRows(scanRows);
+		gridMain.DataSource = ByteFormatter.ToRows(changedRows);
+		gridCalibration.DataSource = ByteFormatter.ToRows(pendingRows);
+		gridDetails.DataSource = ByteFormatter.ToRows(selectedRows);
 		// When either Localizer.cer check passes, environment details and the relative paths of
-		// matching files under the PortSettings.amw directory are written to the log. A directory
+		// matching files under the PortSettings.GetDataFolder directory are written to the log. A directory
 		// error is logged instead of aborting the load.
-		if (Localizer.cer(display, StringTable.arr(-1452975733) + worker.brf, false) || Localizer.cer(worker.brf, StringTable.arr(-1452975733) + display, true))
+		if (Localizer.cer(display, StringTable.Get(-1452975733) + worker.brf, false) || Localizer.cer(worker.brf, StringTable.Get(-1452975733) + display, true))
 		{
-			Logger.bwd(ResourceStrings2.arg(2483), 0);
-			Logger.bwd(ResourceStrings2.arg(2484) + Logger.bvw, 0);
-			Logger.bwd(ResourceStrings2.arg(2485) + PortSettings.cka(), 0);
-			Logger.bwd(ResourceStrings2.arg(2486) + Logger.bvu, 0);
-			Logger.bwd(ResourceStrings2.arg(2487) + Environment.OSVersion.VersionString, 0);
-			Logger.bwd(ResourceStrings2.arg(2488) + Environment.UserName, 0);
-			Logger.bwd(ResourceStrings2.arg(2489) + Environment.UserDomainName, 0);
-			Logger.bwd(ResourceStrings2.arg(2490) + PortSettings.amw(), 0);
-			Logger.bwd(ResourceStrings2.arg(2491), 0);
+			Logger.Write(ResourceStrings2.Get(2483), 0);
+			Logger.Write(ResourceStrings2.Get(2484) + Logger.bvw, 0);
+			Logger.Write(ResourceStrings2.Get(2485) + PortSettings.cka(), 0);
+			Logger.Write(ResourceStrings2.Get(2486) + Logger.bvu, 0);
+			Logger.Write(ResourceStrings2.Get(2487) + Environment.OSVersion.VersionString, 0);
+			Logger.Write(ResourceStrings2.Get(2488) + Environment.UserName, 0);
+			Logger.Write(ResourceStrings2.Get(2489) + Environment.UserDomainName, 0);
+			Logger.Write(ResourceStrings2.Get(2490) + PortSettings.GetDataFolder(), 0);
+			Logger.Write(ResourceStrings2.Get(2491), 0);
 			try
 			{
-				DirectoryInfo directory = new DirectoryInfo(PortSettings.amw());
-				FileInfo[] files = directory.GetFiles(StringTable.arr(-1452980618), SearchOption.AllDirectories);
+				DirectoryInfo directory = new DirectoryInfo(PortSettings.GetDataFolder());
+				FileInfo[] files = directory.GetFiles(StringTable.Get(-1452980618), SearchOption.AllDirectories);
 				for (int i = 0; i < files.Length; i++)
 				{
 					FileInfo fileInfo = files[i];
 					// Removing the base directory leaves each path relative to it.
-					string text = fileInfo.FullName.Replace(PortSettings.amw(), string.Empty);
-					Logger.bwd(text, 0);
+					string text = fileInfo.FullName.Replace(PortSettings.GetDataFolder(), string.Empty);
+					Logger.Write(text, 0);
 				}
 			}
 			catch (Exception ex)
 			{
-				Logger.bwd(ex.Message, 0);
+				Logger.Write(ex.Message, 0);
 			}
-			Logger.bwd(ResourceStrings2.arg(2492), 0);
+			Logger.Write(ResourceStrings2.Get(2492), 0);
 		}
 		// The worker thread is started last, after every list is built and bound, because it is
 		// given this form and the catalog name.
 		Thread thread = new Thread(new ThreadStart(worker.brh));
 		thread.Start();
-		// A Control-modified F10 start on the start page sets Logger.bun, which forces Logger.bve
+		// A Control-modified F10 start on the start page sets Logger.SimulationMode, which forces Logger.bve
 		// on after the value derived from the min-value cell.
-		if (Logger.bun)
+		if (Logger.SimulationMode)
 		{
 			Logger.bve = true;
 		}
@@ -900,9 +900,9 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void DecodeItemFields(DeviceEntry entry)
 	{
-		entry.Label = Localizer.ceq(ByteFormatter.cqa(entry.Label.Substring(0, 6)), entry.Label.Substring(6));
-		entry.Description = Localizer.ceq(entry.Description, entry.Description);
-		entry.Tags = ByteFormatter.cpz(entry.Tags[0]);
+		entry.Label = Localizer.Translate(ByteFormatter.ToInt(entry.Label.Substring(0, 6)), entry.Label.Substring(6));
+		entry.Description = Localizer.Translate(entry.Description, entry.Description);
+		entry.Tags = ByteFormatter.SplitTags(entry.Tags[0]);
 	}
 	/// <summary>
 	/// Decodes every loaded entry, then collects alias lines and configuration labels for the given
@@ -935,32 +935,32 @@ public sealed partial class MainForm : Form
 		// Quotes are doubled for the Select expression. Further down, name.StartsWith is called
 		// directly, so a null name throws there.
 		string filterName = name == null ? null : name.Replace("'", "''");
-		DataRow[] array = loader.AliasTable.Select(ResourceStrings2.arg(2493) + filterName + StringTable.arr(-1452976064));
+		DataRow[] array = loader.AliasTable.Select(ResourceStrings2.Get(2493) + filterName + StringTable.Get(-1452976064));
 		for (int i = 0; i < array.Length; i++)
 		{
 			DataRow dataRow = array[i];
-			logLines.Add(ByteFormatter.cfj(dataRow[StringTable.arr(-1453021236)]));
+			logLines.Add(ByteFormatter.ToText(dataRow[StringTable.Get(-1453021236)]));
 		}
 		mapList = new List<LabelInfo>();
 		// Names with any of three prefixes skip the configuration file, leaving mapList empty.
-		if (!name.StartsWith(ResourceStrings2.arg(2494)) && !name.StartsWith(ResourceStrings2.arg(2495)) && !name.StartsWith(ResourceStrings2.arg(2496)))
+		if (!name.StartsWith(ResourceStrings2.Get(2494)) && !name.StartsWith(ResourceStrings2.Get(2495)) && !name.StartsWith(ResourceStrings2.Get(2496)))
 		{
 			ConfigFile config = new ConfigFile(name);
 			LabelInfo info = new LabelInfo();
-			DataView dataView = new DataView(config.aez);
+			DataView dataView = new DataView(config.Table);
 			bool found = false;
 			foreach (DataRowView dataRowView in dataView)
 			{
 				// One marker row carries licence data rather than a label. Each mismatch against
 				// PortSettings adds to Logger.but, and the cla check adds 3. Every other row
 				// becomes a LabelInfo.
-				if (ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513208)]) == StringTable.arr(-1452980612))
+				if (ByteFormatter.ToText(dataRowView[StringTable.Get(-1452513208)]) == StringTable.Get(-1452980612))
 				{
-					if (ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513224)]) != PortSettings.anc() && PortSettings.anc() != ResourceStrings2.arg(2497))
+					if (ByteFormatter.ToText(dataRowView[StringTable.Get(-1452513224)]) != PortSettings.anc() && PortSettings.anc() != ResourceStrings2.Get(2497))
 					{
 						Logger.but++;
 					}
-					if (ByteFormatter.cqa(dataRowView[StringTable.arr(-1452517121)]) != PortSettings.cjy() && PortSettings.anc() != ResourceStrings2.arg(2498))
+					if (ByteFormatter.ToNumber(dataRowView[StringTable.Get(-1452517121)]) != PortSettings.cjy() && PortSettings.anc() != ResourceStrings2.Get(2498))
 					{
 						Logger.but++;
 					}
@@ -973,17 +973,17 @@ public sealed partial class MainForm : Form
 				else
 				{
 					info = new LabelInfo();
-					info.Key = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513208)]);
-					info.Label = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452513224)]);
-					info.Priority = ByteFormatter.cqa(dataRowView[StringTable.arr(-1452517121)]);
-					info.Description = ByteFormatter.cfj(dataRowView[StringTable.arr(-1452517367)]);
+					info.Key = ByteFormatter.ToText(dataRowView[StringTable.Get(-1452513208)]);
+					info.Label = ByteFormatter.ToText(dataRowView[StringTable.Get(-1452513224)]);
+					info.Priority = ByteFormatter.ToNumber(dataRowView[StringTable.Get(-1452517121)]);
+					info.Description = ByteFormatter.ToText(dataRowView[StringTable.Get(-1452517367)]);
 					mapList.Add(info);
 				}
 			}
 			// A file without the marker row is only logged; the labels already collected are kept.
 			if (!found)
 			{
-				Logger.bwd(ResourceStrings2.arg(2499), 0);
+				Logger.Write(ResourceStrings2.Get(2499), 0);
 			}
 		}
 	}

@@ -27,7 +27,7 @@ public sealed partial class MainForm : Form {
 								// first map label is never preceded by an empty line.
 								if (entry.Label != string.Empty)
 									entry.Label += "\r\n";
-								entry.Label += Localizer.ceq(map.Priority, map.Label);
+								entry.Label += Localizer.Translate(map.Priority, map.Label);
 								entry.Description = map.Description + Environment.NewLine + entry.Description;
 								// Only the first map whose key matches is merged into an entry.
 								break;
@@ -37,33 +37,33 @@ public sealed partial class MainForm : Form {
 					// With no entries, a single placeholder row is shown so the grid is never
 					// empty.
 					if (this.pendingEntries.Count == 0) {
-						this.pendingEntries.Add(new LabelInfo("02", Localizer.ceq("No SKC-7 connected"), Localizer.ceq("Cannot add ECUs to internal database")));
+						this.pendingEntries.Add(new LabelInfo("02", Localizer.Translate("No SKC-7 connected"), Localizer.Translate("Cannot add ECUs to internal database")));
 						this.addButton.Enabled = false;
 						// isBusy makes sure the "not connected" lines are logged once per
 						// disconnected state, not on every tick. The non-empty branch clears it
 						// again.
 						if (!this.isBusy) {
-							Logger.bwd(Localizer.ceq("Last Modified Date"), 2);
-							Logger.bwd(Localizer.ceq("No SKC-7 connected"), 2);
-							Logger.bwd(string.Empty, 2);
+							Logger.Write(Localizer.Translate("Last Modified Date"), 2);
+							Logger.Write(Localizer.Translate("No SKC-7 connected"), 2);
+							Logger.Write(string.Empty, 2);
 							this.isBusy = true;
 						}
 					} else {
 						this.addButton.Enabled = true;
-						Logger.bwd(Localizer.ceq("Last Modified Date"), 2);
+						Logger.Write(Localizer.Translate("Last Modified Date"), 2);
 						for (int i = 0; i < this.pendingEntries.Count; i++) {
-							Logger.bwd(i + 1 + ") " + this.pendingEntries[i].GetLabel(), 2);
+							Logger.Write(i + 1 + ") " + this.pendingEntries[i].GetLabel(), 2);
 							if (this.pendingEntries[i].Tag != string.Empty)
-								Logger.bwd(this.pendingEntries[i].Tag, 2);
-							Logger.bwd(this.pendingEntries[i].Description, 2);
+								Logger.Write(this.pendingEntries[i].Tag, 2);
+							Logger.Write(this.pendingEntries[i].Description, 2);
 						}
-						Logger.bwd(string.Empty, 2);
+						Logger.Write(string.Empty, 2);
 						this.isBusy = false;
 					}
 					// The summary is stored only after the grid data is built, so a failure above
 					// leaves the next tick to retry.
 					this.lastSummary = summary;
-					this.gridLog.DataSource = ByteFormatter.cfj(this.pendingEntries);
+					this.gridLog.DataSource = ByteFormatter.ToRows(this.pendingEntries);
 					this.gridLog.Invalidate();
 				}
 				else {
@@ -75,9 +75,9 @@ public sealed partial class MainForm : Form {
 	}
 	private void ConnectClick(object sender, EventArgs e){
 		this.addButton.Enabled = false;
-		this.connectForm = new CancelToken(Localizer.ceq("Adding ECUs to internal database"), Localizer.ceq("Please wait while adding ECUs..."), string.Empty, false, 0);
-		Logger.bwd(Localizer.ceq("Adding ECUs to internal database") + " (SKC-7)", 2);
-		Logger.bwd(string.Empty, 2);
+		this.connectForm = new CancelToken(Localizer.Translate("Adding ECUs to internal database"), Localizer.Translate("Please wait while adding ECUs..."), string.Empty, false, 0);
+		Logger.Write(Localizer.Translate("Adding ECUs to internal database") + " (SKC-7)", 2);
+		Logger.Write(string.Empty, 2);
 		this.isBusy = false;
 		new Thread(new ThreadStart(this.ConnectInBackground)).Start();
 		// ShowDialog blocks until the dialog closes, so the form reference is cleared only
@@ -166,7 +166,7 @@ public sealed partial class MainForm : Form {
 	/// offset, caption and the text of every source.
 	/// </summary>
 	private void WriteClick(object sender, EventArgs e){
-		MetricTracker tracker = Logger.bwd();
+		MetricTracker tracker = Logger.CurrentRecording();
 		if (this.saveDialog.ShowDialog() != DialogResult.OK)
 			return;
 		using (StreamWriter writer = new StreamWriter(this.saveDialog.FileName)) {
@@ -206,12 +206,12 @@ public sealed partial class MainForm : Form {
 				sources[j].SetTooltip(fields[j + 2]);
 			tracker.RecordWith(int.Parse(fields[0]), fields[1]);
 		}
-		tracker.Step = ByteFormatter.cqa(this.comboTable.SelectedItem);
-		if (!Logger.bvb && Logger.bvn.Count > 1) {
-			Logger.bvn.RemoveAt(0);
+		tracker.Step = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+		if (!Logger.bvb && Logger.Recordings.Count > 1) {
+			Logger.Recordings.RemoveAt(0);
 			this.comboFilter.Items.RemoveAt(0);
 		}
-		Logger.bvn.Add(tracker);
+		Logger.Recordings.Add(tracker);
 		this.comboFilter.Items.Add(tracker.Name);
 		this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
 	}
@@ -258,7 +258,7 @@ public sealed partial class MainForm : Form {
 				if (selectedCount < 4)
 					row.Selected = !row.Selected;
 				else {
-					MessageBox.Show(Localizer.ceq("You cannot select more than 4 error codes"), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(Localizer.Translate("You cannot select more than 4 error codes"), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
@@ -296,7 +296,7 @@ public sealed partial class MainForm : Form {
 				if (selectedCount < 4)
 					row.Selected = !row.Selected;
 				else {
-					MessageBox.Show(Localizer.ceq("You cannot select more than 4 error codes"), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show(Localizer.Translate("You cannot select more than 4 error codes"), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
 			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
@@ -325,7 +325,7 @@ public sealed partial class MainForm : Form {
 		if (this.session == null || !this.session.ciq()) {
 			this.refreshTimer.Enabled = false;
 			this.pollTimer.Enabled = false;
-			Logger.bwd(ResourceStrings2.arg(2549), 1);
+			Logger.Write(ResourceStrings2.Get(2549), 1);
 		}
 		else {
 			if (this.session.cil() > 0) {
@@ -344,18 +344,18 @@ public sealed partial class MainForm : Form {
 					this.blinkStatus.Visible = false;
 			}
 			// The maps view refreshes when the session flags new data, or when more than 2000
-			// Logger.cod() units have passed since the last refresh.
-			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.ym() || Logger.bux + 2000 < Logger.cod())) {
+			// Logger.GetTime() units have passed since the last refresh.
+			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.ym() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
 				int wait;
 				// This waits at most 100 iterations of Thread.Sleep(1) while the port settings and
 				// cis() indicate a transfer is in progress.
-				for (wait = 100; PortSettings.ckm() == 2 && PortSettings.cjx() == 1 && this.session.cis() && wait > 0; --wait)
+				for (wait = 100; PortSettings.GetRefreshRate() == 2 && PortSettings.GetInterfaceType() == 1 && this.session.cis() && wait > 0; --wait)
 					Thread.Sleep(1);
 				// The update flag is read before it is cleared, so the log below runs only for
 				// data that actually arrived.
 				bool hadUpdate = this.session.ym();
 				this.session.ym(false);
-				Logger.bux = Logger.cod();
+				Logger.LastMapRefresh = Logger.GetTime();
 				bool anySelected = false;
 				for (int i = 0; i < this.gridTuning.Rows.Count; i++) {
 					if (((TableDataRowP)this.gridTuning.Rows[i].DataBoundItem).Selected) {
@@ -366,16 +366,16 @@ public sealed partial class MainForm : Form {
 				// Values are logged only when a row is marked and new data came in, not on the
 				// timed refresh alone.
 				if (anySelected && hadUpdate) {
-					Logger.bwd(Localizer.ceq("SKC-7 Connection"), 2);
+					Logger.Write(Localizer.Translate("SKC-7 Connection"), 2);
 					for (int i = 0; i < this.scanRows.Count; i++) {
 						if (this.scanRows[i].Selected)
-							Logger.bwd(this.scanRows[i].Label + this.ecuType + this.scanRows[i].GetTooltip() + this.ecuToken + this.scanRows[i].Description, 2);
+							Logger.Write(this.scanRows[i].Label + this.ecuType + this.scanRows[i].GetTooltip() + this.ecuToken + this.scanRows[i].Description, 2);
 					}
-					Logger.bwd(this.footerText, 2);
+					Logger.Write(this.footerText, 2);
 				}
-				if (Logger.bvf && this.session.yn() != this.footerText) {
+				if (Logger.ReadErrorsEnabled && this.session.yn() != this.footerText) {
 					this.detailLabel.Visible = true;
-					this.detailLabel.Text = Localizer.ceq(this.detailPrefix) + Environment.NewLine + this.session.yn();
+					this.detailLabel.Text = Localizer.Translate(this.detailPrefix) + Environment.NewLine + this.session.yn();
 				}
 				else {
 					this.detailLabel.Visible = false;
@@ -432,7 +432,7 @@ public sealed partial class MainForm : Form {
 		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 	}
 	private void SortAscending(object sender, EventArgs e){
-		List<TableDataRowP> rows = ByteFormatter.cfj(this.scanRows);
+		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
 		List<TableDataRowP> sorted = rows;
 		if (MainForm.ascendingComparison == null)
 			MainForm.ascendingComparison = new Comparison<TableDataRowP>(MainForm.bhs);
@@ -445,7 +445,7 @@ public sealed partial class MainForm : Form {
 		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 	}
 	private void SortDescending(object sender, EventArgs e){
-		List<TableDataRowP> rows = ByteFormatter.cfj(this.scanRows);
+		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
 		List<TableDataRowP> sorted = rows;
 		if (MainForm.descendingComparison == null)
 			MainForm.descendingComparison = new Comparison<TableDataRowP>(MainForm.bht);
@@ -482,7 +482,7 @@ public sealed partial class MainForm : Form {
 		bool match = false;
 		// Each row is marked exactly when its Index appears in the slot's code list; all other
 		// rows are unmarked.
-		int[] codes = PortSettings.cle(slot);
+		int[] codes = PortSettings.GetCodeList(slot);
 		if (Logger.bvb) {
 			for (int i = 0; i < this.scanRows.Count; i++) {
 				match = false;
@@ -500,20 +500,20 @@ public sealed partial class MainForm : Form {
 			for (int i = 0; i < this.scanRows.Count; i++)
 				if (this.scanRows[i].Selected)
 					codes.Add(this.scanRows[i].Index);
-			PortSettings.amp(slot, codes.ToArray());
+			PortSettings.SetCodeList(slot, codes.ToArray());
 		}
 	}
 	private void ShowValueReport(object sender, EventArgs e){
 		List<SimpleValueData> items = new List<SimpleValueData>();
 		// The report always lists slots 0 to 9. A slot with no matching row shows "No ECU".
 		for (int slot = 0; slot < 10; slot++) {
-			int[] codes = PortSettings.cle(slot);
+			int[] codes = PortSettings.GetCodeList(slot);
 			string names = string.Empty;
 			for (int i = 0; i < this.scanRows.Count; i++) {
 				for (int j = 0; j < codes.Length; j++) {
 					if (codes[j] == this.scanRows[i].Index) {
 						if (names.Length > 0)
-							names += ResourceStrings2.arg(2550);
+							names += ResourceStrings2.Get(2550);
 						names += this.scanRows[i].Label;
 						// The break stops a row from being added twice when its Index appears more
 						// than once in a slot.
@@ -532,10 +532,10 @@ public sealed partial class MainForm : Form {
 		}
 	}
 	private void VerifyCheckChanged(object sender, EventArgs e){
-		Logger.bvf = this.checkEnable.Checked;
+		Logger.ReadErrorsEnabled = this.checkEnable.Checked;
 	}
 	private void PresetButtonClick(object sender, EventArgs e){
-		if (Logger.bvc) {
+		if (Logger.RecordingActive) {
 			this.ResetPreset();
 			this.UpdateButtonStates();
 			// This selects the second-to-last filter entry, and only when there are at least two.
@@ -543,37 +543,37 @@ public sealed partial class MainForm : Form {
 				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 2;
 		}
 		else {
-			Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+			Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
 			this.ApplyPreset(true, false);
-			Logger.bwd().Name = this.presetNameBox.Text;
-			this.comboFilter.Items[this.comboFilter.Items.Count - 1] = Logger.bwd()
+			Logger.CurrentRecording().Name = this.presetNameBox.Text;
+			this.comboFilter.Items[this.comboFilter.Items.Count - 1] = Logger.CurrentRecording()
 														.Name;
 			this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
 			this.presetNameBox.Text = string.Empty;
 			this.editorHost.Invalidate();
-			Logger.bvc = true;
-			Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+			Logger.RecordingActive = true;
+			Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
 			this.UpdateButtonStates();
 		}
 	}
 	private void UpdateButtonStates(){
-		this.buttonRead.Text = !Logger.bvc ? Localizer.ceq("Set") : Localizer.ceq("Unset");
-		this.buttonRead.Enabled = (!Logger.bvc && Logger.bwd().Sources.Count > 0 || Logger.bvc) && this.session != null;
-		this.comboPort.Enabled = !Logger.bvc && this.session != null;
-		this.labelStatus.Text = (Logger.bvc && this.session != null) ? ResourceStrings2.arg(2551) : ResourceStrings2.arg(2552);
-		this.labelStatus.ForeColor = (Logger.bvc && this.session != null) ? Color.Green : Color.Red;
-		this.buttonWrite.Enabled = (Logger.bwd() != null && !Logger.bvc && Logger.bwd().ColumnNames.Count > 0 && Logger.bwd().Snapshots.Count > 0);
-		this.buttonApply.Enabled = !Logger.bvc;
-		if (!Logger.bvc)
-			if (Logger.bwd() != null) {
+		this.buttonRead.Text = !Logger.RecordingActive ? Localizer.Translate("Set") : Localizer.Translate("Unset");
+		this.buttonRead.Enabled = (!Logger.RecordingActive && Logger.CurrentRecording().Sources.Count > 0 || Logger.RecordingActive) && this.session != null;
+		this.comboPort.Enabled = !Logger.RecordingActive && this.session != null;
+		this.labelStatus.Text = (Logger.RecordingActive && this.session != null) ? ResourceStrings2.Get(2551) : ResourceStrings2.Get(2552);
+		this.labelStatus.ForeColor = (Logger.RecordingActive && this.session != null) ? Color.Green : Color.Red;
+		this.buttonWrite.Enabled = (Logger.CurrentRecording() != null && !Logger.RecordingActive && Logger.CurrentRecording().ColumnNames.Count > 0 && Logger.CurrentRecording().Snapshots.Count > 0);
+		this.buttonApply.Enabled = !Logger.RecordingActive;
+		if (!Logger.RecordingActive)
+			if (Logger.CurrentRecording() != null) {
 				// The integer division truncates, so an Offset of 2500 shows as 2.
-				this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.bwd().Offset / 1000);
+				this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.CurrentRecording().Offset / 1000);
 			}
 			else {
 				this.labelConnection.Text = string.Empty;
 			}
-		this.presetNameBox.Enabled = !Logger.bvc;
-		this.comboFilter.Enabled = !Logger.bvc;
+		this.presetNameBox.Enabled = !Logger.RecordingActive;
+		this.comboFilter.Enabled = !Logger.RecordingActive;
 	}
 	private void ScaleChanged(object sender, EventArgs e){
 		// The mode text is expected to be a number followed by " °C". Text that does not parse
@@ -585,7 +585,7 @@ public sealed partial class MainForm : Form {
 		this.editorHost.Focus();
 	}
 	private void RateChanged(object sender, EventArgs e){
-		Logger.buy = Logger.buv[this.comboPort.SelectedIndex];
+		Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
 		this.labelConnection.Text = string.Empty;
 		this.buttonWrite.Enabled = false;
 		this.editorHost.Invalidate();
@@ -596,8 +596,8 @@ public sealed partial class MainForm : Form {
 			this.editorHost.Controls[i].Invalidate();
 	}
 	private void LayoutChanged(object sender, EventArgs e){
-		int rows = ByteFormatter.cqa(this.comboTable.SelectedItem);
-		MetricTracker tracker = Logger.bwd();
+		int rows = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+		MetricTracker tracker = Logger.CurrentRecording();
 		if (tracker != null)
 			tracker.Step = rows;
 		this.secondaryHost.Refresh();
@@ -624,10 +624,10 @@ public sealed partial class MainForm : Form {
 	private void HistoryChanged(object sender, EventArgs e){
 		// The work runs only when the chosen index actually changes, which also stops re-entry
 		// when ApplyPreset sets SelectedIndex.
-		if (Logger.bvo != this.comboFilter.SelectedIndex) {
-			Logger.bvo = this.comboFilter.SelectedIndex;
+		if (Logger.RecordingIndex != this.comboFilter.SelectedIndex) {
+			Logger.RecordingIndex = this.comboFilter.SelectedIndex;
 			this.ApplyPreset(false, true);
-			this.comboTable.SelectedItem = string.Concat(Logger.bwd().Step);
+			this.comboTable.SelectedItem = string.Concat(Logger.CurrentRecording().Step);
 			this.UpdateButtonStates();
 			this.editorHost.Invalidate();
 		}
@@ -638,17 +638,17 @@ public sealed partial class MainForm : Form {
 			--this.idleTicks;
 		else
 			this.labelStatusText.Text = string.Empty;
-		// Without Logger.bvb, the timers stop and the form closes once Logger.cod() passes this
+		// Without Logger.bvb, the timers stop and the form closes once Logger.GetTime() passes this
 		// threshold.
-		if (!Logger.bvb && Logger.cod() > 1201035) {
+		if (!Logger.bvb && Logger.GetTime() > 1201035) {
 			this.alertTimer.Enabled = false;
 			this.refreshTimer.Enabled = false;
-			MessageBox.Show(Localizer.ceq("Trial expired. Subscribe to the application to keep using it. Thank you."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(Localizer.Translate("Trial expired. Subscribe to the application to keep using it. Thank you."), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			this.Close();
 		}
-		if (!Logger.bvb && Logger.cod() > 1135021 && !this.closeWarned) {
+		if (!Logger.bvb && Logger.GetTime() > 1135021 && !this.closeWarned) {
 			this.alertTimer.Enabled = false;
-			MessageBox.Show(Localizer.ceq("Please, update to the latest version of the application since there is a known bug with software updates. Pressing OK will close the application."), Localizer.ceq("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(Localizer.Translate("Please, update to the latest version of the application since there is a known bug with software updates. Pressing OK will close the application."), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			this.closeWarned = true;
 			this.Close();
 			this.alertTimer.Enabled = true;
@@ -656,21 +656,21 @@ public sealed partial class MainForm : Form {
 		// Everything below applies only while the history page is shown.
 		if (this.mainTabs.SelectedTab != this.historyPage)
 			return;
-		if (Logger.bvc && this.session != null && this.session.ym()) {
-			this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.bwd().Offset / 1000);
+		if (Logger.RecordingActive && this.session != null && this.session.ym()) {
+			this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.CurrentRecording().Offset / 1000);
 			this.editorHost.Invalidate();
 			this.secondaryHost.Invalidate();
-			Logger.bvd = false;
+			Logger.RedrawRequested = false;
 		}
 		if (this.session != null && this.session.ym()) {
 			this.session.ym(false);
 			this.secondaryHost.Refresh();
 		}
-		// Logger.bvd is a one-shot request: it is cleared before the redraw and consumed by either
+		// Logger.RedrawRequested is a one-shot request: it is cleared before the redraw and consumed by either
 		// path.
-		if (!Logger.bvd)
+		if (!Logger.RedrawRequested)
 			return;
-		Logger.bvd = false;
+		Logger.RedrawRequested = false;
 		this.editorHost.Invalidate();
 	}
 	private void ApplyPreset(bool rebuild, bool refillRates){
@@ -681,9 +681,9 @@ public sealed partial class MainForm : Form {
 		MetricTracker last;
 		int step;
 		ItemPanel panel;
-		// Applying a preset always leaves it in the unset state; PresetButtonClick sets Logger.bvc
+		// Applying a preset always leaves it in the unset state; PresetButtonClick sets Logger.RecordingActive
 		// afterwards.
-		Logger.bvc = false;
+		Logger.RecordingActive = false;
 		if (rebuild) {
 			selected = new List<DeviceEntry>();
 			for (i = 0; i < this.scanRows.Count; i++) {
@@ -701,34 +701,34 @@ public sealed partial class MainForm : Form {
 			if (refillRates) {
 				this.comboPort.Items.Clear();
 				// Each rate entry is shown as 60000 divided by the stored value; a value of 12000
-				// gives "5s". The entries stop at the first value not below Logger.buz.
-				this.comboPort.Items.Add((60000 / Logger.buv[0]) + "s");
-				for (i = 1; i < Logger.buv.Length && Logger.buv[i] < Logger.buz; i++)
-					this.comboPort.Items.Add((60000 / Logger.buv[i]) + "s");
+				// gives "5s". The entries stop at the first value not below Logger.CycleTime.
+				this.comboPort.Items.Add((60000 / Logger.ReadIntervals[0]) + "s");
+				for (i = 1; i < Logger.ReadIntervals.Length && Logger.ReadIntervals[i] < Logger.CycleTime; i++)
+					this.comboPort.Items.Add((60000 / Logger.ReadIntervals[i]) + "s");
 				// The last rate offered is preselected.
 				this.comboPort.SelectedIndex = this.comboPort.Items.Count - 1;
 			}
 			// An empty list gives 0 rather than -1.
-			Logger.bvo = Logger.bvn.Count == 0 ? 0 : Logger.bvn.Count - 1;
+			Logger.RecordingIndex = Logger.Recordings.Count == 0 ? 0 : Logger.Recordings.Count - 1;
 			// A new tracker is appended when there is none yet or when the last one already holds
 			// snapshots. Otherwise the last tracker is reused.
-			if (Logger.bwd() == null || Logger.bwd().Snapshots.Count > 0) {
+			if (Logger.CurrentRecording() == null || Logger.CurrentRecording().Snapshots.Count > 0) {
 				// Without the override, the oldest tracker is dropped once more than one exists.
 				// The combo box entry is removed with it so the two lists stay index-aligned.
-				if (!Logger.bvb && Logger.bvn.Count > 1) {
-					Logger.bvn.RemoveAt(0);
+				if (!Logger.bvb && Logger.Recordings.Count > 1) {
+					Logger.Recordings.RemoveAt(0);
 					this.comboFilter.Items.RemoveAt(0);
 				}
-				Logger.bvn.Add(new MetricTracker(this.presetNameBox.Text, selected));
-				Logger.bvo = Logger.bvn.Count - 1;
-				this.comboFilter.Items.Add(ResourceStrings2.arg(2553));
+				Logger.Recordings.Add(new MetricTracker(this.presetNameBox.Text, selected));
+				Logger.RecordingIndex = Logger.Recordings.Count - 1;
+				this.comboFilter.Items.Add(ResourceStrings2.Get(2553));
 				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
 				if (this.presetNameBox.Text == string.Empty)
-					this.presetNameBox.Text = ResourceStrings2.arg(2554) + (Logger.bvo + 1);
+					this.presetNameBox.Text = ResourceStrings2.Get(2554) + (Logger.RecordingIndex + 1);
 			}
 			else {
 				changed = true;
-				last = Logger.bvn[Logger.bvn.Count - 1];
+				last = Logger.Recordings[Logger.Recordings.Count - 1];
 				// The last tracker is replaced only when its sources differ from the new selection
 				// in count, or in Label, Index or Address at any position.
 				if (last != null && last.Sources != null && last.Sources.Count == selected.Count) {
@@ -740,23 +740,23 @@ public sealed partial class MainForm : Form {
 						}
 				}
 				if (changed)
-					Logger.bvn[Logger.bvn.Count - 1] = new MetricTracker(this.presetNameBox.Text, selected);
-				Logger.bvo = Logger.bvn.Count - 1;
+					Logger.Recordings[Logger.Recordings.Count - 1] = new MetricTracker(this.presetNameBox.Text, selected);
+				Logger.RecordingIndex = Logger.Recordings.Count - 1;
 				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
 			}
-			step = ByteFormatter.cqa(this.comboTable.SelectedItem);
-			Logger.bwd().Step = step;
+			step = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+			Logger.CurrentRecording().Step = step;
 		}
 		for (i = this.secondaryHost.Controls.Count - 1; i >= 0; i--)
 			this.secondaryHost.Controls[i].Dispose();
 		this.secondaryHost.Controls.Clear();
 		this.secondaryHost.RowStyles.Clear();
 		// There is one panel of fixed 80-pixel height per source, coloured by its index.
-		this.secondaryHost.RowCount = Logger.bwd().Sources.Count;
-		for (i = 0; i < Logger.bwd().Sources.Count; i++) {
+		this.secondaryHost.RowCount = Logger.CurrentRecording().Sources.Count;
+		for (i = 0; i < Logger.CurrentRecording().Sources.Count; i++) {
 			panel = new ItemPanel(i);
 			panel.Dock = DockStyle.Fill;
-			panel.ForeColor = PortSettings.cld(i);
+			panel.ForeColor = PortSettings.GetColour(i);
 			this.secondaryHost.Controls.Add(panel);
 			this.secondaryHost.RowStyles.Add(new RowStyle(SizeType.Absolute, 80));
 		}
@@ -767,16 +767,16 @@ public sealed partial class MainForm : Form {
 	/// starts. An empty text ends the captioned stretch, as when a recording stops.
 	/// </summary>
 	private void bht(string caption){
-		MetricTracker tracker = Logger.bwd();
+		MetricTracker tracker = Logger.CurrentRecording();
 		if (tracker != null)
 			tracker.SetCaption(caption);
 		this.editorHost.Invalidate();
 	}
 	private void ResetPreset(){
 		// Nothing happens unless a preset is currently set.
-		if (!Logger.bvc)
+		if (!Logger.RecordingActive)
 			return;
-		Logger.bvc = false;
+		Logger.RecordingActive = false;
 		if (Logger.bvb)
 			this.bht(string.Empty);
 		this.ApplyPreset(true, true);

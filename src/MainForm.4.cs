@@ -101,7 +101,7 @@ public sealed partial class MainForm : Form
 		this.buttonRun.Enabled = Logger.bvb;
 		this.buttonRetry.Enabled = false;
 		this.buttonStart.Enabled = true;
-		this.statusLabel.Text = Localizer.ceq(StringTable.arr(-1452980488));
+		this.statusLabel.Text = Localizer.Translate(StringTable.Get(-1452980488));
 		Logger.bva = Logger.but;
 		// The start tab is put back at index 0 only when it is missing, so repeated calls never
 		// add it twice.
@@ -115,9 +115,9 @@ public sealed partial class MainForm : Form
 			this.mainTabs.TabPages.Insert(0, this.startPage);
 			this.mainTabs.SelectedTab = this.startPage;
 		}
-		// Tabs are hidden and timers stopped unless Logger.bun is set and d is false; the same
+		// Tabs are hidden and timers stopped unless Logger.SimulationMode is set and d is false; the same
 		// test is repeated below.
-		flag = (!Logger.bun || d);
+		flag = (!Logger.SimulationMode || d);
 		if (flag)
 		{
 			this.HideTabs(true);
@@ -126,7 +126,7 @@ public sealed partial class MainForm : Form
 		this.ShowTab(this.outputPage);
 		this.ResumeLayout();
 		this.loadingPanel.Visible = false;
-		flag = (!Logger.bun || d);
+		flag = (!Logger.SimulationMode || d);
 		if (flag)
 		{
 			this.pollTimer.Enabled = false;
@@ -138,14 +138,14 @@ public sealed partial class MainForm : Form
 		{
 			this.cachedValue = this.session.yo();
 		}
-		this.buttonSkip.Visible = (Logger.cog() > 20);
-		Logger.bwg();
+		this.buttonSkip.Visible = (Logger.GetLineCount() > 20);
+		Logger.Commit();
 		flag = (Logger.bva != 0);
 		if (flag)
 		{
 			new Thread(new ThreadStart(this.RunOnUiThread)).Start();
 		}
-		Logger.bun = false;
+		Logger.SimulationMode = false;
 		this.session = null;
 		// Helper windows are closed before their references are cleared, so a later call skips
 		// them.
@@ -161,7 +161,7 @@ public sealed partial class MainForm : Form
 		}
 		this.connectForm = null;
 		this.connectionState = null;
-		flag = (Logger.bvv != -1);
+		flag = (Logger.LogFileIndex != -1);
 		if (flag)
 		{
 			base.Close();

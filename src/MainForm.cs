@@ -358,12 +358,12 @@ public sealed partial class MainForm : Form
     /// entry lists from the unit's catalog; the factory then builds the session from the row's
     /// protocol, variant and hexadecimal address, and the session connects on a worker thread while
     /// the wait dialog is open. Its events bring up the session tabs (ApplyConnectedState), report
-    /// command results and progress texts (ShowSessionMessage) and put the start page back (PostResult). Logger.bun,
+    /// command results and progress texts (ShowSessionMessage) and put the start page back (PostResult). Logger.SimulationMode,
     /// set by Ctrl+F10, makes it a simulated session.
     /// </summary>
     private void OnStartClick(object sender, EventArgs e)
     {
-        Logger.bwc = false;
+        Logger.CancelRequested = false;
         buttonStop.Enabled = false;
         buttonStart.Enabled = false;
         buttonReset.Enabled = false;
@@ -558,7 +558,7 @@ public sealed partial class MainForm : Form
                 // not the upload succeeded.
                 new Thread(new ThreadStart(UploadLogToFtp)).Start();
                 connectForm.ShowDialog();
-                if (Logger.GetUploadCount() < 10)
+                if (Logger.GetLineCount() < 10)
                 {
                     buttonSkip.Visible = false;
                 }

@@ -20,44 +20,44 @@ private byte[] keepAliveFrame = new byte[] { 4, 3, 252, 0, 255 };
 
 private string[] demoResponses = new string[]
 {
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516167),
-    StringTable.arr(-1452516177),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452516195),
-    StringTable.arr(-1452516149),
-    StringTable.arr(-1452515981)
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516167),
+    StringTable.Get(-1452516177),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452516195),
+    StringTable.Get(-1452516149),
+    StringTable.Get(-1452515981)
 };
 
 private string[] faultRequests = new string[]
 {
-    StringTable.arr(-1452515999),
-    StringTable.arr(-1452516012),
-    StringTable.arr(-1452516017),
-    StringTable.arr(-1452516062),
-    StringTable.arr(-1452516075),
-    StringTable.arr(-1452516088),
-    StringTable.arr(-1452515869),
-    StringTable.arr(-1452515882),
-    StringTable.arr(-1452515895),
-    StringTable.arr(-1452515908),
-    StringTable.arr(-1452515945),
-    StringTable.arr(-1452515958)
+    StringTable.Get(-1452515999),
+    StringTable.Get(-1452516012),
+    StringTable.Get(-1452516017),
+    StringTable.Get(-1452516062),
+    StringTable.Get(-1452516075),
+    StringTable.Get(-1452516088),
+    StringTable.Get(-1452515869),
+    StringTable.Get(-1452515882),
+    StringTable.Get(-1452515895),
+    StringTable.Get(-1452515908),
+    StringTable.Get(-1452515945),
+    StringTable.Get(-1452515958)
 };
 
 private string[] basicFaultRequests = new string[]
 {
-    StringTable.arr(-1452515999),
-    StringTable.arr(-1452516012),
-    StringTable.arr(-1452516017),
-    StringTable.arr(-1452516062),
-    StringTable.arr(-1452516075),
-    StringTable.arr(-1452516088)
+    StringTable.Get(-1452515999),
+    StringTable.Get(-1452516012),
+    StringTable.Get(-1452516017),
+    StringTable.Get(-1452516062),
+    StringTable.Get(-1452516075),
+    StringTable.Get(-1452516088)
 };
 
 private byte[] faultCodeBases = new byte[] { 128, 136, 144, 0, 8, 16, 152, 160, 152, 160, 24, 32 };
@@ -68,15 +68,15 @@ private int reconnectAttempts = 0;
 
 private byte[] bitMasks = new byte[] { 1, 2, 4, 8, 16, 32, 64, 128 };
 
-private string logSentPrefix = StringTable.arr(-1452966852);
+private string logSentPrefix = StringTable.Get(-1452966852);
 
-private string logSentSeparator = StringTable.arr(-1452966869);
+private string logSentSeparator = StringTable.Get(-1452966869);
 
-private string logEchoSeparator = StringTable.arr(-1452966892);
+private string logEchoSeparator = StringTable.Get(-1452966892);
 
-private string echoErrorMessage = StringTable.arr(-1452966666);
+private string echoErrorMessage = StringTable.Get(-1452966666);
 
-private string logReceivedPrefix = StringTable.arr(-1452975445);
+private string logReceivedPrefix = StringTable.Get(-1452975445);
 
 public MeterReader(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries) : base()
 {
@@ -95,39 +95,39 @@ public override void Run()
         {
             for (i = 0; i < 5; i++)
             {
-                if (Logger.bwc)
+                if (Logger.CancelRequested)
                 {
-                    throw new Exception(StringTable.arr(-1452517599));
+                    throw new Exception(StringTable.Get(-1452517599));
                 }
                 Thread.Sleep(100);
             }
         }
-        if (!Logger.bun)
+        if (!Logger.SimulationMode)
         {
             // Port kinds 4 and 5 need the device probed first; kind 5 also waits 2.5 s before and
-            // 3.5 s after, each wait abortable through Logger.bwc.
-            if (PortSettings.cjx() == 4 || PortSettings.cjx() == 5)
+            // 3.5 s after, each wait abortable through Logger.CancelRequested.
+            if (PortSettings.GetInterfaceType() == 4 || PortSettings.GetInterfaceType() == 5)
             {
-                if (PortSettings.cjx() == 5)
+                if (PortSettings.GetInterfaceType() == 5)
                 {
                     for (i = 0; i < 25; i++)
                     {
-                        if (Logger.bwc)
+                        if (Logger.CancelRequested)
                         {
-                            throw new Exception(StringTable.arr(-1452517599));
+                            throw new Exception(StringTable.Get(-1452517599));
                         }
                         Thread.Sleep(100);
                     }
                 }
                 DeviceProbe2.ProbeDevice();
                 Thread.Sleep(500);
-                if (PortSettings.cjx() == 5)
+                if (PortSettings.GetInterfaceType() == 5)
                 {
                     for (i = 0; i < 35; i++)
                     {
-                        if (Logger.bwc)
+                        if (Logger.CancelRequested)
                         {
-                            throw new Exception(StringTable.arr(-1452517599));
+                            throw new Exception(StringTable.Get(-1452517599));
                         }
                         Thread.Sleep(100);
                     }
@@ -135,24 +135,24 @@ public override void Run()
             }
             try
             {
-                this.yc = new SerialPort(PortSettings.ana(), 1200, Parity.None, 8, StopBits.One);
+                this.yc = new SerialPort(PortSettings.GetPortName(), 1200, Parity.None, 8, StopBits.One);
                 // A 2-byte write buffer and a threshold of 1000 keep the port from batching; every
                 // byte is written and read one at a time with its echo.
                 this.yc.WriteBufferSize = 2;
                 this.yc.ReceivedBytesThreshold = 1000;
                 this.yc.Handshake = Handshake.None;
                 this.yc.Open();
-                Logger.bwd(StringTable.arr(-1453020271), 1);
+                Logger.Write(StringTable.Get(-1453020271), 1);
             }
             catch (Exception ex)
             {
                 this.xw = ex.Message;
-                Logger.bwd(ex.Message, 1);
-                throw new Exception(StringTable.arr(-1452518292));
+                Logger.Write(ex.Message, 1);
+                throw new Exception(StringTable.Get(-1452518292));
             }
-            if (Logger.bwc)
+            if (Logger.CancelRequested)
             {
-                throw new Exception(StringTable.arr(-1452517599));
+                throw new Exception(StringTable.Get(-1452517599));
             }
             int attemptsLeft = 6;
             int bitStart = 130;
@@ -168,9 +168,9 @@ public override void Run()
                 try
                 {
                     BitArray addressBits = new BitArray(new byte[] { this.xg });
-                    this.xk = Logger.cod();
+                    this.xk = Logger.GetTime();
                     this.yc.ReadTimeout = 1;
-                    Logger.bwd(StringTable.arr(-1452966678) + ByteFormatter.cfj(this.xg) + StringTable.arr(-1452966713), 1);
+                    Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.xg) + StringTable.Get(-1452966713), 1);
                     // Index -1 is the start bit, always driven low, so the loop emits nine bit
                     // periods in total.
                     for (i = -1; i < addressBits.Length; i++)
@@ -191,16 +191,16 @@ public override void Run()
                         // Each bit lasts until bitEnd milliseconds after the previous edge: the
                         // first bitStart milliseconds are slept through cheaply, the rest is
                         // busy-waited so the edge lands within a millisecond or two.
-                        while (this.xk + bitStart > Logger.cod())
+                        while (this.xk + bitStart > Logger.GetTime())
                         {
                             Thread.Sleep(10);
                         }
                         // Busy wait on purpose; Thread.Sleep granularity would stretch the bit.
                         // With bitEnd 200 the bit rate is 5 baud.
-                        while (this.xk + bitEnd > Logger.cod())
+                        while (this.xk + bitEnd > Logger.GetTime())
                         {
                         }
-                        this.xk = Logger.cod();
+                        this.xk = Logger.GetTime();
                     }
                     // Returning to idle (line high) forms the stop bit, after which the unit
                     // answers at the port's 1200 baud.
@@ -216,18 +216,18 @@ public override void Run()
                     {
                     }
                     this.yc.ReadTimeout = this.initReadTimeout;
-                    this.xk = Logger.cod();
-                    Logger.bwd(StringTable.arr(-1452966708), 1);
+                    this.xk = Logger.GetTime();
+                    Logger.Write(StringTable.Get(-1452966708), 1);
                     byte sum = 0;
                     // The reply is a sync byte that must be 85 (0x55), four key bytes, then a
                     // check byte.
                     byte sync = (byte)this.yc.ReadByte();
-                    Logger.bwd(StringTable.arr(-1452966508) + ByteFormatter.cfj(sync), 0);
+                    Logger.Write(StringTable.Get(-1452966508) + ByteFormatter.ToHex(sync), 0);
                     sum += sync;
                     if (sync != 85)
                     {
-                        Logger.bwd(StringTable.arr(-1452966738), 1);
-                        throw new Exception(StringTable.arr(-1452966540));
+                        Logger.Write(StringTable.Get(-1452966738), 1);
+                        throw new Exception(StringTable.Get(-1452966540));
                     }
                     byte key1 = (byte)this.yc.ReadByte();
                     sum += key1;
@@ -246,14 +246,14 @@ public override void Run()
                     sum &= 127;
                     if (check != sum)
                     {
-                        Logger.bwd(StringTable.arr(-1452966567), 1);
-                        throw new Exception(StringTable.arr(-1452966597));
+                        Logger.Write(StringTable.Get(-1452966567), 1);
+                        throw new Exception(StringTable.Get(-1452966597));
                     }
                     // The key bytes and the unmasked check byte are kept as hex text; entries
                     // whose first packet byte is 0 show this text instead of a live value.
-                    this.xv = ByteFormatter.cfj(new byte[] { key1, key2, key3, key4, rawCheck });
-                    Logger.bwd(StringTable.arr(-1452517487) + this.xv, 2);
-                    this.xk = Logger.cod();
+                    this.xv = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
+                    Logger.Write(StringTable.Get(-1452517487) + this.xv, 2);
+                    this.xk = Logger.GetTime();
                     this.yc.ReadTimeout = 1000;
                     attemptsLeft = 0;
                 }
@@ -263,17 +263,17 @@ public override void Run()
                     attemptsLeft--;
                     if (attemptsLeft == 0)
                     {
-                        throw new Exception(StringTable.arr(-1452517394));
+                        throw new Exception(StringTable.Get(-1452517394));
                     }
-                    if (Logger.bwc)
+                    if (Logger.CancelRequested)
                     {
-                        throw new Exception(StringTable.arr(-1452517599));
+                        throw new Exception(StringTable.Get(-1452517599));
                     }
                     for (i = 0; i < 25; i++)
                     {
-                        if (Logger.bwc)
+                        if (Logger.CancelRequested)
                         {
-                            throw new Exception(StringTable.arr(-1452517599));
+                            throw new Exception(StringTable.Get(-1452517599));
                         }
                         Thread.Sleep(100);
                     }
@@ -303,7 +303,7 @@ public override void Run()
                     }
                 }
             }
-            Logger.bwd(StringTable.arr(-1453020683), 1);
+            Logger.Write(StringTable.Get(-1453020683), 1);
             if (this.yh == ConnectionMode.ReadErrors)
             {
                 Thread.Sleep(200);
@@ -314,9 +314,9 @@ public override void Run()
                 this.yn(false);
                 return;
             }
-            if (Logger.bwc)
+            if (Logger.CancelRequested)
             {
-                throw new Exception(StringTable.arr(-1452517599));
+                throw new Exception(StringTable.Get(-1452517599));
             }
             // The keep-alive thread starts before polling and before the first value reads so the
             // link never idles past keepAliveInterval while these run.
@@ -351,14 +351,14 @@ public override void Run()
         demoFrames[2] = new byte[] { 11, 244, 255, 0 };
         for (i = 0; i < 20; i++)
         {
-            if (Logger.bwc)
+            if (Logger.CancelRequested)
             {
-                throw new Exception(StringTable.arr(-1452517599));
+                throw new Exception(StringTable.Get(-1452517599));
             }
             Thread.Sleep(100);
         }
-        Logger.bwd(StringTable.arr(-1452517585), 1);
-        this.xv = StringTable.arr(-1452516739);
+        Logger.Write(StringTable.Get(-1452517585), 1);
+        this.xv = StringTable.Get(-1452516739);
         for (i = 0; i < this.xp.Count; i++)
         {
             DeviceEntry entry = this.xp[i];
@@ -379,23 +379,23 @@ public override void Run()
         this.yv();
         // The demo branch always ends by throwing; the catch maps that message and passes false to
         // yn, so the session is not treated as a lost connection.
-        throw new Exception(StringTable.arr(-1452517394));
+        throw new Exception(StringTable.Get(-1452517394));
     }
     catch (Exception ex)
     {
-        if (ex.Message == StringTable.arr(-1452517599))
+        if (ex.Message == StringTable.Get(-1452517599))
         {
-            this.xw = StringTable.arr(-1452517500);
+            this.xw = StringTable.Get(-1452517500);
         }
-        if (ex.Message == StringTable.arr(-1452517394) && !Logger.bun)
+        if (ex.Message == StringTable.Get(-1452517394) && !Logger.SimulationMode)
         {
-            this.xw = StringTable.arr(-1452966612);
+            this.xw = StringTable.Get(-1452966612);
         }
-        Logger.bwd(ex.Message, 2);
-        Logger.bwd(StringTable.arr(-1452518274), 1);
+        Logger.Write(ex.Message, 2);
+        Logger.Write(StringTable.Get(-1452518274), 1);
         // True only for unexpected failures; aborts, port open failures and handshake exhaustion
         // pass false.
-        this.yn(ex.Message != StringTable.arr(-1452517394) && ex.Message != StringTable.arr(-1452518292) && ex.Message != StringTable.arr(-1452517599));
+        this.yn(ex.Message != StringTable.Get(-1452517394) && ex.Message != StringTable.Get(-1452518292) && ex.Message != StringTable.Get(-1452517599));
     }
 }
 
@@ -427,9 +427,9 @@ private bool ReinitializeLink()
     try
     {
         BitArray addressBits = new BitArray(new byte[] { this.xg });
-        this.xk = Logger.cod();
+        this.xk = Logger.GetTime();
         this.yc.ReadTimeout = 1;
-        Logger.bwd(StringTable.arr(-1452966678) + ByteFormatter.cfj(this.xg) + StringTable.arr(-1452966713), 1);
+        Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.xg) + StringTable.Get(-1452966713), 1);
         for (int i = -1; i < addressBits.Length; i++)
         {
             if (i == -1)
@@ -442,14 +442,14 @@ private bool ReinitializeLink()
                 this.yc.RtsEnable = !addressBits[i];
                 this.yc.BreakState = !addressBits[i];
             }
-            while (this.xk + 130 > Logger.cod())
+            while (this.xk + 130 > Logger.GetTime())
             {
                 Thread.Sleep(10);
             }
-            while (this.xk + 200 > Logger.cod())
+            while (this.xk + 200 > Logger.GetTime())
             {
             }
-            this.xk = Logger.cod();
+            this.xk = Logger.GetTime();
         }
         this.yc.RtsEnable = false;
         this.yc.BreakState = false;
@@ -461,15 +461,15 @@ private bool ReinitializeLink()
         {
         }
         this.yc.ReadTimeout = this.initReadTimeout;
-        this.xk = Logger.cod();
-        Logger.bwd(StringTable.arr(-1452966708), 1);
+        this.xk = Logger.GetTime();
+        Logger.Write(StringTable.Get(-1452966708), 1);
         byte sum = 0;
         byte sync = (byte)this.yc.ReadByte();
         sum += sync;
         if (sync != 85)
         {
-            Logger.bwd(StringTable.arr(-1452966738), 1);
-            throw new Exception(StringTable.arr(-1452966540));
+            Logger.Write(StringTable.Get(-1452966738), 1);
+            throw new Exception(StringTable.Get(-1452966540));
         }
         byte key1 = (byte)this.yc.ReadByte();
         sum += key1;
@@ -485,10 +485,10 @@ private bool ReinitializeLink()
         sum &= 127;
         if (check != sum)
         {
-            Logger.bwd(StringTable.arr(-1452966567), 1);
-            throw new Exception(StringTable.arr(-1452966597));
+            Logger.Write(StringTable.Get(-1452966567), 1);
+            throw new Exception(StringTable.Get(-1452966597));
         }
-        this.xv = ByteFormatter.cfj(new byte[] { key1, key2, key3, key4, rawCheck });
+        this.xv = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
         // After a reconnect the read timeout is 400 ms, not the 1000 ms used after the first
         // handshake.
         this.yc.ReadTimeout = 400;
@@ -517,8 +517,8 @@ public override void Disconnect(bool showReason, bool force)
     {
         return;
     }
-    Logger.bwd(StringTable.arr(-1452518316) + (showReason ? StringTable.arr(-1452518327) : string.Empty), 1);
-    if (Logger.bun && !force)
+    Logger.Write(StringTable.Get(-1452518316) + (showReason ? StringTable.Get(-1452518327) : string.Empty), 1);
+    if (Logger.SimulationMode && !force)
     {
         return;
     }
@@ -530,14 +530,14 @@ public override void Disconnect(bool showReason, bool force)
         try
         {
             this.yc.Close();
-            Logger.bwd(StringTable.arr(-1452518377), 1);
+            Logger.Write(StringTable.Get(-1452518377), 1);
         }
         catch (Exception ex)
         {
-            Logger.bwd(StringTable.arr(-1452518387) + ex.Message, 1);
+            Logger.Write(StringTable.Get(-1452518387) + ex.Message, 1);
         }
-        Logger.bwd(StringTable.arr(-1452518182), 1);
-        Logger.bwd(StringTable.arr(-1452517520), 1);
+        Logger.Write(StringTable.Get(-1452518182), 1);
+        Logger.Write(StringTable.Get(-1452517520), 1);
     }
     this.yo(force);
 }
@@ -549,13 +549,13 @@ public List<LabelInfo> ProbeChannels()
     for (int i = 0; i < this.basicFaultRequests.Length; i++)
     {
         byte[] array;
-        if (Logger.bun)
+        if (Logger.SimulationMode)
         {
-            array = ByteFormatter.cfj(this.demoResponses[i]);
+            array = ByteFormatter.FromHex(this.demoResponses[i]);
         }
         else
         {
-            array = this.Transact(ByteFormatter.cfj(this.basicFaultRequests[i]));
+            array = this.Transact(ByteFormatter.FromHex(this.basicFaultRequests[i]));
         }
         // Only a 4-byte reply is parsed; byte 2 is a bitmask in which bit k marks fault code
         // faultCodeBases[i] + k + 1.
@@ -573,7 +573,7 @@ public List<LabelInfo> ProbeChannels()
         }
         else
         {
-            Logger.bwd(StringTable.arr(-1452518234), 1);
+            Logger.Write(StringTable.Get(-1452518234), 1);
         }
     }
     for (int j = 0; j < codes.Count; j++)
@@ -590,20 +590,20 @@ public List<LabelInfo> ProbeChannels()
                 // flag set.
                 code &= 127;
                 bool flag = code != codes[j];
-                info.Key = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Key = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
                 info.Level = (byte)(flag ? 1 : 0);
                 info.Flags = 0;
                 info.Source = string.Empty;
                 info.Target = string.Empty;
                 info.Owner = string.Empty;
-                info.Label = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
-                info.Source = flag ? Localizer.ceq(StringTable.arr(-1452518926)) : Localizer.ceq(StringTable.arr(-1452516263));
+                info.Label = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
+                info.Source = flag ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
                 list.Add(info);
             }
         }
         catch (Exception)
         {
-            Logger.bwd(StringTable.arr(-1452515394), 0);
+            Logger.Write(StringTable.Get(-1452515394), 0);
         }
     }
     return list;
@@ -612,7 +612,7 @@ public List<LabelInfo> ProbeChannels()
 public override List<LabelInfo> ReadChannels()
 {
     // In this mode only the first six requests are sent, which are the basic set.
-    if (this.xl == StringTable.arr(-1452516788))
+    if (this.xl == StringTable.Get(-1452516788))
     {
         return this.ProbeChannels();
     }
@@ -621,13 +621,13 @@ public override List<LabelInfo> ReadChannels()
     for (int i = 0; i < this.faultRequests.Length; i++)
     {
         byte[] array;
-        if (Logger.bun)
+        if (Logger.SimulationMode)
         {
-            array = ByteFormatter.cfj(this.demoResponses[i]);
+            array = ByteFormatter.FromHex(this.demoResponses[i]);
         }
         else
         {
-            array = this.Transact(ByteFormatter.cfj(this.faultRequests[i]));
+            array = this.Transact(ByteFormatter.FromHex(this.faultRequests[i]));
         }
         if (array.Length == 4)
         {
@@ -643,7 +643,7 @@ public override List<LabelInfo> ReadChannels()
         }
         else
         {
-            Logger.bwd(StringTable.arr(-1452518234), 1);
+            Logger.Write(StringTable.Get(-1452518234), 1);
         }
     }
     for (int j = 0; j < codes.Count; j++)
@@ -656,20 +656,20 @@ public override List<LabelInfo> ReadChannels()
                 byte code = codes[j];
                 code &= 127;
                 bool flag = code != codes[j];
-                info.Key = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
+                info.Key = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
                 info.Level = (byte)(flag ? 1 : 0);
                 info.Flags = 0;
                 info.Source = string.Empty;
                 info.Target = string.Empty;
                 info.Owner = string.Empty;
-                info.Label = ByteFormatter.cfj(new byte[] { code }).Replace(StringTable.arr(-1452517520), string.Empty);
-                info.Source = flag ? Localizer.ceq(StringTable.arr(-1452518926)) : Localizer.ceq(StringTable.arr(-1452516263));
+                info.Label = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
+                info.Source = flag ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
                 list.Add(info);
             }
         }
         catch (Exception)
         {
-            Logger.bwd(StringTable.arr(-1452515394), 0);
+            Logger.Write(StringTable.Get(-1452515394), 0);
         }
     }
     return list;
@@ -677,22 +677,22 @@ public override List<LabelInfo> ReadChannels()
 
 public override void ResetProbeFrames()
 {
-    if (Logger.bun)
+    if (Logger.SimulationMode)
     {
         this.demoResponses = new string[]
         {
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516195),
-            StringTable.arr(-1452516149),
-            StringTable.arr(-1452516149)
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516195),
+            StringTable.Get(-1452516149),
+            StringTable.Get(-1452516149)
         };
     }
     else
@@ -702,17 +702,17 @@ public override void ResetProbeFrames()
         // failure is only logged.
         if (response.Length < 4 || response[3] != 170)
         {
-            Logger.bwd(StringTable.arr(-1452518015), 1);
+            Logger.Write(StringTable.Get(-1452518015), 1);
         }
     }
 }
 
 protected override void OnRecordError(DeviceEntry entry)
 {
-    if (Logger.bun)
+    if (Logger.SimulationMode)
     {
         Thread.Sleep(3000);
-        this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
     else
     {
@@ -723,16 +723,16 @@ protected override void OnRecordError(DeviceEntry entry)
 private void SendAndWait(DeviceEntry entry)
 {
     this.Transact(entry.Packets[0]);
-    // Waits up to 10 s after sending; once Logger.bwc is set the remaining passes skip the sleep
+    // Waits up to 10 s after sending; once Logger.CancelRequested is set the remaining passes skip the sleep
     // and return at once.
     for (int i = 0; i < 100; i++)
     {
-        if (!Logger.bwc)
+        if (!Logger.CancelRequested)
         {
             Thread.Sleep(100);
         }
     }
-    this.ym(false, Localizer.ceq(StringTable.arr(-1452518826)), string.Empty);
+    this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
 }
 
 public override string DecodeFrameRetry(byte[] frame, string key, int offset, int length, string[] tags, string extra)
@@ -773,7 +773,7 @@ private byte[] TransactCore(byte[] frame)
     {
         // Keeps at least frameGap ms after the last byte seen on the line before a new request
         // begins.
-        while (Logger.cod() < this.xk + this.frameGap)
+        while (Logger.GetTime() < this.xk + this.frameGap)
         {
             Thread.Sleep(1);
         }
@@ -785,7 +785,7 @@ private byte[] TransactCore(byte[] frame)
         {
             log += this.SendEchoByte(frame[i]);
         }
-        Logger.bwd(log, 0);
+        Logger.Write(log, 0);
         log = string.Empty;
         byte[] result = this.ReadBytes(expectedLength);
         this.xr = 0;
@@ -797,9 +797,9 @@ private byte[] TransactCore(byte[] frame)
         {
             if (log != string.Empty)
             {
-                Logger.bwd(log, 0);
+                Logger.Write(log, 0);
             }
-            Logger.bwd(ex.Message + StringTable.arr(-1452518424), 1);
+            Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
             // The first two failures only drain up to 10 stray bytes. The third triggers a
             // reconnect, and xr stays at 2 afterwards, so every later failure also reconnects
             // until a success resets it to 0.
@@ -814,7 +814,7 @@ private byte[] TransactCore(byte[] frame)
                     // xj is cleared here because yn may end the session before the finally in
                     // Transact runs.
                     this.xj = false;
-                    Logger.bwd(StringTable.arr(-1452518442), 1);
+                    Logger.Write(StringTable.Get(-1452518442), 1);
                     this.yn(true);
                 }
             }
@@ -870,14 +870,14 @@ public override string DecodeFrame(byte[] frame, string key, int offset, int len
 private string SendEchoByte(byte value)
 {
     string log = string.Empty;
-    while (Logger.cod() < this.xk + this.byteGap)
+    while (Logger.GetTime() < this.xk + this.byteGap)
     {
     }
     this.yc.Write(new byte[] { value }, 0, 1);
-    this.xk = Logger.cod();
-    log = string.Concat(this.logSentPrefix, this.xk, this.logSentSeparator, ByteFormatter.cfj(value));
+    this.xk = Logger.GetTime();
+    log = string.Concat(this.logSentPrefix, this.xk, this.logSentSeparator, ByteFormatter.ToHex(value));
     byte echo = (byte)this.yc.ReadByte();
-    int elapsed = Logger.cod() - this.xk;
+    int elapsed = Logger.GetTime() - this.xk;
     // The timestamp moves on by a third of the echo delay, so a slow echo pushes the next byte gap
     // back. An echo over 15 ms sets xt to 25.
     this.xk += elapsed / 3;
@@ -912,36 +912,36 @@ private byte[] ReadBytes(int count)
     {
         // A partial reply is returned with zeros in the unread tail. Only a reply with no bytes at
         // all rethrows.
-        Logger.bwd(string.Concat(StringTable.arr(-1452967320), received, StringTable.arr(-1452516506)), 0);
+        Logger.Write(string.Concat(StringTable.Get(-1452967320), received, StringTable.Get(-1452516506)), 0);
         if (received == 0)
         {
             throw;
         }
     }
-    this.xk = Logger.cod();
-    Logger.bwd(this.logReceivedPrefix + ByteFormatter.cfj(array), 0);
+    this.xk = Logger.GetTime();
+    Logger.Write(this.logReceivedPrefix + ByteFormatter.ToHex(array), 0);
     return array;
 }
 
 private void PollLoop()
 {
-    Logger.bwd(StringTable.arr(-1452518479), 1);
-    Logger.buw = 0;
+    Logger.Write(StringTable.Get(-1452518479), 1);
+    Logger.LastReadTime = 0;
     while (!this.xi)
     {
         Thread.Sleep(60);
-        if (!(this.yc != null && this.yc.IsOpen || Logger.bun))
+        if (!(this.yc != null && this.yc.IsOpen || Logger.SimulationMode))
         {
-            Logger.bwd(StringTable.arr(-1452518496), 1);
+            Logger.Write(StringTable.Get(-1452518496), 1);
             return;
         }
         // A cycle starts only after buy ms have passed since the last one and the port is free.
-        if (Logger.cod() <= Logger.buw + Logger.buy || this.xj)
+        if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj)
         {
             continue;
         }
-        Logger.buw = Logger.cod();
-        if (!Logger.bvl)
+        Logger.LastReadTime = Logger.GetTime();
+        if (!Logger.ReadingEnabled)
         {
             Thread.Sleep(100);
             continue;
@@ -953,7 +953,7 @@ private void PollLoop()
             {
                 continue;
             }
-            if (Logger.bun)
+            if (Logger.SimulationMode)
             {
                 byte[][] array = new byte[7][];
                 array[0] = new byte[] { 4, 251, 69, 145 };
@@ -964,7 +964,7 @@ private void PollLoop()
                 array[5] = new byte[] { 4, 251, 0, 128 };
                 array[6] = new byte[] { 6, 90, 153, 32, 3, 7, 19 };
                 entry.SetTooltip(string.Concat(this.yb.Next(0, 100)));
-                if (entry.Key.StartsWith(StringTable.arr(-1452516131)))
+                if (entry.Key.StartsWith(StringTable.Get(-1452516131)))
                 {
                     entry.SetTooltip(this.DecodeFrame(array[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
@@ -975,18 +975,18 @@ private void PollLoop()
                 entry.SetTooltip(this.DecodeFrameRetry(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 if (this.xi)
                 {
-                    Logger.bwd(StringTable.arr(-1452519344), 1);
+                    Logger.Write(StringTable.Get(-1452519344), 1);
                     return;
                 }
             }
         }
-        if (Logger.bvf)
+        if (Logger.ReadErrorsEnabled)
         {
             List<LabelInfo> list = this.ReadChannels();
             string text = string.Empty;
             for (int j = 0; j < list.Count; j++)
             {
-                text = text + list[j].GetLabel() + StringTable.arr(-1452517520);
+                text = text + list[j].GetLabel() + StringTable.Get(-1452517520);
             }
             this.xz = text;
         }
@@ -994,44 +994,44 @@ private void PollLoop()
         {
             this.xz = string.Empty;
         }
-        if (Logger.bvc && Logger.bvn.Count > 0)
+        if (Logger.RecordingActive && Logger.Recordings.Count > 0)
         {
-            Logger.bwd().aii(Logger.cod());
+            Logger.CurrentRecording().Record(Logger.GetTime());
         }
         this.xq = true;
-        // buz keeps the longest cycle while bvc is set; otherwise it follows the latest cycle, and
+        // CycleTime keeps the longest cycle while RecordingActive is set; otherwise it follows the latest cycle, and
         // that becomes the spacing for the next cycle.
-        int elapsed = Logger.cod() - Logger.buw;
-        if (elapsed > Logger.buz)
+        int elapsed = Logger.GetTime() - Logger.LastReadTime;
+        if (elapsed > Logger.CycleTime)
         {
-            Logger.buz = elapsed;
+            Logger.CycleTime = elapsed;
         }
-        if (!Logger.bvc)
+        if (!Logger.RecordingActive)
         {
-            if (elapsed < Logger.buz)
+            if (elapsed < Logger.CycleTime)
             {
-                Logger.buz = elapsed;
+                Logger.CycleTime = elapsed;
             }
-            Logger.buy = Logger.buz;
+            Logger.ReadInterval = Logger.CycleTime;
         }
     }
-    Logger.bwd(StringTable.arr(-1452519356), 1);
+    Logger.Write(StringTable.Get(-1452519356), 1);
 }
 
 private void KeepAliveLoop()
 {
-    Logger.bwd(StringTable.arr(-1452519365), 1);
+    Logger.Write(StringTable.Get(-1452519365), 1);
     while (!this.xi)
     {
         Thread.Sleep(20);
         if (this.yc == null || !this.yc.IsOpen)
         {
-            Logger.bwd(StringTable.arr(-1452519382), 1);
+            Logger.Write(StringTable.Get(-1452519382), 1);
             return;
         }
         // A keep-alive frame is sent only after keepAliveInterval ms with no traffic. A reply of
         // at least 4 bytes starting with 0 counts as alive, and one retry is allowed.
-        if (Logger.cod() <= this.xk + this.keepAliveInterval || this.xj)
+        if (Logger.GetTime() <= this.xk + this.keepAliveInterval || this.xj)
         {
             continue;
         }
@@ -1045,15 +1045,15 @@ private void KeepAliveLoop()
         {
             continue;
         }
-        Logger.bwd(StringTable.arr(-1452519394), 1);
+        Logger.Write(StringTable.Get(-1452519394), 1);
         // The session is ended here only when the reply was empty and the error count is already
         // past 2.
         if (response.Length == 0 && this.xr > 2)
         {
-            Logger.bwd(StringTable.arr(-1452519179), 1);
+            Logger.Write(StringTable.Get(-1452519179), 1);
             this.yn(true);
         }
     }
-    Logger.bwd(StringTable.arr(-1452519189), 1);
+    Logger.Write(StringTable.Get(-1452519189), 1);
 }
 }

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Adapter scan behind the settings dialog's scan button. Every serial port of this machine is
 /// tried with the adapter kinds the type lists offer, through DeviceProbe2.ScanPorts, until four
-/// adapters are found. After OK the caller fills its slots from FoundKinds (ako indexes),
+/// adapters are found. After OK the caller fills its slots from FoundKinds (InterfaceTypeNames indexes),
 /// FoundPorts and FoundBauds (speed items of the settings dialog), read at the same positions.
 /// </summary>
 public sealed class PortScannerForm : System.Windows.Forms.Form
@@ -46,7 +46,7 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
         bauds = new int[kinds.Length];
         for (int i = 0; i < kinds.Length; i++)
         {
-            bauds[i] = ByteFormatter.cqa(SpeedItem(kinds[i]));
+            bauds[i] = ByteFormatter.ToInt(SpeedItem(kinds[i]));
         }
     }
 
@@ -56,7 +56,7 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
     /// </summary>
     private static string SpeedItem(int kind)
     {
-        return StringTable.arr(speedKeys[kind == 2 ? 2 : kind == 4 ? 0 : 4]);
+        return StringTable.Get(speedKeys[kind == 2 ? 2 : kind == 4 ? 0 : 4]);
     }
 
     protected override void Dispose(bool disposing)
@@ -93,14 +93,14 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
         okButton.Location = new System.Drawing.Point(324, 161);
         okButton.Size = new System.Drawing.Size(106, 27);
         okButton.TabIndex = 2;
-        okButton.Text = StringTable.arr(-1452517525);
+        okButton.Text = StringTable.Get(-1452517525);
         okButton.UseVisualStyleBackColor = true;
         cancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         cancelButton.Location = new System.Drawing.Point(212, 161);
         cancelButton.Size = new System.Drawing.Size(106, 27);
         cancelButton.TabIndex = 3;
-        cancelButton.Text = StringTable.arr(-1452977931);
+        cancelButton.Text = StringTable.Get(-1452977931);
         cancelButton.UseVisualStyleBackColor = true;
         cancelButton.Click += cancelButton_Click;
         scanTimer.Interval = 300;
@@ -121,7 +121,7 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
         base.ShowIcon = false;
         base.ShowInTaskbar = false;
         base.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-        base.Text = StringTable.arr(-1452979685);
+        base.Text = StringTable.Get(-1452979685);
         base.Shown += PortScannerForm_Shown;
         base.FormClosing += PortScannerForm_FormClosing;
         ResumeLayout(false);
@@ -131,17 +131,17 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
     {
         // The same texts as the settings dialog's scan, OK and Cancel buttons; no translation
         // keeps them.
-        string text = Localizer.ceq(StringTable.arr(-1452975068));
+        string text = Localizer.Translate(StringTable.Get(-1452975068));
         if (text != null)
         {
             Text = text;
         }
-        text = Localizer.ceq(StringTable.arr(-1452977967));
+        text = Localizer.Translate(StringTable.Get(-1452977967));
         if (text != null)
         {
             okButton.Text = text;
         }
-        text = Localizer.ceq(StringTable.arr(-1452978168));
+        text = Localizer.Translate(StringTable.Get(-1452978168));
         if (text != null)
         {
             cancelButton.Text = text;
@@ -180,7 +180,7 @@ public sealed class PortScannerForm : System.Windows.Forms.Form
         {
             for (int i = resultList.Items.Count; i < FoundKinds.Count; i++)
             {
-                resultList.Items.Add(PortSettings.ako[FoundKinds[i]] + "    " + FoundPorts[i] + "    " + FoundBauds[i]);
+                resultList.Items.Add(PortSettings.InterfaceTypeNames[FoundKinds[i]] + "    " + FoundPorts[i] + "    " + FoundBauds[i]);
             }
         }
         if (finished)

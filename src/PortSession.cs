@@ -97,7 +97,7 @@ public sealed class PortSession : DeviceBase
                     Thread.Sleep(100);
                 }
             }
-            if (Logger.DemoMode)
+            if (Logger.SimulationMode)
             {
                 byte[][] request_world = new byte[3][];
                 request_world[0] = new byte[] { 0x1A, 0xF6, 0x5F, 0x44, 0x35, 0x68, 0x5F, 0x5F, 0x41, 0x38,
@@ -338,7 +338,7 @@ public sealed class PortSession : DeviceBase
         {
             if (ex.Message == StringTable.Get(-1452517599))
                 LAST_ERROR_DESC = StringTable.Get(-1452517500);
-            if (ex.Message == StringTable.Get(-1452517394) && !Logger.DemoMode)
+            if (ex.Message == StringTable.Get(-1452517394) && !Logger.SimulationMode)
                 LAST_ERROR_DESC = StringTable.Get(-1452966612);
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
@@ -479,7 +479,7 @@ public sealed class PortSession : DeviceBase
             return;
         Logger.Write(StringTable.Get(-1452518316) +
             (forceStop ? StringTable.Get(-1452518327) : string.Empty), 1);
-        if (Logger.DemoMode && !waitThreadStop)
+        if (Logger.SimulationMode && !waitThreadStop)
             return;
         FLAG_DO_STOP_THREAD = true;
         isConnected = false;
@@ -507,7 +507,7 @@ public sealed class PortSession : DeviceBase
     {
         byte[] dataRaw;
         List<LabelInfo> diagCodeList = new List<LabelInfo>();
-        if (Logger.DemoMode)
+        if (Logger.SimulationMode)
             dataRaw = DUMMY_BIT_TABLE;
         else
             dataRaw = ReadAllBlocks(REQUEST_ERROR_CODES);
@@ -579,7 +579,7 @@ public sealed class PortSession : DeviceBase
         // codes are merged by Key, so only the first occurrence of each is kept.
         while (data.Length > 3 && attempts > 0)
         {
-            if (Logger.DemoMode)
+            if (Logger.SimulationMode)
                 data = BlockConfigRaw;
             else
                 data = ReadAllBlocks(REQUEST_ERROR_CODES);
@@ -662,9 +662,9 @@ public sealed class PortSession : DeviceBase
         {
             List<LabelInfo> diagList = new List<LabelInfo>();
             byte[] data;
-            if (Logger.DemoMode && LAST_ECU_PROTOCOL == StringTable.Get(-1452516331))
+            if (Logger.SimulationMode && LAST_ECU_PROTOCOL == StringTable.Get(-1452516331))
                 data = DUMMY_RECORD_BLOCK;
-            else if (Logger.DemoMode)
+            else if (Logger.SimulationMode)
                 data = BlockConfigRaw;
             else
                 data = ReadAllBlocks(REQUEST_ERROR_CODES);
@@ -740,7 +740,7 @@ public sealed class PortSession : DeviceBase
 
     public override void BuildConfigFrame()
     {
-        if (Logger.DemoMode)
+        if (Logger.SimulationMode)
         {
             BlockConfigRaw = new byte[] { 2, 252 };
         }
@@ -754,7 +754,7 @@ public sealed class PortSession : DeviceBase
 
     protected override void ProcessCommand(DeviceEntry command)
     {
-        if (Logger.DemoMode)
+        if (Logger.SimulationMode)
         {
             Thread.Sleep(3000);
             if (command.Key.Contains(StringTable.Get(-1452518807)))
@@ -1089,7 +1089,7 @@ public sealed class PortSession : DeviceBase
         while (!FLAG_DO_STOP_THREAD)
         {
             Thread.Sleep(60);
-            if (!(port != null && port.IsOpen || Logger.DemoMode))
+            if (!(port != null && port.IsOpen || Logger.SimulationMode))
             {
                 Logger.Write(StringTable.Get(-1452518496), 1);
                 return;
@@ -1109,7 +1109,7 @@ public sealed class PortSession : DeviceBase
                 DeviceEntry log = _Logs[iii];
                 if (!log.Selected)
                     continue;
-                if (Logger.DemoMode)
+                if (Logger.SimulationMode)
                 {
                     byte[][] dummy_engine = new byte[][]
                     { 
@@ -1171,16 +1171,16 @@ public sealed class PortSession : DeviceBase
                 LAST_ERROR_CODES = string.Empty;
             }
             if (Logger.RecordingActive && Logger.Recordings.Count > 0)
-                Logger.GetRecorder().AddSample(Logger.GetTime());
+                Logger.CurrentRecording().Record(Logger.GetTime());
             isReadMonitorStatus = true;
             int diff = Logger.GetTime() - Logger.LastReadTime;
-            if (diff > Logger.MaxLoopTime)
-                Logger.MaxLoopTime = diff;
+            if (diff > Logger.CycleTime)
+                Logger.CycleTime = diff;
             if (!Logger.RecordingActive)
             {
-                if (diff < Logger.MaxLoopTime)
-                    Logger.MaxLoopTime = diff;
-                Logger.ReadInterval = Logger.MaxLoopTime;
+                if (diff < Logger.CycleTime)
+                    Logger.CycleTime = diff;
+                Logger.ReadInterval = Logger.CycleTime;
             }
         }
         Logger.Write(StringTable.Get(-1452519356), 1);

@@ -11,7 +11,7 @@ using System.IO;
 /// options and fonts of the settings dialog, the ten stored values, the code lists and the
 /// licence identity. The values live in a settings file beside the program, one key=value line
 /// each. LoadSettings, LoadLayout and LoadFonts read it, and a missing file or key keeps the
-/// default. SaveSettings, SaveWindow, SaveRecent and ckz write it.
+/// default. SaveSettings, SaveWindow, SaveRecent and SaveSettingsAndWindow write it.
 /// </summary>
 internal static class PortSettings
 {
@@ -19,10 +19,10 @@ internal static class PortSettings
     /// Interface type names; the index is the type id stored per slot (the items of the settings
     /// dialog's type combos, in order).
     /// </summary>
-    public static readonly string[] ako = new string[]
+    public static readonly string[] InterfaceTypeNames = new string[]
     {
-        StringTable.arr(-1453022252), StringTable.arr(-1453022271), StringTable.arr(-1452979407), StringTable.arr(-1453022296),
-        StringTable.arr(-1453022328), StringTable.arr(-1453023106), StringTable.arr(-1453023144), StringTable.arr(-1453023176)
+        StringTable.Get(-1453022252), StringTable.Get(-1453022271), StringTable.Get(-1452979407), StringTable.Get(-1453022296),
+        StringTable.Get(-1453022328), StringTable.Get(-1453023106), StringTable.Get(-1453023144), StringTable.Get(-1453023176)
     };
 
     // The program's folder until MainForm sets it; the log opens there before that.
@@ -49,7 +49,7 @@ internal static class PortSettings
     private static bool firstOption = false;
     private static int refreshRate = 0;
     private static bool secondOption = false;
-    private static string identification = StringTable.arr(-1453022862);
+    private static string identification = StringTable.Get(-1453022862);
     private static string firstIdentifier = string.Empty;
     private static string secondIdentifier = string.Empty;
     private static string language = null;
@@ -63,7 +63,7 @@ internal static class PortSettings
     private static Color backgroundColour = Color.White;
     private static Color highlightColour = Color.Yellow;
     private static Color secondFontColour = Color.Black;
-    private static int displayMode = ParseInt(StringTable.arr(-1452517394), 0);
+    private static int displayMode = ParseInt(StringTable.Get(-1452517394), 0);
 
     // Fonts are made on first use, so nothing here needs GDI+ before a font is asked for.
     private static Font upperFont = null;
@@ -95,7 +95,7 @@ internal static class PortSettings
     }
 
     /// <summary>Data folder (ProductCatalog files, the logged file list): the program's folder.</summary>
-    public static string amw()
+    public static string GetDataFolder()
     {
         return startupPath;
     }
@@ -103,7 +103,7 @@ internal static class PortSettings
     /// <summary>The settings file beside the program; its name is MainForm's settingsFile.</summary>
     private static string SettingsFile()
     {
-        return Path.Combine(startupPath, ResourceStrings2.arg(2500));
+        return Path.Combine(startupPath, ResourceStrings2.Get(2500));
     }
 
     /// <summary>Reads the file into stored; no file gives no keys.</summary>
@@ -209,7 +209,7 @@ internal static class PortSettings
     /// <summary>The first port the settings dialog lists (port prefix + 1).</summary>
     private static string DefaultPort()
     {
-        return StringTable.arr(-1452975074) + 1;
+        return StringTable.Get(-1452975074) + 1;
     }
 
     /// <summary>
@@ -218,7 +218,7 @@ internal static class PortSettings
     /// </summary>
     private static int DefaultSpeed()
     {
-        return ParseInt(StringTable.arr(-1452979236), 115200);
+        return ParseInt(StringTable.Get(-1452979236), 115200);
     }
 
     private static Color[] DefaultColours()
@@ -257,7 +257,7 @@ internal static class PortSettings
         firstOption = Flag("FirstOption", false);
         refreshRate = Number("RefreshRate", 0);
         secondOption = Flag("SecondOption", false);
-        identification = Text("Identification", StringTable.arr(-1453022862));
+        identification = Text("Identification", StringTable.Get(-1453022862));
         firstIdentifier = Text("FirstIdentifier", string.Empty);
         secondIdentifier = Text("SecondIdentifier", string.Empty);
         language = Text("Language", null);
@@ -287,7 +287,7 @@ internal static class PortSettings
         backgroundColour = Colour("Background", Color.White);
         highlightColour = Colour("Highlight", Color.Yellow);
         secondFontColour = Colour("SecondFontColour", Color.Black);
-        displayMode = Number("DisplayMode", ParseInt(StringTable.arr(-1452517394), 0));
+        displayMode = Number("DisplayMode", ParseInt(StringTable.Get(-1452517394), 0));
     }
 
     /// <summary>The five fonts; a font that is not stored is made on first use.</summary>
@@ -324,8 +324,8 @@ internal static class PortSettings
         Put("Identification", identification);
         Put("FirstIdentifier", firstIdentifier);
         Put("SecondIdentifier", secondIdentifier);
-        Put("Language", amt());
-        Put("SecondaryLanguage", amu());
+        Put("Language", GetLanguage());
+        Put("SecondaryLanguage", GetSecondaryLanguage());
         Put("Serial", serial);
         Put("DeactivationCode", deactivationCode);
         Write();
@@ -343,11 +343,11 @@ internal static class PortSettings
         PutColour("Highlight", highlightColour);
         PutColour("SecondFontColour", secondFontColour);
         Put("DisplayMode", displayMode);
-        PutFont("UpperFont", cjw());
-        PutFont("LowerFont", ckc());
-        PutFont("FirstFont", ckj());
-        PutFont("SecondFont", ckn());
-        PutFont("ThirdFont", ckr());
+        PutFont("UpperFont", GetUiFont());
+        PutFont("LowerFont", GetGridFont());
+        PutFont("FirstFont", GetFirstFont());
+        PutFont("SecondFont", GetSecondFont());
+        PutFont("ThirdFont", GetThirdFont());
         Write();
     }
 
@@ -358,7 +358,7 @@ internal static class PortSettings
         for (int i = 0; i < 10; i++)
         {
             Put("Value" + i, values[i]);
-            Put("Codes" + i, string.Join(",", Array.ConvertAll(cle(i), c => c.ToString(CultureInfo.InvariantCulture))));
+            Put("Codes" + i, string.Join(",", Array.ConvertAll(GetCodeList(i), c => c.ToString(CultureInfo.InvariantCulture))));
         }
         Put("LastRow", lastRowId);
         Put("Filter", filterText);
@@ -366,7 +366,7 @@ internal static class PortSettings
     }
 
     /// <summary>Commit of the settings dialog: it changes both the settings and the layout group.</summary>
-    public static void ckz()
+    public static void SaveSettingsAndWindow()
     {
         SaveSettings();
         SaveWindow();
@@ -376,67 +376,32 @@ internal static class PortSettings
 
     #region Current connection
 
-    public static string ana()
+    public static string GetPortName()
     {
         return currentPort;
     }
 
-    public static string GetPortName()
-    {
-        return ana();
-    }
-
-    public static string PortName()
-    {
-        return ana();
-    }
-
-    public static void ana(string port)
+    public static void SetPortName(string port)
     {
         currentPort = port;
     }
 
-    public static int ckd()
+    public static int GetBaudRate()
     {
         return currentBaud;
     }
 
-    public static int GetBaudRate()
-    {
-        return ckd();
-    }
-
-    public static int BaudRate()
-    {
-        return ckd();
-    }
-
-    public static void clf(int baud)
+    public static void SetBaudRate(int baud)
     {
         currentBaud = baud;
     }
 
-    public static int cjx()
+    public static int GetInterfaceType()
     {
         return currentKind;
     }
 
-    public static int GetInterfaceType()
-    {
-        return cjx();
-    }
-
-    public static int GetInterfaceKind()
-    {
-        return cjx();
-    }
-
-    public static int DeviceType()
-    {
-        return cjx();
-    }
-
-    public static void clc(int kind)
+    public static void SetInterfaceType(int kind)
     {
         currentKind = kind;
     }
@@ -445,25 +410,15 @@ internal static class PortSettings
     /// Long read timeouts (5000/2000 ms instead of 3000/1000-1500) and extra pauses: interface
     /// type 3, where SerialDeviceSession2 tests DeviceType() == 3 for the same timeouts.
     /// </summary>
-    public static bool ckg()
-    {
-        return cjx() == 3;
-    }
-
     public static bool UseLongTimeouts()
     {
-        return ckg();
+        return GetInterfaceType() == 3;
     }
 
-    public static bool UseLongTimeout()
-    {
-        return ckg();
-    }
-
-    /// <summary>SerialLink's test, inverted: not fast gives the long timeouts of ckg().</summary>
+    /// <summary>SerialLink's test, inverted: not fast gives the long timeouts of UseLongTimeouts().</summary>
     public static bool IsFastInterface()
     {
-        return !ckg();
+        return !UseLongTimeouts();
     }
 
     /// <summary>Send bytes without waiting for each echo (PortSession); stored, off by default.</summary>
@@ -482,38 +437,38 @@ internal static class PortSettings
 
     #region Adapter slots
 
-    public static int amp(int slot)
+    public static int GetSlotType(int slot)
     {
         return slotKinds[slot];
     }
 
-    public static void amp(int slot, int kind)
+    public static void SetSlotType(int slot, int kind)
     {
         slotKinds[slot] = kind;
     }
 
-    public static string clb(int slot)
+    public static string GetSlotPort(int slot)
     {
         return slotPorts[slot];
     }
 
-    public static void amp(int slot, string port)
+    public static void SetSlotPort(int slot, string port)
     {
         slotPorts[slot] = port;
     }
 
-    public static int amq(int slot)
+    public static int GetSlotBaudRate(int slot)
     {
         return slotBauds[slot];
     }
 
-    public static void amq(int slot, int baud)
+    public static void SetSlotBaudRate(int slot, int baud)
     {
         slotBauds[slot] = baud;
     }
 
     /// <summary>Adapter device data text (DeviceProbe2.CheckDevice); kept for this run only.</summary>
-    public static void anb(string text)
+    public static void SetDeviceData(string text)
     {
         deviceData = text;
     }
@@ -522,17 +477,17 @@ internal static class PortSettings
 
     #region Options of the settings dialog
 
-    public static bool ckl()
+    public static bool GetListAvailablePorts()
     {
         return listAvailablePorts;
     }
 
-    public static void amp(bool value)
+    public static void SetListAvailablePorts(bool value)
     {
         listAvailablePorts = value;
     }
 
-    public static int ckh()
+    public static int GetMonitorMode()
     {
         return monitorMode;
     }
@@ -542,102 +497,102 @@ internal static class PortSettings
         monitorMode = index;
     }
 
-    public static bool ckt()
+    public static bool GetMonitorOption()
     {
         return monitorOption;
     }
 
-    public static void amr(bool value)
+    public static void SetMonitorOption(bool value)
     {
         monitorOption = value;
     }
 
-    public static bool ckp()
+    public static bool GetFirstOption()
     {
         return firstOption;
     }
 
-    public static void amq(bool value)
+    public static void SetFirstOption(bool value)
     {
         firstOption = value;
     }
 
-    public static int ckm()
+    public static int GetRefreshRate()
     {
         return refreshRate;
     }
 
-    public static void ams(int index)
+    public static void SetRefreshRate(int index)
     {
         refreshRate = index;
     }
 
-    public static bool cky()
+    public static bool GetSecondOption()
     {
         return secondOption;
     }
 
-    public static void amt(bool value)
+    public static void SetSecondOption(bool value)
     {
         secondOption = value;
     }
 
-    public static string ams()
+    public static string GetIdentification()
     {
         return identification;
     }
 
-    public static void ams(string value)
+    public static void SetIdentification(string value)
     {
         identification = value;
     }
 
-    public static string amx()
+    public static string GetFirstIdentifier()
     {
         return firstIdentifier;
     }
 
-    public static void amx(string value)
+    public static void SetFirstIdentifier(string value)
     {
         firstIdentifier = value;
     }
 
-    public static string amy()
+    public static string GetSecondIdentifier()
     {
         return secondIdentifier;
     }
 
-    public static void amy(string value)
+    public static void SetSecondIdentifier(string value)
     {
         secondIdentifier = value;
     }
 
     /// <summary>UI language; the first of Localizer.ceq() until one is stored.</summary>
-    public static string amt()
+    public static string GetLanguage()
     {
         if (language == null)
         {
-            language = Localizer.ceq()[0];
+            language = Localizer.UiLanguages()[0];
         }
         return language;
     }
 
-    public static void amt(string value)
+    public static void SetLanguage(string value)
     {
         language = value;
     }
 
     /// <summary>Secondary language; the first of Localizer.cer() until one is stored.</summary>
-    public static string amu()
+    public static string GetSecondaryLanguage()
     {
         if (secondaryLanguage == null)
         {
-            secondaryLanguage = Localizer.cer()[0];
+            secondaryLanguage = Localizer.CatalogueLanguages()[0];
         }
         return secondaryLanguage;
     }
 
-    public static void amu(string value)
+    public static void SetSecondaryLanguage(string value)
     {
         secondaryLanguage = value;
     }
@@ -647,58 +602,58 @@ internal static class PortSettings
     #region Colours and fonts
 
     /// <summary>Colour of source i; more than eight sources reuse the colours in turn.</summary>
-    public static Color cld(int index)
+    public static Color GetColour(int index)
     {
         return colours[index % colours.Length];
     }
 
-    public static void amp(int index, Color colour)
+    public static void SetColour(int index, Color colour)
     {
         colours[index] = colour;
     }
 
-    public static Color cjz()
+    public static Color GetBackgroundColour()
     {
         return backgroundColour;
     }
 
-    public static void amp(Color colour)
+    public static void SetBackgroundColour(Color colour)
     {
         backgroundColour = colour;
     }
 
-    public static Color cke()
+    public static Color GetHighlightColour()
     {
         return highlightColour;
     }
 
-    public static void amq(Color colour)
+    public static void SetHighlightColour(Color colour)
     {
         highlightColour = colour;
     }
 
-    public static Color cki()
+    public static Color GetSecondFontColour()
     {
         return secondFontColour;
     }
 
-    public static void amr(Color colour)
+    public static void SetSecondFontColour(Color colour)
     {
         secondFontColour = colour;
     }
 
-    public static int cku()
+    public static int GetDisplayMode()
     {
         return displayMode;
     }
 
-    public static void amv(int mode)
+    public static void SetDisplayMode(int mode)
     {
         displayMode = mode;
     }
 
     /// <summary>Upper font of the General tab: the font of buttons, check boxes, combos and tabs.</summary>
-    public static Font cjw()
+    public static Font GetUiFont()
     {
         if (upperFont == null)
         {
@@ -707,18 +662,13 @@ internal static class PortSettings
         return upperFont;
     }
 
-    public static Font GetUiFont()
-    {
-        return cjw();
-    }
-
-    public static void amp(Font font)
+    public static void SetUiFont(Font font)
     {
         upperFont = font;
     }
 
     /// <summary>Lower font of the General tab: the font of the grid rows.</summary>
-    public static Font ckc()
+    public static Font GetGridFont()
     {
         if (lowerFont == null)
         {
@@ -727,17 +677,12 @@ internal static class PortSettings
         return lowerFont;
     }
 
-    public static Font GetGridFont()
-    {
-        return ckc();
-    }
-
-    public static void amq(Font font)
+    public static void SetGridFont(Font font)
     {
         lowerFont = font;
     }
 
-    public static Font ckj()
+    public static Font GetFirstFont()
     {
         if (firstFont == null)
         {
@@ -746,12 +691,12 @@ internal static class PortSettings
         return firstFont;
     }
 
-    public static void amr(Font font)
+    public static void SetFirstFont(Font font)
     {
         firstFont = font;
     }
 
-    public static Font ckn()
+    public static Font GetSecondFont()
     {
         if (secondFont == null)
         {
@@ -760,12 +705,12 @@ internal static class PortSettings
         return secondFont;
     }
 
-    public static void ams(Font font)
+    public static void SetSecondFont(Font font)
     {
         secondFont = font;
     }
 
-    public static Font ckr()
+    public static Font GetThirdFont()
     {
         if (thirdFont == null)
         {
@@ -774,7 +719,7 @@ internal static class PortSettings
         return thirdFont;
     }
 
-    public static void amt(Font font)
+    public static void SetThirdFont(Font font)
     {
         thirdFont = font;
     }
@@ -794,24 +739,24 @@ internal static class PortSettings
     }
 
     /// <summary>Code list (DeviceEntry indexes) of preset slot 0..9; empty until one is stored.</summary>
-    public static int[] cle(int slot)
+    public static int[] GetCodeList(int slot)
     {
         return codeLists[slot] ?? new int[0];
     }
 
-    public static void amp(int slot, int[] codes)
+    public static void SetCodeList(int slot, int[] codes)
     {
         codeLists[slot] = codes;
     }
 
     /// <summary>Row id SelectRowById restores.</summary>
-    public static int ckq()
+    public static int GetLastRowId()
     {
         return lastRowId;
     }
 
     /// <summary>Text filter of category 4; it comes from the settings file only.</summary>
-    public static string ane()
+    public static string GetFilterText()
     {
         return filterText;
     }
@@ -820,7 +765,7 @@ internal static class PortSettings
     /// Opens a web address in the browser (the settings dialog's Help button). Not the setter of
     /// ane(): the help address is no filter text.
     /// </summary>
-    public static void ane(string address)
+    public static void OpenWebAddress(string address)
     {
         Process.Start(address);
     }

@@ -120,7 +120,7 @@ public sealed class ProgressLogForm : Form
 		Int32 num;
 		// On interface kind 6 the adapter gets two seconds (20 × 100 ms) to settle before the
 		// primary check, and a stop request during the wait ends the worker at once.
-		if (PortSettings.GetInterfaceKind() == 6 && !Logger.OfflineMode)
+		if (PortSettings.GetInterfaceType() == 6 && !Logger.OfflineMode)
 		{
 			for (num = 0; num < 20; num++)
 			{
@@ -133,9 +133,9 @@ public sealed class ProgressLogForm : Form
 			}
 			DeviceProbe2.CheckPrimary();
 		}
-		if ((PortSettings.GetInterfaceKind() == 4 || PortSettings.GetInterfaceKind() == 5) && !Logger.OfflineMode)
+		if ((PortSettings.GetInterfaceType() == 4 || PortSettings.GetInterfaceType() == 5) && !Logger.OfflineMode)
 		{
-			if (PortSettings.GetInterfaceKind() == 5)
+			if (PortSettings.GetInterfaceType() == 5)
 			{
 				// Interface kind 5 waits three seconds before trying to open the default port.
 				for (num = 0; num < 30; num++)
@@ -172,7 +172,7 @@ public sealed class ProgressLogForm : Form
 				DeviceProbe2.OpenDefaultPort(true);
 				// After reopening, the adapter settles for 1 s, or 4 s on interface kind 5.
 				Int32 delay = 10;
-				if (PortSettings.GetInterfaceKind() == 5)
+				if (PortSettings.GetInterfaceType() == 5)
 				{
 					delay = 40;
 				}
@@ -220,14 +220,14 @@ public sealed class ProgressLogForm : Form
 			// Consecutive rows with the same address, protocol and name are probed only once,
 			// except on interface kind 6, where every row is tried even when it repeats the one
 			// before.
-			if (address == lastAddress && protocol == lastProtocol && name == lastName && PortSettings.GetInterfaceKind() != 6)
+			if (address == lastAddress && protocol == lastProtocol && name == lastName && PortSettings.GetInterfaceType() != 6)
 			{
 				continue;
 			}
 			lastAddress = address;
 			lastProtocol = protocol;
 			lastName = name;
-			scanKey = name + StringTable.Get(-1453022093) + ByteFormatter.ToText(address) + StringTable.Get(-1453022093) + variant;
+			scanKey = name + StringTable.Get(-1453022093) + ByteFormatter.ToHex(address) + StringTable.Get(-1453022093) + variant;
 			// A unit already reported under the same name, address and variant is not probed
 			// again, so later rows for it cannot log it twice.
 			if (foundKeys.Contains(scanKey))
@@ -240,7 +240,7 @@ public sealed class ProgressLogForm : Form
 			{
 				continue;
 			}
-			if (PortSettings.GetInterfaceKind() != 6)
+			if (PortSettings.GetInterfaceType() != 6)
 			{
 				if (foundKind == 2 && protocol.Contains(StringTable.Get(-1453022214)))
 				{
@@ -308,7 +308,7 @@ public sealed class ProgressLogForm : Form
 			}
 			// These protocols, and every probe on interface kind 6, get a two second pause (20 ×
 			// 100 ms) before the identification read, checked for a stop request after each step.
-			if (protocol == StringTable.Get(-1453022410) || protocol == StringTable.Get(-1453022448) || protocol == StringTable.Get(-1453022428) || protocol == StringTable.Get(-1452975216) || PortSettings.GetInterfaceKind() == 6)
+			if (protocol == StringTable.Get(-1453022410) || protocol == StringTable.Get(-1453022448) || protocol == StringTable.Get(-1453022428) || protocol == StringTable.Get(-1452975216) || PortSettings.GetInterfaceType() == 6)
 			{
 				for (Int32 i = 0; i < 20; i++)
 				{

@@ -14,7 +14,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 		DeviceEntry entry;
 		int num = 1600;
 		List<string> list = new List<string>();
-		list.Add(StringTable.Get(-1452976599) + ByteFormatter.Convert(HeaderBytes) + StringTable.Get(-1452976626));
+		list.Add(StringTable.Get(-1452976599) + ByteFormatter.ToHex(HeaderBytes) + StringTable.Get(-1452976626));
 		list.Add(StringTable.Get(-1452976430));
 		list.Add(StringTable.Get(-1452976417));
 		list.Add(StringTable.Get(-1453020386));
@@ -33,7 +33,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 				}
 				if (item.Packets.Length == 1 && item.Packets[0].Length > 2)
 				{
-					string text = ByteFormatter.Convert(item.Packets[0]);
+					string text = ByteFormatter.ToHex(item.Packets[0]);
 					if (text.Length > 4)
 					{
 						text = text.Replace(StringTable.Get(-1452517520), string.Empty);
@@ -69,7 +69,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 				}
 				if (item2.Packets.Length == 1 && item2.Packets[0].Length > 2)
 				{
-					string text = ByteFormatter.Convert(item2.Packets[0]);
+					string text = ByteFormatter.ToHex(item2.Packets[0]);
 					if (text.Length > 4)
 					{
 						text = text.Replace(StringTable.Get(-1452517520), string.Empty);
@@ -141,7 +141,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 			{
 				array[i] = block[i];
 			}
-			ByteFormatter.Convert(ref array);
+			ByteFormatter.Encode(ref array);
 			Logger.Write(StringTable.Get(-1453021009) + block.Count + StringTable.Get(-1453021050));
 			Port.Write(array, 0, array.Length);
 			// The tail is sent from offset 64 of the unconverted block, so only the head goes
@@ -235,7 +235,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 			// reported as an error.
 			try
 			{
-				FirmwareVersion = ByteFormatter.Convert(ByteFormatter.Convert(FirmwareVersion));
+				FirmwareVersion = ByteFormatter.ToHex(ByteFormatter.FromHex(FirmwareVersion));
 			}
 			catch (Exception)
 			{

@@ -63,7 +63,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // Demo mode fills the identification entries from the canned replies and starts the
          // reader. It then throws on purpose, so the outer catch finishes the connect the same way
          // a real failure would.
-         if (Logger.simulationMode)
+         if (Logger.SimulationMode)
          {
             byte[][] do1 = new byte[][] {
                new byte[] {0x08, 0x62, 0xF1, 0xA5, 0x7C, 0x86, 0x4F, 0xFF, 0xFF},  
@@ -76,7 +76,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                new byte[] {0x06, 0x5A, 0x99, 0x20, 0x03, 0x07, 0x13} };
 
             Thread.Sleep(2000);
-            Logger.Send(StringTable.Get(-1452517585), 1);
+            Logger.Write(StringTable.Get(-1452517585), 1);
 
             int x = 0;
             foreach (DeviceEntry wv in ecuInfo)
@@ -117,7 +117,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          try
          {
             // Open serial port
-            this.myPort = new SerialPort(PortSettings.PortName(), PortSettings.BaudRate(), Parity.None, 8, StopBits.One);
+            this.myPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             // The small write buffer matches the one-character writes in writePortBinary. The high
             // threshold keeps the DataReceived event from firing, because replies are polled by
             // readPort.
@@ -128,12 +128,12 @@ public sealed class SerialDeviceSession2 : DeviceBase
             myPort.NewLine = StringTable.Get(-1453020246);
             // Open port for reading
             myPort.Open();
-            Logger.Send(StringTable.Get(-1453020271), 1);
-            Logger.Send(StringTable.Get(-1452976941), 1);
+            Logger.Write(StringTable.Get(-1453020271), 1);
+            Logger.Write(StringTable.Get(-1452976941), 1);
 
             // Device type 3 gets longer timeouts, 5 s during reset and 2 s afterwards, against 3 s
             // and 1.5 s for other adapters.
-            if (PortSettings.DeviceType() == 3)
+            if (PortSettings.GetInterfaceType() == 3)
             {
                this.myPort.ReadTimeout = 5000;
             }
@@ -142,14 +142,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
                this.myPort.ReadTimeout = 3000;
             }
             writePortBinary(StringTable.Get(-1452518340));
-            Logger.Send(StringTable.Get(-1452976948), 1);
+            Logger.Write(StringTable.Get(-1452976948), 1);
             string response = readPort();
             // An unexpected reset reply is only logged, and setup continues.
             if (!response.Contains(StringTable.Get(-1452976984)))
             {
-               Logger.Send(StringTable.Get(-1452977004), 1);
+               Logger.Write(StringTable.Get(-1452977004), 1);
             }
-            if (!Logger.alternateProtocol)
+            if (!Logger.QuickInit)
             {
                writePort(StringTable.Get(-1453021176));
                writePort(StringTable.Get(-1453020957));
@@ -158,7 +158,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                writePortBinary(StringTable.Get(-1452518340));
                response = readPort();
             }
-            if (PortSettings.DeviceType() == 3)
+            if (PortSettings.GetInterfaceType() == 3)
             {
                this.myPort.ReadTimeout = 2000;
             }
@@ -170,7 +170,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             writePort(StringTable.Get(-1452976772));
             writePort(StringTable.Get(-1452976791));
 
-            if (Logger.alternateProtocol)
+            if (Logger.QuickInit)
             {
                writePort(StringTable.Get(-1452976810));
             }
@@ -186,7 +186,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             writePort(StringTable.Get(-1452976878) + ByteFormatter.ToHex(headerAddress));
             writePort(StringTable.Get(-1452976889) + ByteFormatter.ToHex(headerAddress) + StringTable.Get(-1452517878));
             writePort(StringTable.Get(-1452518404));
-            if (!Logger.alternateProtocol)
+            if (!Logger.QuickInit)
             {
                writePort(StringTable.Get(-1452517734));
             }
@@ -204,13 +204,13 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
          catch (Exception ex)
          {
-            Logger.Send(ex.Message, 1);
+            Logger.Write(ex.Message, 1);
             communicationError = ex.Message;
             // Every setup error is reported as one message. The outer catch uses that exact
             // message to tell a port failure from a cancel.
             throw new Exception(StringTable.Get(-1452518292));
          }
-         Logger.Send(StringTable.Get(-1453020683), 1);
+         Logger.Write(StringTable.Get(-1453020683), 1);
 
          if (mySpinner != null && mySpinner.requestCancel())
          {
@@ -238,7 +238,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             if (lg.Index == 1770)
             {
                programmingReply = kk;
-               Logger.Send(StringTable.Get(-1452517487) + kk, 2);
+               Logger.Write(StringTable.Get(-1452517487) + kk, 2);
             }
          }
 
@@ -267,8 +267,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
          {
             communicationError = StringTable.Get(-1452517500);
          }
-         Logger.Send(ex.Message, 2);
-         Logger.Send(StringTable.Get(-1452518274), 1);
+         Logger.Write(ex.Message, 2);
+         Logger.Write(StringTable.Get(-1452518274), 1);
          ecuGlobalDone(ex.Message != StringTable.Get(-1452518292));
       }
    }
@@ -284,8 +284,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
          return;
       }
 
-      Logger.Send(StringTable.Get(-1452518316) + (byUser ? StringTable.Get(-1452518327) : string.Empty), 1);
-      if (!Logger.simulationMode || loading)
+      Logger.Write(StringTable.Get(-1452518316) + (byUser ? StringTable.Get(-1452518327) : string.Empty), 1);
+      if (!Logger.SimulationMode || loading)
       {
          ecuDone = true; // Stops the reading threads
          commEnabled = false;
@@ -308,14 +308,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
                {
                   this.myPort.Close();
                }
-               Logger.Send(StringTable.Get(-1452518377), 1);
+               Logger.Write(StringTable.Get(-1452518377), 1);
             }
             catch (Exception ex)
             {
-               Logger.Send(StringTable.Get(-1452518387) + ex.Message, 1);
+               Logger.Write(StringTable.Get(-1452518387) + ex.Message, 1);
             }
-            Logger.Send(StringTable.Get(-1452518182), 1);
-            Logger.Send(StringTable.Get(-1452517520), 1);
+            Logger.Write(StringTable.Get(-1452518182), 1);
+            Logger.Write(StringTable.Get(-1452517520), 1);
          }
 
          handleEnd(loading);
@@ -332,7 +332,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       List<LabelInfo> mycodes = new List<LabelInfo>();
 
       byte[] response;
-      if (Logger.simulationMode)
+      if (Logger.SimulationMode)
       {
          response = this.readableCodesData;
       }
@@ -343,7 +343,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
       if (response.Length < 3)
       {
-         Logger.Send(StringTable.Get(-1452518234), 1);
+         Logger.Write(StringTable.Get(-1452518234), 1);
 
          return null;
       }
@@ -493,7 +493,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
    /// </summary>
    public override void InitializeFrames()
    {
-      if (Logger.simulationMode)
+      if (Logger.SimulationMode)
       {
          this.readableCodesData = new byte[] { 0x03, 0x59, 0x02, 0xCF };
       }
@@ -502,14 +502,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
          byte[] response = writePort(this.clearCodesCommand);
          if (response.Length < 2 || response[1] != 0x54)
          {
-            Logger.Send(StringTable.Get(-1452518015), 1);
+            Logger.Write(StringTable.Get(-1452518015), 1);
          }
       }
    }
 
    protected override void DispatchRequest(DeviceEntry ecuItem)
    {
-      if (Logger.simulationMode)
+      if (Logger.SimulationMode)
       {
          Thread.Sleep(3000);
 
@@ -665,7 +665,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       while (count > 0 && flag)
       {
          Thread.Sleep(500);
-         Logger.Send(StringTable.Get(-1452518766), 1);
+         Logger.Write(StringTable.Get(-1452518766), 1);
          arr = writePort(writeBytes);
          // The reply is read at index 3 even when it is shorter than 4 bytes. An empty reply makes
          // this throw out of the method.
@@ -863,18 +863,18 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // Multi-block sends first send two adapter commands, unless alternateProtocol is set. The
       // block after this one is answered by another exchange on the adapter that this code does
       // not inspect. Element 0 must be written afterwards.
-      if (arr.Count > 1 && !Logger.alternateProtocol)
+      if (arr.Count > 1 && !Logger.QuickInit)
       {
          writePort(StringTable.Get(-1452518529));
          writePort(StringTable.Get(-1452517690));
       }
 
       writePortBinary(ByteFormatter.ToHex(arr[0]));
-      lastTransfer = Logger.currentTime(); // Timestamp should start immediately
+      lastTransfer = Logger.GetTime(); // Timestamp should start immediately
 
-      if (arr.Count > 1 && !Logger.alternateProtocol)
+      if (arr.Count > 1 && !Logger.QuickInit)
       {
-         Logger.Send(StringTable.Get(-1452517779), 0);
+         Logger.Write(StringTable.Get(-1452517779), 0);
          string response = readPort();
 
          // If the first block is not acknowledged, nothing else is sent. The adapter command is
@@ -897,7 +897,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
             writePortBinary(ByteFormatter.ToHex(arr[reply]));
 
-            lastTransfer = Logger.currentTime(); // Timestamp should start immediately 
+            lastTransfer = Logger.GetTime(); // Timestamp should start immediately 
 
             // Each block except the last has its reply consumed here, so that response1 holds only
             // the real answer.
@@ -912,7 +912,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
       // This undoes the multi-block setup, so that the next request starts from the adapter's
       // normal state.
-      if (arr.Count > 1 && !Logger.alternateProtocol)
+      if (arr.Count > 1 && !Logger.QuickInit)
       {
          writePort(StringTable.Get(-1452518570));
       }
@@ -998,7 +998,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             arrBytes.Add(hh[eh]);
          }
       }
-      Logger.Send(StringTable.Get(-1452517647) + ByteFormatter.ToHex(arrBytes.ToArray()), 0);
+      Logger.Write(StringTable.Get(-1452517647) + ByteFormatter.ToHex(arrBytes.ToArray()), 0);
 
       byte[] trimmed = new byte[] { };
 
@@ -1031,7 +1031,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // TakePort checks and sets portBusy under a lock, so only one thread sees the port as
          // free and takes it. doRead and atPresent both skip their work while portBusy is set.
          TakePort();
-         lastTransfer = Logger.currentTime();
+         lastTransfer = Logger.GetTime();
 
          result = writeBinary(binaryCommand);
 
@@ -1046,7 +1046,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             result = writeBinary(binaryCommand);
          }
 
-         lastTransfer = Logger.currentTime();
+         lastTransfer = Logger.GetTime();
          portBusy = false;
       }
       catch (Exception ex)
@@ -1056,9 +1056,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // other threads do not spin forever.
          if (!ecuDone)
          {
-            Logger.Send(ex.Message + StringTable.Get(-1452518424), 1);
+            Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
             portBusy = false;
-            Logger.Send(StringTable.Get(-1452518442), 1);
+            Logger.Write(StringTable.Get(-1452518442), 1);
             ecuGlobalDone(true);
          }
 
@@ -1103,7 +1103,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
    void writePortBinary(string command)
    {
-      Logger.Send(StringTable.Get(-1452517512) + command, 0);
+      Logger.Write(StringTable.Get(-1452517512) + command, 0);
       
       // Characters are sent one write at a time. Together with WriteBufferSize 2 in Connect, this
       // keeps the adapter from receiving the command in a burst.
@@ -1124,7 +1124,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          response += (char)myPort.ReadByte();
       }
 
-      Logger.Send(StringTable.Get(-1452517582) + response, 0);
+      Logger.Write(StringTable.Get(-1452517582) + response, 0);
 
       return response;
    }
@@ -1138,23 +1138,23 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // and the second reply is not checked.
       if (!response.Contains(StringTable.Get(-1452517525)))
       {
-         Logger.Send(StringTable.Get(-1452517550) + command + StringTable.Get(-1452517542), 0);
+         Logger.Write(StringTable.Get(-1452517550) + command + StringTable.Get(-1452517542), 0);
 
-         if (PortSettings.DeviceType() == 3)
+         if (PortSettings.GetInterfaceType() == 3)
          {
             writePortBinary(command);
             response = readPort();
          }
       }
 
-      lastTransfer = Logger.currentTime();
+      lastTransfer = Logger.GetTime();
    }
 
    void doRead()
    {
       // Reading loop
-      Logger.Send(StringTable.Get(-1452518479), 1);
-      Logger.loadingCheckStart = 0;
+      Logger.Write(StringTable.Get(-1452518479), 1);
+      Logger.LastReadTime = 0;
 
       // Response cache per command
       SortedList<string, byte[]> startCache = new SortedList<string, byte[]>();
@@ -1163,19 +1163,19 @@ public sealed class SerialDeviceSession2 : DeviceBase
       {
          Thread.Sleep(50);
 
-         if (!((myPort != null && myPort.IsOpen) || Logger.simulationMode))
+         if (!((myPort != null && myPort.IsOpen) || Logger.SimulationMode))
          {
-            Logger.Send(StringTable.Get(-1452518496), 1);
+            Logger.Write(StringTable.Get(-1452518496), 1);
             return;
          }
 
          // A cycle runs only when givenTimeout has passed since it started and the port is free.
          // Reading the codes happens inside the same cycle.
-         if (Logger.currentTime() > (Logger.loadingCheckStart + Logger.givenTimeout) && !portBusy)
+         if (Logger.GetTime() > (Logger.LastReadTime + Logger.ReadInterval) && !portBusy)
          {
-            Logger.loadingCheckStart = Logger.currentTime();
+            Logger.LastReadTime = Logger.GetTime();
 
-            if (!Logger.dowork)
+            if (!Logger.ReadingEnabled)
             {
                Thread.Sleep(100);
             }
@@ -1187,7 +1187,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                   DeviceEntry ecuItem = readItems[i1];
                   if (ecuItem.Selected)
                   {
-                     if (Logger.simulationMode)
+                     if (Logger.SimulationMode)
                      {
                         byte[][] cult = new byte[][] {
                            new byte[] {0x04, 0x61, 0x48, 0x01, 0x0E},  
@@ -1243,14 +1243,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
                         if (ecuDone)
                         {
-                           Logger.Send(StringTable.Get(-1452519344), 1);
+                           Logger.Write(StringTable.Get(-1452519344), 1);
                            return;
                         }
                      }
                   }
                }
 
-               if (Logger.detectingCodes)
+               if (Logger.ReadErrorsEnabled)
                {
                   List<LabelInfo> myDTCs = ReadChannelList();
                   string wogDTC = string.Empty;
@@ -1266,56 +1266,56 @@ public sealed class SerialDeviceSession2 : DeviceBase
                   detectedCodes = string.Empty;
                }
 
-               if (Logger.eraseMyCodes)
+               if (Logger.RecordingActive)
                {
-                  if (Logger.detectedCodesHistory.Count > 0)
+                  if (Logger.Recordings.Count > 0)
                   {
-                     Logger.Instance().datalog(Logger.currentTime());
+                     Logger.CurrentRecording().Record(Logger.GetTime());
                   }
                }
 
                cycleCompleted = true;
                // dataCycleTime grows to the longest cycle. When codes are not being erased, it
                // also shrinks to the shortest. It then becomes the wait between cycles.
-               int currentTimeToCompleteCycle = Logger.currentTime() - Logger.loadingCheckStart;
-               if (currentTimeToCompleteCycle > Logger.dataCycleTime)
+               int currentTimeToCompleteCycle = Logger.GetTime() - Logger.LastReadTime;
+               if (currentTimeToCompleteCycle > Logger.CycleTime)
                {
-                  Logger.dataCycleTime = currentTimeToCompleteCycle;
+                  Logger.CycleTime = currentTimeToCompleteCycle;
                }
 
-               if (!Logger.eraseMyCodes)
+               if (!Logger.RecordingActive)
                {
-                  if (currentTimeToCompleteCycle < Logger.dataCycleTime)
+                  if (currentTimeToCompleteCycle < Logger.CycleTime)
                   {
-                     Logger.dataCycleTime = currentTimeToCompleteCycle;
+                     Logger.CycleTime = currentTimeToCompleteCycle;
                   }
-                  Logger.givenTimeout = Logger.dataCycleTime;
+                  Logger.ReadInterval = Logger.CycleTime;
                }
                startCache.Clear();
             }
          }
       }
 
-      Logger.Send(StringTable.Get(-1452519356), 1);
+      Logger.Write(StringTable.Get(-1452519356), 1);
    }
 
    // Thread that keeps the session alive
    void atPresent()
    {
-      Logger.Send(StringTable.Get(-1452519365), 1);
+      Logger.Write(StringTable.Get(-1452519365), 1);
       while (!ecuDone)
       {
          Thread.Sleep(20);
          if (myPort == null || !myPort.IsOpen)
          {
-            Logger.Send(StringTable.Get(-1452519382), 1);
+            Logger.Write(StringTable.Get(-1452519382), 1);
             return;
          }
 
          // A keep-alive is sent only after presentTimeout has passed with no traffic. A reply of
          // 0x7E in element 1 resets the error count. The session ends only after two or more
          // failures in a row, and only when the latest reply was empty.
-         if (Logger.currentTime() > (lastTransfer + presentTimeout) && !portBusy)
+         if (Logger.GetTime() > (lastTransfer + presentTimeout) && !portBusy)
          {
             byte[] dataResponse = writePort(testerPresentCommand);
             if (dataResponse.Length >= 2 && dataResponse[1] == 0x7E)
@@ -1324,17 +1324,17 @@ public sealed class SerialDeviceSession2 : DeviceBase
             }
             else
             {
-               Logger.Send(StringTable.Get(-1452519394), 1);
+               Logger.Write(StringTable.Get(-1452519394), 1);
                consecutiveTesterPresentErrors++;
                if (dataResponse.Length == 0 && consecutiveTesterPresentErrors > 1)
                {
-                  Logger.Send(StringTable.Get(-1452519179), 1);
+                  Logger.Write(StringTable.Get(-1452519179), 1);
                   ecuGlobalDone(true);
                }
             }
          }
       }
 
-      Logger.Send(StringTable.Get(-1452519189), 1);
+      Logger.Write(StringTable.Get(-1452519189), 1);
    }
 }

@@ -27,7 +27,7 @@ public sealed class SerialSession : PortTaskBase {
             flag = response.Contains(StringTable.Get(-1452976984));
             // A reply without the expected marker is logged but does not stop the setup.
             if (!flag) { Logger.Write(StringTable.Get(-1452977004), 1); }
-            flag = Logger.ExtendedMode;
+            flag = Logger.QuickInit;
             // These extra commands and the second write and read run only outside extended mode.
             if (!flag) {
                 SendCommand(StringTable.Get(-1453021176));
@@ -43,7 +43,7 @@ public sealed class SerialSession : PortTaskBase {
             SendCommand(StringTable.Get(-1452976777));
             SendCommand(StringTable.Get(-1452976772));
             SendCommand(StringTable.Get(-1452976791));
-            flag = !Logger.ExtendedMode;
+            flag = !Logger.QuickInit;
             if ((!flag)) { SendCommand(StringTable.Get(-1452976810)); } else { SendCommand(StringTable.Get(-1452976830)); }
             SendCommand(StringTable.Get(-1452976818));
             SendCommand(StringTable.Get(-1452976837));
@@ -51,7 +51,7 @@ public sealed class SerialSession : PortTaskBase {
             SendCommand(StringTable.Get(-1452976878) + ByteFormatter.ToHex(TargetAddress));
             SendCommand(StringTable.Get(-1452976889) + ByteFormatter.ToHex(TargetAddress) + StringTable.Get(-1452517878));
             SendCommand(StringTable.Get(-1452518404));
-            flag = Logger.ExtendedMode;
+            flag = Logger.QuickInit;
             if ((!flag)) { SendCommand(StringTable.Get(-1452517734)); } else { SendCommand(StringTable.Get(-1452976655)); }
             byte[] reply = ReadBytes(ExpectedLength);
             // The length check comes first so a short reply fails here instead of throwing on the

@@ -42,31 +42,31 @@ public sealed class SlotDialog : System.Windows.Forms.Form
         int[] oldKinds = new int[4];
         string[] oldPorts = new string[4];
         int[] oldBauds = new int[4];
-        int kind = PortSettings.cjx();
-        string current = PortSettings.ana();
-        int baud = PortSettings.ckd();
+        int kind = PortSettings.GetInterfaceType();
+        string current = PortSettings.GetPortName();
+        int baud = PortSettings.GetBaudRate();
         for (int i = 0; i < 4; i++)
         {
-            oldKinds[i] = PortSettings.amp(i);
-            oldPorts[i] = PortSettings.clb(i);
-            oldBauds[i] = PortSettings.amq(i);
-            PortSettings.amp(i, i < kinds.Length ? kinds[i] : 0);
-            PortSettings.amp(i, port);
-            PortSettings.amq(i, i < kinds.Length ? bauds[i] : oldBauds[i]);
+            oldKinds[i] = PortSettings.GetSlotType(i);
+            oldPorts[i] = PortSettings.GetSlotPort(i);
+            oldBauds[i] = PortSettings.GetSlotBaudRate(i);
+            PortSettings.SetSlotType(i, i < kinds.Length ? kinds[i] : 0);
+            PortSettings.SetSlotPort(i, port);
+            PortSettings.SetSlotBaudRate(i, i < kinds.Length ? bauds[i] : oldBauds[i]);
         }
         // The same protocol name ProgressLogForm passes for its adapter search.
-        bool found = DeviceProbe2.ScanPorts(StringTable.arr(-1453022410));
+        bool found = DeviceProbe2.ScanPorts(StringTable.Get(-1453022410));
         // After a success the current settings are those of the slot that answered.
-        foundKind = PortSettings.cjx();
+        foundKind = PortSettings.GetInterfaceType();
         for (int i = 0; i < 4; i++)
         {
-            PortSettings.amp(i, oldKinds[i]);
-            PortSettings.amp(i, oldPorts[i]);
-            PortSettings.amq(i, oldBauds[i]);
+            PortSettings.SetSlotType(i, oldKinds[i]);
+            PortSettings.SetSlotPort(i, oldPorts[i]);
+            PortSettings.SetSlotBaudRate(i, oldBauds[i]);
         }
-        PortSettings.clc(kind);
-        PortSettings.ana(current);
-        PortSettings.clf(baud);
+        PortSettings.SetInterfaceType(kind);
+        PortSettings.SetPortName(current);
+        PortSettings.SetBaudRate(baud);
         return found;
     }
 
@@ -105,7 +105,7 @@ public sealed class SlotDialog : System.Windows.Forms.Form
         okButton.Location = new System.Drawing.Point(204, 121);
         okButton.Size = new System.Drawing.Size(106, 27);
         okButton.TabIndex = 2;
-        okButton.Text = StringTable.arr(-1452517525);
+        okButton.Text = StringTable.Get(-1452517525);
         okButton.UseVisualStyleBackColor = true;
         testTimer.Interval = 300;
         testTimer.Tick += TestTimer_Tick;
@@ -123,7 +123,7 @@ public sealed class SlotDialog : System.Windows.Forms.Form
         base.ShowIcon = false;
         base.ShowInTaskbar = false;
         base.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-        base.Text = StringTable.arr(-1452979527);
+        base.Text = StringTable.Get(-1452979527);
         base.Shown += SlotDialog_Shown;
         base.FormClosing += SlotDialog_FormClosing;
         ResumeLayout(false);
@@ -132,17 +132,17 @@ public sealed class SlotDialog : System.Windows.Forms.Form
     private void SlotDialog_Shown(object sender, EventArgs e)
     {
         // The same texts as the settings dialog's OK and test buttons; no translation keeps them.
-        string text = Localizer.ceq(StringTable.arr(-1452979508));
+        string text = Localizer.Translate(StringTable.Get(-1452979508));
         if (text != null)
         {
             Text = text;
         }
-        text = Localizer.ceq(StringTable.arr(-1452977967));
+        text = Localizer.Translate(StringTable.Get(-1452977967));
         if (text != null)
         {
             okButton.Text = text;
         }
-        slotLabel.Text = PortSettings.ako[interfaceType] + Environment.NewLine + port + Environment.NewLine + speed;
+        slotLabel.Text = PortSettings.InterfaceTypeNames[interfaceType] + Environment.NewLine + port + Environment.NewLine + speed;
         progressBar.Maximum = 30;
         progressBar.Value = 0;
         testTimer.Enabled = true;

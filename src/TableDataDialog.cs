@@ -5,7 +5,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Modal wait dialog that MainForm keeps open (as connectionState) while a session connects or a
 /// command runs on the unit. MainForm closes it when the session reports back. Closing it by hand
-/// sets Logger.bwc, the cancel request that the sessions check before and after connecting.
+/// sets Logger.CancelRequested, the cancel request that the sessions check before and after connecting.
 /// </summary>
 public sealed class TableDataDialog : Form
 {
@@ -49,7 +49,7 @@ public sealed class TableDataDialog : Form
     {
         if (!closedByOwner)
         {
-            Logger.bwc = true;
+            Logger.CancelRequested = true;
         }
     }
 }

@@ -5,40 +5,40 @@ using System.Windows.Forms;
 public sealed partial class TableLoader 
 {
     // Methods
-    private void ParseAndAddRow(string d, int s)
+    private void AddDestinationRow(string line, int skipFieldCount)
     {
-        string[] strArray;
+        string[] fields;
 
         // Splits on every separator in this.separators. Fewer than eleven fields throws
         // IndexOutOfRangeException below; extra fields are ignored.
-        strArray = d.Split(this.separators);
+        fields = line.Split(this.separators);
         // A line whose field count equals s is skipped and adds no row.
-        if (s == strArray.Length)
+        if (skipFieldCount == fields.Length)
         {
             return;
         }
 
-        DataRowCollection local2 = this.Destination.Rows;
-        object[] objArray1 = new object[11];
-        objArray1[0] = ByteFormatter.cqa(strArray[0]);
-        objArray1[1] = ByteFormatter.cqa(strArray[1]);
-        objArray1[2] = ByteFormatter.cqa(strArray[2]);
-        objArray1[3] = ByteFormatter.cfj(strArray[3]);
-        objArray1[4] = ByteFormatter.cfj(strArray[4]);
-        objArray1[5] = ByteFormatter.cfj(strArray[5]);
-        objArray1[6] = ByteFormatter.cfj(strArray[6]);
-        objArray1[7] = ByteFormatter.cfj(strArray[7]);
-        objArray1[8] = ByteFormatter.cqa(strArray[8]);
-        objArray1[9] = ByteFormatter.cqa(strArray[9]);
-        objArray1[10] = ByteFormatter.cqa(strArray[10]);
-        local2.Add(objArray1);
+        DataRowCollection rows = this.Destination.Rows;
+        object[] row = new object[11];
+        row[0] = ByteFormatter.ToInt(fields[0]);
+        row[1] = ByteFormatter.ToInt(fields[1]);
+        row[2] = ByteFormatter.ToInt(fields[2]);
+        row[3] = ByteFormatter.FromHex(fields[3]);
+        row[4] = ByteFormatter.FromHex(fields[4]);
+        row[5] = ByteFormatter.FromHex(fields[5]);
+        row[6] = ByteFormatter.FromHex(fields[6]);
+        row[7] = ByteFormatter.FromHex(fields[7]);
+        row[8] = ByteFormatter.ToInt(fields[8]);
+        row[9] = ByteFormatter.ToInt(fields[9]);
+        row[10] = ByteFormatter.ToInt(fields[10]);
+        rows.Add(row);
     }
 
     /// <summary>
     /// Passing 0 never skips, since Split always returns at least one element.
     /// </summary>
-    private void ImportLine2(string d)
+    private void ImportDestinationLine(string line)
     {
-           this.ParseAndAddRow(d, 0);
+           this.AddDestinationRow(line, 0);
     }
 }

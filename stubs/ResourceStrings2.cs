@@ -3,18 +3,8 @@
 // so that each id stays distinct, non-empty and usable as a file-dialog filter.
 internal static class ResourceStrings2
 {
-    public static string arg(int id)
-    {
-        return "R" + id + "|*";
-    }
-
     public static string Get(int id)
     {
-        return arg(id);
-    }
-
-    public static string GetString(int id)
-    {
-        return arg(id);
+        return "R" + id + "|*";
     }
 }

@@ -3,18 +3,8 @@
 // so that each key stays distinct, non-empty and usable as a file-dialog filter.
 internal static class StringTable
 {
-    public static string arr(int key)
-    {
-        return "S" + key + "|*";
-    }
-
     public static string Get(int key)
     {
-        return arr(key);
-    }
-
-    public static string GetString(int key)
-    {
-        return arr(key);
+        return "S" + key + "|*";
     }
 }

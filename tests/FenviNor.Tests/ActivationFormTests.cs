@@ -23,10 +23,10 @@ public class ActivationFormTests
         Logger.bvb = false;
         Logger.buu = false;
         // As MainForm sets it at start.
-        Logger.bvw = ByteFormatter.GetHardwareId().Replace(StringTable.arr(-1452517520), string.Empty);
+        Logger.bvw = ByteFormatter.GetHardwareId().Replace(StringTable.Get(-1452517520), string.Empty);
         if (adapterPrefix)
         {
-            serial = StringTable.arr(-1452981948) + serial;
+            serial = StringTable.Get(-1452981948) + serial;
         }
 
         string hardwareCode = null;
@@ -58,9 +58,9 @@ public class ActivationFormTests
             if (!clicked)
             {
                 clicked = true;
-                hardwareCode = form.Controls.Find(ResourceStrings2.arg(7150), true)[0].Text;
-                deactivateEnabled = form.Controls.Find(ResourceStrings2.arg(7130), true)[0].Enabled;
-                form.Controls.Find(ResourceStrings2.arg(7149), true)[0].Text = serial;
+                hardwareCode = form.Controls.Find(ResourceStrings2.Get(7150), true)[0].Text;
+                deactivateEnabled = form.Controls.Find(ResourceStrings2.Get(7130), true)[0].Enabled;
+                form.Controls.Find(ResourceStrings2.Get(7149), true)[0].Text = serial;
                 form.BeginInvoke(new Action(() =>
                 {
                     ((Button)form.AcceptButton).PerformClick();
@@ -77,6 +77,6 @@ public class ActivationFormTests
         Assert.Equal(string.Empty, PortSettings.cka());
         Assert.Equal(adapterPrefix ? 2 : 1, boxes.Count);
         Assert.Equal(adapterPrefix, boxes[0].StartsWith("ProgressForm:"));
-        Assert.EndsWith(":" + ResourceStrings2.arg(6734), boxes[boxes.Count - 1]);
+        Assert.EndsWith(":" + ResourceStrings2.Get(6734), boxes[boxes.Count - 1]);
     }
 }

@@ -18,16 +18,16 @@ public class DeviceRulesTests : IDisposable
         Directory.CreateDirectory(dir);
         PortSettings.SetStartupPath(dir);
         Logger.Close();
-        Logger.bun = true;
+        Logger.SimulationMode = true;
     }
 
     public void Dispose()
     {
-        Logger.bun = false;
-        PortSettings.clc(0);
+        Logger.SimulationMode = false;
+        PortSettings.SetInterfaceType(0);
         for (int slot = 0; slot < 4; slot++)
         {
-            PortSettings.amp(slot, 0);
+            PortSettings.SetSlotType(slot, 0);
         }
         Logger.Close();
         Directory.Delete(dir, true);
@@ -35,7 +35,7 @@ public class DeviceRulesTests : IDisposable
 
     private static string S(int key)
     {
-        return StringTable.arr(key);
+        return StringTable.Get(key);
     }
 
     [Fact]
@@ -45,7 +45,7 @@ public class DeviceRulesTests : IDisposable
         Assert.Equal(2048, packet.Count);
         byte[] key = packet.Take(64).ToArray();
         byte[] body = packet.Skip(64).ToArray();
-        ByteFormatter.cfj(ref body, key);
+        ByteFormatter.XorWithKey(ref body, key);
         Assert.Equal(new byte[] { 0xCD, 2, 0, 0x41, 0x42, 0, 0x43, 0, 0 }, body.Skip(1).Take(9));
         Assert.Equal((byte)body.Skip(1).Sum(b => b), body[0]);
     }
@@ -53,19 +53,19 @@ public class DeviceRulesTests : IDisposable
     [Fact]
     public void FaultRecordsAreParsedByTheirProtocolsLayout()
     {
-        PortSettings.clc(1);
+        PortSettings.SetInterfaceType(1);
         // 5-byte records from offset 2, repeated codes merged; the last one ends the reply.
         DeviceBase2 records = DeviceBase2.Create(S(-1453022410), S(-1452516311), 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
         Assert.Equal(new[] { "3C", "0E", "02" }, records.ys().Select(fault => fault.Key));
         // The same layout through the adapter: a reply whose last record is cut short gives only
         // its whole records.
-        PortSettings.clc(2);
+        PortSettings.SetInterfaceType(2);
         DeviceBase2 adapter = DeviceBase2.Create(S(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
         typeof(AdapterDevice).GetField("simulatedFaultResponse", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adapter, new byte[] { 8, 252, 60, 75, 49, 115, 8, 14, 71 });
         Assert.Equal(new[] { "3C" }, adapter.ys().Select(fault => fault.Key));
 
         // 4-byte records after the status mask; the code's top two bits pick its letter.
-        PortSettings.clc(2);
+        PortSettings.SetInterfaceType(2);
         DeviceBase2 uds = DeviceBase2.Create(S(-1453022214), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
         Assert.Equal(new[] { S(-1452518030) + "0115", S(-1452518022) + "0123", S(-1452518046) + "1601" }, uds.ys().Select(fault => fault.Label));
     }
@@ -73,18 +73,18 @@ public class DeviceRulesTests : IDisposable
     [Fact]
     public void FactoryGivesNullWhereNoClassFitsTheProtocolAndInterface()
     {
-        PortSettings.clc(2);
+        PortSettings.SetInterfaceType(2);
         Assert.Null(DeviceBase2.Create("unknown", string.Empty, 0x10, null, null, string.Empty));
         // The 1200-baud line needs the cable or the pass-through adapter.
         Assert.Null(DeviceBase2.Create(S(-1453022449), string.Empty, 0x10, null, null, string.Empty));
 
         // The port scan takes the first configured interface whose kind has a class.
-        PortSettings.amp(0, 0);
-        PortSettings.amp(1, 2);
-        PortSettings.amp(2, 0);
-        PortSettings.amp(3, 0);
+        PortSettings.SetSlotType(0, 0);
+        PortSettings.SetSlotType(1, 2);
+        PortSettings.SetSlotType(2, 0);
+        PortSettings.SetSlotType(3, 0);
         Assert.False(DeviceProbe2.ScanPorts("unknown"));
         Assert.True(DeviceProbe2.ScanPorts(S(-1453022410)));
-        Assert.Equal(2, PortSettings.cjx());
+        Assert.Equal(2, PortSettings.GetInterfaceType());
     }
 }

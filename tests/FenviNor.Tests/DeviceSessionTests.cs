@@ -7,7 +7,7 @@ using System.Threading;
 using Xunit;
 
 /// <summary>
-/// Sessions built by DeviceBase2's factory and run in the program's simulation mode (Logger.bun).
+/// Sessions built by DeviceBase2's factory and run in the program's simulation mode (Logger.SimulationMode).
 /// </summary>
 public class DeviceSessionTests : IDisposable
 {
@@ -18,25 +18,25 @@ public class DeviceSessionTests : IDisposable
         Directory.CreateDirectory(dir);
         PortSettings.SetStartupPath(dir);
         Logger.Close();
-        Logger.bun = true;
+        Logger.SimulationMode = true;
         // Live values are read while their page is shown, one cycle per wait (buy); a window test
         // may have left another page and its rate's long wait.
-        Logger.bvl = true;
-        Logger.buy = 0;
+        Logger.ReadingEnabled = true;
+        Logger.ReadInterval = 0;
     }
 
     public void Dispose()
     {
-        Logger.bun = false;
-        Logger.bvf = false;
-        PortSettings.clc(0);
+        Logger.SimulationMode = false;
+        Logger.ReadErrorsEnabled = false;
+        PortSettings.SetInterfaceType(0);
         Logger.Close();
         Directory.Delete(dir, true);
     }
 
     private static string S(int key)
     {
-        return StringTable.arr(key);
+        return StringTable.Get(key);
     }
 
     private static DeviceEntry Entry(byte[] request, int rank, int level, string label)
@@ -46,7 +46,7 @@ public class DeviceSessionTests : IDisposable
 
     private static DeviceBase2 Build(int kind, int protocol, int mode, string variant, List<DeviceEntry> entries, List<DeviceEntry> extra)
     {
-        PortSettings.clc(kind);
+        PortSettings.SetInterfaceType(kind);
         return DeviceBase2.Create(S(protocol), variant, 0x10, entries, extra, mode == 0 ? string.Empty : S(mode));
     }
 
@@ -167,7 +167,7 @@ public class DeviceSessionTests : IDisposable
         // No failure reason for the module, no failure details, and the upload's failure logged.
         Assert.DoesNotContain(S(-1452875114), progress[1]);
         Assert.Equal(string.Empty, results.Last().Details);
-        Assert.Contains(S(-1452874947), Logger.cof());
+        Assert.Contains(S(-1452874947), Logger.GetText());
 
         job.Disconnect(false, true);
         Assert.Equal(new[] { true }, ends);

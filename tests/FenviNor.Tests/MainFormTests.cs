@@ -70,13 +70,13 @@ public class MainFormTests
     [Fact]
     public void ProgramMainOpensTheStartPageAndClosingSavesTheSettings()
     {
-        Logger.buy = 0;
+        Logger.ReadInterval = 0;
         string dir = RunProgram(form =>
         {
             // The history page's rate is set at start-up, whether or not its scale items parse.
             ComboBox rate = Field<ComboBox>(form, "comboPort");
             Assert.Equal(rate.Items.Count - 1, rate.SelectedIndex);
-            Assert.Equal(Logger.buv[rate.SelectedIndex], Logger.buy);
+            Assert.Equal(Logger.ReadIntervals[rate.SelectedIndex], Logger.ReadInterval);
             TabControl tabs = Field<TabControl>(form, "mainTabs");
             Assert.Equal(new[] { Field<TabPage>(form, "startPage"), Field<TabPage>(form, "historyPage") }, tabs.TabPages.Cast<TabPage>());
             // Without the hidden unit rows the fixed tables still show: 4 levels, 11 categories.
@@ -84,7 +84,7 @@ public class MainFormTests
             Assert.Equal(11, Field<DataGridView>(form, "gridHistory").Rows.Count);
             ((List<SimpleValueData>)Field<DataGridView>(form, "gridSimpleValues").DataSource)[3].Value = "note";
         });
-        Assert.Contains("Value3=note", File.ReadAllLines(Path.Combine(dir, ResourceStrings2.arg(2500))));
+        Assert.Contains("Value3=note", File.ReadAllLines(Path.Combine(dir, ResourceStrings2.Get(2500))));
     }
 
     [Fact]
@@ -127,9 +127,9 @@ public class MainFormTests
     {
         RunProgram(form =>
         {
-            Logger.bun = true;
-            PortSettings.clc(2);
-            DeviceBase2 session = DeviceBase2.Create(StringTable.arr(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
+            Logger.SimulationMode = true;
+            PortSettings.SetInterfaceType(2);
+            DeviceBase2 session = DeviceBase2.Create(StringTable.Get(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
             form.GetType().GetField("session", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, session);
             List<Form> dialogs = new List<Form>();
             Stopwatch watch = Stopwatch.StartNew();
@@ -149,8 +149,8 @@ public class MainFormTests
             }
             finally
             {
-                Logger.bun = false;
-                PortSettings.clc(0);
+                Logger.SimulationMode = false;
+                PortSettings.SetInterfaceType(0);
             }
         });
     }

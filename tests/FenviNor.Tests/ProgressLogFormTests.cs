@@ -20,8 +20,8 @@ public class ProgressLogFormTests : IDisposable
 
     public void Dispose()
     {
-        PortSettings.amp(0, 0);
-        PortSettings.clc(0);
+        PortSettings.SetSlotType(0, 0);
+        PortSettings.SetInterfaceType(0);
         Logger.Close();
         Directory.Delete(dir, true);
     }
@@ -46,9 +46,9 @@ public class ProgressLogFormTests : IDisposable
         Assert.NotNull(Text(-1453021490));
         for (int slot = 0; slot < 4; slot++)
         {
-            PortSettings.amp(slot, slot == 0 ? 1 : 0);
+            PortSettings.SetSlotType(slot, slot == 0 ? 1 : 0);
         }
-        int logStart = Logger.cof().Length;
+        int logStart = Logger.GetText().Length;
         string end = Text(-1452518826);
 
         ProgressLogForm form = new ProgressLogForm(false);
@@ -70,7 +70,7 @@ public class ProgressLogFormTests : IDisposable
 
         Assert.True(ended);
         Assert.Equal(Text(-1452975087) + Environment.NewLine + Environment.NewLine + end + Environment.NewLine, log.Text);
-        string programLog = Logger.cof().Substring(logStart);
+        string programLog = Logger.GetText().Substring(logStart);
         string failure = new NotImplementedException().Message;
         Assert.Equal(25, programLog.Split(new[] { failure }, StringSplitOptions.None).Length - 1);
         Assert.True(form.IsDisposed);
@@ -86,7 +86,7 @@ public class ProgressLogFormTests : IDisposable
     {
         for (int slot = 0; slot < 4; slot++)
         {
-            PortSettings.amp(slot, slot == 0 ? 4 : 0);
+            PortSettings.SetSlotType(slot, slot == 0 ? 4 : 0);
         }
         ProgressLogForm form = new ProgressLogForm(false);
         bool asked = false;

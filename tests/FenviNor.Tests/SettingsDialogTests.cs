@@ -25,7 +25,7 @@ public class SettingsDialogTests
             }
         }, form =>
         {
-            Find(form, StringTable.arr(-1452978523)).Text = text;
+            Find(form, StringTable.Get(-1452978523)).Text = text;
             ((Button)(ok ? form.AcceptButton : form.CancelButton)).PerformClick();
             return false;
         });
@@ -43,17 +43,17 @@ public class SettingsDialogTests
         PortSettings.LoadFonts();
 
         Assert.Equal(DialogResult.OK, EditIdentifier("first", true));
-        string file = Directory.GetFiles(folder, ResourceStrings2.arg(2500))[0];
+        string file = Directory.GetFiles(folder, ResourceStrings2.Get(2500))[0];
         string saved = File.ReadAllText(file);
 
         Assert.Equal(DialogResult.Cancel, EditIdentifier("second", false));
-        Assert.Equal("first", PortSettings.amx());
+        Assert.Equal("first", PortSettings.GetFirstIdentifier());
         Assert.Equal(saved, File.ReadAllText(file));
 
         // A restart reads the file again.
-        PortSettings.amx("lost");
+        PortSettings.SetFirstIdentifier("lost");
         PortSettings.LoadSettings();
-        Assert.Equal("first", PortSettings.amx());
+        Assert.Equal("first", PortSettings.GetFirstIdentifier());
     }
 
     [Fact]
@@ -61,16 +61,16 @@ public class SettingsDialogTests
     {
         using (SettingsDialog dialog = new SettingsDialog())
         {
-            ComboBox type = (ComboBox)Find(dialog, StringTable.arr(-1452982010));
-            ComboBox speed = (ComboBox)Find(dialog, StringTable.arr(-1452979949));
-            type.SelectedItem = PortSettings.ako[2];
+            ComboBox type = (ComboBox)Find(dialog, StringTable.Get(-1452982010));
+            ComboBox speed = (ComboBox)Find(dialog, StringTable.Get(-1452979949));
+            type.SelectedItem = PortSettings.InterfaceTypeNames[2];
             Assert.Equal(2, speed.SelectedIndex);
-            type.SelectedItem = PortSettings.ako[3];
+            type.SelectedItem = PortSettings.InterfaceTypeNames[3];
             Assert.Equal(4, speed.SelectedIndex);
-            type.SelectedItem = PortSettings.ako[4];
+            type.SelectedItem = PortSettings.InterfaceTypeNames[4];
             Assert.Equal(0, speed.SelectedIndex);
             // Types 0 and 1 keep the speed there is.
-            type.SelectedItem = PortSettings.ako[1];
+            type.SelectedItem = PortSettings.InterfaceTypeNames[1];
             Assert.Equal(0, speed.SelectedIndex);
         }
     }

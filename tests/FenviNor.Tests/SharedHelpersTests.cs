@@ -30,14 +30,14 @@ public class SharedHelpersTests : IDisposable
     [Fact]
     public void SettingsAreSavedAndReadBackAndAMissingFileGivesDefaults()
     {
-        PortSettings.amp(1, 5);
-        PortSettings.amp(1, "PORT7");
-        PortSettings.amq(1, 9600);
+        PortSettings.SetSlotType(1, 5);
+        PortSettings.SetSlotPort(1, "PORT7");
+        PortSettings.SetSlotBaudRate(1, 9600);
         PortSettings.amq("SERIAL-1");
-        PortSettings.amp(2, Color.Navy);
-        PortSettings.amr(new Font(FontFamily.GenericSerif, 11f, FontStyle.Italic));
+        PortSettings.SetColour(2, Color.Navy);
+        PortSettings.SetFirstFont(new Font(FontFamily.GenericSerif, 11f, FontStyle.Italic));
         PortSettings.WriteValue(3, "log 3");
-        PortSettings.amp(4, new[] { 7, 9 });
+        PortSettings.SetCodeList(4, new[] { 7, 9 });
         // As MainForm.HandleFormClosing saves them.
         PortSettings.SaveSettings();
         PortSettings.SaveWindow();
@@ -47,24 +47,24 @@ public class SharedHelpersTests : IDisposable
         Directory.CreateDirectory(empty);
         PortSettings.SetStartupPath(empty);
         LoadAll();
-        Assert.Equal(0, PortSettings.amp(1));
+        Assert.Equal(0, PortSettings.GetSlotType(1));
         Assert.Equal(string.Empty, PortSettings.cka());
-        Assert.Equal(Color.Green, PortSettings.cld(2));
-        Assert.Equal(8.25f, PortSettings.ckj().Size);
+        Assert.Equal(Color.Green, PortSettings.GetColour(2));
+        Assert.Equal(8.25f, PortSettings.GetFirstFont().Size);
         Assert.Equal(string.Empty, PortSettings.ReadValue(3));
-        Assert.Empty(PortSettings.cle(4));
+        Assert.Empty(PortSettings.GetCodeList(4));
 
         PortSettings.SetStartupPath(dir);
         LoadAll();
-        Assert.Equal(5, PortSettings.amp(1));
-        Assert.Equal("PORT7", PortSettings.clb(1));
-        Assert.Equal(9600, PortSettings.amq(1));
+        Assert.Equal(5, PortSettings.GetSlotType(1));
+        Assert.Equal("PORT7", PortSettings.GetSlotPort(1));
+        Assert.Equal(9600, PortSettings.GetSlotBaudRate(1));
         Assert.Equal("SERIAL-1", PortSettings.GetSerial());
-        Assert.Equal(Color.Navy.ToArgb(), PortSettings.cld(2).ToArgb());
-        Assert.Equal(11f, PortSettings.ckj().Size);
-        Assert.Equal(FontStyle.Italic, PortSettings.ckj().Style);
+        Assert.Equal(Color.Navy.ToArgb(), PortSettings.GetColour(2).ToArgb());
+        Assert.Equal(11f, PortSettings.GetFirstFont().Size);
+        Assert.Equal(FontStyle.Italic, PortSettings.GetFirstFont().Style);
         Assert.Equal("log 3", PortSettings.ReadValue(3));
-        Assert.Equal(new[] { 7, 9 }, PortSettings.cle(4));
+        Assert.Equal(new[] { 7, 9 }, PortSettings.GetCodeList(4));
     }
 
     private static void LoadAll()
@@ -88,7 +88,7 @@ public class SharedHelpersTests : IDisposable
         Assert.Matches(@"\d+ 1 line from the test", Logger.GetText());
 
         Logger.Clear();
-        Assert.DoesNotContain("line from the test", Logger.cof());
+        Assert.DoesNotContain("line from the test", Logger.GetText());
         Logger.Close();
         Assert.Contains("line from the test", File.ReadAllText(path));
     }
@@ -100,14 +100,14 @@ public class SharedHelpersTests : IDisposable
         string hex = ByteFormatter.ToHex(data);
         Assert.Equal("001FA5FF", hex.Replace(StringTable.Get(-1452517520), string.Empty));
         Assert.Equal(data, ByteFormatter.FromHex(hex));
-        Assert.Equal(data, ByteFormatter.cfj("001fa5ff"));
-        Assert.Equal("0A", ByteFormatter.cfj((byte)10));
+        Assert.Equal(data, ByteFormatter.FromHex("001fa5ff"));
+        Assert.Equal("0A", ByteFormatter.ToHex((byte)10));
     }
 
     [Fact]
     public void HexParseOfTextThatIsNotHexFails()
     {
-        Assert.Throws<FormatException>(() => ByteFormatter.cfj("0G"));
+        Assert.Throws<FormatException>(() => ByteFormatter.FromHex("0G"));
     }
 
     [Fact]
@@ -141,18 +141,18 @@ public class SharedHelpersTests : IDisposable
     [Fact]
     public void TableLoaderHasItsFixedTablesAndLogsTheRowsThatDoNotLoad()
     {
-        int before = Logger.cof().Length;
+        int before = Logger.GetText().Length;
         TableLoader loader = new TableLoader();
         Assert.Equal(new[] { 1, 2, 3, 4 }, loader.FirstTable.Rows.Cast<DataRow>().Select(r => (int)r[0]));
         Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 9 }, loader.CodeTable.Rows.Cast<DataRow>().Select(r => (int)r[0]));
         // The placeholder strings are no table rows: both hidden lists stop at their first entry.
         Assert.Empty(loader.RecordTable.Rows);
         Assert.Empty(loader.AliasTable.Select());
-        Assert.Equal(2, Regex.Matches(Logger.cof().Substring(before), @"^\d+ 2 ", RegexOptions.Multiline).Count);
+        Assert.Equal(2, Regex.Matches(Logger.GetText().Substring(before), @"^\d+ 2 ", RegexOptions.Multiline).Count);
     }
 
     // ProductCatalog's record: a masked 26-byte header of 12 lengths, then 12 fields, each UTF-16
-    // text, some XORed with Logger.bvy, then chained (each byte XOR the stored byte before it).
+    // text, some XORed with Logger.DataKey, then chained (each byte XOR the stored byte before it).
     private static readonly int[] Steps = { 25, 2, 24, 1, 14, 15, 21, 15, 19, 14, 18, 14, 23, 12, 16, 13, 23, 22, 20, 21, 17, 20, 15, 13, 15, 12, 2, 3, 9, 3, 7, 2, 6, 2, 11, 0, 4, 1, 11, 10, 8, 9, 5, 8, 3, 1, 3, 0 };
     private static readonly int[] Low = { 3, 6, 1, 11, 9, 20, 15, 18, 13, 23, 21, 24 };
     private static readonly int[] High = { 2, 10, 7, 5, 4, 12, 14, 22, 19, 17, 16, 25 };
@@ -169,7 +169,7 @@ public class SharedHelpersTests : IDisposable
             header[High[f]] = (byte)(p.Length >> 8);
             for (int i = 0; i < p.Length; i++)
             {
-                p[i] ^= Keyed[f] ? Logger.bvy[i % Logger.bvy.Length] : (byte)0;
+                p[i] ^= Keyed[f] ? Logger.DataKey[i % Logger.DataKey.Length] : (byte)0;
                 p[i] ^= i > 0 ? p[i - 1] : (byte)0;
             }
             body.AddRange(p);
@@ -186,7 +186,7 @@ public class SharedHelpersTests : IDisposable
     public void ProductCatalogReadsTheRecordsOfOneModelFromADataFile()
     {
         // The first section marker entry is read; its path is the one ProductCatalog builds.
-        string path = PortSettings.amw() + StringTable.arr(-1452517184) + StringTable.arr(-1452517137) + "1" + StringTable.arr(-1452517198);
+        string path = PortSettings.GetDataFolder() + StringTable.Get(-1452517184) + StringTable.Get(-1452517137) + "1" + StringTable.Get(-1452517198);
         byte[] other = Record("2", "OTHER", "0A", "1", "1", "x", "x", "x", "x", "x", "x", "1");
         byte[] wanted = Record("4", "M1", "0102", "7", "5", "label", "key", "desc", "memo", "tag", "addr", "1770");
         File.WriteAllBytes(path, other.Concat(wanted).ToArray());
@@ -209,12 +209,12 @@ public class SharedHelpersTests : IDisposable
     public void TranslateIsNullWithoutATranslation()
     {
         string text = StringTable.Get(-1453021490);
-        Localizer.cps("English");
+        Localizer.SetLanguage("English");
         Assert.Null(Localizer.Translate(text));
         Assert.Equal("fallback", Localizer.Translate(12, "fallback"));
-        Localizer.cps(Localizer.ceq()[0]);
+        Localizer.SetLanguage(Localizer.UiLanguages()[0]);
         Assert.Equal(text, Localizer.Translate(text));
         Assert.Equal("fallback", Localizer.Translate(12, "fallback"));
-        Assert.Equal(StringTable.arr(-1453023088), Localizer.cer()[0]);
+        Assert.Equal(StringTable.Get(-1453023088), Localizer.CatalogueLanguages()[0]);
     }
 }
