@@ -73,18 +73,18 @@ public sealed class AdapterDevice : DeviceBase2 {
         byte address,
         System.Collections.Generic.List<DeviceEntry> identificationEntries,
         System.Collections.Generic.List<DeviceEntry> parameterEntries) {
-        this.xg = address;
-        this.xo = parameterEntries;
-        this.xp = identificationEntries;
+        this.unitAddress = address;
+        this.liveEntries = parameterEntries;
+        this.identificationEntries = identificationEntries;
     }
 
-    public override void yr() {
+    public override void Start() {
         int index;
         byte[][] simulatedResponses;
         try {
             // In continuous mode this gives the user 500 ms, in five 100 ms steps, to cancel
             // through Logger.CancelRequested before anything starts.
-            if (this.yh == ConnectionMode.Continuous) {
+            if (this.mode == ConnectionMode.Normal) {
                 index = 0;
                 while (index < 5) {
                     if (Logger.CancelRequested) {
@@ -175,56 +175,56 @@ public sealed class AdapterDevice : DeviceBase2 {
                 };
                 System.Threading.Thread.Sleep(2000);
                 Logger.Write(StringTable.Get(-1452517585), 1);
-                this.xv = StringTable.Get(-1452515688);
-                for (index = 0; index < this.xp.Count; index++) {
-                    DeviceEntry entry = this.xp [index];
+                this.identifier = StringTable.Get(-1452515688);
+                for (index = 0; index < this.identificationEntries.Count; index++) {
+                    DeviceEntry entry = this.identificationEntries [index];
                     bool isVersion = entry.Packets [0] [0] == 0;
                     if (isVersion) {
-                        entry.SetTooltip(this.xv);
+                        entry.SetTooltip(this.identifier);
                     } else {
-                        entry.SetTooltip(this.ys(simulatedResponses [2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        entry.SetTooltip(this.DecodeValue(simulatedResponses [2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                     }
                 }
 
-                this.xi = false;
-                this.xh = true;
+                this.stopRequested = false;
+                this.connected = true;
                 System.Threading.Thread pollThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.PollLoop));
                 pollThread.Priority = System.Threading.ThreadPriority.Highest;
                 pollThread.Start();
-                this.yv();
+                this.OnConnected();
                 // The simulated run ends by throwing. The outer handler passes true to yn because
                 // this message differs from the port-failure message.
                 throw new System.Exception(StringTable.Get(-1452517394));
             }
 
             try {
-                this.yc = new System.IO.Ports.SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
+                this.port = new System.IO.Ports.SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), System.IO.Ports.Parity.None, 8, System.IO.Ports.StopBits.One);
                 // A two-byte write buffer and a threshold of 1000 bytes leave DataReceived unused.
                 // Replies are read synchronously by ReadResponse.
-                this.yc.WriteBufferSize = 2;
-                this.yc.ReceivedBytesThreshold = 1000;
-                this.yc.Handshake = System.IO.Ports.Handshake.None;
-                this.yc.NewLine = StringTable.Get(-1453020246);
-                this.yc.Open();
+                this.port.WriteBufferSize = 2;
+                this.port.ReceivedBytesThreshold = 1000;
+                this.port.Handshake = System.IO.Ports.Handshake.None;
+                this.port.NewLine = StringTable.Get(-1453020246);
+                this.port.Open();
                 Logger.Write(StringTable.Get(-1453020271), 1);
                 Logger.Write(StringTable.Get(-1452976941), 1);
                 // The reset reply gets a 3 s timeout. Later setup commands drop to 1 s.
-                this.yc.ReadTimeout = 3000;
-                this.yc.WriteLine(StringTable.Get(-1452518340));
+                this.port.ReadTimeout = 3000;
+                this.port.WriteLine(StringTable.Get(-1452518340));
                 Logger.Write(StringTable.Get(-1452976948), 1);
                 string resetResponse = this.ReadResponse();
                 if (!resetResponse.Contains(StringTable.Get(-1452976984))) {
                     Logger.Write(StringTable.Get(-1452977004), 1);
                 }
 
-                this.yc.ReadTimeout = 1000;
+                this.port.ReadTimeout = 1000;
                 this.SendCommand(StringTable.Get(-1452976777));
                 this.SendCommand(StringTable.Get(-1452976772));
                 this.SendCommand(StringTable.Get(-1452977538));
                 this.SendCommand(StringTable.Get(-1452977558));
                 this.SendCommand(StringTable.Get(-1452977574));
                 this.SendCommand(StringTable.Get(-1452977596));
-                this.SendCommand(StringTable.Get(-1452977616) + ByteFormatter.ToHex(this.xg));
+                this.SendCommand(StringTable.Get(-1452977616) + ByteFormatter.ToHex(this.unitAddress));
                 System.Threading.Thread.Sleep(100);
                 System.Threading.Thread.Sleep(100);
                 this.SendCommand(StringTable.Get(-1452977629));
@@ -233,15 +233,15 @@ public sealed class AdapterDevice : DeviceBase2 {
                 System.Threading.Thread.Sleep(100);
                 this.SendCommand(StringTable.Get(-1452977647));
                 System.Threading.Thread.Sleep(100);
-                this.xv = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
+                this.identifier = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
                 try {
                     // The cleaned text is round-tripped through ByteFormatter. Any failure keeps
                     // the cleaned text unchanged.
-                    this.xv = ByteFormatter.ToHex(ByteFormatter.FromHex(this.xv));
+                    this.identifier = ByteFormatter.ToHex(ByteFormatter.FromHex(this.identifier));
                 } catch (System.Exception ) {
                 }
 
-                Logger.Write(StringTable.Get(-1452517487) + this.xv, 2);
+                Logger.Write(StringTable.Get(-1452517487) + this.identifier, 2);
             } catch (System.Exception portError) {
                 Logger.Write(portError.Message, 1);
                 // This exact message lets the outer catch pass false to yn for a port failure and
@@ -256,59 +256,59 @@ public sealed class AdapterDevice : DeviceBase2 {
 
             // Keep-alive and polling threads run only in continuous mode. In other modes the
             // identification is read once and the session is closed through yn(false).
-            if (this.yh == ConnectionMode.Continuous) {
+            if (this.mode == ConnectionMode.Normal) {
                 System.Threading.Thread keepAliveThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.KeepAliveLoop));
                 keepAliveThread.Priority = System.Threading.ThreadPriority.Highest;
-                this.xi = false;
+                this.stopRequested = false;
                 keepAliveThread.Start();
                 System.Threading.Thread pollThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.PollLoop));
                 pollThread.Priority = System.Threading.ThreadPriority.Highest;
                 pollThread.Start();
             }
 
-            for (index = 0; index < this.xp.Count; index++) {
-                DeviceEntry entry = this.xp [index];
+            for (index = 0; index < this.identificationEntries.Count; index++) {
+                DeviceEntry entry = this.identificationEntries [index];
                 bool isVersion = entry.Packets [0] [0] == 0;
                 if (isVersion) {
-                    entry.SetTooltip(this.xv);
+                    entry.SetTooltip(this.identifier);
                 } else {
-                    entry.SetTooltip(this.yr(entry.Packets [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    entry.SetTooltip(this.ReadValue(entry.Packets [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
             }
 
-            if (this.yh != ConnectionMode.Continuous) {
-                this.yn(false);
+            if (this.mode != ConnectionMode.Normal) {
+                this.EndSession(false);
             } else {
-                this.xh = true;
-                this.yv();
+                this.connected = true;
+                this.OnConnected();
             }
         } catch (System.Exception ex) {
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
-            this.yn(ex.Message != StringTable.Get(-1452518292));
+            this.EndSession(ex.Message != StringTable.Get(-1452518292));
         }
     }
 
     /// <summary>
-    /// Closing twice is a no-op while xi is set. In simulation only a forced close does anything.
-    /// Setting xi first stops both loops during the 500 ms wait, before the port is closed.
+    /// Closing twice is a no-op while stopRequested is set. In simulation only a forced close does anything.
+    /// Setting stopRequested first stops both loops during the 500 ms wait, before the port is closed.
     /// </summary>
-    public override void yr(bool lostConnection, bool force) {
-        if (this.xi) {
+    public override void Stop(bool lostConnection, bool force) {
+        if (this.stopRequested) {
             return;
         }
 
         Logger.Write(StringTable.Get(-1452518316) + (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
         if (!Logger.SimulationMode || force) {
-            this.xi = true;
-            this.xh = false;
+            this.stopRequested = true;
+            this.connected = false;
             System.Threading.Thread.Sleep(500);
-            if (this.yc != null && this.yc.IsOpen) {
+            if (this.port != null && this.port.IsOpen) {
                 try {
                     try {
                         this.SendCommand(StringTable.Get(-1452518358));
                     } finally {
-                        this.yc.Close();
+                        this.port.Close();
                     }
                     Logger.Write(StringTable.Get(-1452518377), 1);
                 } catch (System.Exception ex) {
@@ -319,11 +319,11 @@ public sealed class AdapterDevice : DeviceBase2 {
                 Logger.Write(StringTable.Get(-1452517520), 1);
             }
 
-            this.yo(force);
+            this.OnFinished(force);
         }
     }
 
-    public override System.Collections.Generic.List<LabelInfo> ys() {
+    public override System.Collections.Generic.List<LabelInfo> ReadFaults() {
         byte[] codeBytes;
         System.Collections.Generic.List<LabelInfo> faults = new System.Collections.Generic.List<LabelInfo>();
         byte[] response;
@@ -396,7 +396,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         return faults;
     }
 
-    public override void yt() {
+    public override void ClearFaults() {
         if (Logger.SimulationMode) {
             // In simulation, clearing replaces the canned reply with a bare two-byte header. A
             // later read then passes the 252 check and returns an empty list.
@@ -414,13 +414,13 @@ public sealed class AdapterDevice : DeviceBase2 {
         }
     }
 
-    protected override void yu(DeviceEntry entry) {
+    protected override void RunCommandCore(DeviceEntry entry) {
         if (Logger.SimulationMode) {
             System.Threading.Thread.Sleep(3000);
             if (entry.Key.Contains(StringTable.Get(-1452518807))) {
-                this.ym(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
+                this.ReportCommandResult(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
             } else {
-                this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+                this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
             }
         } else {
             this.ExecuteCommand(entry);
@@ -433,7 +433,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         // this check.
         if (response.Length == 0 || (response.Length > 1 && response [1] != 9)) {
             string details = string.Empty;
-            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), details);
+            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), details);
             System.Threading.Thread.Sleep(1800);
             return;
         }
@@ -456,12 +456,12 @@ public sealed class AdapterDevice : DeviceBase2 {
             System.Threading.Thread.Sleep(9000);
         }
 
-        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+        this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
-    public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra) {
+    public override string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra) {
         byte[] response = this.Transfer(request);
-        string value = this.ys(response, key, offset, length, tags, extra);
+        string value = this.DecodeValue(response, key, offset, length, tags, extra);
         return value;
     }
 
@@ -482,7 +482,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         }
 
         frame [frame.Length - 1] = checksum;
-        this.yc.WriteLine(ByteFormatter.ToHex(frame));
+        this.port.WriteLine(ByteFormatter.ToHex(frame));
         Logger.Write(StringTable.Get(-1452517512) + ByteFormatter.ToHex(frame), 0);
         string reply = this.ReadResponse();
         int end = 0;
@@ -498,7 +498,7 @@ public sealed class AdapterDevice : DeviceBase2 {
     }
 
     /// <summary>
-    /// xj is a busy flag shared by the poll, keep-alive and command paths. TakePort tests and sets
+    /// portBusy is a busy flag shared by the poll, keep-alive and command paths. TakePort tests and sets
     /// it under a lock, so only one thread takes it, and it is cleared on both the success and
     /// failure paths so the other threads cannot spin forever.
     /// </summary>
@@ -506,32 +506,32 @@ public sealed class AdapterDevice : DeviceBase2 {
         byte[] response, result;
         try {
             this.TakePort();
-            // xk is stamped before and after each exchange, and KeepAliveLoop measures idle time
+            // lastTransfer is stamped before and after each exchange, and KeepAliveLoop measures idle time
             // from it. Any traffic therefore postpones the next keep-alive by keepAliveInterval
             // ms.
-            this.xk = Logger.GetTime();
+            this.lastTransfer = Logger.GetTime();
             response = this.SendFrame(request);
-            this.xk = Logger.GetTime();
-            this.xj = false;
+            this.lastTransfer = Logger.GetTime();
+            this.portBusy = false;
             result = response;
         } catch (System.Exception ex) {
             // A failed exchange forces a disconnect only when no shutdown is already in progress
-            // (xi). It always returns an empty array, which callers treat as failure.
-            if (!this.xi) {
+            // (stopRequested). It always returns an empty array, which callers treat as failure.
+            if (!this.stopRequested) {
                 Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
-                this.xj = false;
+                this.portBusy = false;
                 Logger.Write(StringTable.Get(-1452518442), 1);
-                this.yn(true);
+                this.EndSession(true);
             }
 
-            this.xj = false;
+            this.portBusy = false;
             result = new byte[0];
         }
 
         return result;
     }
 
-    public override string ys(byte[] response, string key, int offset, int length, string[] tags, string extra) {
+    public override string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra) {
         string value = string.Empty;
         // The offset is bumped by one to skip the leading byte of the reply. The copied length is
         // clamped to what remains, and a reply no longer than the offset gives an empty string.
@@ -547,14 +547,14 @@ public sealed class AdapterDevice : DeviceBase2 {
                 data [index] = response [index + offset];
             }
 
-            value = this.ym(data, key, tags, extra);
+            value = this.FormatValue(data, key, tags, extra);
         }
 
         return value;
     }
 
     private string SendCommand(string command) {
-        this.yc.WriteLine(command);
+        this.port.WriteLine(command);
         Logger.Write(StringTable.Get(-1452977660) + command, 0);
         string response = this.ReadResponse();
         Logger.Write(StringTable.Get(-1452517582) + response, 0);
@@ -571,7 +571,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         // out when the adapter stays silent, and the TimeoutException it raises reaches the
         // caller's catch.
         while (!response.EndsWith(StringTable.Get(-1452517558))) {
-            response = response + (char)this.yc.ReadByte();
+            response = response + (char)this.port.ReadByte();
         }
 
         Logger.Write(StringTable.Get(-1452517582) + response, 0);
@@ -581,16 +581,16 @@ public sealed class AdapterDevice : DeviceBase2 {
     private void PollLoop() {
         Logger.Write(StringTable.Get(-1452518479), 1);
         Logger.LastReadTime = 0;
-        while (!this.xi) {
+        while (!this.stopRequested) {
             System.Threading.Thread.Sleep(50);
-            if ((this.yc == null || !this.yc.IsOpen) && !Logger.SimulationMode) {
+            if ((this.port == null || !this.port.IsOpen) && !Logger.SimulationMode) {
                 Logger.Write(StringTable.Get(-1452518496), 1);
                 return;
             }
 
             // A poll cycle starts only after LastReadTime plus buy ms have passed since the last start, and
             // never while an exchange is in flight.
-            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj) {
+            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.portBusy) {
                 continue;
             }
 
@@ -601,8 +601,8 @@ public sealed class AdapterDevice : DeviceBase2 {
             }
 
             int index = 0;
-            while (index < this.xo.Count) {
-                DeviceEntry entry = this.xo [index];
+            while (index < this.liveEntries.Count) {
+                DeviceEntry entry = this.liveEntries [index];
                 if (entry.Selected) {
                     if (Logger.SimulationMode) {
                         byte[][] simulatedResponses = new byte[][] {
@@ -655,31 +655,31 @@ public sealed class AdapterDevice : DeviceBase2 {
                         // In simulation a random 0–99 tooltip is set first. It is overwritten only
                         // for three-byte packets or matching keys, so other entries keep the
                         // random value.
-                        entry.SetTooltip(string.Concat(this.yb.Next(0, 100)));
+                        entry.SetTooltip(string.Concat(this.random.Next(0, 100)));
                         if (entry.Packets [0].Length == 3) {
                             if (entry.Packets [0] [2] == 1) {
-                                entry.SetTooltip(this.ys(simulatedResponses [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else if (entry.Packets [0] [2] == 2) {
-                                entry.SetTooltip(this.ys(simulatedResponses [1], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [1], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else if (entry.Packets [0] [2] == 3) {
-                                entry.SetTooltip(this.ys(simulatedResponses [2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else if (entry.Packets [0] [2] == 4) {
-                                entry.SetTooltip(this.ys(simulatedResponses [3], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [3], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else if (entry.Packets [0] [2] == 5) {
-                                entry.SetTooltip(this.ys(simulatedResponses [4], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [4], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else if (entry.Packets [0] [2] == 6) {
-                                entry.SetTooltip(this.ys(simulatedResponses [5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             } else {
-                                entry.SetTooltip(this.ys(simulatedResponses [5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                                entry.SetTooltip(this.DecodeValue(simulatedResponses [5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                             }
                         } else if (entry.Key.StartsWith(StringTable.Get(-1452516131))) {
-                            entry.SetTooltip(this.ys(simulatedResponses [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                            entry.SetTooltip(this.DecodeValue(simulatedResponses [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                         }
 
                         System.Threading.Thread.Sleep(this.simulationDelay);
                     } else {
-                        entry.SetTooltip(this.yr(entry.Packets [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
-                        if (this.xi) {
+                        entry.SetTooltip(this.ReadValue(entry.Packets [0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        if (this.stopRequested) {
                             Logger.Write(StringTable.Get(-1452519344), 1);
                             return;
                         }
@@ -690,7 +690,7 @@ public sealed class AdapterDevice : DeviceBase2 {
             }
 
             if (Logger.ReadErrorsEnabled) {
-                System.Collections.Generic.List<LabelInfo> faults = this.ys();
+                System.Collections.Generic.List<LabelInfo> faults = this.ReadFaults();
                 string labels = string.Empty;
                 int faultIndex = 0;
                 while (faults != null && faultIndex < faults.Count) {
@@ -698,9 +698,9 @@ public sealed class AdapterDevice : DeviceBase2 {
                     faultIndex++;
                 }
 
-                this.xz = labels;
+                this.faultLabels = labels;
             } else {
-                this.xz = string.Empty;
+                this.faultLabels = string.Empty;
             }
 
             if (Logger.RecordingActive) {
@@ -709,7 +709,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                 }
             }
 
-            this.xq = true;
+            this.cycleCompleted = true;
             // CycleTime grows to the slowest cycle seen. When RecordingActive is off it also shrinks to the latest
             // time, and it becomes the next wait buy, so the poll rate tracks the measured cycle
             // time.
@@ -732,24 +732,24 @@ public sealed class AdapterDevice : DeviceBase2 {
 
     private void KeepAliveLoop() {
         Logger.Write(StringTable.Get(-1452519365), 1);
-        while (!this.xi) {
+        while (!this.stopRequested) {
             System.Threading.Thread.Sleep(20);
-            if (this.yc == null || !this.yc.IsOpen) {
+            if (this.port == null || !this.port.IsOpen) {
                 Logger.Write(StringTable.Get(-1452519382), 1);
                 return;
             }
 
             // Keep-alive is sent only after keepAliveInterval ms without traffic and while no
-            // other exchange holds xj.
-            if (Logger.GetTime() > this.xk + this.keepAliveInterval && !this.xj) {
+            // other exchange holds portBusy.
+            if (Logger.GetTime() > this.lastTransfer + this.keepAliveInterval && !this.portBusy) {
                 byte[] response = this.Transfer(this.keepAliveRequest);
                 if (response.Length < 2 || response [1] != 9) {
                     Logger.Write(StringTable.Get(-1452519394), 1);
                     // Only an empty reply, meaning the exchange itself failed, counts as a lost
-                    // link, and only when xr exceeds 1. A wrong acknowledgement is just logged.
-                    if (response.Length == 0 && this.xr > 1) {
+                    // link, and only when errorCount exceeds 1. A wrong acknowledgement is just logged.
+                    if (response.Length == 0 && this.errorCount > 1) {
                         Logger.Write(StringTable.Get(-1452519179), 1);
-                        this.yn(true);
+                        this.EndSession(true);
                     }
                 }
             }

@@ -10,32 +10,6 @@ using System.Threading;
 /// </summary>
 public abstract class AdapterLinkBase : DeviceBase2
 {
-    protected SerialPort Port
-    {
-        get { return this.yc; }
-        set { this.yc = value; }
-    }
-
-    protected string LastError
-    {
-        get { return this.xw; }
-        set { this.xw = value; }
-    }
-
-    protected ConnectionMode Mode
-    {
-        get { return this.yh; }
-    }
-
-    protected List<DeviceEntry> PrimaryEntries
-    {
-        get { return this.xp; }
-    }
-
-    protected List<DeviceEntry> SecondaryEntries
-    {
-        get { return this.xo; }
-    }
 
     /// <summary>
     /// The subclass's connect step: opens and sets up the adapter, or throws the shared
@@ -43,12 +17,12 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// </summary>
     protected abstract void OpenLink();
 
-    public override void yr()
+    public override void Start()
     {
         try
         {
             // As in AdapterDevice, continuous mode gives the user 500 ms to cancel first.
-            if (this.yh == ConnectionMode.Continuous)
+            if (this.mode == ConnectionMode.Normal)
             {
                 for (int index = 0; index < 5; index++)
                 {
@@ -66,7 +40,7 @@ public abstract class AdapterLinkBase : DeviceBase2
             {
                 Thread.Sleep(2000);
                 Logger.Write(StringTable.Get(-1452517585), 1);
-                this.xv = StringTable.Get(-1452515688);
+                this.identifier = StringTable.Get(-1452515688);
             }
             else
             {
@@ -79,54 +53,54 @@ public abstract class AdapterLinkBase : DeviceBase2
             }
 
             // A one-shot run of yn(DeviceEntry) sends the entry's first packet and keeps the reply
-            // for yp().
-            if (this.yh != ConnectionMode.Normal && this.securityEntry != null)
+            // for GetQueryReply().
+            if (this.mode != ConnectionMode.Normal && this.queryEntry != null)
             {
-                this.secureQueryResult = ByteFormatter.ToHex(this.Transfer(this.securityEntry.Packets[0]));
+                this.queryReply = ByteFormatter.ToHex(this.Transfer(this.queryEntry.Packets[0]));
             }
 
-            bool live = this.yh == ConnectionMode.Continuous;
+            bool live = this.mode == ConnectionMode.Normal;
             if (live)
             {
-                this.xi = false;
+                this.stopRequested = false;
                 Thread pollThread = new Thread(new ThreadStart(this.PollLoop));
                 pollThread.Priority = ThreadPriority.Highest;
                 pollThread.Start();
             }
 
-            foreach (DeviceEntry entry in this.xp)
+            foreach (DeviceEntry entry in this.identificationEntries)
             {
                 if (entry.Packets[0][0] == 0)
                 {
-                    entry.SetTooltip(this.xv);
+                    entry.SetTooltip(this.identifier);
                 }
                 else
                 {
-                    entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    entry.SetTooltip(this.ReadValue(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
 
                 // As in SerialDeviceSession2, the identifier entry gives the unit's identification.
                 if (entry.Index == 1770)
                 {
-                    this.xv = entry.GetTooltip();
+                    this.identifier = entry.GetTooltip();
                 }
             }
 
             if (!live)
             {
-                this.yn(false);
+                this.EndSession(false);
             }
             else
             {
-                this.xh = true;
-                this.yv();
+                this.connected = true;
+                this.OnConnected();
             }
         }
         catch (Exception ex)
         {
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
-            this.yn(ex.Message != StringTable.Get(-1452518292));
+            this.EndSession(ex.Message != StringTable.Get(-1452518292));
         }
     }
 
@@ -134,9 +108,9 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// Sends the closing command and closes the port. A second call, or a call in simulation
     /// without force, does nothing.
     /// </summary>
-    public override void yr(bool lostConnection, bool force)
+    public override void Stop(bool lostConnection, bool force)
     {
-        if (this.xi)
+        if (this.stopRequested)
         {
             return;
         }
@@ -144,10 +118,10 @@ public abstract class AdapterLinkBase : DeviceBase2
         Logger.Write(StringTable.Get(-1452518316) + (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
         if (!Logger.SimulationMode || force)
         {
-            this.xi = true;
-            this.xh = false;
+            this.stopRequested = true;
+            this.connected = false;
             Thread.Sleep(500);
-            if (this.yc != null && this.yc.IsOpen)
+            if (this.port != null && this.port.IsOpen)
             {
                 try
                 {
@@ -157,7 +131,7 @@ public abstract class AdapterLinkBase : DeviceBase2
                     }
                     finally
                     {
-                        this.yc.Close();
+                        this.port.Close();
                     }
                     Logger.Write(StringTable.Get(-1452518377), 1);
                 }
@@ -170,7 +144,7 @@ public abstract class AdapterLinkBase : DeviceBase2
                 Logger.Write(StringTable.Get(-1452517520), 1);
             }
 
-            this.yo(force);
+            this.OnFinished(force);
         }
     }
 
@@ -178,7 +152,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// No fault request of these adapters survives in the source, so there is no fault list
     /// (null, as for a rejected reply).
     /// </summary>
-    public override List<LabelInfo> ys()
+    public override List<LabelInfo> ReadFaults()
     {
         return null;
     }
@@ -187,7 +161,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// No clear request of these adapters survives in the source; this is logged as a clear that
     /// was not acknowledged.
     /// </summary>
-    public override void yt()
+    public override void ClearFaults()
     {
         Logger.Write(StringTable.Get(-1452518015), 1);
     }
@@ -196,12 +170,12 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// Sends packet 0 of the entry, then every follow-up packet after 2 s each. A missing reply or
     /// a negative response (0x7F) fails the command.
     /// </summary>
-    protected override void yu(DeviceEntry entry)
+    protected override void RunCommandCore(DeviceEntry entry)
     {
         byte[] response = this.Transfer(entry.Packets[0]);
         if (response.Length == 0 || (response.Length > 1 && response[1] == 0x7F))
         {
-            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
+            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
             return;
         }
 
@@ -211,19 +185,19 @@ public abstract class AdapterLinkBase : DeviceBase2
             this.Transfer(entry.Packets[step]);
         }
 
-        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+        this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
-    public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    public override string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
-        return this.ys(this.Transfer(request), key, offset, length, tags, extra);
+        return this.DecodeValue(this.Transfer(request), key, offset, length, tags, extra);
     }
 
     /// <summary>
     /// Decodes at most length bytes from response[offset + 1]; byte 0 is the leading byte that
     /// ExchangeFrame puts in front of the reply.
     /// </summary>
-    public override string ys(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    public override string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
         string value = string.Empty;
         offset++;
@@ -237,7 +211,7 @@ public abstract class AdapterLinkBase : DeviceBase2
 
             byte[] data = new byte[count];
             Array.Copy(response, offset, data, 0, count);
-            value = this.ym(data, key, tags, extra);
+            value = this.FormatValue(data, key, tags, extra);
         }
 
         return value;
@@ -246,7 +220,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// <summary>Writes one text line (the port's NewLine ends it).</summary>
     protected void SendLineText(string line)
     {
-        this.yc.WriteLine(line);
+        this.port.WriteLine(line);
     }
 
     /// <summary>
@@ -257,7 +231,7 @@ public abstract class AdapterLinkBase : DeviceBase2
         string response = string.Empty;
         while (!response.EndsWith(StringTable.Get(-1452517558)))
         {
-            response = response + (char)this.yc.ReadByte();
+            response = response + (char)this.port.ReadByte();
         }
 
         Logger.Write(StringTable.Get(-1452517582) + response, 0);
@@ -270,7 +244,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     /// </summary>
     protected string QueryText(string command)
     {
-        this.yc.WriteLine(command);
+        this.port.WriteLine(command);
         Logger.Write(StringTable.Get(-1452977660) + command, 0);
         string response = this.ReadReplyText();
         if (!response.Contains(StringTable.Get(-1452517525)))
@@ -308,7 +282,7 @@ public abstract class AdapterLinkBase : DeviceBase2
             frame[frame.Length - 1] = checksum;
         }
 
-        this.yc.WriteLine(ByteFormatter.ToHex(frame));
+        this.port.WriteLine(ByteFormatter.ToHex(frame));
         Logger.Write(StringTable.Get(-1452517512) + ByteFormatter.ToHex(frame), 0);
         string reply = this.ReadReplyText();
         int end = 0;
@@ -321,7 +295,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     }
 
     /// <summary>
-    /// One exchange under the busy flag xj (TakePort), stamping xk. A failure outside a
+    /// One exchange under the busy flag portBusy (TakePort), stamping lastTransfer. A failure outside a
     /// shutdown ends the session as a lost connection and gives an empty reply.
     /// </summary>
     private byte[] Transfer(byte[] request)
@@ -329,22 +303,22 @@ public abstract class AdapterLinkBase : DeviceBase2
         try
         {
             this.TakePort();
-            this.xk = Logger.GetTime();
+            this.lastTransfer = Logger.GetTime();
             byte[] response = Logger.SimulationMode ? SimulatedReply(request) : this.ExchangeFrame(request);
-            this.xk = Logger.GetTime();
-            this.xj = false;
+            this.lastTransfer = Logger.GetTime();
+            this.portBusy = false;
             return response;
         }
         catch (Exception ex)
         {
-            if (!this.xi)
+            if (!this.stopRequested)
             {
                 Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
                 Logger.Write(StringTable.Get(-1452518442), 1);
-                this.yn(true);
+                this.EndSession(true);
             }
 
-            this.xj = false;
+            this.portBusy = false;
             return new byte[0];
         }
     }
@@ -366,23 +340,23 @@ public abstract class AdapterLinkBase : DeviceBase2
     }
 
     /// <summary>
-    /// Live-value loop of continuous mode, as in AdapterDevice: reads every selected entry of xo
-    /// once per cycle and sets the cycle-done flag xq. There are no fault codes to add (ys()).
+    /// Live-value loop of continuous mode, as in AdapterDevice: reads every selected entry of liveEntries
+    /// once per cycle and sets the cycle-done flag cycleCompleted. There are no fault codes to add (ys()).
     /// </summary>
     private void PollLoop()
     {
         Logger.Write(StringTable.Get(-1452518479), 1);
         Logger.LastReadTime = 0;
-        while (!this.xi)
+        while (!this.stopRequested)
         {
             Thread.Sleep(50);
-            if ((this.yc == null || !this.yc.IsOpen) && !Logger.SimulationMode)
+            if ((this.port == null || !this.port.IsOpen) && !Logger.SimulationMode)
             {
                 Logger.Write(StringTable.Get(-1452518496), 1);
                 return;
             }
 
-            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj)
+            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.portBusy)
             {
                 continue;
             }
@@ -394,13 +368,13 @@ public abstract class AdapterLinkBase : DeviceBase2
                 continue;
             }
 
-            for (int index = 0; index < this.xo.Count; index++)
+            for (int index = 0; index < this.liveEntries.Count; index++)
             {
-                DeviceEntry entry = this.xo[index];
+                DeviceEntry entry = this.liveEntries[index];
                 if (entry.Selected)
                 {
-                    entry.SetTooltip(this.yr(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
-                    if (this.xi)
+                    entry.SetTooltip(this.ReadValue(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    if (this.stopRequested)
                     {
                         Logger.Write(StringTable.Get(-1452519344), 1);
                         return;
@@ -413,7 +387,7 @@ public abstract class AdapterLinkBase : DeviceBase2
                 Logger.CurrentRecording().Record(Logger.GetTime());
             }
 
-            this.xq = true;
+            this.cycleCompleted = true;
             int elapsed = Logger.GetTime() - Logger.LastReadTime;
             if (elapsed > Logger.CycleTime)
             {

@@ -6,9 +6,6 @@ public enum ConnectionMode
 {
     /// <summary>Live session: identification, then keep-alive and polling until disconnected.</summary>
     Normal = 0,
-    Continuous = Normal,
-    Filter = Normal,
-    None = Normal,
 
     /// <summary>One-shot: connect, read the identification entries, close.</summary>
     Identify = 1,

@@ -5,249 +5,18 @@ using System.IO.Ports;
 /// <summary>
 /// Base of PortSession and SerialDeviceSession2: the DeviceBase2 state and jobs under the readable
 /// names these sessions use. Its connect takes a cancel token and a one-shot flag instead of
-/// reading Logger.CancelRequested and yh.
+/// reading Logger.CancelRequested and mode.
 /// DecodeFrame is the decode-only job in DeviceBase2 but the send-and-decode job here, so this
 /// class declares a new DecodeFrame; through a DeviceBase2 reference DecodeFrame still decodes only.
 /// </summary>
 public class DeviceBase : DeviceBase2
 {
-    // ---- State (each name is the DeviceBase2 field) ----
-
-    protected SerialPort port
-    {
-        get { return this.yc; }
-        set { this.yc = value; }
-    }
-
-    protected SerialPort myPort
-    {
-        get { return this.yc; }
-        set { this.yc = value; }
-    }
-
-    protected byte settings_PORT_BITS
-    {
-        get { return this.xg; }
-        set { this.xg = value; }
-    }
-
-    protected byte headerAddress
-    {
-        get { return this.xg; }
-        set { this.xg = value; }
-    }
-
-    protected List<DeviceEntry> _Macros
-    {
-        get { return this.xp; }
-        set { this.xp = value; }
-    }
-
-    protected List<DeviceEntry> ecuInfo
-    {
-        get { return this.xp; }
-        set { this.xp = value; }
-    }
-
-    protected List<DeviceEntry> _Logs
-    {
-        get { return this.xo; }
-        set { this.xo = value; }
-    }
-
-    protected List<DeviceEntry> readItems
-    {
-        get { return this.xo; }
-        set { this.xo = value; }
-    }
-
-    protected bool FLAG_DO_STOP_THREAD
-    {
-        get { return this.xi; }
-        set { this.xi = value; }
-    }
-
-    protected bool ecuDone
-    {
-        get { return this.xi; }
-        set { this.xi = value; }
-    }
-
-    protected bool isConnected
-    {
-        get { return this.xh; }
-        set { this.xh = value; }
-    }
-
-    protected bool commEnabled
-    {
-        get { return this.xh; }
-        set { this.xh = value; }
-    }
-
-    protected bool isPortBusy
-    {
-        get { return this.xj; }
-        set { this.xj = value; }
-    }
-
-    protected bool portBusy
-    {
-        get { return this.xj; }
-        set { this.xj = value; }
-    }
-
-    protected bool isReadMonitorStatus
-    {
-        get { return this.xq; }
-        set { this.xq = value; }
-    }
-
-    protected bool cycleCompleted
-    {
-        get { return this.xq; }
-        set { this.xq = value; }
-    }
-
-    protected int IgnitionWasOFFDetected
-    {
-        get { return this.xk; }
-        set { this.xk = value; }
-    }
-
-    protected int lastTransfer
-    {
-        get { return this.xk; }
-        set { this.xk = value; }
-    }
-
-    protected int readErrorCount
-    {
-        get { return this.xr; }
-        set { this.xr = value; }
-    }
-
-    protected int consecutiveTesterPresentErrors
-    {
-        get { return this.xr; }
-        set { this.xr = value; }
-    }
-
-    protected int responseDelay
-    {
-        get { return this.xt; }
-        set { this.xt = value; }
-    }
-
-    protected string LAST_ENGINE_CODES
-    {
-        get { return this.xv; }
-        set { this.xv = value; }
-    }
-
-    protected string programmingReply
-    {
-        get { return this.xv; }
-        set { this.xv = value; }
-    }
-
-    protected string LAST_ERROR_DESC
-    {
-        get { return this.xw; }
-        set { this.xw = value; }
-    }
-
-    protected string communicationError
-    {
-        get { return this.xw; }
-        set { this.xw = value; }
-    }
-
-    protected string LAST_ERROR_CODES
-    {
-        get { return this.xz; }
-        set { this.xz = value; }
-    }
-
-    protected string detectedCodes
-    {
-        get { return this.xz; }
-        set { this.xz = value; }
-    }
-
-    protected string LAST_ECU_PROTOCOL
-    {
-        get { return this.xl; }
-        set { this.xl = value; }
-    }
-
-    protected Random ran
-    {
-        get { return this.yb; }
-    }
-
-    protected Random rand
-    {
-        get { return this.yb; }
-    }
-
-    // ---- Helpers (each name is the DeviceBase2 helper) ----
-
-    protected void NotifyStateChanged()
-    {
-        this.yv();
-    }
-
-    protected void invokeBar()
-    {
-        this.yv();
-    }
-
-    protected void closeLog(bool lostConnection)
-    {
-        this.yn(lostConnection);
-    }
-
-    protected void ecuGlobalDone(bool lostConnection)
-    {
-        this.yn(lostConnection);
-    }
-
-    protected void WaitEndOfThread(bool forced)
-    {
-        this.yo(forced);
-    }
-
-    protected void handleEnd(bool forced)
-    {
-        this.yo(forced);
-    }
-
-    protected void ReportCommandResult(bool hasResult, string status, string details)
-    {
-        this.ym(hasResult, status, details);
-    }
-
-    protected void onStatsReceived(bool hasResult, string status, string details)
-    {
-        this.ym(hasResult, status, details);
-    }
-
-    protected string FormatData(byte[] data, string key, string[] tags, string extra)
-    {
-        return this.ym(data, key, tags, extra);
-    }
-
-    protected string formatValue(byte[] data, string key, string[] tags, string extra)
-    {
-        return this.ym(data, key, tags, extra);
-    }
 
     // ---- Job A: the token may be null; oneShot closes after the identification ----
 
-    public override void yr()
+    public override void Start()
     {
-        this.RunSession(null, this.yh != ConnectionMode.Normal);
+        this.RunSession(null, this.mode != ConnectionMode.Normal);
     }
 
     public virtual void RunSession(CancelToken token, bool oneShot)
@@ -262,7 +31,7 @@ public class DeviceBase : DeviceBase2
 
     // ---- Job C: read the fault codes ----
 
-    public override List<LabelInfo> ys()
+    public override List<LabelInfo> ReadFaults()
     {
         return this.ReadAllRecords();
     }
@@ -279,7 +48,7 @@ public class DeviceBase : DeviceBase2
 
     // ---- Job D: clear the fault codes ----
 
-    public override void yt()
+    public override void ClearFaults()
     {
         this.BuildConfigFrame();
     }
@@ -296,7 +65,7 @@ public class DeviceBase : DeviceBase2
 
     // ---- Job E: run one command entry ----
 
-    protected override void yu(DeviceEntry entry)
+    protected override void RunCommandCore(DeviceEntry entry)
     {
         this.ProcessCommand(entry);
     }
@@ -313,7 +82,7 @@ public class DeviceBase : DeviceBase2
 
     // ---- Job F: send a request and decode its reply ----
 
-    public override string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    public override string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
         return this.DecodeFrame(request, key, offset, length, tags, extra);
     }
@@ -330,7 +99,7 @@ public class DeviceBase : DeviceBase2
 
     // ---- Job G: decode the value out of a reply ----
 
-    public override string ys(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    public override string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
         return this.DecodeSlice(response, key, offset, length, tags, extra);
     }

@@ -14,72 +14,72 @@ using System.Threading;
 public class DeviceBase2
 {
     /// <summary>Serial port of the session.</summary>
-    protected SerialPort yc;
+    protected SerialPort port;
 
     /// <summary>Address of the control unit.</summary>
-    protected byte xg;
+    protected byte unitAddress;
 
     /// <summary>Identification (read) entries, factory argument 4.</summary>
-    protected List<DeviceEntry> xp;
+    protected List<DeviceEntry> identificationEntries;
 
     /// <summary>Live-value (poll) entries, factory argument 5.</summary>
-    protected List<DeviceEntry> xo;
+    protected List<DeviceEntry> liveEntries;
 
     /// <summary>Connected.</summary>
-    protected bool xh;
+    protected bool connected;
 
     /// <summary>Stop requested; ends the worker loops and makes a second disconnect a no-op.</summary>
-    protected bool xi;
+    protected bool stopRequested;
 
     /// <summary>Port busy with an exchange.</summary>
-    protected bool xj;
+    protected bool portBusy;
 
     /// <summary>Time (Logger.GetTime) of the last traffic on the line.</summary>
-    protected int xk;
+    protected int lastTransfer;
 
     /// <summary>Protocol variant, factory argument 2.</summary>
-    protected string xl = string.Empty;
+    protected string variant = string.Empty;
 
     /// <summary>A poll cycle or a command has completed since the form last looked.</summary>
-    protected bool xq;
+    protected bool cycleCompleted;
 
     /// <summary>Consecutive exchange errors.</summary>
-    protected int xr;
+    protected int errorCount;
 
-    /// <summary>Slow-echo marker; the form blinks its status while it counts down (cil / ym(int)).</summary>
-    protected int xt;
+    /// <summary>Slow-echo marker; the form blinks its status while it counts down (GetSlowEchoBlinks / ym(int)).</summary>
+    protected int slowEchoBlinks;
 
     /// <summary>Identification text of the unit.</summary>
-    protected string xv = string.Empty;
+    protected string identifier = string.Empty;
 
     /// <summary>Last error description.</summary>
-    protected string xw = string.Empty;
+    protected string lastError = string.Empty;
 
     /// <summary>Overall result of the last coding write.</summary>
-    protected bool xy;
+    protected bool codingWriteOk;
 
     /// <summary>Fault labels read in the last poll cycle.</summary>
-    protected string xz = string.Empty;
+    protected string faultLabels = string.Empty;
 
     /// <summary>Fault codes read by a ReadExtendedInfo run.</summary>
-    protected List<LabelInfo> ya;
+    protected List<LabelInfo> faultCodes;
 
     /// <summary>Source of the simulated values.</summary>
-    protected Random yb = new Random();
+    protected Random random = new Random();
 
     /// <summary>What the run does after connecting.</summary>
-    protected ConnectionMode yh;
+    protected ConnectionMode mode;
 
     /// <summary>Adapter protocol, factory argument 6.</summary>
     protected string ProtocolName = string.Empty;
 
     /// <summary>Entry whose first packet a one-shot run (yn(DeviceEntry)) sends after connecting.</summary>
-    protected DeviceEntry securityEntry;
+    protected DeviceEntry queryEntry;
 
-    /// <summary>Hex text of the reply to securityEntry (yp).</summary>
-    protected string secureQueryResult = string.Empty;
+    /// <summary>Hex text of the reply to queryEntry (GetQueryReply).</summary>
+    protected string queryReply = string.Empty;
 
-    /// <summary>Raised by yv() when the session has connected.</summary>
+    /// <summary>Raised by OnConnected() when the session has connected.</summary>
     public event SessionEventHandler Connected;
 
     /// <summary>Raised by ym(bool, string, string) when a command has finished.</summary>
@@ -114,7 +114,7 @@ public class DeviceBase2
     /// SerialBlockWriter none for -1452976452, SerialLink any other. No protocol is known for
     /// AdapterProtocol, EcuInitCommand, EcuReadCommand and SerialSession.</para>
     /// </summary>
-    public static DeviceBase2 ym(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
+    public static DeviceBase2 Create(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
     {
         int kind = PortSettings.GetInterfaceType();
         bool cable = kind == 1;
@@ -174,24 +174,19 @@ public class DeviceBase2
 
         if (device != null)
         {
-            device.xg = address;
-            device.xp = entries;
-            device.xo = extraEntries;
-            device.xl = variant;
+            device.unitAddress = address;
+            device.identificationEntries = entries;
+            device.liveEntries = extraEntries;
+            device.variant = variant;
             device.ProtocolName = adapterProtocol;
         }
 
         return device;
     }
 
-    public static DeviceBase2 Create(string protocol, string variant, byte address, List<DeviceEntry> entries, List<DeviceEntry> extraEntries, string adapterProtocol)
-    {
-        return DeviceBase2.ym(protocol, variant, address, entries, extraEntries, adapterProtocol);
-    }
-
     // ---- Job A: connect and identify (then keep-alive and polling in the live mode) ----
 
-    public virtual void yr()
+    public virtual void Start()
     {
         this.Run();
     }
@@ -203,12 +198,12 @@ public class DeviceBase2
 
     public virtual void Execute()
     {
-        this.yr();
+        this.Start();
     }
 
     // ---- Job B: disconnect ----
 
-    public virtual void yr(bool lostConnection, bool force)
+    public virtual void Stop(bool lostConnection, bool force)
     {
         this.Disconnect(lostConnection, force);
     }
@@ -220,12 +215,12 @@ public class DeviceBase2
 
     public virtual void Execute(bool lostConnection, bool force)
     {
-        this.yr(lostConnection, force);
+        this.Stop(lostConnection, force);
     }
 
     // ---- Job C: read the fault codes (null on a bad reply) ----
 
-    public virtual List<LabelInfo> ys()
+    public virtual List<LabelInfo> ReadFaults()
     {
         return this.ReadChannels();
     }
@@ -237,12 +232,12 @@ public class DeviceBase2
 
     public virtual List<LabelInfo> CreateItems()
     {
-        return this.ys();
+        return this.ReadFaults();
     }
 
     // ---- Job D: clear the fault codes ----
 
-    public virtual void yt()
+    public virtual void ClearFaults()
     {
         this.ResetProbeFrames();
     }
@@ -254,12 +249,12 @@ public class DeviceBase2
 
     public virtual void Cleanup()
     {
-        this.yt();
+        this.ClearFaults();
     }
 
     // ---- Job E: run one command entry; the result comes through ym(bool, string, string) ----
 
-    protected virtual void yu(DeviceEntry entry)
+    protected virtual void RunCommandCore(DeviceEntry entry)
     {
         this.OnRecordError(entry);
     }
@@ -271,12 +266,12 @@ public class DeviceBase2
 
     protected virtual void ProcessRecord(DeviceEntry entry)
     {
-        this.yu(entry);
+        this.RunCommandCore(entry);
     }
 
     // ---- Job F: send a request and decode its reply ----
 
-    public virtual string yr(byte[] request, string key, int offset, int length, string[] tags, string extra)
+    public virtual string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
         return this.DecodeFrameRetry(request, key, offset, length, tags, extra);
     }
@@ -288,12 +283,12 @@ public class DeviceBase2
 
     public virtual string DecodeKeySegment(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
-        return this.yr(request, key, offset, length, tags, extra);
+        return this.ReadValue(request, key, offset, length, tags, extra);
     }
 
     // ---- Job G: decode the value out of a reply ----
 
-    public virtual string ys(byte[] response, string key, int offset, int length, string[] tags, string extra)
+    public virtual string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
         return this.DecodeFrame(response, key, offset, length, tags, extra);
     }
@@ -305,132 +300,127 @@ public class DeviceBase2
 
     public virtual string DecodeSegment(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
-        return this.ys(response, key, offset, length, tags, extra);
+        return this.DecodeValue(response, key, offset, length, tags, extra);
     }
 
     // ---- Calls made by the forms and by FtpUploadJob ----
 
     /// <summary>One-shot run: connects, fills the identification entries and closes again.</summary>
-    public void cir()
-    {
-        this.yh = ConnectionMode.Identify;
-        this.yr();
-    }
-
     public void ReadInfo()
     {
-        this.cir();
+        this.mode = ConnectionMode.Identify;
+        this.Start();
     }
 
     /// <summary>One-shot run that also reads the fault codes where the session can (GetLabels).</summary>
     public void ReadExtendedInfo()
     {
-        this.yh = ConnectionMode.ReadErrors;
-        this.yr();
+        this.mode = ConnectionMode.ReadErrors;
+        this.Start();
     }
 
     public string GetIdentifier()
     {
-        return this.xv;
+        return this.identifier;
     }
 
     public List<LabelInfo> GetLabels()
     {
-        return this.ya;
+        return this.faultCodes;
     }
 
     /// <summary>
-    /// One-shot run that, once connected, sends the entry's first packet; the reply is read with yp().
+    /// One-shot run that, once connected, sends the entry's first packet; the reply is read with GetQueryReply().
     /// </summary>
-    public void yn(DeviceEntry entry)
+    public void QueryOnce(DeviceEntry entry)
     {
-        this.securityEntry = entry;
-        this.secureQueryResult = string.Empty;
-        this.cir();
+        this.queryEntry = entry;
+        this.queryReply = string.Empty;
+        this.ReadInfo();
     }
 
     /// <summary>
     /// Like yn(DeviceEntry) for retry number attempt: the unit gets attempt seconds longer to
     /// settle before the session is opened.
     /// </summary>
-    public void ym(DeviceEntry entry, int attempt)
+    public void QueryOnce(DeviceEntry entry, int attempt)
     {
         Thread.Sleep(attempt * 1000);
-        this.yn(entry);
+        this.QueryOnce(entry);
     }
 
-    public string yp()
+    public string GetQueryReply()
     {
-        return this.secureQueryResult;
+        return this.queryReply;
     }
 
     /// <summary>Runs one command entry (job E) on the caller's thread.</summary>
     public void RunCommand(DeviceEntry entry)
     {
-        this.yu(entry);
+        this.RunCommandCore(entry);
     }
 
-    public bool ciq()
+    public bool IsConnected()
     {
-        return this.xh;
+        return this.connected;
     }
 
-    public int cil()
+    public int GetSlowEchoBlinks()
     {
-        return this.xt;
+        return this.slowEchoBlinks;
     }
 
-    public void ym(int count)
+    public void SetSlowEchoBlinks(int count)
     {
-        this.xt = count;
+        this.slowEchoBlinks = count;
     }
 
-    public bool ym()
+    public bool IsCycleCompleted()
     {
-        return this.xq;
+        return this.cycleCompleted;
     }
 
-    public void ym(bool value)
+    public void SetCycleCompleted(bool value)
     {
-        this.xq = value;
+        this.cycleCompleted = value;
     }
 
-    public bool cis()
+    public bool IsPortBusy()
     {
-        return this.xj;
+        return this.portBusy;
     }
 
     /// <summary>
-    /// Waits until no other exchange holds the port and takes it (xj). The wait and the take run
+    /// Waits until no other exchange holds the port and takes it (portBusy). The wait and the take run
     /// under a lock, so of the threads that find the port free only one takes it.
     /// </summary>
     protected void TakePort()
     {
         lock (this)
         {
-            while (this.xj)
+            while (this.portBusy)
             {
                 Thread.Sleep(1);
             }
 
-            this.xj = true;
+            this.portBusy = true;
         }
     }
 
-    public string yn()
+    public string GetFaultLabels()
     {
-        return this.xz;
+        return this.faultLabels;
     }
 
     /// <summary>Why the session ended (empty when nothing went wrong).</summary>
-    public string yo()
+    public string GetLastError()
     {
-        return this.xw;
+        return this.lastError;
     }
 
     // ---- Helpers for the sessions ----
 
-    protected void yv()
+    protected void OnConnected()
     {
         SessionEventHandler handler = this.Connected;
         if (handler != null)
@@ -443,12 +433,12 @@ public class DeviceBase2
     /// Ends the session. One-shot runs close for real; a live session that closes itself is
     /// left running in simulation, where only a forced disconnect acts.
     /// </summary>
-    protected void yn(bool lostConnection)
+    protected void EndSession(bool lostConnection)
     {
-        this.yr(lostConnection, this.yh != ConnectionMode.Normal);
+        this.Stop(lostConnection, this.mode != ConnectionMode.Normal);
     }
 
-    protected void yn(string text)
+    protected void ReportStatus(string text)
     {
         MessageStatusHandler handler = this.StatusMessage;
         if (handler != null)
@@ -457,7 +447,7 @@ public class DeviceBase2
         }
     }
 
-    protected void yo(bool forced)
+    protected void OnFinished(bool forced)
     {
         FrameEventHandler handler = this.Finished;
         if (handler != null)
@@ -466,9 +456,9 @@ public class DeviceBase2
         }
     }
 
-    protected void ym(bool hasResult, string status, string details)
+    protected void ReportCommandResult(bool hasResult, string status, string details)
     {
-        this.xq = true;
+        this.cycleCompleted = true;
         MessageEventHandler handler = this.CommandResult;
         if (handler != null)
         {
@@ -481,7 +471,7 @@ public class DeviceBase2
     /// byte gives its text. Identification entries and values wider than 32 bits are shown as hex
     /// text; other values as their unsigned big-endian number.
     /// </summary>
-    protected string ym(byte[] data, string key, string[] tags, string extra)
+    protected string FormatValue(byte[] data, string key, string[] tags, string extra)
     {
         if (data.Length == 0)
         {

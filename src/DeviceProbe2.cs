@@ -91,25 +91,25 @@ public static class DeviceProbe2
         }
     }
 
-    public static void OpenDefaultPort(bool d)
+    public static void OpenDefaultPort(bool skipWait)
     {
-        DeviceProbe2.OpenPort(d, string.Empty, 0);
+        DeviceProbe2.OpenPort(skipWait, string.Empty, 0);
     }
 
     /// <summary>
     /// An empty text uses the stored port and baud, otherwise text and x. When d is false the port
     /// stays open for 2000 ms after the command before it is closed.
     /// </summary>
-    public static void OpenPort(bool d, string text, int x)
+    public static void OpenPort(bool skipWait, string portName, int baudRate)
     {
         SerialPort serialPort = null;
         try
         {
             Logger.Write("********Attempting pre Neutron connection**********", 1);
             bool flag;
-            if (flag = !(text == string.Empty))
+            if (flag = !(portName == string.Empty))
             {
-                serialPort = new SerialPort(text, x, Parity.None, 8, StopBits.One);
+                serialPort = new SerialPort(portName, baudRate, Parity.None, 8, StopBits.One);
             }
             else
             {
@@ -126,7 +126,7 @@ public static class DeviceProbe2
                 // Only the write matters here, since nothing is read back.
                 serialPort.ReadTimeout = 50;
                 DeviceProbe2.SendCommand(serialPort, "250000");
-                flag = d;
+                flag = skipWait;
                 if (!flag)
                 {
                     Thread.Sleep(2000);
@@ -168,20 +168,20 @@ public static class DeviceProbe2
     /// Sends "AT I" and treats the device as present only if the reply names "EDM" or "trueARM".
     /// Mode 5 gets a 1000 ms read timeout, every other mode 200 ms.
     /// </summary>
-    public static bool TestPort(string text, int x)
+    public static bool TestPort(string portName, int baudRate)
     {
         SerialPort serialPort = null;
-        bool flag2 = false;
-        string text2;
+        bool present = false;
+        string reply;
         try
         {
             Logger.Write("********Attempting connection to EDM***********", 1);
             try
             {
                 bool flag;
-                if (flag = !(text == string.Empty))
+                if (flag = !(portName == string.Empty))
                 {
-                    serialPort = new SerialPort(text, x, Parity.None, 8, StopBits.One);
+                    serialPort = new SerialPort(portName, baudRate, Parity.None, 8, StopBits.One);
                 }
                 else
                 {
@@ -198,7 +198,7 @@ public static class DeviceProbe2
             }
             catch (Exception ex)
             {
-                flag2 = false;
+                present = false;
                 throw ex;
             }
             Logger.Write("TTY connection made", 1);
@@ -213,9 +213,9 @@ public static class DeviceProbe2
             }
             // A reply without the "\r\r>" terminator times out and throws, so the connected log
             // line is skipped.
-            text2 = DeviceProbe2.SendCheckedCommand(serialPort, "AT I");
-            flag2 = (text2.Contains("EDM") || text2.Contains("trueARM"));
-            Logger.Write("Solution is connected : " + (flag2 ? "YES" : "NO"), 1);
+            reply = DeviceProbe2.SendCheckedCommand(serialPort, "AT I");
+            present = (reply.Contains("EDM") || reply.Contains("trueARM"));
+            Logger.Write("Solution is connected : " + (present ? "YES" : "NO"), 1);
             Logger.Write("Connection point BC is now opened, ready for upload", 1);
         }
         catch (Exception ex2)
@@ -241,20 +241,20 @@ public static class DeviceProbe2
                 Logger.Write("", 1);
             }
         }
-        return flag2;
+        return present;
     }
 
     /// <summary>
     /// Tries the four stored configs in order and stops at the first that passes. Configs with mode
     /// 0 are skipped.
     /// </summary>
-    public static bool ScanPorts(string comport)
+    public static bool ScanPorts(string protocol)
     {
         SerialPort serialPort = null;
-        bool flag = false;
+        bool found = false;
         // num counts the configs in use. With exactly one, the device-kind handshake below is
         // skipped and a found device is accepted directly.
-        int num = 0;
+        int configCount = 0;
         bool flag2;
         checked
         {
@@ -263,7 +263,7 @@ public static class DeviceProbe2
                 flag2 = PortSettings.GetSlotType(i) > 0;
                 if (flag2)
                 {
-                    num++;
+                    configCount++;
                 }
             }
             for (int i = 0; i < 4; i++)
@@ -281,7 +281,7 @@ public static class DeviceProbe2
                     {
                         Logger.Write("********Attempting connection to ECU using config #" + (i + 1), 0);
                         Logger.Write("   Port mode             = " + PortSettings.InterfaceTypeNames[PortSettings.GetSlotType(i)], 0);
-                        flag2 = (DeviceBase2.ym(comport, string.Empty, 0, null, null, string.Empty) == null);
+                        flag2 = (DeviceBase2.Create(protocol, string.Empty, 0, null, null, string.Empty) == null);
                         if (flag2)
                         {
                             throw new Exception("Unable to locate the DiagDevice.");
@@ -294,10 +294,10 @@ public static class DeviceProbe2
                             bool result = true;
                             return result;
                         }
-                        flag2 = (num == 1);
+                        flag2 = (configCount == 1);
                         if (flag2)
                         {
-                            flag = true;
+                            found = true;
                         }
                         else
                         {
@@ -478,7 +478,7 @@ public static class DeviceProbe2
                             }
                             // Reached only when no check above threw, and this ends the loop after
                             // the finally block.
-                            flag = true;
+                            found = true;
                             Logger.Write("Connection point BC is now opened, ready for upload", 0);
                         }
                     }
@@ -506,7 +506,7 @@ public static class DeviceProbe2
                         }
                     }
                     // Stopping here keeps the settings of this config as the current ones.
-                    flag2 = flag;
+                    flag2 = found;
                     if (flag2)
                     {
                         break;
@@ -515,7 +515,7 @@ public static class DeviceProbe2
             }
             Logger.Write("Autoselect finished.", 0);
             Logger.Write(Logger.buo, 0);
-            flag2 = flag;
+            flag2 = found;
             if (flag2)
             {
                 Logger.Write("Taking the working device setting of : " + PortSettings.InterfaceTypeNames[PortSettings.GetInterfaceType()], 0);
@@ -525,7 +525,7 @@ public static class DeviceProbe2
                 Logger.Write("No device connected.", 0);
             }
             Logger.Write("Autoselect finished.", 0);
-            return flag;
+            return found;
         }
     }
 
@@ -877,42 +877,42 @@ public static class DeviceProbe2
     /// </summary>
     public static List<byte> BuildPacket(List<string> reqs)
     {
-        byte[] array = DeviceProbe2.CreateRandomKey();
-        List<byte> list = new List<byte>();
+        byte[] key = DeviceProbe2.CreateRandomKey();
+        List<byte> packet = new List<byte>();
         // Slot 0 is 0 during the sum below and is then overwritten with the checksum, so the
         // checksum does not cover itself.
-        list.Add(0);
-        list.Add(205);
-        list.Add(2);
-        list.Add(0);
+        packet.Add(0);
+        packet.Add(205);
+        packet.Add(2);
+        packet.Add(0);
         for (int i = 0; i < reqs.Count; i++)
         {
-            list.AddRange(Encoding.ASCII.GetBytes(reqs[i]));
+            packet.AddRange(Encoding.ASCII.GetBytes(reqs[i]));
             // Each request is ASCII and ends with a NUL byte. Characters outside ASCII are encoded
             // as '?'.
-            list.Add(0);
+            packet.Add(0);
         }
-        Logger.Write("Num OBD commands in request was  : " + list.Count, 0);
-        while (list.Count < 1984)
+        Logger.Write("Num OBD commands in request was  : " + packet.Count, 0);
+        while (packet.Count < 1984)
         {
-            list.Add(0);
+            packet.Add(0);
         }
         // The byte sum wraps modulo 256. For example, 205 + 2 + 65 gives 272, which is stored as
         // 16.
-        byte b = 0;
-        for (int i = 0; i < list.Count; i++)
+        byte checksum = 0;
+        for (int i = 0; i < packet.Count; i++)
         {
-            b += list[i];
+            checksum += packet[i];
         }
-        list[0] = b;
-        byte[] value = list.ToArray();
+        packet[0] = checksum;
+        byte[] body = packet.ToArray();
         // The scramble uses the same key that is sent in front of the body, so the receiver can
         // undo it.
-        ByteFormatter.XorWithKey(ref value, array);
-        list.Clear();
-        list.AddRange(array);
-        list.AddRange(value);
-        return list;
+        ByteFormatter.XorWithKey(ref body, key);
+        packet.Clear();
+        packet.AddRange(key);
+        packet.AddRange(body);
+        return packet;
     }
 
     /// <summary>
@@ -939,15 +939,15 @@ public static class DeviceProbe2
     /// </summary>
     private static byte[] CreateRandomKey()
     {
-        byte[] array = new byte[64];
+        byte[] key = new byte[64];
         Random random = new Random();
         checked
         {
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < key.Length; i++)
             {
-                array[i] = (byte)random.Next(0, 255);
+                key[i] = (byte)random.Next(0, 255);
             }
-            return array;
+            return key;
         }
     }
 
@@ -955,23 +955,23 @@ public static class DeviceProbe2
     /// Writes one character at a time and then the port's NewLine, so the line terminator depends
     /// on what the caller set for NewLine.
     /// </summary>
-    private static void SendCommand(SerialPort d, string req)
+    private static void SendCommand(SerialPort port, string req)
     {
         Logger.Write("Sending request : " + req, 0);
         checked
         {
             for (int i = 0; i < req.Length; i++)
             {
-                d.Write(req.Substring(i, 1));
+                port.Write(req.Substring(i, 1));
             }
-            d.Write(d.NewLine);
+            port.Write(port.NewLine);
         }
     }
 
-    private static string SendCheckedCommand(SerialPort d, string req)
+    private static string SendCheckedCommand(SerialPort port, string req)
     {
-        DeviceProbe2.SendCommand(d, req);
-        string text = DeviceProbe2.ReadResponse(d);
+        DeviceProbe2.SendCommand(port, req);
+        string text = DeviceProbe2.ReadResponse(port);
         bool flag = !text.Contains("OK");
         if (flag)
         {
@@ -985,12 +985,12 @@ public static class DeviceProbe2
     /// throws TimeoutException, ends a reply that never sends the prompt. Each byte is mapped to a
     /// char in the range 0 to 255.
     /// </summary>
-    private static string ReadResponse(SerialPort d)
+    private static string ReadResponse(SerialPort port)
     {
         string text = string.Empty;
         while (!text.EndsWith("\r\r>"))
         {
-            text += (char)d.ReadByte();
+            text += (char)port.ReadByte();
         }
         Logger.Write("Response        = " + text, 0);
         return text;
@@ -999,12 +999,12 @@ public static class DeviceProbe2
     /// <summary>
     /// Same as ReadResponse but also stops at a single "\r&gt;".
     /// </summary>
-    private static string ReadPromptResponse(SerialPort d)
+    private static string ReadPromptResponse(SerialPort port)
     {
         string text = string.Empty;
         while (!text.EndsWith("\r\r>") && !text.EndsWith("\r>"))
         {
-            text += (char)d.ReadByte();
+            text += (char)port.ReadByte();
         }
         Logger.Write("Response        = " + text, 0);
         return text;

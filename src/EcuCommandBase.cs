@@ -4,21 +4,11 @@
 /// </summary>
 public abstract class EcuCommandBase : AdapterLinkBase
 {
-    protected string FirmwareVersion
-    {
-        get { return this.xv; }
-        set { this.xv = value; }
-    }
-
-    protected string AdapterType
-    {
-        get { return this.xl; }
-    }
 
     /// <summary>The unit address, for the first entry of SerialBlockWriter's table.</summary>
     protected byte[] HeaderBytes
     {
-        get { return new byte[] { this.xg }; }
+        get { return new byte[] { this.unitAddress }; }
     }
 
     protected override void OpenLink()
@@ -34,35 +24,5 @@ public abstract class EcuCommandBase : AdapterLinkBase
     protected virtual void RunSerialSession()
     {
         this.Execute();
-    }
-
-    protected void abu(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected void SendRaw(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected string ciz()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string ReadResponse()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string cjb(string command)
-    {
-        return this.QueryText(command);
-    }
-
-    protected string SendCommand(string command)
-    {
-        return this.QueryText(command);
     }
 }

@@ -9,27 +9,12 @@ public abstract class EcuProtocolBase : AdapterLinkBase
     /// <summary>Set to 70 by EcuInitCommand. What the original base did with it is lost.</summary>
     protected int aei;
 
-    protected byte DeviceId
-    {
-        get { return this.xg; }
-    }
-
-    protected List<DeviceEntry> MainEntries
-    {
-        get { return this.PrimaryEntries; }
-    }
-
-    protected List<DeviceEntry> ExtraEntries
-    {
-        get { return this.SecondaryEntries; }
-    }
-
     protected override void OpenLink()
     {
-        this.aep();
+        this.SetUpAdapter();
     }
 
-    protected virtual void aep()
+    protected virtual void SetUpAdapter()
     {
         this.Execute();
     }
@@ -41,36 +26,6 @@ public abstract class EcuProtocolBase : AdapterLinkBase
 
     protected virtual void ExchangeWithDevice()
     {
-        this.aep();
-    }
-
-    protected void aeo(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected void SendLine(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected string cji()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string ReadReply()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string cjj(string command)
-    {
-        return this.QueryText(command);
-    }
-
-    protected string Query(string command)
-    {
-        return this.QueryText(command);
+        this.SetUpAdapter();
     }
 }

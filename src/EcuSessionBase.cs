@@ -9,19 +9,4 @@ public abstract class EcuSessionBase : AdapterLinkBase
     }
 
     protected new abstract void Execute();
-
-    protected void aeb(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected string cjg()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string cjh(string command)
-    {
-        return this.QueryText(command);
-    }
 }

@@ -8,15 +8,15 @@ public abstract class EcuTransportBase : AdapterLinkBase
     /// Session-start request {length, 0x10, 0x81}: EcuHandshakeCommand accepts the link only on the
     /// positive reply 0x50 0x81 to it.
     /// </summary>
-    protected byte[] yy = new byte[] { 2, 0x10, 0x81 };
+    protected byte[] sessionRequest = new byte[] { 2, 0x10, 0x81 };
 
     /// <summary>
     /// Appended to one of EcuHandshakeCommand's setup commands. Nothing in the source sets it.
     /// </summary>
-    protected string xm = string.Empty;
+    protected string setupSuffix = string.Empty;
 
     /// <summary>The last setup command EcuHandshakeCommand sent.</summary>
-    protected string zc;
+    protected string lastSetupCommand;
 
     /// <summary>
     /// Put in front of every command of DeviceProgrammer's table. No header bytes survive in the
@@ -32,7 +32,7 @@ public abstract class EcuTransportBase : AdapterLinkBase
     /// <summary>The unit address as hex text, for the first entry of the table.</summary>
     protected string DeviceName
     {
-        get { return ByteFormatter.ToHex(this.xg); }
+        get { return ByteFormatter.ToHex(this.unitAddress); }
     }
 
     protected override void OpenLink()
@@ -48,45 +48,5 @@ public abstract class EcuTransportBase : AdapterLinkBase
     protected new virtual void Execute()
     {
         this.Connect();
-    }
-
-    protected void aae(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected void SendLine(string line)
-    {
-        this.SendLineText(line);
-    }
-
-    protected string ciu()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string ReadResponse()
-    {
-        return this.ReadReplyText();
-    }
-
-    protected string civ(string command)
-    {
-        return this.QueryText(command);
-    }
-
-    protected string SendCommand(string command)
-    {
-        return this.QueryText(command);
-    }
-
-    protected byte[] aah(byte[] request)
-    {
-        return this.ExchangeFrame(request);
-    }
-
-    protected byte[] Exchange(byte[] request)
-    {
-        return this.ExchangeFrame(request);
     }
 }

@@ -14,7 +14,7 @@ public class FrameArgs : System.EventArgs
     /// True when the session was really stopped (a forced or one-shot close); false when a live
     /// session closed itself, which in simulation leaves the session screens up.
     /// </summary>
-    public bool asy()
+    public bool IsForced()
     {
         return this.forced;
     }

@@ -21,26 +21,26 @@ public sealed class FtpUploadJob : DeviceBase2
     private byte[] codedResponding = new byte[4];
     private byte[] missingModules = new byte[4];
     private byte[] extraModules = new byte[4];
-    public int firstCount = 0;
-    public int secondCount = 0;
+    public int missingCount = 0;
+    public int extraCount = 0;
     public bool keysMatch = false;
 
     public FtpUploadJob(byte address, string target, List<DeviceEntry> readList, List<DeviceEntry> moduleList) : base()
     {
-        xg = address;
+        unitAddress = address;
         targetAddress = target;
-        xo = moduleList;
-        xp = readList;
+        liveEntries = moduleList;
+        identificationEntries = readList;
     }
 
     public override void Execute()
     {
-        foreach (DeviceEntry item in xo)
+        foreach (DeviceEntry item in liveEntries)
         {
             modules.Add(item);
         }
 
-        foreach (DeviceEntry item in xp)
+        foreach (DeviceEntry item in identificationEntries)
         {
             readItems.Add(item);
         }
@@ -54,7 +54,7 @@ public sealed class FtpUploadJob : DeviceBase2
 
         try
         {
-            if (yh == ConnectionMode.None)
+            if (mode == ConnectionMode.Normal)
             {
                 // This waits up to 5 × 100 ms while checking for cancellation. The loop always
                 // runs to the end unless it throws, so it also acts as a fixed 500 ms delay.
@@ -92,8 +92,8 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            DeviceBase2 device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
-            device.cir();
+            DeviceBase2 device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+            device.ReadInfo();
 
             if (Logger.CancelRequested == true)
             {
@@ -139,8 +139,8 @@ public sealed class FtpUploadJob : DeviceBase2
             //Second attempt
             if (valid == true)
             {
-                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
-                device.cir();
+                device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                device.ReadInfo();
 
                 if (Logger.CancelRequested == true)
                 {
@@ -191,8 +191,8 @@ public sealed class FtpUploadJob : DeviceBase2
                     }
                 }
 
-                device = DeviceBase2.ym(protocolName, targetAddress, xg, readItems, xo, StringTable.Get(-1452975325));
-                device.cir();
+                device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                device.ReadInfo();
 
                 if (Logger.CancelRequested == true)
                 {
@@ -231,7 +231,7 @@ public sealed class FtpUploadJob : DeviceBase2
             if (valid == false)
             {
                 Logger.Write(Localizer.Translate(StringTable.Get(-1452874440)), 2);
-                xw = Localizer.Translate(StringTable.Get(-1452874440));
+                lastError = Localizer.Translate(StringTable.Get(-1452874440));
                 throw new System.Exception(StringTable.Get(-1452517394));
             }
 
@@ -309,12 +309,12 @@ public sealed class FtpUploadJob : DeviceBase2
 
             // Both lists are reused as the report output. The rows below are display entries with
             // a single zero packet.
-            xp.Clear();
-            xo.Clear();
+            identificationEntries.Clear();
+            liveEntries.Clear();
 
             byte[][] emptyPackets = { new byte[] { 0 } };
             string[] noTags = new string[] { };
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874489)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874489)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
 
             Logger.Write(Localizer.Translate(StringTable.Get(-1452874489)), 2);
             for (int i = 0; i < modules.Count; i++)
@@ -326,13 +326,13 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte mask = byte.Parse(module.Tags[0].Substring(0, 2), NumberStyles.HexNumber);
                 if ((codedModules[module.Rank - 1] & mask) != 0)
                 {
-                    xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                    identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
                     Logger.Write(module.Label, 2);
                 }
             }
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+            identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
 
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874241)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874241)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
             Logger.Write(Localizer.Translate(StringTable.Get(-1452874241)), 2);
 
             for (int i = 0; i < modules.Count; i++)
@@ -342,13 +342,13 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte mask = byte.Parse(module.Tags[0].Substring(0, 2), NumberStyles.HexNumber);
                 if ((detectedModules[module.Rank - 1] & mask) != 0)
                 {
-                    xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                    identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
                     Logger.Write(module.Label, 2);
                 }
             }
 
             // headerAdded makes the section header appear once, and only when at least one module
-            // qualifies. firstCount and secondCount count the missing and extra modules.
+            // qualifies. missingCount and extraCount count the missing and extra modules.
             bool headerAdded = false;
             for (int i = 0; i < modules.Count; i++)
             {
@@ -357,17 +357,17 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte mask = byte.Parse(module.Tags[0].Substring(0, 2), NumberStyles.HexNumber);
                 if ((missingModules[module.Rank - 1] & mask) != 0)
                 {
-                    firstCount++;
+                    missingCount++;
 
                     if (headerAdded == false)
                     {
                         headerAdded = true;
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874268)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+                        identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                        identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874268)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
                         Logger.Write(Localizer.Translate(StringTable.Get(-1452874268)), 2);
                     }
 
-                    xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                    identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
                     Logger.Write(module.Label, 2);
                 }
             }
@@ -380,24 +380,24 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte mask = byte.Parse(module.Tags[0].Substring(0, 2), NumberStyles.HexNumber);
                 if ((extraModules[module.Rank - 1] & mask) != 0)
                 {
-                    secondCount++;
+                    extraCount++;
 
                     if (headerAdded == false)
                     {
                         headerAdded = true;
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
-                        xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874287)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+                        identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                        identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874287)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
                         Logger.Write(Localizer.Translate(StringTable.Get(-1452874287)), 2);
                     }
 
-                    xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                    identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
                     Logger.Write(module.Label, 2);
                 }
             }
 
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+            identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
 
-            xp.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874274)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
+            identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, Localizer.Translate(StringTable.Get(-1452874274)), StringTable.Get(-1452874484), string.Empty, string.Empty, noTags, string.Empty));
             Logger.Write(Localizer.Translate(StringTable.Get(-1452874274)), 2);
 
             for (int i = 0; i < modules.Count; i++)
@@ -407,7 +407,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 byte mask = byte.Parse(module.Tags[0].Substring(0, 2), NumberStyles.HexNumber);
                 if ((respondingModules[module.Rank - 1] & mask) != 0)
                 {
-                    xp.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
+                    identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, module.Label, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
                     Logger.Write(module.Label, 2);
                 }
             }
@@ -417,29 +417,29 @@ public sealed class FtpUploadJob : DeviceBase2
                 throw new System.Exception(StringTable.Get(-1452517599));
             }
 
-            xh = true;
-            yv();
+            connected = true;
+            OnConnected();
         }
         catch (Exception ex)
         {
-            // Only a cancel sets xw to the cancel text. Any other failure keeps whatever xw
+            // Only a cancel sets lastError to the cancel text. Any other failure keeps whatever lastError
             // already holds, such as the mismatch text set above.
             if (ex.Message == StringTable.Get(-1452517599))
             {
-                xw = StringTable.Get(-1452517500);
+                lastError = StringTable.Get(-1452517500);
             }
 
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
-            yn(false);
+            EndSession(false);
         }
     }
 
-    public override void Execute(bool force, bool result)
+    public override void Execute(bool lostConnection, bool force)
     {
-        bool value = result;
+        bool value = force;
 
-        yo(value);
+        OnFinished(value);
     }
 
     public override List<LabelInfo> CreateItems()
@@ -462,11 +462,11 @@ public sealed class FtpUploadJob : DeviceBase2
 
             if (entry.Key.Contains(StringTable.Get(-1452518807)))
             {
-                this.ym(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
+                this.ReportCommandResult(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
             }
             else
             {
-                this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+                this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
             }
         }
         else if (entry.Key.Contains(StringTable.Get(-1452874293)))
@@ -577,9 +577,9 @@ public sealed class FtpUploadJob : DeviceBase2
 
                 string response = string.Empty;
 
-                yn(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label);
-                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                device.yn(fullEntry);
+                ReportStatus(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label);
+                device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                device.QueryOnce(fullEntry);
 
                 Thread.Sleep(1000);
 
@@ -587,73 +587,73 @@ public sealed class FtpUploadJob : DeviceBase2
                 // as a failure. The attempts then escalate in order: full request, padded request,
                 // then the full request with arguments 1 to 4. Each retry opens a fresh device
                 // after a 2 s pause.
-                if (device.yp().Length < 5 || device.yp().Contains(StringTable.Get(-1452874343)))
+                if (device.GetQueryReply().Length < 5 || device.GetQueryReply().Contains(StringTable.Get(-1452874343)))
                 {
                     // Only the first substantial reply (more than 4 characters) is kept. The
                     // failure reason therefore comes from the earliest rejection, not the last
                     // one.
-                    if (response == string.Empty && device.yp().Length > 4)
+                    if (response == string.Empty && device.GetQueryReply().Length > 4)
                     {
-                        response = device.yp();
+                        response = device.GetQueryReply();
                     }
 
                     Thread.Sleep(2000);
-                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                    device.yn(paddedEntry);
+                    device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                    device.QueryOnce(paddedEntry);
 
                     // The padded attempt is also accepted when the reply contains this second
                     // marker, even if it would otherwise count as a failure.
-                    if ((device.yp().Length < 5 || device.yp().Contains(StringTable.Get(-1452874343))) && !device.yp().Contains(StringTable.Get(-1452874363)))
+                    if ((device.GetQueryReply().Length < 5 || device.GetQueryReply().Contains(StringTable.Get(-1452874343))) && !device.GetQueryReply().Contains(StringTable.Get(-1452874363)))
                     {
-                        if (response == string.Empty && device.yp().Length > 4)
+                        if (response == string.Empty && device.GetQueryReply().Length > 4)
                         {
-                            response = device.yp();
+                            response = device.GetQueryReply();
                         }
 
                         Thread.Sleep(2000);
-                        device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                        device.ym(fullEntry, 1);
+                        device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                        device.QueryOnce(fullEntry, 1);
 
-                        if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
+                        if (device.GetQueryReply().Length < 5 || (device.GetQueryReply().Contains(StringTable.Get(-1452874343)) || device.GetQueryReply().Contains(StringTable.Get(-1452875146))))
                         {
-                            if (response == string.Empty && device.yp().Length > 4)
+                            if (response == string.Empty && device.GetQueryReply().Length > 4)
                             {
-                                response = device.yp();
+                                response = device.GetQueryReply();
                             }
 
                             Thread.Sleep(2000);
-                            device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                            device.ym(fullEntry, 2);
+                            device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                            device.QueryOnce(fullEntry, 2);
 
-                            if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
+                            if (device.GetQueryReply().Length < 5 || (device.GetQueryReply().Contains(StringTable.Get(-1452874343)) || device.GetQueryReply().Contains(StringTable.Get(-1452875146))))
                             {
-                                if (response == string.Empty && device.yp().Length > 4)
+                                if (response == string.Empty && device.GetQueryReply().Length > 4)
                                 {
-                                    response = device.yp();
+                                    response = device.GetQueryReply();
                                 }
 
                                 Thread.Sleep(2000);
-                                device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                                device.ym(fullEntry, 3);
+                                device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                                device.QueryOnce(fullEntry, 3);
 
-                                if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
+                                if (device.GetQueryReply().Length < 5 || (device.GetQueryReply().Contains(StringTable.Get(-1452874343)) || device.GetQueryReply().Contains(StringTable.Get(-1452875146))))
                                 {
-                                    if (response == string.Empty && device.yp().Length > 4)
+                                    if (response == string.Empty && device.GetQueryReply().Length > 4)
                                     {
-                                        response = device.yp();
+                                        response = device.GetQueryReply();
                                     }
 
                                     Thread.Sleep(2000);
-                                    device = DeviceBase2.ym(protocolName, moduleTarget, moduleAddress, readItems, xo, StringTable.Get(-1452975325));
-                                    device.ym(fullEntry, 4);
+                                    device = DeviceBase2.Create(protocolName, moduleTarget, moduleAddress, readItems, liveEntries, StringTable.Get(-1452975325));
+                                    device.QueryOnce(fullEntry, 4);
 
                                     Thread.Sleep(1000);
 
-                                    if (device.yp().Length < 5 || (device.yp().Contains(StringTable.Get(-1452874343)) || device.yp().Contains(StringTable.Get(-1452875146))))
+                                    if (device.GetQueryReply().Length < 5 || (device.GetQueryReply().Contains(StringTable.Get(-1452874343)) || device.GetQueryReply().Contains(StringTable.Get(-1452875146))))
                                     {
-                                        if (response == string.Empty && device.yp().Length > 4)
+                                        if (response == string.Empty && device.GetQueryReply().Length > 4)
                                         {
-                                            response = device.yp();
+                                            response = device.GetQueryReply();
                                         }
 
                                         // A module is marked failed only after all six attempts
@@ -724,7 +724,7 @@ public sealed class FtpUploadJob : DeviceBase2
                     Logger.Write(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label + StringTable.Get(-1452517520) + Localizer.Translate(StringTable.Get(-1452980869)) + StringTable.Get(-1452875114) + reason, 2);
                 }
 
-                yn(module.Label + StringTable.Get(-1452875133) + result);
+                ReportStatus(module.Label + StringTable.Get(-1452875133) + result);
 
                 // There is a 5 s pause after each written module before the next one is addressed.
                 Thread.Sleep(5000);
@@ -733,7 +733,7 @@ public sealed class FtpUploadJob : DeviceBase2
 
         Thread.Sleep(1000);
 
-        xy = allOk;
+        codingWriteOk = allOk;
 
         #region Send Report to remote server
         try
@@ -762,11 +762,11 @@ public sealed class FtpUploadJob : DeviceBase2
 
         if (allOk == false)
         {
-            this.ym(false, Localizer.Translate(StringTable.Get(-1452518699)), failureDetails);
+            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), failureDetails);
         }
         else
         {
-            this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
         }
     }
 
@@ -810,7 +810,7 @@ public sealed class FtpUploadJob : DeviceBase2
             i++;
         }
 
-        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+        this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
     /// <summary>
@@ -865,7 +865,7 @@ public sealed class FtpUploadJob : DeviceBase2
             index++;
         }
 
-        text = this.ym(segment, format, options, extra);
+        text = this.FormatValue(segment, format, options, extra);
 
         return text;
     }

@@ -153,8 +153,8 @@ public sealed partial class MainForm : Form
 												// F11 is tested twice. The earlier branch claims it
 												// only on the start page, so this one applies only
 												// on other tabs and only while a session exists and
-												// reports true from ciq.
-												skip = (e.KeyCode != Keys.F11 || e.Alt || e.Control || mainTabs.SelectedTab == startPage || session == null || !session.ciq());
+												// reports true from IsConnected.
+												skip = (e.KeyCode != Keys.F11 || e.Alt || e.Control || mainTabs.SelectedTab == startPage || session == null || !session.IsConnected());
 												if (!skip)
 												{
 													e.Handled = true;

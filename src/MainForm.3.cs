@@ -9,9 +9,9 @@ using FenviNor;
 public sealed partial class MainForm : Form {
 	private void UpdatePendingEntries(object sender, EventArgs e){
 		// The refresh runs only while the live tab is shown and the session reports true from
-		// ciq().
+		// IsConnected().
 		if (this.mainTabs.SelectedTab == this.tabPageLive)
-			if (this.session != null && this.session.ciq()){
+			if (this.session != null && this.session.IsConnected()){
 				string summary = string.Empty;
 				if (this.pendingEntries != null) {
 					foreach (LabelInfo entry in this.pendingEntries)
@@ -92,7 +92,7 @@ public sealed partial class MainForm : Form {
 		// marshalled back.
 		Thread.Sleep(500);
 		for (int attempt = 0; attempt < 2; attempt++) {
-			this.session.yt();
+			this.session.ClearFaults();
 			Thread.Sleep(900);
 			for (int retry = 0; retry < 5; retry++) {
 				for (int step = 0; step < 3; step++) {
@@ -118,7 +118,7 @@ public sealed partial class MainForm : Form {
 			// The session may have ended since the tick that started this thread.
 			DeviceBase2 current = this.session;
 			if (current != null)
-				this.pendingEntries = current.ys();
+				this.pendingEntries = current.ReadFaults();
 		}
 		finally {
 			Monitor.Exit(this.rowsLock);
@@ -322,22 +322,22 @@ public sealed partial class MainForm : Form {
 	private void OnMainTick(object sender, EventArgs e){
 		// When the session is missing or disconnected, both timers stop and one message is logged.
 		// The ticks then end until something re-enables the timers.
-		if (this.session == null || !this.session.ciq()) {
+		if (this.session == null || !this.session.IsConnected()) {
 			this.refreshTimer.Enabled = false;
 			this.pollTimer.Enabled = false;
 			Logger.Write(ResourceStrings2.Get(2549), 1);
 		}
 		else {
-			if (this.session.cil() > 0) {
+			if (this.session.GetSlowEchoBlinks() > 0) {
 				if (!this.blinkStatus.Visible)
 					this.blinkStatus.Visible = true;
 				if (this.blinkStatus.ForeColor == Color.Red)
 					this.blinkStatus.ForeColor = Color.White;
 				else
 					this.blinkStatus.ForeColor = Color.Red;
-				// Each tick toggles the status colour and counts cil() down by one, so the
+				// Each tick toggles the status colour and counts GetSlowEchoBlinks() down by one, so the
 				// blinking stops when the count reaches 0.
-				this.session.ym(this.session.cil() - 1);
+				this.session.SetSlowEchoBlinks(this.session.GetSlowEchoBlinks() - 1);
 			}
 			else {
 				if (this.blinkStatus.Visible)
@@ -345,16 +345,16 @@ public sealed partial class MainForm : Form {
 			}
 			// The maps view refreshes when the session flags new data, or when more than 2000
 			// Logger.GetTime() units have passed since the last refresh.
-			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.ym() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
+			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.IsCycleCompleted() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
 				int wait;
 				// This waits at most 100 iterations of Thread.Sleep(1) while the port settings and
-				// cis() indicate a transfer is in progress.
-				for (wait = 100; PortSettings.GetRefreshRate() == 2 && PortSettings.GetInterfaceType() == 1 && this.session.cis() && wait > 0; --wait)
+				// IsPortBusy() indicate a transfer is in progress.
+				for (wait = 100; PortSettings.GetRefreshRate() == 2 && PortSettings.GetInterfaceType() == 1 && this.session.IsPortBusy() && wait > 0; --wait)
 					Thread.Sleep(1);
 				// The update flag is read before it is cleared, so the log below runs only for
 				// data that actually arrived.
-				bool hadUpdate = this.session.ym();
-				this.session.ym(false);
+				bool hadUpdate = this.session.IsCycleCompleted();
+				this.session.SetCycleCompleted(false);
 				Logger.LastMapRefresh = Logger.GetTime();
 				bool anySelected = false;
 				for (int i = 0; i < this.gridTuning.Rows.Count; i++) {
@@ -373,16 +373,16 @@ public sealed partial class MainForm : Form {
 					}
 					Logger.Write(this.footerText, 2);
 				}
-				if (Logger.ReadErrorsEnabled && this.session.yn() != this.footerText) {
+				if (Logger.ReadErrorsEnabled && this.session.GetFaultLabels() != this.footerText) {
 					this.detailLabel.Visible = true;
-					this.detailLabel.Text = Localizer.Translate(this.detailPrefix) + Environment.NewLine + this.session.yn();
+					this.detailLabel.Text = Localizer.Translate(this.detailPrefix) + Environment.NewLine + this.session.GetFaultLabels();
 				}
 				else {
 					this.detailLabel.Visible = false;
 				}
 			}
-			if (this.mainTabs.SelectedTab == this.tabCalibration && this.session.ym()) {
-				this.session.ym(false);
+			if (this.mainTabs.SelectedTab == this.tabCalibration && this.session.IsCycleCompleted()) {
+				this.session.SetCycleCompleted(false);
 				this.gridResults.Invalidate();
 			}
 		}
@@ -656,14 +656,14 @@ public sealed partial class MainForm : Form {
 		// Everything below applies only while the history page is shown.
 		if (this.mainTabs.SelectedTab != this.historyPage)
 			return;
-		if (Logger.RecordingActive && this.session != null && this.session.ym()) {
+		if (Logger.RecordingActive && this.session != null && this.session.IsCycleCompleted()) {
 			this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.CurrentRecording().Offset / 1000);
 			this.editorHost.Invalidate();
 			this.secondaryHost.Invalidate();
 			Logger.RedrawRequested = false;
 		}
-		if (this.session != null && this.session.ym()) {
-			this.session.ym(false);
+		if (this.session != null && this.session.IsCycleCompleted()) {
+			this.session.SetCycleCompleted(false);
 			this.secondaryHost.Refresh();
 		}
 		// Logger.RedrawRequested is a one-shot request: it is cleared before the redraw and consumed by either

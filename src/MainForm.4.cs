@@ -89,7 +89,7 @@ public sealed partial class MainForm : Form
 	{
 		MainForm.SetBoolDelegate id = new MainForm.SetBoolDelegate(this.ApplyFinishedState);
 		object[] array = new object[1];
-		array[0] = args.asy();
+		array[0] = args.IsForced();
 		this.Invoke(id, array);
 	}
 
@@ -136,7 +136,7 @@ public sealed partial class MainForm : Form
 		flag = (this.cachedValue == string.Empty && this.session != null);
 		if (flag)
 		{
-			this.cachedValue = this.session.yo();
+			this.cachedValue = this.session.GetLastError();
 		}
 		this.buttonSkip.Visible = (Logger.GetLineCount() > 20);
 		Logger.Commit();

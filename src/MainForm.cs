@@ -379,7 +379,7 @@ public sealed partial class MainForm : Form
         string protocol = row.Cells[columnDisplay.Name].Value.ToString();
         string variant = row.Cells[columnUnitValue.Name].Value.ToString();
         byte address = byte.Parse(row.Cells[columnFactor.Name].Value.ToString(), NumberStyles.HexNumber);
-        session = DeviceBase2.ym(protocol, variant, address, changedRows, scanRows, string.Empty);
+        session = DeviceBase2.Create(protocol, variant, address, changedRows, scanRows, string.Empty);
         // The factory has no session for this unit with the current interface settings.
         if (session == null)
         {
@@ -393,7 +393,7 @@ public sealed partial class MainForm : Form
         statusLabel.Text = unit;
         TableDataDialog dialog = new TableDataDialog(unit);
         connectionState = dialog;
-        new Thread(new ThreadStart(session.yr)).Start();
+        new Thread(new ThreadStart(session.Start)).Start();
         // The session's events reach the form through Invoke, so they run inside this modal loop,
         // once the dialog is shown.
         dialog.ShowDialog();

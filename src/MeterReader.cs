@@ -80,9 +80,9 @@ private string logReceivedPrefix = StringTable.Get(-1452975445);
 
 public MeterReader(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries) : base()
 {
-    this.xg = address;
-    this.xo = pollEntries;
-    this.xp = entries;
+    this.unitAddress = address;
+    this.liveEntries = pollEntries;
+    this.identificationEntries = entries;
 }
 
 public override void Run()
@@ -90,8 +90,8 @@ public override void Run()
     int i;
     try
     {
-        this.xr = 0;
-        if (this.yh == ConnectionMode.Normal)
+        this.errorCount = 0;
+        if (this.mode == ConnectionMode.Normal)
         {
             for (i = 0; i < 5; i++)
             {
@@ -135,18 +135,18 @@ public override void Run()
             }
             try
             {
-                this.yc = new SerialPort(PortSettings.GetPortName(), 1200, Parity.None, 8, StopBits.One);
+                this.port = new SerialPort(PortSettings.GetPortName(), 1200, Parity.None, 8, StopBits.One);
                 // A 2-byte write buffer and a threshold of 1000 keep the port from batching; every
                 // byte is written and read one at a time with its echo.
-                this.yc.WriteBufferSize = 2;
-                this.yc.ReceivedBytesThreshold = 1000;
-                this.yc.Handshake = Handshake.None;
-                this.yc.Open();
+                this.port.WriteBufferSize = 2;
+                this.port.ReceivedBytesThreshold = 1000;
+                this.port.Handshake = Handshake.None;
+                this.port.Open();
                 Logger.Write(StringTable.Get(-1453020271), 1);
             }
             catch (Exception ex)
             {
-                this.xw = ex.Message;
+                this.lastError = ex.Message;
                 Logger.Write(ex.Message, 1);
                 throw new Exception(StringTable.Get(-1452518292));
             }
@@ -157,7 +157,7 @@ public override void Run()
             int attemptsLeft = 6;
             int bitStart = 130;
             int bitEnd = 200;
-            if (this.yh != ConnectionMode.Normal)
+            if (this.mode != ConnectionMode.Normal)
             {
                 // Outside Normal mode a single handshake attempt is made, so one failure ends the
                 // session.
@@ -167,61 +167,61 @@ public override void Run()
             {
                 try
                 {
-                    BitArray addressBits = new BitArray(new byte[] { this.xg });
-                    this.xk = Logger.GetTime();
-                    this.yc.ReadTimeout = 1;
-                    Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.xg) + StringTable.Get(-1452966713), 1);
+                    BitArray addressBits = new BitArray(new byte[] { this.unitAddress });
+                    this.lastTransfer = Logger.GetTime();
+                    this.port.ReadTimeout = 1;
+                    Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.unitAddress) + StringTable.Get(-1452966713), 1);
                     // Index -1 is the start bit, always driven low, so the loop emits nine bit
                     // periods in total.
                     for (i = -1; i < addressBits.Length; i++)
                     {
                         if (i == -1)
                         {
-                            this.yc.RtsEnable = true;
-                            this.yc.BreakState = true;
+                            this.port.RtsEnable = true;
+                            this.port.BreakState = true;
                         }
                         else
                         {
-                            this.yc.RtsEnable = !addressBits[i];
+                            this.port.RtsEnable = !addressBits[i];
                             // The address byte is sent least significant bit first as 1 start bit
                             // plus 8 data bits; a set bit releases the line (break off), a clear
                             // bit holds it low.
-                            this.yc.BreakState = !addressBits[i];
+                            this.port.BreakState = !addressBits[i];
                         }
                         // Each bit lasts until bitEnd milliseconds after the previous edge: the
                         // first bitStart milliseconds are slept through cheaply, the rest is
                         // busy-waited so the edge lands within a millisecond or two.
-                        while (this.xk + bitStart > Logger.GetTime())
+                        while (this.lastTransfer + bitStart > Logger.GetTime())
                         {
                             Thread.Sleep(10);
                         }
                         // Busy wait on purpose; Thread.Sleep granularity would stretch the bit.
                         // With bitEnd 200 the bit rate is 5 baud.
-                        while (this.xk + bitEnd > Logger.GetTime())
+                        while (this.lastTransfer + bitEnd > Logger.GetTime())
                         {
                         }
-                        this.xk = Logger.GetTime();
+                        this.lastTransfer = Logger.GetTime();
                     }
                     // Returning to idle (line high) forms the stop bit, after which the unit
                     // answers at the port's 1200 baud.
-                    this.yc.RtsEnable = false;
-                    this.yc.BreakState = false;
+                    this.port.RtsEnable = false;
+                    this.port.BreakState = false;
                     // Discards whatever the break toggling left in the receive buffer so the first
                     // byte read is the unit's reply; a failed read here is ignored.
                     try
                     {
-                        this.yc.ReadExisting();
+                        this.port.ReadExisting();
                     }
                     catch (Exception)
                     {
                     }
-                    this.yc.ReadTimeout = this.initReadTimeout;
-                    this.xk = Logger.GetTime();
+                    this.port.ReadTimeout = this.initReadTimeout;
+                    this.lastTransfer = Logger.GetTime();
                     Logger.Write(StringTable.Get(-1452966708), 1);
                     byte sum = 0;
                     // The reply is a sync byte that must be 85 (0x55), four key bytes, then a
                     // check byte.
-                    byte sync = (byte)this.yc.ReadByte();
+                    byte sync = (byte)this.port.ReadByte();
                     Logger.Write(StringTable.Get(-1452966508) + ByteFormatter.ToHex(sync), 0);
                     sum += sync;
                     if (sync != 85)
@@ -229,15 +229,15 @@ public override void Run()
                         Logger.Write(StringTable.Get(-1452966738), 1);
                         throw new Exception(StringTable.Get(-1452966540));
                     }
-                    byte key1 = (byte)this.yc.ReadByte();
+                    byte key1 = (byte)this.port.ReadByte();
                     sum += key1;
-                    byte key2 = (byte)this.yc.ReadByte();
+                    byte key2 = (byte)this.port.ReadByte();
                     sum += key2;
-                    byte key3 = (byte)this.yc.ReadByte();
+                    byte key3 = (byte)this.port.ReadByte();
                     sum += key3;
-                    byte key4 = (byte)this.yc.ReadByte();
+                    byte key4 = (byte)this.port.ReadByte();
                     sum += key4;
-                    byte check = (byte)this.yc.ReadByte();
+                    byte check = (byte)this.port.ReadByte();
                     byte rawCheck = check;
                     // Only the low 7 bits of the check byte and of the byte-wrapping sum are
                     // compared. Example: bytes summing to 0x1C5 wrap to 0xC5, masked to 0x45,
@@ -251,15 +251,15 @@ public override void Run()
                     }
                     // The key bytes and the unmasked check byte are kept as hex text; entries
                     // whose first packet byte is 0 show this text instead of a live value.
-                    this.xv = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
-                    Logger.Write(StringTable.Get(-1452517487) + this.xv, 2);
-                    this.xk = Logger.GetTime();
-                    this.yc.ReadTimeout = 1000;
+                    this.identifier = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
+                    Logger.Write(StringTable.Get(-1452517487) + this.identifier, 2);
+                    this.lastTransfer = Logger.GetTime();
+                    this.port.ReadTimeout = 1000;
                     attemptsLeft = 0;
                 }
                 catch (Exception)
                 {
-                    this.yc.BreakState = false;
+                    this.port.BreakState = false;
                     attemptsLeft--;
                     if (attemptsLeft == 0)
                     {
@@ -304,14 +304,14 @@ public override void Run()
                 }
             }
             Logger.Write(StringTable.Get(-1453020683), 1);
-            if (this.yh == ConnectionMode.ReadErrors)
+            if (this.mode == ConnectionMode.ReadErrors)
             {
                 Thread.Sleep(200);
-                this.ya = this.ReadChannels();
+                this.faultCodes = this.ReadChannels();
             }
-            if (this.yh != ConnectionMode.Normal)
+            if (this.mode != ConnectionMode.Normal)
             {
-                this.yn(false);
+                this.EndSession(false);
                 return;
             }
             if (Logger.CancelRequested)
@@ -322,25 +322,25 @@ public override void Run()
             // link never idles past keepAliveInterval while these run.
             Thread keepAliveThread = new Thread(new ThreadStart(this.KeepAliveLoop));
             keepAliveThread.Priority = ThreadPriority.Highest;
-            this.xi = false;
+            this.stopRequested = false;
             keepAliveThread.Start();
             Thread pollThread = new Thread(new ThreadStart(this.PollLoop));
             pollThread.Priority = ThreadPriority.Highest;
             pollThread.Start();
-            for (i = 0; i < this.xp.Count; i++)
+            for (i = 0; i < this.identificationEntries.Count; i++)
             {
-                DeviceEntry entry = this.xp[i];
+                DeviceEntry entry = this.identificationEntries[i];
                 if (entry.Packets[0][0] == 0)
                 {
-                    entry.SetTooltip(this.xv);
+                    entry.SetTooltip(this.identifier);
                 }
                 else
                 {
                     entry.SetTooltip(this.DecodeFrameRetry(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
             }
-            this.xh = true;
-            this.yv();
+            this.connected = true;
+            this.OnConnected();
             return;
         }
         // Demo mode: frames shaped like real replies are decoded so the display looks live without
@@ -358,25 +358,25 @@ public override void Run()
             Thread.Sleep(100);
         }
         Logger.Write(StringTable.Get(-1452517585), 1);
-        this.xv = StringTable.Get(-1452516739);
-        for (i = 0; i < this.xp.Count; i++)
+        this.identifier = StringTable.Get(-1452516739);
+        for (i = 0; i < this.identificationEntries.Count; i++)
         {
-            DeviceEntry entry = this.xp[i];
+            DeviceEntry entry = this.identificationEntries[i];
             if (entry.Packets[0][0] == 0)
             {
-                entry.SetTooltip(this.xv);
+                entry.SetTooltip(this.identifier);
             }
             else
             {
                 entry.SetTooltip(this.DecodeFrame(demoFrames[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
             }
         }
-        this.xi = false;
-        this.xh = true;
+        this.stopRequested = false;
+        this.connected = true;
         Thread thread = new Thread(new ThreadStart(this.PollLoop));
         thread.Priority = ThreadPriority.Highest;
         thread.Start();
-        this.yv();
+        this.OnConnected();
         // The demo branch always ends by throwing; the catch maps that message and passes false to
         // yn, so the session is not treated as a lost connection.
         throw new Exception(StringTable.Get(-1452517394));
@@ -385,24 +385,18 @@ public override void Run()
     {
         if (ex.Message == StringTable.Get(-1452517599))
         {
-            this.xw = StringTable.Get(-1452517500);
+            this.lastError = StringTable.Get(-1452517500);
         }
         if (ex.Message == StringTable.Get(-1452517394) && !Logger.SimulationMode)
         {
-            this.xw = StringTable.Get(-1452966612);
+            this.lastError = StringTable.Get(-1452966612);
         }
         Logger.Write(ex.Message, 2);
         Logger.Write(StringTable.Get(-1452518274), 1);
         // True only for unexpected failures; aborts, port open failures and handshake exhaustion
         // pass false.
-        this.yn(ex.Message != StringTable.Get(-1452517394) && ex.Message != StringTable.Get(-1452518292) && ex.Message != StringTable.Get(-1452517599));
+        this.EndSession(ex.Message != StringTable.Get(-1452517394) && ex.Message != StringTable.Get(-1452518292) && ex.Message != StringTable.Get(-1452517599));
     }
-}
-
-private bool TryReconnect()
-{
-    bool result = this.ReinitializeLink();
-    return result;
 }
 
 /// <summary>
@@ -418,7 +412,7 @@ private bool ReinitializeLink()
     }
     for (int i = 0; i < 18; i++)
     {
-        if (this.xi)
+        if (this.stopRequested)
         {
             return false;
         }
@@ -426,60 +420,60 @@ private bool ReinitializeLink()
     }
     try
     {
-        BitArray addressBits = new BitArray(new byte[] { this.xg });
-        this.xk = Logger.GetTime();
-        this.yc.ReadTimeout = 1;
-        Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.xg) + StringTable.Get(-1452966713), 1);
+        BitArray addressBits = new BitArray(new byte[] { this.unitAddress });
+        this.lastTransfer = Logger.GetTime();
+        this.port.ReadTimeout = 1;
+        Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(this.unitAddress) + StringTable.Get(-1452966713), 1);
         for (int i = -1; i < addressBits.Length; i++)
         {
             if (i == -1)
             {
-                this.yc.RtsEnable = true;
-                this.yc.BreakState = true;
+                this.port.RtsEnable = true;
+                this.port.BreakState = true;
             }
             else
             {
-                this.yc.RtsEnable = !addressBits[i];
-                this.yc.BreakState = !addressBits[i];
+                this.port.RtsEnable = !addressBits[i];
+                this.port.BreakState = !addressBits[i];
             }
-            while (this.xk + 130 > Logger.GetTime())
+            while (this.lastTransfer + 130 > Logger.GetTime())
             {
                 Thread.Sleep(10);
             }
-            while (this.xk + 200 > Logger.GetTime())
+            while (this.lastTransfer + 200 > Logger.GetTime())
             {
             }
-            this.xk = Logger.GetTime();
+            this.lastTransfer = Logger.GetTime();
         }
-        this.yc.RtsEnable = false;
-        this.yc.BreakState = false;
+        this.port.RtsEnable = false;
+        this.port.BreakState = false;
         try
         {
-            this.yc.ReadExisting();
+            this.port.ReadExisting();
         }
         catch (Exception)
         {
         }
-        this.yc.ReadTimeout = this.initReadTimeout;
-        this.xk = Logger.GetTime();
+        this.port.ReadTimeout = this.initReadTimeout;
+        this.lastTransfer = Logger.GetTime();
         Logger.Write(StringTable.Get(-1452966708), 1);
         byte sum = 0;
-        byte sync = (byte)this.yc.ReadByte();
+        byte sync = (byte)this.port.ReadByte();
         sum += sync;
         if (sync != 85)
         {
             Logger.Write(StringTable.Get(-1452966738), 1);
             throw new Exception(StringTable.Get(-1452966540));
         }
-        byte key1 = (byte)this.yc.ReadByte();
+        byte key1 = (byte)this.port.ReadByte();
         sum += key1;
-        byte key2 = (byte)this.yc.ReadByte();
+        byte key2 = (byte)this.port.ReadByte();
         sum += key2;
-        byte key3 = (byte)this.yc.ReadByte();
+        byte key3 = (byte)this.port.ReadByte();
         sum += key3;
-        byte key4 = (byte)this.yc.ReadByte();
+        byte key4 = (byte)this.port.ReadByte();
         sum += key4;
-        byte check = (byte)this.yc.ReadByte();
+        byte check = (byte)this.port.ReadByte();
         byte rawCheck = check;
         check &= 127;
         sum &= 127;
@@ -488,16 +482,16 @@ private bool ReinitializeLink()
             Logger.Write(StringTable.Get(-1452966567), 1);
             throw new Exception(StringTable.Get(-1452966597));
         }
-        this.xv = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
+        this.identifier = ByteFormatter.ToHex(new byte[] { key1, key2, key3, key4, rawCheck });
         // After a reconnect the read timeout is 400 ms, not the 1000 ms used after the first
         // handshake.
-        this.yc.ReadTimeout = 400;
+        this.port.ReadTimeout = 400;
     }
     catch (Exception)
     {
         try
         {
-            this.yc.BreakState = false;
+            this.port.BreakState = false;
         }
         catch (Exception)
         {
@@ -509,11 +503,11 @@ private bool ReinitializeLink()
 
 /// <summary>
 /// Does nothing once a disconnect is under way. In demo mode only a forced call proceeds. The 500
-/// ms sleep lets the worker threads see xi and leave their loops before the port closes.
+/// ms sleep lets the worker threads see stopRequested and leave their loops before the port closes.
 /// </summary>
 public override void Disconnect(bool showReason, bool force)
 {
-    if (this.xi)
+    if (this.stopRequested)
     {
         return;
     }
@@ -522,14 +516,14 @@ public override void Disconnect(bool showReason, bool force)
     {
         return;
     }
-    this.xi = true;
-    this.xh = false;
+    this.stopRequested = true;
+    this.connected = false;
     Thread.Sleep(500);
-    if (this.yc != null && this.yc.IsOpen)
+    if (this.port != null && this.port.IsOpen)
     {
         try
         {
-            this.yc.Close();
+            this.port.Close();
             Logger.Write(StringTable.Get(-1452518377), 1);
         }
         catch (Exception ex)
@@ -539,31 +533,31 @@ public override void Disconnect(bool showReason, bool force)
         Logger.Write(StringTable.Get(-1452518182), 1);
         Logger.Write(StringTable.Get(-1452517520), 1);
     }
-    this.yo(force);
+    this.OnFinished(force);
 }
 
-public List<LabelInfo> ProbeChannels()
+public List<LabelInfo> ReadBasicFaults()
 {
-    List<LabelInfo> list = new List<LabelInfo>();
+    List<LabelInfo> faults = new List<LabelInfo>();
     List<byte> codes = new List<byte>();
     for (int i = 0; i < this.basicFaultRequests.Length; i++)
     {
-        byte[] array;
+        byte[] response;
         if (Logger.SimulationMode)
         {
-            array = ByteFormatter.FromHex(this.demoResponses[i]);
+            response = ByteFormatter.FromHex(this.demoResponses[i]);
         }
         else
         {
-            array = this.Transact(ByteFormatter.FromHex(this.basicFaultRequests[i]));
+            response = this.Transact(ByteFormatter.FromHex(this.basicFaultRequests[i]));
         }
         // Only a 4-byte reply is parsed; byte 2 is a bitmask in which bit k marks fault code
         // faultCodeBases[i] + k + 1.
-        if (array.Length == 4)
+        if (response.Length == 4)
         {
             for (int k = 0; k < 8; k++)
             {
-                if ((array[2] & this.bitMasks[k]) != 0)
+                if ((response[2] & this.bitMasks[k]) != 0)
                 {
                     byte item = this.faultCodeBases[i];
                     item += (byte)(k + 1);
@@ -589,16 +583,16 @@ public List<LabelInfo> ProbeChannels()
                 // 7-bit value. Example: base 128 with bit 2 set gives 131, shown as 3 with the
                 // flag set.
                 code &= 127;
-                bool flag = code != codes[j];
+                bool highBit = code != codes[j];
                 info.Key = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
-                info.Level = (byte)(flag ? 1 : 0);
+                info.Level = (byte)(highBit ? 1 : 0);
                 info.Flags = 0;
                 info.Source = string.Empty;
                 info.Target = string.Empty;
                 info.Owner = string.Empty;
                 info.Label = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
-                info.Source = flag ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
-                list.Add(info);
+                info.Source = highBit ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
+                faults.Add(info);
             }
         }
         catch (Exception)
@@ -606,34 +600,34 @@ public List<LabelInfo> ProbeChannels()
             Logger.Write(StringTable.Get(-1452515394), 0);
         }
     }
-    return list;
+    return faults;
 }
 
 public override List<LabelInfo> ReadChannels()
 {
     // In this mode only the first six requests are sent, which are the basic set.
-    if (this.xl == StringTable.Get(-1452516788))
+    if (this.variant == StringTable.Get(-1452516788))
     {
-        return this.ProbeChannels();
+        return this.ReadBasicFaults();
     }
-    List<LabelInfo> list = new List<LabelInfo>();
+    List<LabelInfo> faults = new List<LabelInfo>();
     List<byte> codes = new List<byte>();
     for (int i = 0; i < this.faultRequests.Length; i++)
     {
-        byte[] array;
+        byte[] response;
         if (Logger.SimulationMode)
         {
-            array = ByteFormatter.FromHex(this.demoResponses[i]);
+            response = ByteFormatter.FromHex(this.demoResponses[i]);
         }
         else
         {
-            array = this.Transact(ByteFormatter.FromHex(this.faultRequests[i]));
+            response = this.Transact(ByteFormatter.FromHex(this.faultRequests[i]));
         }
-        if (array.Length == 4)
+        if (response.Length == 4)
         {
             for (int k = 0; k < 8; k++)
             {
-                if ((array[2] & this.bitMasks[k]) != 0)
+                if ((response[2] & this.bitMasks[k]) != 0)
                 {
                     byte item = this.faultCodeBases[i];
                     item += (byte)(k + 1);
@@ -655,16 +649,16 @@ public override List<LabelInfo> ReadChannels()
                 LabelInfo info = new LabelInfo();
                 byte code = codes[j];
                 code &= 127;
-                bool flag = code != codes[j];
+                bool highBit = code != codes[j];
                 info.Key = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
-                info.Level = (byte)(flag ? 1 : 0);
+                info.Level = (byte)(highBit ? 1 : 0);
                 info.Flags = 0;
                 info.Source = string.Empty;
                 info.Target = string.Empty;
                 info.Owner = string.Empty;
                 info.Label = ByteFormatter.ToHex(new byte[] { code }).Replace(StringTable.Get(-1452517520), string.Empty);
-                info.Source = flag ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
-                list.Add(info);
+                info.Source = highBit ? Localizer.Translate(StringTable.Get(-1452518926)) : Localizer.Translate(StringTable.Get(-1452516263));
+                faults.Add(info);
             }
         }
         catch (Exception)
@@ -672,7 +666,7 @@ public override List<LabelInfo> ReadChannels()
             Logger.Write(StringTable.Get(-1452515394), 0);
         }
     }
-    return list;
+    return faults;
 }
 
 public override void ResetProbeFrames()
@@ -712,7 +706,7 @@ protected override void OnRecordError(DeviceEntry entry)
     if (Logger.SimulationMode)
     {
         Thread.Sleep(3000);
-        this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+        this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
     else
     {
@@ -732,7 +726,7 @@ private void SendAndWait(DeviceEntry entry)
             Thread.Sleep(100);
         }
     }
-    this.ym(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+    this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
 }
 
 public override string DecodeFrameRetry(byte[] frame, string key, int offset, int length, string[] tags, string extra)
@@ -748,7 +742,7 @@ public override string DecodeFrameRetry(byte[] frame, string key, int offset, in
 }
 
 /// <summary>
-/// xj is a busy flag shared by the poll and keep-alive threads so that only one exchange uses the
+/// portBusy is a busy flag shared by the poll and keep-alive threads so that only one exchange uses the
 /// port at a time. TakePort checks and sets it under a lock, so two threads cannot both take it.
 /// </summary>
 private byte[] Transact(byte[] frame)
@@ -761,7 +755,7 @@ private byte[] Transact(byte[] frame)
     }
     finally
     {
-        this.xj = false;
+        this.portBusy = false;
     }
     return result;
 }
@@ -773,11 +767,11 @@ private byte[] TransactCore(byte[] frame)
     {
         // Keeps at least frameGap ms after the last byte seen on the line before a new request
         // begins.
-        while (Logger.GetTime() < this.xk + this.frameGap)
+        while (Logger.GetTime() < this.lastTransfer + this.frameGap)
         {
             Thread.Sleep(1);
         }
-        this.yc.ReadExisting();
+        this.port.ReadExisting();
         // The first byte of a frame is the expected reply length and is never sent; only bytes 1
         // onward go out.
         byte expectedLength = frame[0];
@@ -788,12 +782,12 @@ private byte[] TransactCore(byte[] frame)
         Logger.Write(log, 0);
         log = string.Empty;
         byte[] result = this.ReadBytes(expectedLength);
-        this.xr = 0;
+        this.errorCount = 0;
         return result;
     }
     catch (Exception ex)
     {
-        if (!this.xi)
+        if (!this.stopRequested)
         {
             if (log != string.Empty)
             {
@@ -801,38 +795,38 @@ private byte[] TransactCore(byte[] frame)
             }
             Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
             // The first two failures only drain up to 10 stray bytes. The third triggers a
-            // reconnect, and xr stays at 2 afterwards, so every later failure also reconnects
+            // reconnect, and errorCount stays at 2 afterwards, so every later failure also reconnects
             // until a success resets it to 0.
-            if (this.xr > 1)
+            if (this.errorCount > 1)
             {
-                if (this.TryReconnect())
+                if (this.ReinitializeLink())
                 {
-                    this.xr = 2;
+                    this.errorCount = 2;
                 }
                 else
                 {
-                    // xj is cleared here because yn may end the session before the finally in
+                    // portBusy is cleared here because yn may end the session before the finally in
                     // Transact runs.
-                    this.xj = false;
+                    this.portBusy = false;
                     Logger.Write(StringTable.Get(-1452518442), 1);
-                    this.yn(true);
+                    this.EndSession(true);
                 }
             }
             else
             {
-                this.xr++;
-                this.yc.ReadTimeout = 100;
+                this.errorCount++;
+                this.port.ReadTimeout = 100;
                 try
                 {
                     for (int i = 0; i < 10; i++)
                     {
-                        this.yc.ReadByte();
+                        this.port.ReadByte();
                     }
                 }
                 catch (Exception)
                 {
                 }
-                this.yc.ReadTimeout = 400;
+                this.port.ReadTimeout = 400;
             }
         }
         return new byte[0];
@@ -849,17 +843,17 @@ public override string DecodeFrame(byte[] frame, string key, int offset, int len
     {
         return result;
     }
-    int num = frame.Length - offset;
-    if (length < num)
+    int count = frame.Length - offset;
+    if (length < count)
     {
-        num = length;
+        count = length;
     }
-    byte[] array = new byte[num];
-    for (int i = 0; i < array.Length; i++)
+    byte[] data = new byte[count];
+    for (int i = 0; i < data.Length; i++)
     {
-        array[i] = frame[i + offset];
+        data[i] = frame[i + offset];
     }
-    result = this.ym(array, key, tags, extra);
+    result = this.FormatValue(data, key, tags, extra);
     return result;
 }
 
@@ -870,20 +864,20 @@ public override string DecodeFrame(byte[] frame, string key, int offset, int len
 private string SendEchoByte(byte value)
 {
     string log = string.Empty;
-    while (Logger.GetTime() < this.xk + this.byteGap)
+    while (Logger.GetTime() < this.lastTransfer + this.byteGap)
     {
     }
-    this.yc.Write(new byte[] { value }, 0, 1);
-    this.xk = Logger.GetTime();
-    log = string.Concat(this.logSentPrefix, this.xk, this.logSentSeparator, ByteFormatter.ToHex(value));
-    byte echo = (byte)this.yc.ReadByte();
-    int elapsed = Logger.GetTime() - this.xk;
+    this.port.Write(new byte[] { value }, 0, 1);
+    this.lastTransfer = Logger.GetTime();
+    log = string.Concat(this.logSentPrefix, this.lastTransfer, this.logSentSeparator, ByteFormatter.ToHex(value));
+    byte echo = (byte)this.port.ReadByte();
+    int elapsed = Logger.GetTime() - this.lastTransfer;
     // The timestamp moves on by a third of the echo delay, so a slow echo pushes the next byte gap
-    // back. An echo over 15 ms sets xt to 25.
-    this.xk += elapsed / 3;
+    // back. An echo over 15 ms sets slowEchoBlinks to 25.
+    this.lastTransfer += elapsed / 3;
     if (elapsed > 15)
     {
-        this.xt = 25;
+        this.slowEchoBlinks = 25;
     }
     if (value != echo)
     {
@@ -894,17 +888,17 @@ private string SendEchoByte(byte value)
 
 private byte[] ReadBytes(int count)
 {
-    byte[] array = new byte[count];
+    byte[] reply = new byte[count];
     if (count == 0)
     {
-        return array;
+        return reply;
     }
     int received = 0;
     try
     {
         for (int i = 0; i < count; i++)
         {
-            array[i] = (byte)this.yc.ReadByte();
+            reply[i] = (byte)this.port.ReadByte();
             received++;
         }
     }
@@ -918,25 +912,25 @@ private byte[] ReadBytes(int count)
             throw;
         }
     }
-    this.xk = Logger.GetTime();
-    Logger.Write(this.logReceivedPrefix + ByteFormatter.ToHex(array), 0);
-    return array;
+    this.lastTransfer = Logger.GetTime();
+    Logger.Write(this.logReceivedPrefix + ByteFormatter.ToHex(reply), 0);
+    return reply;
 }
 
 private void PollLoop()
 {
     Logger.Write(StringTable.Get(-1452518479), 1);
     Logger.LastReadTime = 0;
-    while (!this.xi)
+    while (!this.stopRequested)
     {
         Thread.Sleep(60);
-        if (!(this.yc != null && this.yc.IsOpen || Logger.SimulationMode))
+        if (!(this.port != null && this.port.IsOpen || Logger.SimulationMode))
         {
             Logger.Write(StringTable.Get(-1452518496), 1);
             return;
         }
         // A cycle starts only after buy ms have passed since the last one and the port is free.
-        if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.xj)
+        if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.portBusy)
         {
             continue;
         }
@@ -946,34 +940,34 @@ private void PollLoop()
             Thread.Sleep(100);
             continue;
         }
-        for (int i = 0; i < this.xo.Count; i++)
+        for (int i = 0; i < this.liveEntries.Count; i++)
         {
-            DeviceEntry entry = this.xo[i];
+            DeviceEntry entry = this.liveEntries[i];
             if (!entry.Selected)
             {
                 continue;
             }
             if (Logger.SimulationMode)
             {
-                byte[][] array = new byte[7][];
-                array[0] = new byte[] { 4, 251, 69, 145 };
-                array[1] = new byte[] { 4, 251, 0, 198 };
-                array[2] = new byte[] { 4, 251, 0, 15 };
-                array[3] = new byte[] { 4, 251, 0, 92 };
-                array[4] = new byte[] { 4, 251, 0, 229 };
-                array[5] = new byte[] { 4, 251, 0, 128 };
-                array[6] = new byte[] { 6, 90, 153, 32, 3, 7, 19 };
-                entry.SetTooltip(string.Concat(this.yb.Next(0, 100)));
+                byte[][] simulatedResponses = new byte[7][];
+                simulatedResponses[0] = new byte[] { 4, 251, 69, 145 };
+                simulatedResponses[1] = new byte[] { 4, 251, 0, 198 };
+                simulatedResponses[2] = new byte[] { 4, 251, 0, 15 };
+                simulatedResponses[3] = new byte[] { 4, 251, 0, 92 };
+                simulatedResponses[4] = new byte[] { 4, 251, 0, 229 };
+                simulatedResponses[5] = new byte[] { 4, 251, 0, 128 };
+                simulatedResponses[6] = new byte[] { 6, 90, 153, 32, 3, 7, 19 };
+                entry.SetTooltip(string.Concat(this.random.Next(0, 100)));
                 if (entry.Key.StartsWith(StringTable.Get(-1452516131)))
                 {
-                    entry.SetTooltip(this.DecodeFrame(array[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    entry.SetTooltip(this.DecodeFrame(simulatedResponses[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
                 Thread.Sleep(this.demoDelay);
             }
             else
             {
                 entry.SetTooltip(this.DecodeFrameRetry(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
-                if (this.xi)
+                if (this.stopRequested)
                 {
                     Logger.Write(StringTable.Get(-1452519344), 1);
                     return;
@@ -982,23 +976,23 @@ private void PollLoop()
         }
         if (Logger.ReadErrorsEnabled)
         {
-            List<LabelInfo> list = this.ReadChannels();
-            string text = string.Empty;
-            for (int j = 0; j < list.Count; j++)
+            List<LabelInfo> faults = this.ReadChannels();
+            string labels = string.Empty;
+            for (int j = 0; j < faults.Count; j++)
             {
-                text = text + list[j].GetLabel() + StringTable.Get(-1452517520);
+                labels = labels + faults[j].GetLabel() + StringTable.Get(-1452517520);
             }
-            this.xz = text;
+            this.faultLabels = labels;
         }
         else
         {
-            this.xz = string.Empty;
+            this.faultLabels = string.Empty;
         }
         if (Logger.RecordingActive && Logger.Recordings.Count > 0)
         {
             Logger.CurrentRecording().Record(Logger.GetTime());
         }
-        this.xq = true;
+        this.cycleCompleted = true;
         // CycleTime keeps the longest cycle while RecordingActive is set; otherwise it follows the latest cycle, and
         // that becomes the spacing for the next cycle.
         int elapsed = Logger.GetTime() - Logger.LastReadTime;
@@ -1021,17 +1015,17 @@ private void PollLoop()
 private void KeepAliveLoop()
 {
     Logger.Write(StringTable.Get(-1452519365), 1);
-    while (!this.xi)
+    while (!this.stopRequested)
     {
         Thread.Sleep(20);
-        if (this.yc == null || !this.yc.IsOpen)
+        if (this.port == null || !this.port.IsOpen)
         {
             Logger.Write(StringTable.Get(-1452519382), 1);
             return;
         }
         // A keep-alive frame is sent only after keepAliveInterval ms with no traffic. A reply of
         // at least 4 bytes starting with 0 counts as alive, and one retry is allowed.
-        if (Logger.GetTime() <= this.xk + this.keepAliveInterval || this.xj)
+        if (Logger.GetTime() <= this.lastTransfer + this.keepAliveInterval || this.portBusy)
         {
             continue;
         }
@@ -1048,10 +1042,10 @@ private void KeepAliveLoop()
         Logger.Write(StringTable.Get(-1452519394), 1);
         // The session is ended here only when the reply was empty and the error count is already
         // past 2.
-        if (response.Length == 0 && this.xr > 2)
+        if (response.Length == 0 && this.errorCount > 2)
         {
             Logger.Write(StringTable.Get(-1452519179), 1);
-            this.yn(true);
+            this.EndSession(true);
         }
     }
     Logger.Write(StringTable.Get(-1452519189), 1);

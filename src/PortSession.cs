@@ -14,14 +14,14 @@ public sealed class PortSession : DeviceBase
     private int DELAY_BEFORE_COMMAND;
     private int KEEP_ALIVE_INTERVAL;
     private byte[] REQUEST_KEEP_ALIVE;
-    private byte[] BlockConfigRaw;
+    private byte[] DUMMY_ERROR_BLOCK;
     private byte[] DUMMY_BIT_TABLE;
     private byte[] DUMMY_RECORD_BLOCK;
     private byte[] REQUEST_ERROR_CODES;
     private byte[] REQUEST_CLEAR_ERRORS;
     private int connectionFailedCount;
     private string[] ERROR_TYPE_NAMES;
-    private byte[] byteToBinary;
+    private byte[] BIT_MASKS;
     private string TIME_PREFIX;
     private string SEND_PREFIX;
     private string FAST_BYTE;
@@ -34,11 +34,11 @@ public sealed class PortSession : DeviceBase
     /// requests, fault texts and simulated replies of AdapterDevice, the line timing and log texts
     /// of MeterReader.
     /// </summary>
-    public PortSession(byte address, List<DeviceEntry> macros, List<DeviceEntry> logs)
+    public PortSession(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries)
     {
-        settings_PORT_BITS = address;
-        _Macros = macros;
-        _Logs = logs;
+        unitAddress = address;
+        identificationEntries = entries;
+        liveEntries = pollEntries;
         TIME_OUT_READ_BYTE = 1000;
         DELAY_BETWEEN_BYTES = 3;
         DELAY_BEFORE_COMMAND = 3;
@@ -49,10 +49,10 @@ public sealed class PortSession : DeviceBase
         REQUEST_CLEAR_ERRORS = new byte[] { 2, 5 };
         // Simulated fault replies: four 5-byte records, the same records with a sixth byte, and
         // two 8-byte bitmaps.
-        BlockConfigRaw = new byte[] { 21, 252, 60, 75, 49, 115, 8, 14, 71, 55, 161, 147, 14, 97, 63, 167, 170, 2, 70, 81, 188, 160 };
+        DUMMY_ERROR_BLOCK = new byte[] { 21, 252, 60, 75, 49, 115, 8, 14, 71, 55, 161, 147, 14, 97, 63, 167, 170, 2, 70, 81, 188, 160 };
         DUMMY_RECORD_BLOCK = new byte[] { 25, 252, 60, 75, 49, 115, 8, 0, 14, 71, 55, 161, 147, 0, 14, 97, 63, 167, 170, 0, 2, 70, 81, 188, 160, 0 };
         DUMMY_BIT_TABLE = new byte[] { 18, 252, 9, 0, 0, 128, 0, 0, 0, 0, 1, 0, 32, 128, 0, 0, 0, 0 };
-        byteToBinary = new byte[] { 1, 2, 4, 8, 16, 32, 64, 128 };
+        BIT_MASKS = new byte[] { 1, 2, 4, 8, 16, 32, 64, 128 };
         ERROR_TYPE_NAMES = new string[] {
             Localizer.Translate(StringTable.Get(-1452515793)),
             Localizer.Translate(StringTable.Get(-1452519130)),
@@ -81,12 +81,12 @@ public sealed class PortSession : DeviceBase
         RECEIVED_PREFIX = StringTable.Get(-1452975445);
     }
 
-    public override void RunSession(CancelToken token, bool initBenchMode)
+    public override void RunSession(CancelToken token, bool oneShot)
     {
         try
         {
-            readErrorCount = 0;
-            if (!initBenchMode)
+            errorCount = 0;
+            if (!oneShot)
             {
                 for (int i = 0; i < 5; i++)
                 {
@@ -99,32 +99,32 @@ public sealed class PortSession : DeviceBase
             }
             if (Logger.SimulationMode)
             {
-                byte[][] request_world = new byte[3][];
-                request_world[0] = new byte[] { 0x1A, 0xF6, 0x5F, 0x44, 0x35, 0x68, 0x5F, 0x5F, 0x41, 0x38,
+                byte[][] simulatedResponses = new byte[3][];
+                simulatedResponses[0] = new byte[] { 0x1A, 0xF6, 0x5F, 0x44, 0x35, 0x68, 0x5F, 0x5F, 0x41, 0x38,
                      0x5F, 0x5F, 0x41, 0x30, 0x34, 0x36, 0x34, 0x37, 0x33, 0x39, 0x38, 0x34,
                      0x33, 0x32, 0x39, 0x36 };
-                request_world[1] = new byte[] { 0x1A, 0xF6, 0x5F, 0x44, 0x35, 0x6D, 0x5F, 0x5F, 0x41, 0x44, 0x5F, 0x5F,
+                simulatedResponses[1] = new byte[] { 0x1A, 0xF6, 0x5F, 0x44, 0x35, 0x6D, 0x5F, 0x5F, 0x41, 0x44, 0x5F, 0x5F,
                     0x42, 0x30, 0x34, 0x36, 0x35, 0x33, 0x34, 0x37, 0x30, 0x34, 0x33,
                     0x39, 0x39, 0x37, 0x45 };
-                request_world[2] = new byte[] { 0x0E, 0xF6, 0x14, 0x07, 0x03, 0x16, 0x10, 0x10, 0x06, 0x00, 0x51,
+                simulatedResponses[2] = new byte[] { 0x0E, 0xF6, 0x14, 0x07, 0x03, 0x16, 0x10, 0x10, 0x06, 0x00, 0x51,
                     0x71, 0x18, 0x16, 0x4E };
                 Thread.Sleep(2000);
                 Logger.Write(StringTable.Get(-1452517585), 1);
-                LAST_ENGINE_CODES = StringTable.Get(-1452515688);
-                for (int i = 0; i < _Macros.Count; i++)
+                identifier = StringTable.Get(-1452515688);
+                for (int i = 0; i < identificationEntries.Count; i++)
                 {
-                    DeviceEntry prgm = _Macros[i];
-                    if (prgm.Packets[0][0] == 0)
-                        prgm.SetTooltip(LAST_ENGINE_CODES);
+                    DeviceEntry entry = identificationEntries[i];
+                    if (entry.Packets[0][0] == 0)
+                        entry.SetTooltip(identifier);
                     else
-                        prgm.SetTooltip(DecodeSlice(request_world[2], prgm.Key, prgm.Rank, prgm.Level, prgm.Tags, prgm.Extra));
+                        entry.SetTooltip(DecodeSlice(simulatedResponses[2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                 }
-                FLAG_DO_STOP_THREAD = false;
-                isConnected = true;
+                stopRequested = false;
+                connected = true;
                 Thread tDemo = new Thread(new ThreadStart(threadGetData));
                 tDemo.Priority = ThreadPriority.Highest;
                 tDemo.Start();
-                NotifyStateChanged();
+                OnConnected();
                 // Demo mode ends by throwing. The outer catch then logs and closes the log, but
                 // the demo thread and isConnected stay set.
                 throw new Exception(StringTable.Get(-1452517394));
@@ -167,7 +167,7 @@ public sealed class PortSession : DeviceBase
             }
             catch (Exception e)
             {
-                LAST_ERROR_DESC = e.Message;
+                lastError = e.Message;
                 Logger.Write(e.Message, 1);
                 throw new Exception(StringTable.Get(-1452518292));
             }
@@ -178,18 +178,18 @@ public sealed class PortSession : DeviceBase
             // The wake-up is tried up to four times with 2.5 s between attempts, or only once in
             // bench mode. The exception on the final failure is recognised by message text in the
             // outer catch.
-            int tryes = 4;
-            if (initBenchMode)
-                tryes = 1;
+            int attemptsLeft = 4;
+            if (oneShot)
+                attemptsLeft = 1;
 
-            while (tryes > 0)
+            while (attemptsLeft > 0)
             {
                 try
                 {
-                    BitArray byteBits = new BitArray(new byte[] { settings_PORT_BITS });
-                    IgnitionWasOFFDetected = Logger.GetTime();
+                    BitArray byteBits = new BitArray(new byte[] { unitAddress });
+                    lastTransfer = Logger.GetTime();
                     port.ReadTimeout = 1;
-                    Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(settings_PORT_BITS) +
+                    Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(unitAddress) +
                         StringTable.Get(-1452966713), 1);
                     // The address byte is bit-banged by toggling break and RTS. Index -1 is the
                     // start bit: line held low, break on. Then the 8 data bits follow LSB first,
@@ -210,14 +210,14 @@ public sealed class PortSession : DeviceBase
                         // Each bit lasts 200 ms, giving 5 baud. The wait sleeps coarsely up to 130
                         // ms and then spins to 200 ms for accuracy. Re-reading the clock after
                         // each bit keeps errors from accumulating.
-                        while (IgnitionWasOFFDetected + 130 > Logger.GetTime())
+                        while (lastTransfer + 130 > Logger.GetTime())
                             Thread.Sleep(10);
 
                         do
                         {
                         }
-                        while (IgnitionWasOFFDetected + 200 > Logger.GetTime());
-                        IgnitionWasOFFDetected = Logger.GetTime();
+                        while (lastTransfer + 200 > Logger.GetTime());
+                        lastTransfer = Logger.GetTime();
                     }
                     // Releasing break afterwards forms the stop bit and returns the line to idle.
                     port.RtsEnable = false;
@@ -234,7 +234,7 @@ public sealed class PortSession : DeviceBase
                     }
 
                     port.ReadTimeout = TIME_OUT_READ_BYTE;
-                    IgnitionWasOFFDetected = Logger.GetTime();
+                    lastTransfer = Logger.GetTime();
                     Logger.Write(StringTable.Get(-1452966708), 1);
 
                     byte checksum = 0;
@@ -267,22 +267,22 @@ public sealed class PortSession : DeviceBase
                         Logger.Write(StringTable.Get(-1452966567), 1);
                         throw new Exception(StringTable.Get(-1452966597));
                     }
-                    byte[] t = new byte[5];
-                    t[0] = PW2;
-                    t[1] = KB1;
-                    t[2] = KB2;
-                    t[3] = SyncJump;
-                    t[4] = cs_old;
-                    LAST_ENGINE_CODES = ByteFormatter.ToHex(t);
-                    Logger.Write(StringTable.Get(-1452517487) + LAST_ENGINE_CODES, 2);
+                    byte[] header = new byte[5];
+                    header[0] = PW2;
+                    header[1] = KB1;
+                    header[2] = KB2;
+                    header[3] = SyncJump;
+                    header[4] = cs_old;
+                    identifier = ByteFormatter.ToHex(header);
+                    Logger.Write(StringTable.Get(-1452517487) + identifier, 2);
                     // The reply is the bitwise complement of KB1. For example, KB1 0x8A is
                     // answered with 0x75. It goes through WriteByte so its echo is verified.
                     byte KW1282 = (byte)(KB1 ^ 0xFF);
-                    IgnitionWasOFFDetected = Logger.GetTime();
+                    lastTransfer = Logger.GetTime();
                     Logger.Write(WriteByte(KW1282), 0);
                     // On the last attempt only one byte is read after the reply. Earlier attempts
                     // read a whole block.
-                    if (tryes == 1)
+                    if (attemptsLeft == 1)
                     {
                         byte CodeECU = (byte)port.ReadByte();
                         Logger.Write(StringTable.Get(-1452517582) + ByteFormatter.ToHex(CodeECU), 0);
@@ -293,13 +293,13 @@ public sealed class PortSession : DeviceBase
                     }
                     // From here on, ordinary traffic uses a 350 ms byte timeout.
                     port.ReadTimeout = 350;
-                    tryes = 0;
+                    attemptsLeft = 0;
                 }
                 catch (Exception)
                 {
                     port.BreakState = false;
-                    tryes--;
-                    if (tryes == 0)
+                    attemptsLeft--;
+                    if (attemptsLeft == 0)
                         throw new Exception(StringTable.Get(-1452517394));
                     if (token != null && token.IsCancelled())
                         throw new Exception(StringTable.Get(-1452517599));
@@ -307,9 +307,9 @@ public sealed class PortSession : DeviceBase
                 }
             }
             Logger.Write(StringTable.Get(-1453020683), 1);
-            if (initBenchMode)
+            if (oneShot)
             {
-                closeLog(false);
+                EndSession(false);
                 return;
             }
             if (token != null && token.IsCancelled())
@@ -318,42 +318,36 @@ public sealed class PortSession : DeviceBase
             }
             Thread tKeepAlive = new Thread(new ThreadStart(threadKeepAlive));
             tKeepAlive.Priority = ThreadPriority.Highest;
-            FLAG_DO_STOP_THREAD = false;
+            stopRequested = false;
             tKeepAlive.Start();
             Thread tMonitor = new Thread(new ThreadStart(threadGetData));
             tMonitor.Priority = ThreadPriority.Highest;
             tMonitor.Start();
-            for (int i = 0; i < _Macros.Count; i++)
+            for (int i = 0; i < identificationEntries.Count; i++)
             {
-                DeviceEntry prgm = _Macros[i];
-                if (prgm.Packets[0][0] == 0)
-                    prgm.SetTooltip(LAST_ENGINE_CODES);
+                DeviceEntry entry = identificationEntries[i];
+                if (entry.Packets[0][0] == 0)
+                    entry.SetTooltip(identifier);
                 else
-                    prgm.SetTooltip(DecodeFrame(prgm.Packets[0], prgm.Key, prgm.Rank, prgm.Level, prgm.Tags, prgm.Extra));
+                    entry.SetTooltip(DecodeFrame(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
             }
-            isConnected = true;
-            NotifyStateChanged();
+            connected = true;
+            OnConnected();
         }
         catch (Exception ex)
         {
             if (ex.Message == StringTable.Get(-1452517599))
-                LAST_ERROR_DESC = StringTable.Get(-1452517500);
+                lastError = StringTable.Get(-1452517500);
             if (ex.Message == StringTable.Get(-1452517394) && !Logger.SimulationMode)
-                LAST_ERROR_DESC = StringTable.Get(-1452966612);
+                lastError = StringTable.Get(-1452966612);
             Logger.Write(ex.Message, 2);
             Logger.Write(StringTable.Get(-1452518274), 1);
             // The log is closed as a failure only for errors other than cancellation, handshake
             // exhaustion and port-open failure. Those three are matched by message text, so the
             // messages must stay distinct.
-            closeLog(ex.Message != StringTable.Get(-1452517394) && ex.Message != StringTable.Get(-1452518292) &&
+            EndSession(ex.Message != StringTable.Get(-1452517394) && ex.Message != StringTable.Get(-1452518292) &&
                 ex.Message != StringTable.Get(-1452517599));
         }
-    }
-
-    private bool retryOnRecieveEror()
-    {
-        bool doRetry = Reinitialize();
-        return doRetry;
     }
 
     private bool Reinitialize()
@@ -367,7 +361,7 @@ public sealed class PortSession : DeviceBase
         // Waits 1.8 s before re-waking, giving up early if the session is being stopped.
         while (i < 18)
         {
-            if (FLAG_DO_STOP_THREAD == true)
+            if (stopRequested == true)
                 return false;
             else
                 Thread.Sleep(100);
@@ -376,12 +370,12 @@ public sealed class PortSession : DeviceBase
         try
         {
             byte[] bits = new byte[1];
-            bits[0] = settings_PORT_BITS;
+            bits[0] = unitAddress;
             BitArray byteBits = new BitArray(bits);
-            IgnitionWasOFFDetected = Logger.GetTime();
+            lastTransfer = Logger.GetTime();
             port.ReadTimeout = 1;
 
-            Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(settings_PORT_BITS) +
+            Logger.Write(StringTable.Get(-1452966678) + ByteFormatter.ToHex(unitAddress) +
                 StringTable.Get(-1452966713), 1);
             for (i = -1; i < byteBits.Length; i++)
             {
@@ -395,14 +389,14 @@ public sealed class PortSession : DeviceBase
                     port.RtsEnable = !byteBits[i];
                     port.BreakState = !byteBits[i];
                 }
-                while (IgnitionWasOFFDetected + 130 > Logger.GetTime())
+                while (lastTransfer + 130 > Logger.GetTime())
                     Thread.Sleep(10);
 
                 do
                 {
                 }
-                while (IgnitionWasOFFDetected + 200 > Logger.GetTime());
-                IgnitionWasOFFDetected = Logger.GetTime();
+                while (lastTransfer + 200 > Logger.GetTime());
+                lastTransfer = Logger.GetTime();
             }
             port.RtsEnable = false;
             port.BreakState = false;
@@ -415,7 +409,7 @@ public sealed class PortSession : DeviceBase
             }
 
             port.ReadTimeout = TIME_OUT_READ_BYTE;
-            IgnitionWasOFFDetected = Logger.GetTime();
+            lastTransfer = Logger.GetTime();
             Logger.Write(StringTable.Get(-1452966708), 1);
 
             byte checksum = 0;
@@ -443,15 +437,15 @@ public sealed class PortSession : DeviceBase
                 Logger.Write(StringTable.Get(-1452966567), 1);
                 throw new Exception(StringTable.Get(-1452966597));
             }
-            byte[] t = new byte[5];
-            t[0] = PW2;
-            t[1] = KB1;
-            t[2] = KB2;
-            t[3] = SyncJump;
-            t[4] = cs_old;
-            LAST_ENGINE_CODES = ByteFormatter.ToHex(t);
+            byte[] header = new byte[5];
+            header[0] = PW2;
+            header[1] = KB1;
+            header[2] = KB2;
+            header[3] = SyncJump;
+            header[4] = cs_old;
+            identifier = ByteFormatter.ToHex(header);
             byte KW1282 = (byte)(KB1 ^ 0xFF);
-            IgnitionWasOFFDetected = Logger.GetTime();
+            lastTransfer = Logger.GetTime();
             Logger.Write(WriteByte(KW1282), 0);
 
             ReadBlock();
@@ -471,18 +465,18 @@ public sealed class PortSession : DeviceBase
         return true;
     }
 
-    public override void Disconnect(bool forceStop, bool waitThreadStop)
+    public override void Disconnect(bool lostConnection, bool force)
     {
         // A second call does nothing once stopping has begun. In demo mode without waiting, the
         // flag is left untouched and the demo thread keeps running.
-        if (FLAG_DO_STOP_THREAD)
+        if (stopRequested)
             return;
         Logger.Write(StringTable.Get(-1452518316) +
-            (forceStop ? StringTable.Get(-1452518327) : string.Empty), 1);
-        if (Logger.SimulationMode && !waitThreadStop)
+            (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
+        if (Logger.SimulationMode && !force)
             return;
-        FLAG_DO_STOP_THREAD = true;
-        isConnected = false;
+        stopRequested = true;
+        connected = false;
         // The pause lets the worker threads notice the stop flag before the port is closed under
         // them.
         Thread.Sleep(500);
@@ -500,7 +494,7 @@ public sealed class PortSession : DeviceBase
             Logger.Write(StringTable.Get(-1452518182), 1);
             Logger.Write(StringTable.Get(-1452517520), 1);
         }
-        WaitEndOfThread(waitThreadStop);
+        OnFinished(force);
     }
 
     public List<LabelInfo> ReadBitTable()
@@ -522,7 +516,7 @@ public sealed class PortSession : DeviceBase
         {
             for (int b = 0; b < 8; b++)
             {
-                if (((int)dataRaw[2 + r] & byteToBinary[b]) == 0 && ((int)dataRaw[10 + r] & byteToBinary[b]) == 0)
+                if (((int)dataRaw[2 + r] & BIT_MASKS[b]) == 0 && ((int)dataRaw[10 + r] & BIT_MASKS[b]) == 0)
                     continue;
                 try
                 {
@@ -533,31 +527,31 @@ public sealed class PortSession : DeviceBase
                     diag.Key = ByteFormatter.ToHex(diagID);
                     // Level encodes which bitmap had the bit: 1 for the second, 10 for the first,
                     // 11 for both.
-                    diag.Level = (byte)(((int)dataRaw[10 + r] & byteToBinary[b]) == 0 ? 0 : 1);
-                    diag.Level += (byte)(((int)dataRaw[2 + r] & byteToBinary[b]) == 0 ? 0 : 10);
+                    diag.Level = (byte)(((int)dataRaw[10 + r] & BIT_MASKS[b]) == 0 ? 0 : 1);
+                    diag.Level += (byte)(((int)dataRaw[2 + r] & BIT_MASKS[b]) == 0 ? 0 : 10);
                     diag.Flags = 32;
                     diag.Source = string.Empty;
                     diag.Target = string.Empty;
                     diag.Owner = string.Empty;
                     diag.Label = string.Empty;
-                    string semEsPermanente = string.Empty;
+                    string states = string.Empty;
                     if (diag.Level == 1)
-                        semEsPermanente = Localizer.Translate(StringTable.Get(-1452518926));
+                        states = Localizer.Translate(StringTable.Get(-1452518926));
                     else if (diag.Level == 10)
-                        semEsPermanente = Localizer.Translate(StringTable.Get(-1452517963));
+                        states = Localizer.Translate(StringTable.Get(-1452517963));
                     else if (diag.Level == 11)
-                        semEsPermanente = Localizer.Translate(StringTable.Get(-1452518926)) + StringTable.Get(-1452515377) +
+                        states = Localizer.Translate(StringTable.Get(-1452518926)) + StringTable.Get(-1452515377) +
                             Localizer.Translate(StringTable.Get(-1452517963));
-                    string semFault = string.Empty;
+                    string faultText = string.Empty;
                     if (diag.Level == 1)
-                        semFault = Localizer.Translate(StringTable.Get(-1452518128));
+                        faultText = Localizer.Translate(StringTable.Get(-1452518128));
                     else if (diag.Level == 10)
-                        semFault = Localizer.Translate(StringTable.Get(-1452518101));
+                        faultText = Localizer.Translate(StringTable.Get(-1452518101));
                     else if (diag.Level == 11)
-                        semFault = Localizer.Translate(StringTable.Get(-1452518115));
+                        faultText = Localizer.Translate(StringTable.Get(-1452518115));
 
-                    diag.Target = semEsPermanente;
-                    diag.Description = diag.Description + semFault + StringTable.Get(-1452515401);
+                    diag.Target = states;
+                    diag.Description = diag.Description + faultText + StringTable.Get(-1452515401);
                     diagCodeList.Add(diag);
                 }
                 catch (Exception)
@@ -573,14 +567,14 @@ public sealed class PortSession : DeviceBase
     {
         LabelInfo error = null;
         List<LabelInfo> diagList = new List<LabelInfo>();
-        byte[] data = BlockConfigRaw;
+        byte[] data = DUMMY_ERROR_BLOCK;
         int attempts = 10;
         // Blocks are re-read up to ten times while the reply is longer than three bytes. Repeated
         // codes are merged by Key, so only the first occurrence of each is kept.
         while (data.Length > 3 && attempts > 0)
         {
             if (Logger.SimulationMode)
-                data = BlockConfigRaw;
+                data = DUMMY_ERROR_BLOCK;
             else
                 data = ReadAllBlocks(REQUEST_ERROR_CODES);
             if (data.Length < 2 && attempts == 10)
@@ -610,25 +604,25 @@ public sealed class PortSession : DeviceBase
                     error.Source = errType;
                     error.Description = error.Description + Localizer.Translate(StringTable.Get(-1452516231)) +
                         StringTable.Get(-1452517520) + errType + StringTable.Get(-1452515401);
-                    string semEsPerm = string.Empty;
+                    string states = string.Empty;
                     if ((error.Level & 128) != 0)
-                        semEsPerm += Localizer.Translate(StringTable.Get(-1452516250));
+                        states += Localizer.Translate(StringTable.Get(-1452516250));
                     if ((error.Level & 64) != 0)
-                        semEsPerm = semEsPerm + (semEsPerm.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
+                        states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
                             Localizer.Translate(StringTable.Get(-1452516263));
                     if ((error.Level & 32) != 0)
-                        semEsPerm = semEsPerm + (semEsPerm.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
+                        states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
                             Localizer.Translate(StringTable.Get(-1452518926));
-                    error.Target = semEsPerm;
+                    error.Target = states;
                     error.Description = error.Description + Localizer.Translate(StringTable.Get(-1452516282)) +
-                        StringTable.Get(-1452517520) + semEsPerm + StringTable.Get(-1452515401);
+                        StringTable.Get(-1452517520) + states + StringTable.Get(-1452515401);
                     error.Description = error.Description + Localizer.Translate(StringTable.Get(-1452516301)) +
                         StringTable.Get(-1452517520) + error.Flags + StringTable.Get(-1452515401);
                     error.Owner = error.Flags.ToString();
                     bool alreadyIn = false;                    
-                    foreach (LabelInfo den in diagList)
+                    foreach (LabelInfo existing in diagList)
                     {
-                        if (den.Key == error.Key)
+                        if (existing.Key == error.Key)
                         {
                             alreadyIn = true;
                             break;
@@ -650,11 +644,11 @@ public sealed class PortSession : DeviceBase
     public override List<LabelInfo> ReadAllRecords()
     {
         List<LabelInfo> result;
-        if (LAST_ECU_PROTOCOL == StringTable.Get(-1452516296))
+        if (variant == StringTable.Get(-1452516296))
         {
             result = ReadBitTable();
         }
-        else if (LAST_ECU_PROTOCOL == StringTable.Get(-1452516311))
+        else if (variant == StringTable.Get(-1452516311))
         {
             result = ReadRecordList();
         }
@@ -662,10 +656,10 @@ public sealed class PortSession : DeviceBase
         {
             List<LabelInfo> diagList = new List<LabelInfo>();
             byte[] data;
-            if (Logger.SimulationMode && LAST_ECU_PROTOCOL == StringTable.Get(-1452516331))
+            if (Logger.SimulationMode && variant == StringTable.Get(-1452516331))
                 data = DUMMY_RECORD_BLOCK;
             else if (Logger.SimulationMode)
-                data = BlockConfigRaw;
+                data = DUMMY_ERROR_BLOCK;
             else
                 data = ReadAllBlocks(REQUEST_ERROR_CODES);
             if (data.Length < 2 || data[1] != 252)
@@ -693,18 +687,18 @@ public sealed class PortSession : DeviceBase
                     diag.Source = errType;
                     diag.Description = diag.Description + Localizer.Translate(StringTable.Get(-1452516231)) +
                         StringTable.Get(-1452517520) + errType + StringTable.Get(-1452515401);
-                    string semEsPerm = string.Empty;
+                    string states = string.Empty;
                     if ((diag.Level & 128) != 0)
-                        semEsPerm += Localizer.Translate(StringTable.Get(-1452516250));
+                        states += Localizer.Translate(StringTable.Get(-1452516250));
                     if ((diag.Level & 64) != 0)
-                        semEsPerm = semEsPerm + (semEsPerm.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
+                        states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
                             Localizer.Translate(StringTable.Get(-1452516263));
                     if ((diag.Level & 32) != 0)
-                        semEsPerm = semEsPerm + (semEsPerm.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
+                        states = states + (states.Length > 0 ? StringTable.Get(-1452516269) : string.Empty) +
                             Localizer.Translate(StringTable.Get(-1452518926));
-                    diag.Target = semEsPerm;
+                    diag.Target = states;
                     diag.Description = diag.Description + Localizer.Translate(StringTable.Get(-1452516282)) +
-                        StringTable.Get(-1452517520) + semEsPerm + StringTable.Get(-1452515401);
+                        StringTable.Get(-1452517520) + states + StringTable.Get(-1452515401);
                     diag.Description = diag.Description + Localizer.Translate(StringTable.Get(-1452516301)) +
                         StringTable.Get(-1452517520) + diag.Flags + StringTable.Get(-1452515401);
                     diag.Owner = diag.Flags.ToString();
@@ -715,7 +709,7 @@ public sealed class PortSession : DeviceBase
                     Logger.Write(StringTable.Get(-1452515394), 0);
                 }
                 i += 5;
-                if (LAST_ECU_PROTOCOL == StringTable.Get(-1452516331))
+                if (variant == StringTable.Get(-1452516331))
                     i++;
             }
             result = diagList;
@@ -742,7 +736,7 @@ public sealed class PortSession : DeviceBase
     {
         if (Logger.SimulationMode)
         {
-            BlockConfigRaw = new byte[] { 2, 252 };
+            DUMMY_ERROR_BLOCK = new byte[] { 2, 252 };
         }
         else
         {
@@ -807,19 +801,19 @@ public sealed class PortSession : DeviceBase
         ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
     }
 
-    public override string DecodeFrame(byte[] req_bytes, string start_mem_expr, int addressLength, int length, string[] data_type_local, string current_mem_expr)
+    public override string DecodeFrame(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
         string result = string.Empty;
-        byte[] bytes = ReadAllBlocks(req_bytes);
+        byte[] response = ReadAllBlocks(request);
         // One retry if the first read got nothing. An empty reply still reaches DecodeSlice, which
         // returns an empty string.
-        if (bytes.Length == 0)
-            bytes = ReadAllBlocks(req_bytes);
-        result = DecodeSlice(bytes, start_mem_expr, addressLength, length, data_type_local, current_mem_expr);
+        if (response.Length == 0)
+            response = ReadAllBlocks(request);
+        result = DecodeSlice(response, key, offset, length, tags, extra);
         return result;
     }
 
-    private byte[] ReadAllBlocks(byte[] req_bytes)
+    private byte[] ReadAllBlocks(byte[] request)
     {
         List<byte> result = new List<byte>();
         byte[] block;
@@ -829,7 +823,7 @@ public sealed class PortSession : DeviceBase
             // data threads takes it. Any new caller that talks to the port must go through
             // ReadAllBlocks or set the flag itself.
             TakePort();
-            block = SendRequest(req_bytes);
+            block = SendRequest(request);
             for (int i = 0; i < block.Length; i++)
                 result.Add(block[i]);
             int tries = 10;
@@ -858,12 +852,12 @@ public sealed class PortSession : DeviceBase
         }
         finally
         {
-            isPortBusy = false;
+            portBusy = false;
         }
         return result.ToArray();
     }
 
-    private byte[] SendRequest(byte[] req_bytes)
+    private byte[] SendRequest(byte[] request)
     {
         string logLine = string.Empty;
         try
@@ -872,39 +866,39 @@ public sealed class PortSession : DeviceBase
             // Each request waits until DELAY_BEFORE_COMMAND has passed since the last byte the
             // unit sent. IgnitionWasOFFDetected is used throughout as the timestamp of the last
             // line activity, not only for ignition state.
-            while (Logger.GetTime() < IgnitionWasOFFDetected + DELAY_BEFORE_COMMAND)
+            while (Logger.GetTime() < lastTransfer + DELAY_BEFORE_COMMAND)
                 Thread.Sleep(1);
             // Stray bytes left in the input buffer are dropped so they are not taken for the echo
             // or for the reply.
             port.ReadExisting();
-            byte first = req_bytes[0];
+            byte first = request[0];
             logLine = SendByte(first);
             checksum = (byte)(checksum + first);
-            byte[] sent = new byte[req_bytes.Length + 1];
-            sent[0] = req_bytes[0];
-            for (int i = 1; i < req_bytes.Length; i++)
+            byte[] sent = new byte[request.Length + 1];
+            sent[0] = request[0];
+            for (int i = 1; i < request.Length; i++)
             {
-                logLine += SendByte(req_bytes[i]);
-                checksum += req_bytes[i];
-                sent[i] = req_bytes[i];
+                logLine += SendByte(request[i]);
+                checksum += request[i];
+                sent[i] = request[i];
             }
             // The request is sent with an appended checksum byte: the 8-bit wrapping sum of all
             // request bytes. For example, { 0x03, 0x05 } gives 0x08, so the line carries 0x03 0x05
             // 0x08.
             logLine += SendByte(checksum);
-            sent[req_bytes.Length] = checksum;
+            sent[request.Length] = checksum;
             Logger.Write(logLine, 0);
             logLine = string.Empty;
             // The line echoes every sent byte. In fast-send mode the echoes are checked here in
             // bulk. Otherwise WriteByte has already consumed and checked each one.
             CheckEcho(sent);
             byte[] response = ReadBlock();
-            readErrorCount = 0;
+            errorCount = 0;
             return response;
         }
         catch (Exception e)
         {
-            if (!FLAG_DO_STOP_THREAD)
+            if (!stopRequested)
             {
                 if (logLine != string.Empty)
                     Logger.Write(logLine, 0);
@@ -913,24 +907,24 @@ public sealed class PortSession : DeviceBase
                 // From the third failure on, a full re-handshake is attempted. If that succeeds,
                 // the counter is pinned at 2, so the next failure re-handshakes again instead of
                 // draining first.
-                if (readErrorCount > 1)
+                if (errorCount > 1)
                 {
-                    if (!retryOnRecieveEror())
+                    if (!Reinitialize())
                     {
                         // If re-initialisation is refused or fails, the busy flag is released here
                         // as well as in ReadAllBlocks, and the log and session are closed.
-                        isPortBusy = false;
+                        portBusy = false;
                         Logger.Write(StringTable.Get(-1452518442), 1);
-                        closeLog(true);
+                        EndSession(true);
                     }
                     else
                     {
-                        readErrorCount = 2;
+                        errorCount = 2;
                     }
                 }
                 else
                 {
-                    readErrorCount++;
+                    errorCount++;
                     port.ReadTimeout = 100;
                     try
                     {
@@ -957,21 +951,21 @@ public sealed class PortSession : DeviceBase
         return checksum;
     }
 
-    public override string DecodeSlice(byte[] req_bytes, string start_mem_expr, int addressLength, int length, string[] data_type_local, string current_mem_expr)
+    public override string DecodeSlice(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
         string result = string.Empty;
         // The extra 1 skips the length byte. For example, a 7-byte reply with addressLength 2
         // slices from index 3 and keeps at most 4 bytes, capped by length.
-        addressLength++;
-        if (req_bytes.Length <= addressLength)
+        offset++;
+        if (response.Length <= offset)
             return result;
-        int count = req_bytes.Length - addressLength;
+        int count = response.Length - offset;
         if (length < count)
             count = length;
         byte[] slice = new byte[count];
         for (int i = 0; i < slice.Length; i++)
-            slice[i] = req_bytes[i + addressLength];
-        result = FormatData(slice, start_mem_expr, data_type_local, current_mem_expr);
+            slice[i] = response[i + offset];
+        result = FormatValue(slice, key, tags, extra);
         return result;
     }
 
@@ -981,25 +975,25 @@ public sealed class PortSession : DeviceBase
         do
         {
         }
-        while (Logger.GetTime() < IgnitionWasOFFDetected + DELAY_BETWEEN_BYTES);
+        while (Logger.GetTime() < lastTransfer + DELAY_BETWEEN_BYTES);
         // The busy-wait before the write keeps at least DELAY_BETWEEN_BYTES between consecutive
         // bytes. It spins without sleeping, because Thread.Sleep granularity is coarser than that
         // gap.
         port.Write(new byte[] { value }, 0, 1);
-        IgnitionWasOFFDetected = Logger.GetTime();
-        logLine = TIME_PREFIX + IgnitionWasOFFDetected + SEND_PREFIX + ByteFormatter.ToHex(value);
+        lastTransfer = Logger.GetTime();
+        logLine = TIME_PREFIX + lastTransfer + SEND_PREFIX + ByteFormatter.ToHex(value);
         // Slow mode reads back each byte's echo immediately. The time spent waiting is partly
         // credited to the timestamp: a third of the elapsed milliseconds is added, so a 30 ms wait
         // moves it forward by 10.
         byte echo = (byte)port.ReadByte();
-        int elapsed = Logger.GetTime() - IgnitionWasOFFDetected;
-        IgnitionWasOFFDetected += elapsed / 3;
+        int elapsed = Logger.GetTime() - lastTransfer;
+        lastTransfer += elapsed / 3;
         // An echo slower than 15 ms switches the response delay to 25.
         if (elapsed > 15)
-            responseDelay = 25;
+            slowEchoBlinks = 25;
         if (value != echo)
         {
-            logLine = logLine + TIME_PREFIX + IgnitionWasOFFDetected + ECHO_PREFIX + ByteFormatter.ToHex(echo);
+            logLine = logLine + TIME_PREFIX + lastTransfer + ECHO_PREFIX + ByteFormatter.ToHex(echo);
             throw new Exception(ERROR_SENDED_DATA_CHECK_FAILED);
         }
         return logLine;
@@ -1017,12 +1011,12 @@ public sealed class PortSession : DeviceBase
             do
             {
             }
-            while (Logger.GetTime() < IgnitionWasOFFDetected + DELAY_BETWEEN_BYTES);
+            while (Logger.GetTime() < lastTransfer + DELAY_BETWEEN_BYTES);
             port.Write(new byte[] { value }, 0, 1);
             // In fast mode the echo is not awaited here. The timestamp is set one unit ahead so
             // the next byte's spacing still holds.
-            IgnitionWasOFFDetected = Logger.GetTime() + 1;
-            logLine = TIME_PREFIX + IgnitionWasOFFDetected + SEND_PREFIX + ByteFormatter.ToHex(value);
+            lastTransfer = Logger.GetTime() + 1;
+            logLine = TIME_PREFIX + lastTransfer + SEND_PREFIX + ByteFormatter.ToHex(value);
         }
         return logLine;
     }
@@ -1044,8 +1038,8 @@ public sealed class PortSession : DeviceBase
         }
         // After bulk echo reading, a delay above 25 since the last send also raises the response
         // delay to 25.
-        if (IgnitionWasOFFDetected + 25 < Logger.GetTime())
-            responseDelay = 25;
+        if (lastTransfer + 25 < Logger.GetTime())
+            slowEchoBlinks = 25;
         if (!correct)
             throw new Exception(StringTable.Get(-1452966666));
     }
@@ -1071,7 +1065,7 @@ public sealed class PortSession : DeviceBase
             checksum += block[i + 1];
         }
         byte cs = (byte)port.ReadByte();
-        IgnitionWasOFFDetected = Logger.GetTime();
+        lastTransfer = Logger.GetTime();
         Logger.Write(RECEIVED_PREFIX + ByteFormatter.ToHex(block), 0);
         // The checksum is the 8-bit wrapping sum of the length byte and every payload byte,
         // compared against the trailing byte as a whole, not masked.
@@ -1086,7 +1080,7 @@ public sealed class PortSession : DeviceBase
     private void threadGetData()
     {
         Logger.Write(StringTable.Get(-1452518479), 1);
-        while (!FLAG_DO_STOP_THREAD)
+        while (!stopRequested)
         {
             Thread.Sleep(60);
             if (!(port != null && port.IsOpen || Logger.SimulationMode))
@@ -1096,7 +1090,7 @@ public sealed class PortSession : DeviceBase
             }
             // Reads are spaced by ReadInterval. When not recording, the interval tracks the last
             // loop's duration, so it follows the actual speed of the line.
-            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || isPortBusy)
+            if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || portBusy)
                 continue;
             Logger.LastReadTime = Logger.GetTime();
             if (!Logger.ReadingEnabled)
@@ -1104,14 +1098,14 @@ public sealed class PortSession : DeviceBase
                 Thread.Sleep(100);
                 continue;
             }
-            for (int iii = 0; iii < _Logs.Count; iii++)
+            for (int index = 0; index < liveEntries.Count; index++)
             {
-                DeviceEntry log = _Logs[iii];
-                if (!log.Selected)
+                DeviceEntry entry = liveEntries[index];
+                if (!entry.Selected)
                     continue;
                 if (Logger.SimulationMode)
                 {
-                    byte[][] dummy_engine = new byte[][]
+                    byte[][] simulatedResponses = new byte[][]
                     { 
                         new byte[] { 0x04, 0xFB, 0x00, 0x91 },
                         new byte[] { 0x04, 0xFB, 0x00, 0xC6 },
@@ -1121,34 +1115,34 @@ public sealed class PortSession : DeviceBase
                         new byte[] { 0x04, 0xFB, 0x00, 0x80 },
                         new byte[] { 0x06, 0x5A, 0x99, 0x20, 0x03, 0x07, 0x13 }
                     };
-                    log.SetTooltip(ran.Next(0, 100).ToString());
-                    if (log.Packets[0].Length == 3)
+                    entry.SetTooltip(random.Next(0, 100).ToString());
+                    if (entry.Packets[0].Length == 3)
                     {
-                        if (log.Packets[0][2] == 0x01)
-                            log.SetTooltip(DecodeSlice(dummy_engine[0], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                        else if (log.Packets[0][2] == 0x02)
-                            log.SetTooltip(DecodeSlice(dummy_engine[1], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                        else if (log.Packets[0][2] == 0x03)
-                            log.SetTooltip(DecodeSlice(dummy_engine[2], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                        else if (log.Packets[0][2] == 0x04)
-                            log.SetTooltip(DecodeSlice(dummy_engine[3], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                        else if (log.Packets[0][2] == 0x05)
-                            log.SetTooltip(DecodeSlice(dummy_engine[4], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                        else if (log.Packets[0][2] == 0x06)
-                            log.SetTooltip(DecodeSlice(dummy_engine[5], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
+                        if (entry.Packets[0][2] == 0x01)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        else if (entry.Packets[0][2] == 0x02)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[1], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        else if (entry.Packets[0][2] == 0x03)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[2], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        else if (entry.Packets[0][2] == 0x04)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[3], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        else if (entry.Packets[0][2] == 0x05)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[4], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                        else if (entry.Packets[0][2] == 0x06)
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                         else
-                            log.SetTooltip(DecodeSlice(dummy_engine[5], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
+                            entry.SetTooltip(DecodeSlice(simulatedResponses[5], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                     }
-                    else if (log.Key.StartsWith(StringTable.Get(-1452516131)))
+                    else if (entry.Key.StartsWith(StringTable.Get(-1452516131)))
                     {
-                        log.SetTooltip(DecodeSlice(dummy_engine[0], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
+                        entry.SetTooltip(DecodeSlice(simulatedResponses[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
                     }
                     Thread.Sleep(DUMMY_READ_DELAY);
                 }
                 else
                 {
-                    log.SetTooltip(DecodeFrame(log.Packets[0], log.Key, log.Rank, log.Level, log.Tags, log.Extra));
-                    if (FLAG_DO_STOP_THREAD)
+                    entry.SetTooltip(DecodeFrame(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra));
+                    if (stopRequested)
                     {
                         Logger.Write(StringTable.Get(-1452519344), 1);
                         return;
@@ -1164,15 +1158,15 @@ public sealed class PortSession : DeviceBase
                     for (int j = 0; j < errors.Count; j++)
                         errorText = errorText + errors[j].GetLabel() + StringTable.Get(-1452517520);
                 }
-                LAST_ERROR_CODES = errorText;
+                faultLabels = errorText;
             }
             else
             {
-                LAST_ERROR_CODES = string.Empty;
+                faultLabels = string.Empty;
             }
             if (Logger.RecordingActive && Logger.Recordings.Count > 0)
                 Logger.CurrentRecording().Record(Logger.GetTime());
-            isReadMonitorStatus = true;
+            cycleCompleted = true;
             int diff = Logger.GetTime() - Logger.LastReadTime;
             if (diff > Logger.CycleTime)
                 Logger.CycleTime = diff;
@@ -1189,7 +1183,7 @@ public sealed class PortSession : DeviceBase
     private void threadKeepAlive()
     {
         Logger.Write(StringTable.Get(-1452519365), 1);
-        while (!FLAG_DO_STOP_THREAD)
+        while (!stopRequested)
         {
             Thread.Sleep(20);
             if (!(port != null && port.IsOpen))
@@ -1200,7 +1194,7 @@ public sealed class PortSession : DeviceBase
             // A keep-alive goes out only after KEEP_ALIVE_INTERVAL of silence and when no other
             // request holds the port. A reply of { 2, 9 } is the expected acknowledgement, and it
             // gets one retry.
-            if (Logger.GetTime() <= IgnitionWasOFFDetected + KEEP_ALIVE_INTERVAL || isPortBusy)
+            if (Logger.GetTime() <= lastTransfer + KEEP_ALIVE_INTERVAL || portBusy)
                 continue;
             byte[] resp = ReadAllBlocks(REQUEST_KEEP_ALIVE);
             if (resp.Length >= 2 && resp[0] == 2 && resp[1] == 9)
@@ -1211,10 +1205,10 @@ public sealed class PortSession : DeviceBase
             Logger.Write(StringTable.Get(-1452519394), 1);
             // The session is closed only when the second keep-alive got nothing at all and more
             // than two read errors have accumulated.
-            if (resp.Length == 0 && readErrorCount > 2)
+            if (resp.Length == 0 && errorCount > 2)
             {
                 Logger.Write(StringTable.Get(-1452519179), 1);
-                closeLog(true);
+                EndSession(true);
             }
         }
         Logger.Write(StringTable.Get(-1452519189), 1);

@@ -12,9 +12,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
    private string responseText;
    private int presentTimeout;
    private byte[] testerPresentCommand;
-   private byte[] programmingMessage1;
-   private byte[] readableCodesData;
-   private byte[] readableCodes;
+   private byte[] sessionRequest;
+   private byte[] simulatedCodesReply;
+   private byte[] readCodesCommand;
    private byte[] clearCodesCommand;
 
    /// <summary>
@@ -25,14 +25,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
    /// </summary>
    public SerialDeviceSession2(byte address, List<DeviceEntry> entries, List<DeviceEntry> pollEntries)
    {
-      headerAddress = address;
-      ecuInfo = entries;
-      readItems = pollEntries;
+      unitAddress = address;
+      identificationEntries = entries;
+      liveEntries = pollEntries;
       presentTimeout = 2000;
-      programmingMessage1 = new byte[] { 0x02, 0x10, 0x03 };
+      sessionRequest = new byte[] { 0x02, 0x10, 0x03 };
       testerPresentCommand = new byte[] { 0x02, 0x3E, 0x00 };
-      readableCodes = new byte[] { 0x03, 0x19, 0x02, 0x09 };
-      readableCodesData = new byte[] { 0x0F, 0x59, 0x02, 0xCF, 0x01, 0x15, 0x11, 0x09, 0x41, 0x23, 0x13, 0x08, 0x96, 0x01, 0x16, 0x89 };
+      readCodesCommand = new byte[] { 0x03, 0x19, 0x02, 0x09 };
+      simulatedCodesReply = new byte[] { 0x0F, 0x59, 0x02, 0xCF, 0x01, 0x15, 0x11, 0x09, 0x41, 0x23, 0x13, 0x08, 0x96, 0x01, 0x16, 0x89 };
       clearCodesCommand = new byte[] { 0x04, 0x14, 0xFF, 0xFF, 0xFF };
    }
 
@@ -41,17 +41,17 @@ public sealed class SerialDeviceSession2 : DeviceBase
    /// and reads the identification entries. Failures end in ecuGlobalDone. Its argument is false
    /// for a user cancel or a port setup error, and true for any other error.
    /// </summary>
-   public override void Connect(CancelToken mySpinner, bool loading)
+   public override void Connect(CancelToken token, bool oneShot)
    {
       try
       {
          // The short pause can be cancelled. It checks the spinner five times, 100 ms apart, about
          // 0.5 s in total.
-         if (!loading)
+         if (!oneShot)
          {
             for (int z = 0; z < 5; z++)
             {
-               if (mySpinner != null && mySpinner.requestCancel())
+               if (token != null && token.requestCancel())
                {
                   throw new Exception(StringTable.Get(-1452517599));
                }
@@ -65,7 +65,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // a real failure would.
          if (Logger.SimulationMode)
          {
-            byte[][] do1 = new byte[][] {
+            byte[][] simulatedResponses = new byte[][] {
                new byte[] {0x08, 0x62, 0xF1, 0xA5, 0x7C, 0x86, 0x4F, 0xFF, 0xFF},  
                new byte[] {0x0D, 0x5A, 0x91, 0x35, 0x35, 0x31, 0x38, 0x38, 0x32, 0x31, 0x34, 0x20, 0x20, 0x20},
                new byte[] {0x0D, 0x5A, 0x92, 0x30, 0x32, 0x38, 0x31, 0x30, 0x31, 0x31, 0x34, 0x32, 0x31, 0x20},
@@ -78,38 +78,38 @@ public sealed class SerialDeviceSession2 : DeviceBase
             Thread.Sleep(2000);
             Logger.Write(StringTable.Get(-1452517585), 1);
 
-            int x = 0;
-            foreach (DeviceEntry wv in ecuInfo)
+            int responseIndex = 0;
+            foreach (DeviceEntry entry in identificationEntries)
             {
                string buffer = string.Empty;
 
                // There are more entries than canned replies, so the extra entries reuse the first
                // one.
-               if (x < do1.Length)
+               if (responseIndex < simulatedResponses.Length)
                {
-                  buffer = DecodePayload(do1[x], wv.Key, wv.Rank, wv.Level, wv.Tags, wv.Extra);
+                  buffer = DecodePayload(simulatedResponses[responseIndex], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra);
                }
                else
                {
-                  buffer = DecodePayload(do1[0], wv.Key, wv.Rank, wv.Level, wv.Tags, wv.Extra);
+                  buffer = DecodePayload(simulatedResponses[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra);
                }
-               wv.SetTooltip(buffer);
+               entry.SetTooltip(buffer);
 
-               if (wv.Index == 1770)
+               if (entry.Index == 1770)
                {
-                  programmingReply = buffer;
+                  identifier = buffer;
                }
 
-               x++;
+               responseIndex++;
             }
 
-            ecuDone = false;
-            commEnabled = true;
-            Thread nf = new Thread(doRead);
-            nf.Priority = ThreadPriority.Highest;
-            nf.Start();
+            stopRequested = false;
+            connected = true;
+            Thread pollThread = new Thread(doRead);
+            pollThread.Priority = ThreadPriority.Highest;
+            pollThread.Start();
 
-            invokeBar();
+            OnConnected();
 
             throw new Exception(StringTable.Get(-1452517394));
          }
@@ -117,17 +117,17 @@ public sealed class SerialDeviceSession2 : DeviceBase
          try
          {
             // Open serial port
-            this.myPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
+            this.port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             // The small write buffer matches the one-character writes in writePortBinary. The high
             // threshold keeps the DataReceived event from firing, because replies are polled by
             // readPort.
-            myPort.WriteBufferSize = 2;
-            myPort.ReceivedBytesThreshold = 1000;
+            port.WriteBufferSize = 2;
+            port.ReceivedBytesThreshold = 1000;
             // No flow control
-            myPort.Handshake = Handshake.None;
-            myPort.NewLine = StringTable.Get(-1453020246);
+            port.Handshake = Handshake.None;
+            port.NewLine = StringTable.Get(-1453020246);
             // Open port for reading
-            myPort.Open();
+            port.Open();
             Logger.Write(StringTable.Get(-1453020271), 1);
             Logger.Write(StringTable.Get(-1452976941), 1);
 
@@ -135,11 +135,11 @@ public sealed class SerialDeviceSession2 : DeviceBase
             // and 1.5 s for other adapters.
             if (PortSettings.GetInterfaceType() == 3)
             {
-               this.myPort.ReadTimeout = 5000;
+               this.port.ReadTimeout = 5000;
             }
             else
             {
-               this.myPort.ReadTimeout = 3000;
+               this.port.ReadTimeout = 3000;
             }
             writePortBinary(StringTable.Get(-1452518340));
             Logger.Write(StringTable.Get(-1452976948), 1);
@@ -160,11 +160,11 @@ public sealed class SerialDeviceSession2 : DeviceBase
             }
             if (PortSettings.GetInterfaceType() == 3)
             {
-               this.myPort.ReadTimeout = 2000;
+               this.port.ReadTimeout = 2000;
             }
             else
             {
-               this.myPort.ReadTimeout = 1500;
+               this.port.ReadTimeout = 1500;
             }
             writePort(StringTable.Get(-1452976777));
             writePort(StringTable.Get(-1452976772));
@@ -183,8 +183,8 @@ public sealed class SerialDeviceSession2 : DeviceBase
             writePort(StringTable.Get(-1452976864));
             // The header address is sent both on its own and with a suffix. Both must come before
             // the first real request.
-            writePort(StringTable.Get(-1452976878) + ByteFormatter.ToHex(headerAddress));
-            writePort(StringTable.Get(-1452976889) + ByteFormatter.ToHex(headerAddress) + StringTable.Get(-1452517878));
+            writePort(StringTable.Get(-1452976878) + ByteFormatter.ToHex(unitAddress));
+            writePort(StringTable.Get(-1452976889) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
             writePort(StringTable.Get(-1452518404));
             if (!Logger.QuickInit)
             {
@@ -194,10 +194,10 @@ public sealed class SerialDeviceSession2 : DeviceBase
             {
                writePort(StringTable.Get(-1452976655));
             }
-            byte[] readBytes1 = writePort(programmingMessage1);
+            byte[] sessionReply = writePort(sessionRequest);
             // A positive session reply is required, with 0x50 in element 1 and 0x03 in element 2.
             // Otherwise the whole setup fails with the port error message.
-            if (readBytes1.Length < 3 || readBytes1[1] != 0x50 || readBytes1[2] != 0x03)
+            if (sessionReply.Length < 3 || sessionReply[1] != 0x50 || sessionReply[2] != 0x03)
             {
                throw new Exception(StringTable.Get(-1452976644));
             }
@@ -205,71 +205,71 @@ public sealed class SerialDeviceSession2 : DeviceBase
          catch (Exception ex)
          {
             Logger.Write(ex.Message, 1);
-            communicationError = ex.Message;
+            lastError = ex.Message;
             // Every setup error is reported as one message. The outer catch uses that exact
             // message to tell a port failure from a cancel.
             throw new Exception(StringTable.Get(-1452518292));
          }
          Logger.Write(StringTable.Get(-1453020683), 1);
 
-         if (mySpinner != null && mySpinner.requestCancel())
+         if (token != null && token.requestCancel())
          {
             throw new Exception(StringTable.Get(-1452517599));
          }
 
-         if (!loading)
+         if (!oneShot)
          {
-            Thread kg = new Thread(atPresent);
-            kg.Priority = ThreadPriority.Highest;
+            Thread keepAliveThread = new Thread(atPresent);
+            keepAliveThread.Priority = ThreadPriority.Highest;
             // ecuDone is cleared before either thread starts, so neither loop ends at once.
-            ecuDone = false;
-            kg.Start();
+            stopRequested = false;
+            keepAliveThread.Start();
 
-            Thread nf = new Thread(doRead);
-            nf.Priority = ThreadPriority.Highest;
-            nf.Start();
+            Thread pollThread = new Thread(doRead);
+            pollThread.Priority = ThreadPriority.Highest;
+            pollThread.Start();
          }
 
-         foreach (DeviceEntry lg in ecuInfo)
+         foreach (DeviceEntry entry in identificationEntries)
          {
-            string kk = ParseResponse(lg.Packets[0], lg.Key, lg.Rank, lg.Level, lg.Tags, lg.Extra);
-            lg.SetTooltip(kk);
+            string value = ParseResponse(entry.Packets[0], entry.Key, entry.Rank, entry.Level, entry.Tags, entry.Extra);
+            entry.SetTooltip(value);
 
-            if (lg.Index == 1770)
+            if (entry.Index == 1770)
             {
-               programmingReply = kk;
-               Logger.Write(StringTable.Get(-1452517487) + kk, 2);
+               identifier = value;
+               Logger.Write(StringTable.Get(-1452517487) + value, 2);
             }
          }
 
          // Only during loading, the security entry's first packet is sent after a 200 ms pause,
          // and its raw reply is kept as hex.
-         if (loading && securityEntry != null)
+         if (oneShot && queryEntry != null)
          {
             Thread.Sleep(200);
-            byte[] readBytes1 = writePort(securityEntry.Packets[0]);
-            secureQueryResult = ByteFormatter.ToHex(readBytes1);
+            byte[] reply = writePort(queryEntry.Packets[0]);
+            queryReply = ByteFormatter.ToHex(reply);
          }
 
-         if (loading)
+         if (oneShot)
          {
-            ecuGlobalDone(false);
+            EndSession(false);
          }
          else
          {
-            commEnabled = true;
-            invokeBar();
+            connected = true;
+            OnConnected();
          }
       }
       catch (Exception ex)
       {
          if (ex.Message == StringTable.Get(-1452517599))
          {
-            communicationError = StringTable.Get(-1452517500);
+            lastError = StringTable.Get(-1452517500);
          }
          Logger.Write(ex.Message, 2);
          Logger.Write(StringTable.Get(-1452518274), 1);
-         ecuGlobalDone(ex.Message != StringTable.Get(-1452518292));
+         EndSession(ex.Message != StringTable.Get(-1452518292));
       }
    }
 
@@ -277,18 +277,18 @@ public sealed class SerialDeviceSession2 : DeviceBase
    /// Running this again does nothing once ecuDone is set. In demo mode without loading it only
    /// logs, so the demo threads keep running.
    /// </summary>
-   public override void Disconnect(bool byUser, bool loading)
+   public override void Disconnect(bool lostConnection, bool force)
    {
-      if (ecuDone)
+      if (stopRequested)
       {
          return;
       }
 
-      Logger.Write(StringTable.Get(-1452518316) + (byUser ? StringTable.Get(-1452518327) : string.Empty), 1);
-      if (!Logger.SimulationMode || loading)
+      Logger.Write(StringTable.Get(-1452518316) + (lostConnection ? StringTable.Get(-1452518327) : string.Empty), 1);
+      if (!Logger.SimulationMode || force)
       {
-         ecuDone = true; // Stops the reading threads
-         commEnabled = false;
+         stopRequested = true; // Stops the reading threads
+         connected = false;
          // The pause lets the reader and keep-alive threads see ecuDone, and an exchange that
          // still holds the port is waited for before the port is closed.
          Thread.Sleep(500);
@@ -296,7 +296,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          {
             Thread.Sleep(1);
          }
-         if (this.myPort != null && this.myPort.IsOpen)
+         if (this.port != null && this.port.IsOpen)
          {
             try
             {
@@ -306,7 +306,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                }
                finally
                {
-                  this.myPort.Close();
+                  this.port.Close();
                }
                Logger.Write(StringTable.Get(-1452518377), 1);
             }
@@ -318,7 +318,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             Logger.Write(StringTable.Get(-1452517520), 1);
          }
 
-         handleEnd(loading);
+         OnFinished(force);
       }
    }
 
@@ -329,16 +329,16 @@ public sealed class SerialDeviceSession2 : DeviceBase
    /// </summary>
    public override List<LabelInfo> ReadChannelList()
    {
-      List<LabelInfo> mycodes = new List<LabelInfo>();
+      List<LabelInfo> faults = new List<LabelInfo>();
 
       byte[] response;
       if (Logger.SimulationMode)
       {
-         response = this.readableCodesData;
+         response = this.simulatedCodesReply;
       }
       else
       {
-         response = writePort(this.readableCodes);
+         response = writePort(this.readCodesCommand);
       }
 
       if (response.Length < 3)
@@ -352,23 +352,23 @@ public sealed class SerialDeviceSession2 : DeviceBase
       int dtcCount = (response.Length - 4) / 4;
 
       int index = 4;
-      int z = 0;
-      byte by = 0;
-      while (z < dtcCount && index < (response.Length - 2))
+      int parsed = 0;
+      byte subCode = 0;
+      while (parsed < dtcCount && index < (response.Length - 2))
       {
-         LabelInfo ca = new LabelInfo();
+         LabelInfo fault = new LabelInfo();
 
-         byte[] temp = new byte[] { response[index], response[index + 1] };
-         ca.Key = ByteFormatter.ToHex(temp).Replace(StringTable.Get(-1452517520), string.Empty);
+         byte[] codeBytes = new byte[] { response[index], response[index + 1] };
+         fault.Key = ByteFormatter.ToHex(codeBytes).Replace(StringTable.Get(-1452517520), string.Empty);
          
-         ca.Level = response[index + 3];
+         fault.Level = response[index + 3];
 
-         by = response[index + 2];
-         ca.Source = readableCodeDesc(by);
+         subCode = response[index + 2];
+         fault.Source = readableCodeDesc(subCode);
 
-         ca.Target = readableCodeDesc2(ca.Level);
+         fault.Target = DescribeStatus(fault.Level);
 
-         ca.Owner = dtcStatus(ca.Level);
+         fault.Owner = dtcStatus(fault.Level);
 
          string codeStatus = string.Empty;
          // The top two bits of the first code byte pick the prefix character. The label keeps only
@@ -391,100 +391,100 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
 
          // remove DTC flags in the byte for description of status
-         ca.Label = codeStatus + ByteFormatter.ToHex(new byte[] { (byte)(response[index] & 0x3F), response[index + 1] }).Replace(StringTable.Get(-1452517520), string.Empty);
+         fault.Label = codeStatus + ByteFormatter.ToHex(new byte[] { (byte)(response[index] & 0x3F), response[index + 1] }).Replace(StringTable.Get(-1452517520), string.Empty);
 
          // Extra info in status byte
          byte secondStatus = response[index + 3];
 
          // When bit 3 is set without bit 0, the first text is used, and bit 0 outranks it. The
-         // same test is used in readableCodeDesc2.
+         // same test is used in DescribeStatus.
          if ((secondStatus & 0x09) == 0x08)
          {
-            ca.Description += Localizer.Translate(StringTable.Get(-1452518128)) + StringTable.Get(-1452517520);
+            fault.Description += Localizer.Translate(StringTable.Get(-1452518128)) + StringTable.Get(-1452517520);
          }
          else if ((secondStatus & 0x01) == 0x01)
          {
-            ca.Description += Localizer.Translate(StringTable.Get(-1452518115)) + StringTable.Get(-1452517520);
+            fault.Description += Localizer.Translate(StringTable.Get(-1452518115)) + StringTable.Get(-1452517520);
          }
 
          if ((secondStatus & 0x80) == 0)
          {
-            ca.Description += Localizer.Translate(StringTable.Get(-1452518134)) + StringTable.Get(-1452517520);
+            fault.Description += Localizer.Translate(StringTable.Get(-1452518134)) + StringTable.Get(-1452517520);
          }
          else
          {
-            ca.Description += Localizer.Translate(StringTable.Get(-1452517897)) + StringTable.Get(-1452517520);
+            fault.Description += Localizer.Translate(StringTable.Get(-1452517897)) + StringTable.Get(-1452517520);
          }
 
-         mycodes.Add(ca);
+         faults.Add(fault);
 
          // Next DTC entry
          index += 4;
-         z++;
+         parsed++;
       }
 
-      return mycodes;
+      return faults;
    }
 
    private string readableCodeDesc(byte subCode)
    {
-      string nc = string.Empty;
+      string text = string.Empty;
 
       if (subCode == 0x11)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519092));
+         text = Localizer.Translate(StringTable.Get(-1452519092));
       }
       else if (subCode == 0x12)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519111));
+         text = Localizer.Translate(StringTable.Get(-1452519111));
       }
       else if (subCode == 0x13)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519130));
+         text = Localizer.Translate(StringTable.Get(-1452519130));
       }
       else if (subCode == 0x14)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519149));
+         text = Localizer.Translate(StringTable.Get(-1452519149));
       }
       else if (subCode == 0x15)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519144));
+         text = Localizer.Translate(StringTable.Get(-1452519144));
       }
       else if (subCode == 0x16)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452519163));
+         text = Localizer.Translate(StringTable.Get(-1452519163));
       }
 
-      return nc;
+      return text;
    }
 
    // Secondary description
-   private string readableCodeDesc2(byte subCode)
+   private string DescribeStatus(byte subCode)
    {
-      string nc = string.Empty;
+      string text = string.Empty;
 
       if ((subCode & 0x09) == 0x08)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452517982));
+         text = Localizer.Translate(StringTable.Get(-1452517982));
       }
       else if ((subCode & 0x01) == 0x01)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452518926));
+         text = Localizer.Translate(StringTable.Get(-1452518926));
       }
 
-      return nc;
+      return text;
    }
 
    private string dtcStatus(byte myByte)
    {
-      string nc = string.Empty;
+      string text = string.Empty;
 
       if ((myByte & 0x80) != 0)
       {
-         nc = Localizer.Translate(StringTable.Get(-1452517996));
+         text = Localizer.Translate(StringTable.Get(-1452517996));
       }
 
-      return nc;
+      return text;
    }
 
    /// <summary>
@@ -495,7 +495,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
    {
       if (Logger.SimulationMode)
       {
-         this.readableCodesData = new byte[] { 0x03, 0x59, 0x02, 0xCF };
+         this.simulatedCodesReply = new byte[] { 0x03, 0x59, 0x02, 0xCF };
       }
       else
       {
@@ -515,22 +515,22 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
          if (ecuItem.Key.Contains(StringTable.Get(-1452518807)))
          {
-            onStatsReceived(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
+            ReportCommandResult(true, Localizer.Translate(StringTable.Get(-1452518826)), Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517844));
          }
          else
          {
-            onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+            ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
          }
       }
       else
       {
          if (ecuItem.Key.Contains(StringTable.Get(-1452518807)))
          {
-            processNegativeTestResult(ecuItem);
+            RunAndPollResult(ecuItem);
          }
          else if (ecuItem.Key.Contains(StringTable.Get(-1452518855)))
          {
-            handleResult(ecuItem);
+            ApplyBits(ecuItem);
          }
          else
          {
@@ -541,7 +541,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
    private void handleStandardRead(DeviceEntry ecuItem)
    {
-      byte[] arr = writePort(ecuItem.Packets[0]);
+      byte[] response = writePort(ecuItem.Packets[0]);
 
       int extraDelay = 2000;
       if (ecuItem.Key.Contains(StringTable.Get(-1452518865)))
@@ -554,22 +554,22 @@ public sealed class SerialDeviceSession2 : DeviceBase
       }
       int positives = 0;
 
-      bool flag1 = ecuItem.Key.Contains(StringTable.Get(-1452518905));
+      bool allowEmptyReply = ecuItem.Key.Contains(StringTable.Get(-1452518905));
 
       // When the key has the third marker, an empty reply is not counted as an error. A negative
       // reply always is. Codes 0x22 and 0x11 get specific messages.
-      if ((!flag1 && arr.Length == 0) || (arr.Length > 1 && arr[1] == 0x7F))
+      if ((!allowEmptyReply && response.Length == 0) || (response.Length > 1 && response[1] == 0x7F))
       {
          string error = string.Empty;
-         if (arr.Length > 3 && arr[3] == 0x22)
+         if (response.Length > 3 && response[3] == 0x22)
          {
             error = Localizer.Translate(StringTable.Get(-1452518685));
          }
-         else if (arr.Length > 3 && arr[3] == 0x11)
+         else if (response.Length > 3 && response[3] == 0x11)
          {
             error = Localizer.Translate(StringTable.Get(-1452518680));
          }
-         onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
+         ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
       }
       else
       {
@@ -579,17 +579,17 @@ public sealed class SerialDeviceSession2 : DeviceBase
          if (ecuItem.Packets.Length > 2)
          {
             // Count positive responses
-            if (arr.Length > 1 && arr[1] != 0x7F)
+            if (response.Length > 1 && response[1] != 0x7F)
             {
                ++positives;
             }
 
-            int x = 1;
-            for (; x < ecuItem.Packets.Length; x++)
+            int step = 1;
+            for (; step < ecuItem.Packets.Length; step++)
             {
                Thread.Sleep(extraDelay);
-               arr = writePort(ecuItem.Packets[x]);
-               if (arr.Length > 1 && arr[1] != 0x7F)
+               response = writePort(ecuItem.Packets[step]);
+               if (response.Length > 1 && response[1] != 0x7F)
                {
                   ++positives;
                }
@@ -597,13 +597,13 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
          else if (ecuItem.Packets.Length == 2)
          {
-            if (arr.Length > 1 && arr[1] != 0x7F)
+            if (response.Length > 1 && response[1] != 0x7F)
             {
                ++positives;
             }
 
-            int x = 1;
-            for (; x < ecuItem.Packets.Length; x++)
+            int step = 1;
+            for (; step < ecuItem.Packets.Length; step++)
             {
                Thread.Sleep(extraDelay);
 
@@ -612,9 +612,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
                   Thread.Sleep(3 * extraDelay);
                }
 
-               arr = writePort(ecuItem.Packets[x]);
+               response = writePort(ecuItem.Packets[step]);
 
-               if (arr.Length > 1 && arr[1] != 0x7F)
+               if (response.Length > 1 && response[1] != 0x7F)
                {
                   ++positives;
                }
@@ -622,7 +622,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
          else
          {
-            if (arr.Length > 1 && arr[1] != 0x7F)
+            if (response.Length > 1 && response[1] != 0x7F)
             {
                ++positives;
             }
@@ -638,159 +638,159 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // them.
          if (positives == 0)
          {
-            onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
+            ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
          }
          else
          {
-            onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+            ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
          }
       }
    }
 
-   private void processNegativeTestResult(DeviceEntry ecuItem)
+   private void RunAndPollResult(DeviceEntry ecuItem)
    {
-      byte[] arr = writePort(ecuItem.Packets[0]);
+      byte[] response = writePort(ecuItem.Packets[0]);
       // This builds the result request (0x31 0x03), copying the three identifier bytes from the
       // start request. The start packet must be at least 6 bytes long.
-      byte[] writeBytes = new byte[] { 0x05, 0x31, 0x03, 0, 0, 0 };
-      writeBytes[3] = ecuItem.Packets[0][3];
-      writeBytes[4] = ecuItem.Packets[0][4];
-      writeBytes[5] = ecuItem.Packets[0][5];
+      byte[] resultRequest = new byte[] { 0x05, 0x31, 0x03, 0, 0, 0 };
+      resultRequest[3] = ecuItem.Packets[0][3];
+      resultRequest[4] = ecuItem.Packets[0][4];
+      resultRequest[5] = ecuItem.Packets[0][5];
 
-      int count = 1800;
+      int pollsLeft = 1800;
 
-      bool flag = true;
+      bool keepPolling = true;
       // The result is polled every 500 ms, up to 1800 times, which is about 15 minutes. Polling
       // continues only while the reply is a negative response with code 0x21 or 0x23.
-      while (count > 0 && flag)
+      while (pollsLeft > 0 && keepPolling)
       {
          Thread.Sleep(500);
          Logger.Write(StringTable.Get(-1452518766), 1);
-         arr = writePort(writeBytes);
+         response = writePort(resultRequest);
          // The reply is read at index 3 even when it is shorter than 4 bytes. An empty reply makes
          // this throw out of the method.
-         if (!(arr.Length > 3 && arr[1] == 0x7F) || (arr[3] != 0x21 && arr[3] != 0x23))
+         if (!(response.Length > 3 && response[1] == 0x7F) || (response[3] != 0x21 && response[3] != 0x23))
          {
-            flag = false;
+            keepPolling = false;
          }
-         count--;
+         pollsLeft--;
       }
 
       string result = Localizer.Translate(StringTable.Get(-1452518542));
 
-      if (arr.Length > 4 && arr[1] == 0x71)
+      if (response.Length > 4 && response[1] == 0x71)
       {
          if (ecuItem.Tags.Length > 0)
          {
-            byte candidate = arr[4];
-            byte keep = 0;
-            byte more = 0;
+            byte candidate = response[4];
+            byte value = 0;
+            byte mask = 0;
 
-            secureQueryResult = ByteFormatter.ToHex(arr[4]);
-            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[4]);
+            queryReply = ByteFormatter.ToHex(response[4]);
+            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[4]);
 
-            int z = 0;
+            int tagIndex = 0;
             // Each tag is laid out as mask (2 hex), expected value (2 hex), text. The first tag
             // whose mask matches arr[4] wins. For example, "0F01OK" matches 0x21, because 0x21 &
             // 0x0F == 0x01.
-            for (; z < ecuItem.Tags.Length; z++)
+            for (; tagIndex < ecuItem.Tags.Length; tagIndex++)
             {
-               more = byte.Parse(ecuItem.Tags[z].Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-               keep = byte.Parse(ecuItem.Tags[z].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
-               if (((candidate & more) == keep) || z == ecuItem.Tags.Length - 1) // Last entry is the fallback
+               mask = byte.Parse(ecuItem.Tags[tagIndex].Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+               value = byte.Parse(ecuItem.Tags[tagIndex].Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+               if (((candidate & mask) == value) || tagIndex == ecuItem.Tags.Length - 1) // Last entry is the fallback
                {
-                  result = ecuItem.Tags[z].Substring(4);
+                  result = ecuItem.Tags[tagIndex].Substring(4);
                   break;
                }
             }
          }
-         else if (arr.Length == 5)
+         else if (response.Length == 5)
          {
-            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[4]);
+            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[4]);
          }
-         else if (arr.Length == 6)
+         else if (response.Length == 6)
          {
-            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[4]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[5]);
+            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[4]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[5]);
          }
-         else if (arr.Length > 6)
+         else if (response.Length > 6)
          {
-            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[4]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[5]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(arr[6]);
+            result = Localizer.Translate(StringTable.Get(-1452518845)) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[4]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[5]) + StringTable.Get(-1452517520) + ByteFormatter.ToHex(response[6]);
          }
       }
 
-      onStatsReceived(true, Localizer.Translate(StringTable.Get(-1452518826)), result);
+      ReportCommandResult(true, Localizer.Translate(StringTable.Get(-1452518826)), result);
    }
 
-   private void handleResult(DeviceEntry ecuItem)
+   private void ApplyBits(DeviceEntry ecuItem)
    {
-      byte[] arr = writePort(ecuItem.Packets[0]);
+      byte[] response = writePort(ecuItem.Packets[0]);
 
       string error;
 
-      if (arr.Length < 4)
+      if (response.Length < 4)
       {
          error = string.Empty;
 
-         onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
+         ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
          return;
       }
 
       // Packets[1] is a template that is modified in place. From index 4 onward, each byte is
       // copied from the current reply. Inside the rank to rank+level window, the byte first has
       // the bits of Tags[0]'s mask cleared and the template's bits ORed in.
-      int anotherResult = 4;
-      for (; anotherResult < ecuItem.Packets[1].Length; ++anotherResult)
+      int index = 4;
+      for (; index < ecuItem.Packets[1].Length; ++index)
       {
-         byte tester = 0;
-         if (arr.Length > anotherResult)
+         byte current = 0;
+         if (response.Length > index)
          {
-            tester = arr[anotherResult];
+            current = response[index];
          }
 
          // The index is offset by 3. With rank 1 and level 2, only indexes 4 and 5 are edited.
-         if (ecuItem.Rank <= anotherResult - 3 && ecuItem.Rank + ecuItem.Level > anotherResult - 3)
+         if (ecuItem.Rank <= index - 3 && ecuItem.Rank + ecuItem.Level > index - 3)
          {
-            byte newBits = ecuItem.Packets[1][anotherResult];
+            byte newBits = ecuItem.Packets[1][index];
 
-            byte res1 = byte.Parse(ecuItem.Tags[0].Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+            byte keepMask = byte.Parse(ecuItem.Tags[0].Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
 
-            res1 = (byte)(res1 ^ 0xff);  
+            keepMask = (byte)(keepMask ^ 0xff);  
 
-            tester = (byte)(tester & res1);
-            tester = (byte)(tester | newBits);
+            current = (byte)(current & keepMask);
+            current = (byte)(current | newBits);
          }
-         ecuItem.Packets[1][anotherResult] = tester;
+         ecuItem.Packets[1][index] = current;
       }
 
       Thread.Sleep(1000);
-      arr = writePort(ecuItem.Packets[1]);
+      response = writePort(ecuItem.Packets[1]);
 
-      if (arr.Length == 0 || (arr.Length > 1 && arr[1] == 0x7F))
+      if (response.Length == 0 || (response.Length > 1 && response[1] == 0x7F))
       {
          error = string.Empty;
-         if (arr.Length > 3 && arr[3] == 0x22)
+         if (response.Length > 3 && response[3] == 0x22)
          {
             error = Localizer.Translate(StringTable.Get(-1452518685));
          }
-         else if (arr.Length > 3 && arr[3] == 0x11)
+         else if (response.Length > 3 && response[3] == 0x11)
          {
             error = Localizer.Translate(StringTable.Get(-1452518680));
          }
-         onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
+         ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), error);
       }
       else
       {
          Thread.Sleep(1000);
-         onStatsReceived(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
+         ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518826)), string.Empty);
       }
    }
 
    // Sends the command and decodes the answer
-   public override string ParseResponse(byte[] d, string key, int rank, int level, string[] tags, string extra)
+   public override string ParseResponse(byte[] request, string key, int rank, int level, string[] tags, string extra)
    {
-      byte[] i = writePort(d);
+      byte[] response = writePort(request);
 
-      string ru = DecodePayload(i, key, rank, level, tags, extra);
+      string ru = DecodePayload(response, key, rank, level, tags, extra);
 
       return ru;
    }
@@ -804,9 +804,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
    {
       // Stale bytes left from an earlier exchange would otherwise be read as the start of this
       // reply.
-      if (myPort.BytesToRead > 0)
+      if (port.BytesToRead > 0)
       {
-         myPort.ReadExisting();
+         port.ReadExisting();
       }
 
       List<byte> arrBytes = new List<byte>();
@@ -816,16 +816,16 @@ public sealed class SerialDeviceSession2 : DeviceBase
          return new byte[] { };
       }
 
-      List<byte[]> arr = new List<byte[]>();
+      List<byte[]> blocks = new List<byte[]>();
 
       // Use multiple blocks for long commands
       if (command.Length < 9)
       {
-         arr.Add(new byte[command.Length - 1]);
+         blocks.Add(new byte[command.Length - 1]);
 
-         for (int x = 0; x < (command.Length - 1); x++)
+         for (int index = 0; index < (command.Length - 1); index++)
          {
-            arr[0][x] = command[x + 1];
+            blocks[0][index] = command[index + 1];
          }
       }
       else
@@ -833,14 +833,14 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // Longer commands go into a 0x10 first block that keeps the length byte, followed by
          // blocks of up to 7 data bytes each, marked 0x21, 0x22, and so on. A 20-byte command
          // gives [10 + 7 bytes], [21 + 7 bytes], [22 + 6 bytes].
-         arr.Add(new byte[8]);
+         blocks.Add(new byte[8]);
          
-         arr[0][0] = (byte)0x10;
+         blocks[0][0] = (byte)0x10;
 
          int commandindex = 0;
-         for (int k = 1; k < arr[0].Length && commandindex < command.Length; k++, commandindex++)
+         for (int k = 1; k < blocks[0].Length && commandindex < command.Length; k++, commandindex++)
          {
-            arr[0][k] = command[commandindex];
+            blocks[0][k] = command[commandindex];
          }
 
          byte consecutive = (byte)0x21;
@@ -850,12 +850,12 @@ public sealed class SerialDeviceSession2 : DeviceBase
          {
             // When more than 7 bytes remain, the block is 8 bytes long. Otherwise it is the
             // remainder plus the marker byte.
-            arr.Add(new byte[command.Length - commandindex > 7 ? 8 : command.Length - commandindex + 1]);
-            int indexa = arr.Count - 1;
-            arr[indexa][0] = consecutive;
-            for (int fff = 1; fff < arr[indexa].Length && commandindex < command.Length; fff++, commandindex++)
+            blocks.Add(new byte[command.Length - commandindex > 7 ? 8 : command.Length - commandindex + 1]);
+            int last = blocks.Count - 1;
+            blocks[last][0] = consecutive;
+            for (int position = 1; position < blocks[last].Length && commandindex < command.Length; position++, commandindex++)
             {
-               arr[indexa][fff] = command[commandindex];
+               blocks[last][position] = command[commandindex];
             }
          }
       }
@@ -863,16 +863,16 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // Multi-block sends first send two adapter commands, unless alternateProtocol is set. The
       // block after this one is answered by another exchange on the adapter that this code does
       // not inspect. Element 0 must be written afterwards.
-      if (arr.Count > 1 && !Logger.QuickInit)
+      if (blocks.Count > 1 && !Logger.QuickInit)
       {
          writePort(StringTable.Get(-1452518529));
          writePort(StringTable.Get(-1452517690));
       }
 
-      writePortBinary(ByteFormatter.ToHex(arr[0]));
+      writePortBinary(ByteFormatter.ToHex(blocks[0]));
       lastTransfer = Logger.GetTime(); // Timestamp should start immediately
 
-      if (arr.Count > 1 && !Logger.QuickInit)
+      if (blocks.Count > 1 && !Logger.QuickInit)
       {
          Logger.Write(StringTable.Get(-1452517779), 0);
          string response = readPort();
@@ -886,38 +886,38 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
 
          // Send the remaining blocks
-         for (int reply = 1; reply < arr.Count; reply++)
+         for (int blockIndex = 1; blockIndex < blocks.Count; blockIndex++)
          {
             // The last block changes the adapter state again before it is written, and its reply
             // is left for the final readPort below.
-            if (reply == arr.Count - 1) // Last block in the list
+            if (blockIndex == blocks.Count - 1) // Last block in the list
             {
                writePort(StringTable.Get(-1452517734));
             }
 
-            writePortBinary(ByteFormatter.ToHex(arr[reply]));
+            writePortBinary(ByteFormatter.ToHex(blocks[blockIndex]));
 
             lastTransfer = Logger.GetTime(); // Timestamp should start immediately 
 
             // Each block except the last has its reply consumed here, so that response1 holds only
             // the real answer.
-            if (reply < (arr.Count - 1)) // Every block except the last one
+            if (blockIndex < (blocks.Count - 1)) // Every block except the last one
             {
                readPort();
             }
          }
       }
 
-      string response1 = readPort();
+      string reply = readPort();
 
       // This undoes the multi-block setup, so that the next request starts from the adapter's
       // normal state.
-      if (arr.Count > 1 && !Logger.QuickInit)
+      if (blocks.Count > 1 && !Logger.QuickInit)
       {
          writePort(StringTable.Get(-1452518570));
       }
 
-      if (response1.Contains(StringTable.Get(-1452517823)) || response1.Contains(StringTable.Get(-1452517837)) || response1.Contains(StringTable.Get(-1452517825)))
+      if (reply.Contains(StringTable.Get(-1452517823)) || reply.Contains(StringTable.Get(-1452517837)) || reply.Contains(StringTable.Get(-1452517825)))
       {
          return new byte[] { }; // Indicate failure!
       }
@@ -925,29 +925,29 @@ public sealed class SerialDeviceSession2 : DeviceBase
       int i = 0;
 
       // Skip leading lines
-      while (response1.StartsWith(StringTable.Get(-1452519007)) || response1.StartsWith(StringTable.Get(-1452518996)))
+      while (reply.StartsWith(StringTable.Get(-1452519007)) || reply.StartsWith(StringTable.Get(-1452518996)))
       {
-         for (i = 0; i < response1.Length; i++)
+         for (i = 0; i < reply.Length; i++)
          {
-            if (response1[i] == '\r' || response1[i] == '\n' || response1[i] == '>')
+            if (reply[i] == '\r' || reply[i] == '\n' || reply[i] == '>')
             {
                break;
             }
          }
 
-         response1 = response1.Substring(i + 1); // Remove with whitespace
+         reply = reply.Substring(i + 1); // Remove with whitespace
       }
 
-      for (i = 0; i < response1.Length; i++)
+      for (i = 0; i < reply.Length; i++)
       {
-         if (response1[i] == '\r' || response1[i] == '\n' || response1[i] == '>')
+         if (reply[i] == '\r' || reply[i] == '\n' || reply[i] == '>')
          {
             break;
          }
       }
 
-      string line = response1.Substring(0, i);
-      response1 = response1.Substring(i + 1); // Remove with whitespace
+      string line = reply.Substring(0, i);
+      reply = reply.Substring(i + 1); // Remove with whitespace
 
       // Data length given on its own line
       if (line.Length == 3 && line[0] == '0')
@@ -961,11 +961,11 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
          arrBytes.Add(expected);
 
-         while (response1.Length > 2 && response1[1] == ':')
+         while (reply.Length > 2 && reply[1] == ':')
          {
-            for (i = 0; i < response1.Length; i++)
+            for (i = 0; i < reply.Length; i++)
             {
-               if (response1[i] == '\r' || response1[i] == '\n' || response1[i] == '>')
+               if (reply[i] == '\r' || reply[i] == '\n' || reply[i] == '>')
                {
                   break;
                }
@@ -973,29 +973,29 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
             if (i > 2)
             {
-               line = response1.Substring(2, i - 2);
+               line = reply.Substring(2, i - 2);
 
-               byte[] hhh = ByteFormatter.FromHex(line);
+               byte[] lineBytes = ByteFormatter.FromHex(line);
 
-               for (int hh = 0; hh < hhh.Length; hh++)
+               for (int byteIndex = 0; byteIndex < lineBytes.Length; byteIndex++)
                {
-                  arrBytes.Add(hhh[hh]);
+                  arrBytes.Add(lineBytes[byteIndex]);
                }
             }
 
-            response1 = response1.Substring(i + 1);
+            reply = reply.Substring(i + 1);
          }
       }
       else // Without a data length line
       {
-         byte[] hh = ByteFormatter.FromHex(line);
+         byte[] lineBytes = ByteFormatter.FromHex(line);
 
          // A single-line reply is given a length byte computed from its own byte count, so both
          // branches return the same [count, data...] layout.
-         arrBytes.Add((byte)hh.Length); // Length for consistency
-         for (int eh = 0; eh < hh.Length; eh++)
+         arrBytes.Add((byte)lineBytes.Length); // Length for consistency
+         for (int byteIndex = 0; byteIndex < lineBytes.Length; byteIndex++)
          {
-            arrBytes.Add(hh[eh]);
+            arrBytes.Add(lineBytes[byteIndex]);
          }
       }
       Logger.Write(StringTable.Get(-1452517647) + ByteFormatter.ToHex(arrBytes.ToArray()), 0);
@@ -1054,12 +1054,12 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // After Disconnect sets ecuDone, a failure in progress is dropped quietly. Without this
          // check the session would be ended a second time. portBusy is always cleared so that
          // other threads do not spin forever.
-         if (!ecuDone)
+         if (!stopRequested)
          {
             Logger.Write(ex.Message + StringTable.Get(-1452518424), 1);
             portBusy = false;
             Logger.Write(StringTable.Get(-1452518442), 1);
-            ecuGlobalDone(true);
+            EndSession(true);
          }
 
          portBusy = false;
@@ -1069,33 +1069,33 @@ public sealed class SerialDeviceSession2 : DeviceBase
       return result;
    }
 
-   public override string DecodePayload(byte[] hex, string key, int rank, int level, string[] tags, string extra)
+   public override string DecodePayload(byte[] response, string key, int rank, int level, string[] tags, string extra)
    {
       string ret = string.Empty;
       
-      int bakk = 3; // Starting point for data
-      int converting = rank + bakk;
+      int dataStart = 3; // Starting point for data
+      int start = rank + dataStart;
       // Data begins at 3 + rank. Element 0 is the length, element 1 is the service, element 2 is
       // the identifier. Negative replies are decoded only for the one special key. For example,
       // rank 2 and level 2 on a 9-byte reply copy hex[5] and hex[6]. At most level bytes are
       // taken, and fewer if the reply is shorter.
-      if (hex.Length > converting && (hex[1] != 0x7F || key == StringTable.Get(-1452518460)))
+      if (response.Length > start && (response[1] != 0x7F || key == StringTable.Get(-1452518460)))
       {
-         int l = hex.Length - converting;
-         if (level < l)
+         int count = response.Length - start;
+         if (level < count)
          {
-            l = level;
+            count = level;
          }
 
-         byte[] h = new byte[l];
+         byte[] data = new byte[count];
 
          int i = 0;
-         for (; i < h.Length; i++)
+         for (; i < data.Length; i++)
          {
-            h[i] = hex[i + converting];
+            data[i] = response[i + start];
          }
 
-         ret = formatValue(h, key, tags, extra);
+         ret = FormatValue(data, key, tags, extra);
       }
 
       return ret;
@@ -1109,9 +1109,9 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // keeps the adapter from receiving the command in a burst.
       for (int i = 0; i < command.Length; i++) // Write 1 byte at a time
       {
-         myPort.Write(command.Substring(i, 1));
+         port.Write(command.Substring(i, 1));
       }
-      myPort.Write(myPort.NewLine);
+      port.Write(port.NewLine);
    }
 
    string readPort()
@@ -1121,7 +1121,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // after ReadTimeout, which breaks out of the loop. The caller's catch then handles it.
       while (!response.EndsWith(StringTable.Get(-1452517558))) // Wait until read is finished before continuing
       {
-         response += (char)myPort.ReadByte();
+         response += (char)port.ReadByte();
       }
 
       Logger.Write(StringTable.Get(-1452517582) + response, 0);
@@ -1159,11 +1159,11 @@ public sealed class SerialDeviceSession2 : DeviceBase
       // Response cache per command
       SortedList<string, byte[]> startCache = new SortedList<string, byte[]>();
 
-      while (!ecuDone)
+      while (!stopRequested)
       {
          Thread.Sleep(50);
 
-         if (!((myPort != null && myPort.IsOpen) || Logger.SimulationMode))
+         if (!((port != null && port.IsOpen) || Logger.SimulationMode))
          {
             Logger.Write(StringTable.Get(-1452518496), 1);
             return;
@@ -1181,15 +1181,15 @@ public sealed class SerialDeviceSession2 : DeviceBase
             }
             else
             {
-               int i1 = 0;
-               for (; i1 < readItems.Count; i1++)
+               int index = 0;
+               for (; index < liveEntries.Count; index++)
                {
-                  DeviceEntry ecuItem = readItems[i1];
+                  DeviceEntry ecuItem = liveEntries[index];
                   if (ecuItem.Selected)
                   {
                      if (Logger.SimulationMode)
                      {
-                        byte[][] cult = new byte[][] {
+                        byte[][] simulatedResponses = new byte[][] {
                            new byte[] {0x04, 0x61, 0x48, 0x01, 0x0E},  
                            new byte[] {0x0D, 0x5A, 0x91, 0x35, 0x35, 0x31, 0x38, 0x38, 0x32, 0x31, 0x34, 0x20, 0x20, 0x20},
                            new byte[] {0x0D, 0x5A, 0x92, 0x30, 0x32, 0x38, 0x31, 0x30, 0x31, 0x31, 0x34, 0x32, 0x31, 0x20},
@@ -1200,20 +1200,20 @@ public sealed class SerialDeviceSession2 : DeviceBase
                            new byte[] {0x03, 0x61, 0x32, 0x76},
                            new byte[] {0x06, 0x5A, 0x05, 0x09, 0x11, 0x1F, 0x25, 0x09, 0x11, 0x1F, 0x21, 0x15}};
 
-                        byte[] responseq = cult[7];
-                        ecuItem.SetTooltip(string.Concat(rand.Next(0, 100)));
+                        byte[] responseq = simulatedResponses[7];
+                        ecuItem.SetTooltip(string.Concat(random.Next(0, 100)));
 
                         if (ecuItem.Description == StringTable.Get(-1452518508))
                         {
-                           ecuItem.SetTooltip(DecodePayload(cult[0], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
+                           ecuItem.SetTooltip(DecodePayload(simulatedResponses[0], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
                         }
                         else if (ecuItem.Key.StartsWith(StringTable.Get(-1452518500)))
                         {
-                           ecuItem.SetTooltip(DecodePayload(cult[0], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
+                           ecuItem.SetTooltip(DecodePayload(simulatedResponses[0], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
                         }
                         else if (ecuItem.Key.StartsWith(StringTable.Get(-1452518519)))
                         {
-                           ecuItem.SetTooltip(DecodePayload(cult[6], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
+                           ecuItem.SetTooltip(DecodePayload(simulatedResponses[6], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
                         }
                         else if (ecuItem.Label == StringTable.Get(-1452519302))
                         {
@@ -1241,7 +1241,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                            startCache.Add(ByteFormatter.ToHex(ecuItem.Packets[0]), cachedResponse);
                         }
 
-                        if (ecuDone)
+                        if (stopRequested)
                         {
                            Logger.Write(StringTable.Get(-1452519344), 1);
                            return;
@@ -1252,18 +1252,18 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
                if (Logger.ReadErrorsEnabled)
                {
-                  List<LabelInfo> myDTCs = ReadChannelList();
-                  string wogDTC = string.Empty;
-                  for (int re = 0; myDTCs != null && re < myDTCs.Count; re++)
+                  List<LabelInfo> faults = ReadChannelList();
+                  string labels = string.Empty;
+                  for (int faultIndex = 0; faults != null && faultIndex < faults.Count; faultIndex++)
                   {
-                     wogDTC += myDTCs[re].GetLabel() + StringTable.Get(-1452517520);
+                     labels += faults[faultIndex].GetLabel() + StringTable.Get(-1452517520);
                   }
 
-                  detectedCodes = wogDTC;
+                  faultLabels = labels;
                }
                else
                {
-                  detectedCodes = string.Empty;
+                  faultLabels = string.Empty;
                }
 
                if (Logger.RecordingActive)
@@ -1303,10 +1303,10 @@ public sealed class SerialDeviceSession2 : DeviceBase
    void atPresent()
    {
       Logger.Write(StringTable.Get(-1452519365), 1);
-      while (!ecuDone)
+      while (!stopRequested)
       {
          Thread.Sleep(20);
-         if (myPort == null || !myPort.IsOpen)
+         if (port == null || !port.IsOpen)
          {
             Logger.Write(StringTable.Get(-1452519382), 1);
             return;
@@ -1320,16 +1320,16 @@ public sealed class SerialDeviceSession2 : DeviceBase
             byte[] dataResponse = writePort(testerPresentCommand);
             if (dataResponse.Length >= 2 && dataResponse[1] == 0x7E)
             {
-               consecutiveTesterPresentErrors = 0;
+               errorCount = 0;
             }
             else
             {
                Logger.Write(StringTable.Get(-1452519394), 1);
-               consecutiveTesterPresentErrors++;
-               if (dataResponse.Length == 0 && consecutiveTesterPresentErrors > 1)
+               errorCount++;
+               if (dataResponse.Length == 0 && errorCount > 1)
                {
                   Logger.Write(StringTable.Get(-1452519179), 1);
-                  ecuGlobalDone(true);
+                  EndSession(true);
                }
             }
          }

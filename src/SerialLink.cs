@@ -17,7 +17,7 @@ public sealed class SerialLink : EcuProtocolBase
         string firstPrefix = StringTable.Get(-1453020543);
         string secondPrefix = StringTable.Get(-1453020536);
         System.Collections.Generic.List<string> commands = new System.Collections.Generic.List<string>();
-        commands.Add(StringTable.Get(-1452977028) + ByteFormatter.ToHex(DeviceId) + StringTable.Get(-1452517878));
+        commands.Add(StringTable.Get(-1452977028) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
         commands.Add(StringTable.Get(-1452977095));
         commands.Add(StringTable.Get(-1452976417));
         commands.Add(StringTable.Get(-1453020386));
@@ -25,9 +25,9 @@ public sealed class SerialLink : EcuProtocolBase
         commands.Add(StringTable.Get(-1453020791));
         commands.Add(StringTable.Get(-1452976524));
         commands.Add(StringTable.Get(-1452976537));
-        if (Mode == ConnectionMode.Normal)
+        if (mode == ConnectionMode.Normal)
         {
-            foreach (DeviceEntry entry in MainEntries)
+            foreach (DeviceEntry entry in identificationEntries)
             {
                 // The main entries stop early, at 100 commands or under 80 units of space, leaving
                 // room for the extra entries, which may fill the table up to 250 commands or 10
@@ -71,7 +71,7 @@ public sealed class SerialLink : EcuProtocolBase
                     entry.Packets = new byte[1][] { new byte[2] { 255, index } };
                 }
             }
-            foreach (DeviceEntry entry in ExtraEntries)
+            foreach (DeviceEntry entry in liveEntries)
             {
                 if (commands.Count > 250 || remainingSpace < 10)
                 {
@@ -117,28 +117,28 @@ public sealed class SerialLink : EcuProtocolBase
         try
         {
             SerialLink self = this;
-            SerialPort port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
-            self.Port = port;
+            SerialPort serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
+            self.port = serialPort;
             // The read timeouts set below are shorter on the fast interface: 3000 versus 5000 ms
             // for the first reply, then 1000 versus 2000 ms afterwards.
-            Port.WriteBufferSize = 2;
-            Port.ReceivedBytesThreshold = 1000;
-            Port.Handshake = System.IO.Ports.Handshake.None;
-            Port.NewLine = StringTable.Get(-1453020246);
-            Port.Open();
+            port.WriteBufferSize = 2;
+            port.ReceivedBytesThreshold = 1000;
+            port.Handshake = System.IO.Ports.Handshake.None;
+            port.NewLine = StringTable.Get(-1453020246);
+            port.Open();
             Logger.Write(StringTable.Get(-1453020271), 1);
             Logger.Write(StringTable.Get(-1453020273), 1);
             if (!PortSettings.IsFastInterface())
             {
-                Port.ReadTimeout = 5000;
+                port.ReadTimeout = 5000;
             }
             else
             {
-                Port.ReadTimeout = 3000;
+                port.ReadTimeout = 3000;
             }
-            SendLine(StringTable.Get(-1452518340));
+            SendLineText(StringTable.Get(-1452518340));
             Logger.Write(StringTable.Get(-1453021102), 1);
-            initReply = ReadReply();
+            initReply = ReadReplyText();
             if (!initReply.Contains(StringTable.Get(-1453021133)))
             {
                 Logger.Write(StringTable.Get(-1453021141), 1);
@@ -146,19 +146,19 @@ public sealed class SerialLink : EcuProtocolBase
             }
             if (!PortSettings.IsFastInterface())
             {
-                Port.ReadTimeout = 2000;
+                port.ReadTimeout = 2000;
             }
             else
             {
-                Port.ReadTimeout = 1000;
+                port.ReadTimeout = 1000;
             }
-            SendLine(StringTable.Get(-1453020998));
+            SendLineText(StringTable.Get(-1453020998));
             response = string.Empty;
             // Reads one byte at a time until either terminator arrives; a silent adapter ends the
             // loop only through a ReadByte timeout exception.
             while (!response.EndsWith(StringTable.Get(-1453021017)) && !response.EndsWith(StringTable.Get(-1452517558)))
             {
-                response = response + (char)Port.ReadByte();
+                response = response + (char)port.ReadByte();
             }
             Logger.Write(StringTable.Get(-1452517582) + response, 0);
             header = new byte[64];
@@ -170,63 +170,63 @@ public sealed class SerialLink : EcuProtocolBase
             // starting at offset 64, so both writes together send every byte exactly once.
             ByteFormatter.Encode(ref header);
             Logger.Write(StringTable.Get(-1453021009) + packet.Count + StringTable.Get(-1453021050), 0);
-            Port.Write(header, 0, header.Length);
-            Port.Write(packet.ToArray(), header.Length, packet.Count - header.Length);
-            response = ReadReply();
+            port.Write(header, 0, header.Length);
+            port.Write(packet.ToArray(), header.Length, packet.Count - header.Length);
+            response = ReadReplyText();
             if (!response.Contains(StringTable.Get(-1452517525)))
             {
                 throw new System.Exception(StringTable.Get(-1453020816));
             }
-            Query(StringTable.Get(-1453020839));
-            string versionReply = Query(StringTable.Get(-1453020874));
+            QueryText(StringTable.Get(-1453020839));
+            string versionReply = QueryText(StringTable.Get(-1453020874));
             string protocolReply = StringTable.Get(-1452517525);
             if (ProtocolName == StringTable.Get(-1452976469))
             {
-                protocolReply = Query(StringTable.Get(-1453020853));
+                protocolReply = QueryText(StringTable.Get(-1453020853));
             }
             else if (ProtocolName == StringTable.Get(-1452518982))
             {
-                protocolReply = Query(StringTable.Get(-1452976494));
+                protocolReply = QueryText(StringTable.Get(-1452976494));
             }
             else if (ProtocolName == StringTable.Get(-1452976452))
             {
-                protocolReply = Query(StringTable.Get(-1452976304));
+                protocolReply = QueryText(StringTable.Get(-1452976304));
             }
             else if (ProtocolName == StringTable.Get(-1452976483))
             {
-                protocolReply = Query(StringTable.Get(-1452515780));
+                protocolReply = QueryText(StringTable.Get(-1452515780));
             }
             else if (ProtocolName == StringTable.Get(-1452976508))
             {
-                protocolReply = Query(StringTable.Get(-1452515791));
+                protocolReply = QueryText(StringTable.Get(-1452515791));
             }
             else
             {
-                protocolReply = Query(StringTable.Get(-1452976269) + ProtocolName);
+                protocolReply = QueryText(StringTable.Get(-1452976269) + ProtocolName);
             }
-            string statusReply = Query(StringTable.Get(-1452976264));
+            string statusReply = QueryText(StringTable.Get(-1452976264));
             // Each fallback query runs only while the status reply still lacks the success marker,
             // and skips the protocol that was already tried first. These four blocks share one
             // order, which sets which protocol is tried next.
-            if (Mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != string.Empty)
+            if (mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != string.Empty)
             {
-                protocolReply = Query(StringTable.Get(-1452976304));
-                statusReply = Query(StringTable.Get(-1452976264));
+                protocolReply = QueryText(StringTable.Get(-1452976304));
+                statusReply = QueryText(StringTable.Get(-1452976264));
             }
-            if (Mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976469) && ProtocolName != string.Empty)
+            if (mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976469) && ProtocolName != string.Empty)
             {
-                protocolReply = Query(StringTable.Get(-1453020853));
-                statusReply = Query(StringTable.Get(-1452976264));
+                protocolReply = QueryText(StringTable.Get(-1453020853));
+                statusReply = QueryText(StringTable.Get(-1452976264));
             }
-            if (Mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976508) && ProtocolName != string.Empty)
+            if (mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976508) && ProtocolName != string.Empty)
             {
-                protocolReply = Query(StringTable.Get(-1452515791));
-                statusReply = Query(StringTable.Get(-1452976264));
+                protocolReply = QueryText(StringTable.Get(-1452515791));
+                statusReply = QueryText(StringTable.Get(-1452976264));
             }
-            if (Mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976483) && ProtocolName != string.Empty)
+            if (mode == ConnectionMode.Normal && !statusReply.Contains(StringTable.Get(-1452517525)) && ProtocolName != StringTable.Get(-1452976452) && ProtocolName != StringTable.Get(-1452976483) && ProtocolName != string.Empty)
             {
-                protocolReply = Query(StringTable.Get(-1452515780));
-                statusReply = Query(StringTable.Get(-1452976264));
+                protocolReply = QueryText(StringTable.Get(-1452515780));
+                statusReply = QueryText(StringTable.Get(-1452976264));
             }
             // All three replies must pass; the version reply is checked against its own marker
             // rather than the common success marker.
@@ -238,7 +238,7 @@ public sealed class SerialLink : EcuProtocolBase
         catch (System.Exception ex)
         {
             Logger.Write(ex.Message, 1);
-            LastError = ex.Message;
+            lastError = ex.Message;
             throw new System.Exception(StringTable.Get(-1452518292));
         }
         Logger.Write(StringTable.Get(-1453020683), 1);

@@ -10,50 +10,50 @@ public sealed class SerialSession : PortTaskBase {
         string response;
         bool flag;
         try {
-            Port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
-            Port.WriteBufferSize = 2;
-            Port.ReceivedBytesThreshold = 1000;
-            Port.Handshake = Handshake.None;
-            Port.NewLine = StringTable.Get(-1453020246);
-            Port.Open();
+            port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
+            port.WriteBufferSize = 2;
+            port.ReceivedBytesThreshold = 1000;
+            port.Handshake = Handshake.None;
+            port.NewLine = StringTable.Get(-1453020246);
+            port.Open();
             Logger.Write(StringTable.Get(-1453020271), 1);
             Logger.Write(StringTable.Get(-1452976941), 1);
             flag = !PortSettings.UseLongTimeouts();
             // Long-timeout connections get 5000 ms for the first exchange instead of 3000.
-            if (flag) { Port.ReadTimeout = 3000; } else { Port.ReadTimeout = 5000; }
-            WriteRaw(StringTable.Get(-1452518340));
+            if (flag) { port.ReadTimeout = 3000; } else { port.ReadTimeout = 5000; }
+            SendLineText(StringTable.Get(-1452518340));
             Logger.Write(StringTable.Get(-1452976948), 1);
-            response = ReadResponse();
+            response = ReadReplyText();
             flag = response.Contains(StringTable.Get(-1452976984));
             // A reply without the expected marker is logged but does not stop the setup.
             if (!flag) { Logger.Write(StringTable.Get(-1452977004), 1); }
             flag = Logger.QuickInit;
             // These extra commands and the second write and read run only outside extended mode.
             if (!flag) {
-                SendCommand(StringTable.Get(-1453021176));
-                SendCommand(StringTable.Get(-1453020957));
-                SendCommand(StringTable.Get(-1453020975));
-                SendCommand(StringTable.Get(-1453020988));
-                WriteRaw(StringTable.Get(-1452518340));
-                response = ReadResponse();
+                QueryText(StringTable.Get(-1453021176));
+                QueryText(StringTable.Get(-1453020957));
+                QueryText(StringTable.Get(-1453020975));
+                QueryText(StringTable.Get(-1453020988));
+                SendLineText(StringTable.Get(-1452518340));
+                response = ReadReplyText();
             }
             flag = !PortSettings.UseLongTimeouts();
             // Later commands use shorter timeouts, 2000 ms or 1500 ms.
-            if (flag) { Port.ReadTimeout = 1500; } else { Port.ReadTimeout = 2000; }
-            SendCommand(StringTable.Get(-1452976777));
-            SendCommand(StringTable.Get(-1452976772));
-            SendCommand(StringTable.Get(-1452976791));
+            if (flag) { port.ReadTimeout = 1500; } else { port.ReadTimeout = 2000; }
+            QueryText(StringTable.Get(-1452976777));
+            QueryText(StringTable.Get(-1452976772));
+            QueryText(StringTable.Get(-1452976791));
             flag = !Logger.QuickInit;
-            if ((!flag)) { SendCommand(StringTable.Get(-1452976810)); } else { SendCommand(StringTable.Get(-1452976830)); }
-            SendCommand(StringTable.Get(-1452976818));
-            SendCommand(StringTable.Get(-1452976837));
-            SendCommand(StringTable.Get(-1452976864));
-            SendCommand(StringTable.Get(-1452976878) + ByteFormatter.ToHex(TargetAddress));
-            SendCommand(StringTable.Get(-1452976889) + ByteFormatter.ToHex(TargetAddress) + StringTable.Get(-1452517878));
-            SendCommand(StringTable.Get(-1452518404));
+            if ((!flag)) { QueryText(StringTable.Get(-1452976810)); } else { QueryText(StringTable.Get(-1452976830)); }
+            QueryText(StringTable.Get(-1452976818));
+            QueryText(StringTable.Get(-1452976837));
+            QueryText(StringTable.Get(-1452976864));
+            QueryText(StringTable.Get(-1452976878) + ByteFormatter.ToHex(unitAddress));
+            QueryText(StringTable.Get(-1452976889) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
+            QueryText(StringTable.Get(-1452518404));
             flag = Logger.QuickInit;
-            if ((!flag)) { SendCommand(StringTable.Get(-1452517734)); } else { SendCommand(StringTable.Get(-1452976655)); }
-            byte[] reply = ReadBytes(ExpectedLength);
+            if ((!flag)) { QueryText(StringTable.Get(-1452517734)); } else { QueryText(StringTable.Get(-1452976655)); }
+            byte[] reply = ExchangeFrame(sessionRequest);
             // The length check comes first so a short reply fails here instead of throwing on the
             // index.
             flag = reply.Length >= 3 && reply[1] == 80 && reply[2] == 3;
@@ -62,7 +62,7 @@ public sealed class SerialSession : PortTaskBase {
         catch (Exception ex)
         {
             Logger.Write(ex.Message, 1);
-            LastError = ex.Message;
+            lastError = ex.Message;
             // Any failure, including the reply check, surfaces as one generic connection error;
             // the specific message survives only in the log and LastError.
             throw new Exception(StringTable.Get(-1452518292));

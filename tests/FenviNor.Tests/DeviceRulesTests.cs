@@ -56,18 +56,18 @@ public class DeviceRulesTests : IDisposable
         PortSettings.SetInterfaceType(1);
         // 5-byte records from offset 2, repeated codes merged; the last one ends the reply.
         DeviceBase2 records = DeviceBase2.Create(S(-1453022410), S(-1452516311), 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
-        Assert.Equal(new[] { "3C", "0E", "02" }, records.ys().Select(fault => fault.Key));
+        Assert.Equal(new[] { "3C", "0E", "02" }, records.ReadFaults().Select(fault => fault.Key));
         // The same layout through the adapter: a reply whose last record is cut short gives only
         // its whole records.
         PortSettings.SetInterfaceType(2);
         DeviceBase2 adapter = DeviceBase2.Create(S(-1453022410), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
         typeof(AdapterDevice).GetField("simulatedFaultResponse", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(adapter, new byte[] { 8, 252, 60, 75, 49, 115, 8, 14, 71 });
-        Assert.Equal(new[] { "3C" }, adapter.ys().Select(fault => fault.Key));
+        Assert.Equal(new[] { "3C" }, adapter.ReadFaults().Select(fault => fault.Key));
 
         // 4-byte records after the status mask; the code's top two bits pick its letter.
         PortSettings.SetInterfaceType(2);
         DeviceBase2 uds = DeviceBase2.Create(S(-1453022214), string.Empty, 0x10, new List<DeviceEntry>(), new List<DeviceEntry>(), string.Empty);
-        Assert.Equal(new[] { S(-1452518030) + "0115", S(-1452518022) + "0123", S(-1452518046) + "1601" }, uds.ys().Select(fault => fault.Label));
+        Assert.Equal(new[] { S(-1452518030) + "0115", S(-1452518022) + "0123", S(-1452518046) + "1601" }, uds.ReadFaults().Select(fault => fault.Label));
     }
 
     [Fact]

@@ -76,29 +76,29 @@ public class DeviceSessionTests : IDisposable
         List<bool> ends = new List<bool>();
         session.Connected += (s, e) => connected.Set();
         session.CommandResult += (s, e) => results.Add(e);
-        session.Finished += (s, e) => ends.Add(e.asy());
+        session.Finished += (s, e) => ends.Add(e.IsForced());
 
-        new Thread(session.yr).Start();
+        new Thread(session.Start).Start();
         Assert.True(connected.WaitOne(10000));
-        Assert.True(session.ciq());
+        Assert.True(session.IsConnected());
         Assert.NotEqual(string.Empty, ident.GetTooltip());
         Assert.NotEqual(string.Empty, session.GetIdentifier());
 
-        session.ym(false);
-        Assert.True(Ui.WaitFor(() => session.ym() && value.GetTooltip() != string.Empty, 5000));
+        session.SetCycleCompleted(false);
+        Assert.True(Ui.WaitFor(() => session.IsCycleCompleted() && value.GetTooltip() != string.Empty, 5000));
 
         if (faults == -1)
         {
-            Assert.Null(session.ys());
+            Assert.Null(session.ReadFaults());
         }
         else if (faults >= 0)
         {
-            Assert.Equal(faults, session.ys().Count);
+            Assert.Equal(faults, session.ReadFaults().Count);
         }
-        session.yt();
+        session.ClearFaults();
         if (faults > 0)
         {
-            Assert.Empty(session.ys());
+            Assert.Empty(session.ReadFaults());
         }
 
         session.RunCommand(Entry(new byte[] { 2, 0x30, 1 }, 1, 1, "command"));
@@ -106,7 +106,7 @@ public class DeviceSessionTests : IDisposable
 
         session.Disconnect(false, true);
         Assert.Equal(new[] { true }, ends);
-        Assert.False(session.ciq());
+        Assert.False(session.IsConnected());
     }
 
     /// <summary>
@@ -143,10 +143,10 @@ public class DeviceSessionTests : IDisposable
         List<bool> ends = new List<bool>();
         job.StatusMessage += (s, e) => progress.Add(e.Status);
         job.CommandResult += (s, e) => results.Add(e);
-        job.Finished += (s, e) => ends.Add(e.asy());
+        job.Finished += (s, e) => ends.Add(e.IsForced());
 
-        job.yr();
-        Assert.True(job.ciq());
+        job.Start();
+        Assert.True(job.IsConnected());
         Assert.Contains(reads, row => row.Label == "module");
 
         DeviceEntry bits = Entry(new byte[] { 0 }, 1, 1, "bits");

@@ -145,7 +145,7 @@ public class MainFormTests
                 });
                 Assert.InRange(watch.ElapsedMilliseconds, 1000, 10000);
                 Assert.Single(dialogs);
-                Assert.Empty(session.ys());
+                Assert.Empty(session.ReadFaults());
             }
             finally
             {
