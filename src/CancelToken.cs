@@ -82,11 +82,6 @@ public sealed class CancelToken : Form
         return cancelled;
     }
 
-    public bool requestCancel()
-    {
-        return IsCancelled();
-    }
-
     /// <summary>
     /// Also acknowledges the prompt for a worker that polls Logger.Acknowledged (ProgressLogForm).
     /// </summary>

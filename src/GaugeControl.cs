@@ -28,19 +28,14 @@ public sealed class GaugeControl : UserControl
     }
 
     /// <summary>Sets the graph row this control draws.</summary>
-    public void SetValue(int row)
+    public void SetRow(int row)
     {
         this.row = row;
         Invalidate();
     }
 
-    public void SetValue(float scale)
-    {
-        bwo(scale);
-    }
-
     /// <summary>Sets the horizontal distance between two samples, in pixels.</summary>
-    public void bwo(float scale)
+    public void SetScale(float scale)
     {
         this.scale = scale;
         Invalidate();

@@ -6,12 +6,12 @@ public sealed partial class MainForm
     /// </summary>
     private sealed class ItemLoadWorker
     {
-        public MainForm brg;
+        public MainForm form;
         public string brf;
 
-        public void brh()
+        public void Run()
         {
-            brg.PopulateLists(brf);
+            form.PopulateLists(brf);
         }
     }
 }

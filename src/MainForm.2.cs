@@ -17,44 +17,44 @@ public sealed partial class MainForm : Form
 	/// handled even when its button is disabled or its tab has been removed, so it never falls
 	/// through to the focused control.
 	/// </summary>
-	private void OnFormKeyDown(object sender, KeyEventArgs e)
+	private void OnFormKeyUp(object sender, KeyEventArgs e)
 	{
 		// The tab-switch keys do nothing when their target tab is already selected. For F2 that
-		// target is compared as startPage, while the switch goes to tabHome.
+		// target is compared as startPage, while the switch goes to tabIdentification.
 		bool skip = e.KeyCode != Keys.F2 || e.Alt || e.Control || mainTabs.SelectedTab == startPage;
 		if (!skip)
 		{
 			e.Handled = true;
 			// The tab may have been removed from the tab control, so its presence is checked
 			// before selecting it.
-			skip = !mainTabs.Contains(tabHome);
+			skip = !mainTabs.Contains(tabIdentification);
 			if (!skip)
 			{
-				mainTabs.SelectedTab = tabHome;
+				mainTabs.SelectedTab = tabIdentification;
 			}
 		}
 		else
 		{
-			skip = (e.KeyCode != Keys.F3 || e.Alt || e.Control || mainTabs.SelectedTab == tabPageLive);
+			skip = (e.KeyCode != Keys.F3 || e.Alt || e.Control || mainTabs.SelectedTab == tabFaultCodes);
 			if (!skip)
 			{
 				e.Handled = true;
-				skip = !mainTabs.Contains(tabPageLive);
+				skip = !mainTabs.Contains(tabFaultCodes);
 				if (!skip)
 				{
-					mainTabs.SelectedTab = tabPageLive;
+					mainTabs.SelectedTab = tabFaultCodes;
 				}
 			}
 			else
 			{
-				skip = (e.KeyCode != Keys.F4 || e.Alt || e.Control || mainTabs.SelectedTab == tabMaps);
+				skip = (e.KeyCode != Keys.F4 || e.Alt || e.Control || mainTabs.SelectedTab == tabLiveValues);
 				if (!skip)
 				{
 					e.Handled = true;
-					skip = !mainTabs.Contains(tabMaps);
+					skip = !mainTabs.Contains(tabLiveValues);
 					if (!skip)
 					{
-						mainTabs.SelectedTab = tabMaps;
+						mainTabs.SelectedTab = tabLiveValues;
 					}
 				}
 				else
@@ -71,14 +71,14 @@ public sealed partial class MainForm : Form
 					}
 					else
 					{
-						skip = (e.KeyCode != Keys.F6 || e.Alt || e.Control || mainTabs.SelectedTab == tabCalibration);
+						skip = (e.KeyCode != Keys.F6 || e.Alt || e.Control || mainTabs.SelectedTab == tabCommands);
 						if (!skip)
 						{
 							e.Handled = true;
-							skip = !mainTabs.Contains(tabCalibration);
+							skip = !mainTabs.Contains(tabCommands);
 							if (!skip)
 							{
-								mainTabs.SelectedTab = tabCalibration;
+								mainTabs.SelectedTab = tabCommands;
 							}
 						}
 						else
@@ -103,7 +103,7 @@ public sealed partial class MainForm : Form
 								{
 									e.Handled = true;
 									Logger.SimulationMode = e.Control;
-									skip = !buttonStop.Enabled;
+									skip = !buttonStartSession.Enabled;
 									if (!skip)
 									{
 										// Each action runs only while the button that normally
@@ -118,7 +118,7 @@ public sealed partial class MainForm : Form
 									if (!skip)
 									{
 										e.Handled = true;
-										skip = !buttonStart.Enabled;
+										skip = !buttonSettings.Enabled;
 										if (!skip)
 										{
 											OnSettingsClick(null, null);
@@ -130,10 +130,10 @@ public sealed partial class MainForm : Form
 										if (!skip)
 										{
 											e.Handled = true;
-											skip = !buttonReset.Enabled;
+											skip = !buttonScan.Enabled;
 											if (!skip)
 											{
-												OnLicenseDialogClosed(null, null);
+												OnScanClick(null, null);
 											}
 										}
 										else
@@ -145,7 +145,7 @@ public sealed partial class MainForm : Form
 												skip = !buttonRun.Enabled;
 												if (!skip)
 												{
-													OnUnlockClick(null, null);
+													OnExtendedScanClick(null, null);
 												}
 											}
 											else
@@ -158,34 +158,34 @@ public sealed partial class MainForm : Form
 												if (!skip)
 												{
 													e.Handled = true;
-													skip = !buttonRetry.Enabled;
+													skip = !buttonDisconnect.Enabled;
 													if (!skip)
 													{
-														OnCloseClick(null, null);
+														OnDisconnectClick(null, null);
 													}
 												}
 												else
 												{
-													skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabPageLive);
+													skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabFaultCodes);
 													if (!skip)
 													{
 														e.Handled = true;
-														skip = !addButton.Enabled;
+														skip = !buttonClearCodes.Enabled;
 														if (!skip)
 														{
-															ConnectClick(null, null);
+															OnClearCodesClick(null, null);
 														}
 													}
 													else
 													{
-														skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabCalibration);
+														skip = (e.KeyCode != Keys.F10 || e.Alt || e.Control || mainTabs.SelectedTab != tabCommands);
 														if (!skip)
 														{
 															e.Handled = true;
-															skip = !buttonConnect.Enabled;
+															skip = !buttonRunCommand.Enabled;
 															if (!skip)
 															{
-																bjc(null, null);
+																OnRunCommandClick(null, null);
 															}
 														}
 														else
@@ -194,19 +194,19 @@ public sealed partial class MainForm : Form
 															if (!skip)
 															{
 																e.Handled = true;
-																skip = !buttonAdd.Enabled;
+																skip = !buttonRunDiagnostic.Enabled;
 																if (!skip)
 																{
-																	bje(null, null);
+																	OnRunDiagnosticClick(null, null);
 																}
 															}
 															else
 															{
-																skip = (e.KeyCode != Keys.S || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																skip = (e.KeyCode != Keys.S || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																if (!skip)
 																{
 																	e.Handled = true;
-																	skip = !buttonExport.Enabled;
+																	skip = !buttonSelectedFirst.Enabled;
 																	if (!skip)
 																	{
 																		RebindScanGrid(null, null);
@@ -214,11 +214,11 @@ public sealed partial class MainForm : Form
 																}
 																else
 																{
-																	skip = (e.KeyCode != Keys.U || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																	skip = (e.KeyCode != Keys.U || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																	if (!skip)
 																	{
 																		e.Handled = true;
-																		skip = !buttonSave.Enabled;
+																		skip = !buttonSortDescending.Enabled;
 																		if (!skip)
 																		{
 																			SortDescending(null, null);
@@ -226,11 +226,11 @@ public sealed partial class MainForm : Form
 																	}
 																	else
 																	{
-																		skip = (e.KeyCode != Keys.L || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																		skip = (e.KeyCode != Keys.L || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																		if (!skip)
 																		{
 																			e.Handled = true;
-																			skip = !buttonBrowse.Enabled;
+																			skip = !buttonSortAscending.Enabled;
 																			if (!skip)
 																			{
 																				SortAscending(null, null);
@@ -238,11 +238,11 @@ public sealed partial class MainForm : Form
 																		}
 																		else
 																		{
-																			skip = (e.KeyCode != Keys.T || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																			skip = (e.KeyCode != Keys.T || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																			if (!skip)
 																			{
 																				e.Handled = true;
-																				skip = !buttonRight.Enabled;
+																				skip = !buttonPresetReport.Enabled;
 																				if (!skip)
 																				{
 																					ShowValueReport(null, null);
@@ -250,19 +250,19 @@ public sealed partial class MainForm : Form
 																			}
 																			else
 																			{
-																				skip = (e.KeyCode != Keys.R || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																				skip = (e.KeyCode != Keys.R || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																				if (!skip)
 																				{
 																					e.Handled = true;
-																					skip = !autoSelectCheck.Enabled;
+																					skip = !checkSelectedFirst.Enabled;
 																					if (!skip)
 																					{
-																						autoSelectCheck.Checked = !autoSelectCheck.Checked;
+																						checkSelectedFirst.Checked = !checkSelectedFirst.Checked;
 																					}
 																				}
 																				else
 																				{
-																					skip = (e.KeyCode != Keys.E || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																					skip = (e.KeyCode != Keys.E || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																					if (!skip)
 																					{
 																						e.Handled = true;
@@ -274,11 +274,11 @@ public sealed partial class MainForm : Form
 																					}
 																					else
 																					{
-																						skip = (e.KeyCode != Keys.A || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																						skip = (e.KeyCode != Keys.A || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																						if (!skip)
 																						{
 																							e.Handled = true;
-																							skip = !buttonCopy.Enabled;
+																							skip = !buttonSelectAll.Enabled;
 																							if (!skip)
 																							{
 																								SelectAllRows(null, null);
@@ -286,11 +286,11 @@ public sealed partial class MainForm : Form
 																						}
 																						else
 																						{
-																							skip = (e.KeyCode != Keys.N || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																							skip = (e.KeyCode != Keys.N || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																							if (!skip)
 																							{
 																								e.Handled = true;
-																								skip = !buttonSubmit.Enabled;
+																								skip = !buttonDeselectAll.Enabled;
 																								if (!skip)
 																								{
 																									DeselectAllRows(null, null);
@@ -301,11 +301,11 @@ public sealed partial class MainForm : Form
 																								// Digit keys 0 to 9 have key codes 48 to 57, so
 																								// subtracting 48 gives the digit itself; for
 																								// example, pressing 7 (code 55) passes 7.
-																								skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != tabMaps);
+																								skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																								if (!skip)
 																								{
 																									e.Handled = true;
-																									SelectByCode((int)e.KeyCode - 48);
+																									ApplySelectionPreset((int)e.KeyCode - 48);
 																								}
 																								else
 																								{
@@ -313,11 +313,11 @@ public sealed partial class MainForm : Form
 																									// branch but requires Control. Control plus 3 on the
 																									// maps tab therefore sends 3 rather than selecting
 																									// by code 3.
-																									skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || !e.Control || mainTabs.SelectedTab != tabMaps);
+																									skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || !e.Control || mainTabs.SelectedTab != tabLiveValues);
 																									if (!skip)
 																									{
 																										e.Handled = true;
-																										SendSelectedCodes((int)e.KeyCode - 48);
+																										SaveSelectionPreset((int)e.KeyCode - 48);
 																									}
 																									else
 																									{
@@ -325,10 +325,10 @@ public sealed partial class MainForm : Form
 																										if (!skip)
 																										{
 																											e.Handled = true;
-																											skip = !buttonRead.Enabled;
+																											skip = !buttonRecord.Enabled;
 																											if (!skip)
 																											{
-																												PresetButtonClick(null, null);
+																												OnRecordClick(null, null);
 																											}
 																										}
 																										else
@@ -338,7 +338,7 @@ public sealed partial class MainForm : Form
 																											// cell, the remaining letter and digit shortcuts are
 																											// not handled, so those keys reach the control as
 																											// typed input.
-																											skip = (mainTabs.SelectedTab != historyPage || (!presetNameBox.Focused && !gridSimpleValues.Focused && !gridSimpleValues.IsCurrentCellInEditMode));
+																											skip = (mainTabs.SelectedTab != historyPage || (!recordingNameBox.Focused && !gridSimpleValues.Focused && !gridSimpleValues.IsCurrentCellInEditMode));
 																											if (!skip)
 																											{
 																												return;
@@ -347,10 +347,10 @@ public sealed partial class MainForm : Form
 																											if (!skip)
 																											{
 																												e.Handled = true;
-																												skip = !buttonWrite.Enabled;
+																												skip = !buttonSaveRecording.Enabled;
 																												if (!skip)
 																												{
-																													biz(null, null);
+																													OnSaveRecordingClick(null, null);
 																												}
 																											}
 																											else
@@ -359,11 +359,11 @@ public sealed partial class MainForm : Form
 																												if (!skip)
 																												{
 																													e.Handled = true;
-																													skip = !comboPort.Enabled;
+																													skip = !comboRate.Enabled;
 																													if (!skip)
 																													{
-																														comboPort.Focus();
-																														comboPort.DroppedDown = true;
+																														comboRate.Focus();
+																														comboRate.DroppedDown = true;
 																													}
 																												}
 																												else
@@ -372,11 +372,11 @@ public sealed partial class MainForm : Form
 																													if (!skip)
 																													{
 																														e.Handled = true;
-																														skip = !comboMode.Enabled;
+																														skip = !comboScale.Enabled;
 																														if (!skip)
 																														{
-																															comboMode.Focus();
-																															comboMode.DroppedDown = true;
+																															comboScale.Focus();
+																															comboScale.DroppedDown = true;
 																														}
 																													}
 																													else
@@ -385,11 +385,11 @@ public sealed partial class MainForm : Form
 																														if (!skip)
 																														{
 																															e.Handled = true;
-																															skip = !comboTable.Enabled;
+																															skip = !comboRows.Enabled;
 																															if (!skip)
 																															{
-																																comboTable.Focus();
-																																comboTable.DroppedDown = true;
+																																comboRows.Focus();
+																																comboRows.DroppedDown = true;
 																															}
 																														}
 																														else
@@ -401,7 +401,7 @@ public sealed partial class MainForm : Form
 																																skip = !Logger.bvb;
 																																if (!skip)
 																																{
-																																	bie();
+																																	ToggleSimpleValuesGrid();
 																																}
 																															}
 																															else
@@ -414,7 +414,7 @@ public sealed partial class MainForm : Form
 																																if (!skip)
 																																{
 																																	e.Handled = true;
-																																	bhu((int)e.KeyCode - 48);
+																																	SetCaptionFromSlot((int)e.KeyCode - 48);
 																																}
 																															}
 																														}
@@ -451,15 +451,15 @@ public sealed partial class MainForm : Form
 	/// Digits 0 to 9 on the history page mark the current recording with user text d from the
 	/// gridSimpleValues list, as a caption from its newest sample on.
 	/// </summary>
-	private void bhu(int slot)
+	private void SetCaptionFromSlot(int slot)
 	{
-		bht(simpleValues[slot].Value);
+		SetCaption(simpleValues[slot].Value);
 	}
 	/// <summary>
 	/// T on the history page (activated copies) shows or hides the list of the ten user texts for
 	/// editing.
 	/// </summary>
-	private void bie()
+	private void ToggleSimpleValuesGrid()
 	{
 		gridSimpleValues.Visible = !gridSimpleValues.Visible;
 		if (gridSimpleValues.Visible)
@@ -473,7 +473,7 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private TabPage[] PageOrder()
 	{
-		return new TabPage[] { startPage, tabHome, tabPageLive, tabMaps, historyPage, tabCalibration, tabDiagnostics, outputPage };
+		return new TabPage[] { startPage, tabIdentification, tabFaultCodes, tabLiveValues, historyPage, tabCommands, tabDiagnostics, outputPage };
 	}
 	/// <summary>
 	/// Puts a removed page back into the tab control at its place in the designer order.
@@ -518,14 +518,14 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void OnTabSelected(object sender, EventArgs e)
 	{
-		Logger.ReadingEnabled = mainTabs.SelectedTab == tabMaps || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCalibration || Logger.RecordingActive;
-		if (mainTabs.SelectedTab == tabCalibration)
+		Logger.ReadingEnabled = mainTabs.SelectedTab == tabLiveValues || mainTabs.SelectedTab == historyPage || mainTabs.SelectedTab == tabCommands || Logger.RecordingActive;
+		if (mainTabs.SelectedTab == tabCommands)
 		{
-			gridResults.DataSource = ByteFormatter.ToRows(scanRows.FindAll(entry => entry.Selected));
+			gridSelectedValues.DataSource = ByteFormatter.ToRows(scanRows.FindAll(entry => entry.Selected));
 		}
 		else if (mainTabs.SelectedTab == outputPage)
 		{
-			searchBox.Text = Logger.GetText();
+			logBox.Text = Logger.GetText();
 		}
 	}
 	/// <summary>
@@ -589,10 +589,10 @@ public sealed partial class MainForm : Form
 			int historyId = (int)rows[0][StringTable.Get(-1453021462)];
 			int mapId = (int)rows[0][StringTable.Get(-1453021666)];
 			rows = ((DataView)gridMaps.DataSource).Table.Select(string.Concat(StringTable.Get(-1452975665), mapId), string.Empty);
-			int valueId = (int)rows[0][StringTable.Get(-1453021612)];
+			int categoryId = (int)rows[0][StringTable.Get(-1453021612)];
 			for (int index = 0; index < gridValues.Rows.Count; index++)
 			{
-				if ((int)gridValues.Rows[index].Cells[columnName.Name].Value == valueId)
+				if ((int)gridValues.Rows[index].Cells[columnCategory.Name].Value == categoryId)
 				{
 					gridValues.CurrentCell = gridValues.Rows[index].Cells[1];
 					gridValues.Rows[index].Selected = true;
@@ -605,7 +605,7 @@ public sealed partial class MainForm : Form
 			ApplyCategoryFilter(null, null);
 			for (int index = 0; index < gridMaps.Rows.Count; index++)
 			{
-				if ((int)gridMaps.Rows[index].Cells[columnLength.Name].Value == mapId)
+				if ((int)gridMaps.Rows[index].Cells[columnMapId.Name].Value == mapId)
 				{
 					gridMaps.CurrentCell = gridMaps.Rows[index].Cells[2];
 					gridMaps.Rows[index].Selected = true;
@@ -616,7 +616,7 @@ public sealed partial class MainForm : Form
 			ApplySecondaryFilter(null, null);
 			for (int index = 0; index < gridHistory.Rows.Count; index++)
 			{
-				if ((int)gridHistory.Rows[index].Cells[columnMaximum.Name].Value == historyId)
+				if ((int)gridHistory.Rows[index].Cells[columnHistoryId.Name].Value == historyId)
 				{
 					gridHistory.CurrentCell = gridHistory.Rows[index].Cells[1];
 					gridHistory.Rows[index].Selected = true;
@@ -627,7 +627,7 @@ public sealed partial class MainForm : Form
 			ApplyTertiaryFilter(null, null);
 			for (int index = 0; index < gridSummary.Rows.Count; index++)
 			{
-				if ((int)gridSummary.Rows[index].Cells[columnRow.Name].Value == id)
+				if ((int)gridSummary.Rows[index].Cells[columnUnitId.Name].Value == id)
 				{
 					gridSummary.CurrentCell = gridSummary.Rows[index].Cells[2];
 					gridSummary.Rows[index].Selected = true;
@@ -654,7 +654,7 @@ public sealed partial class MainForm : Form
 		int category = -1;
 		if (gridValues.SelectedRows.Count > 0)
 		{
-			category = (int)gridValues.SelectedRows[0].Cells[columnName.Name].Value;
+			category = (int)gridValues.SelectedRows[0].Cells[columnCategory.Name].Value;
 		}
 		DataView view = (DataView)gridMaps.DataSource;
 		// The grid has no DataView bound yet, so there is nothing to filter.
@@ -682,11 +682,11 @@ public sealed partial class MainForm : Form
 	private void ApplySecondaryFilter(object sender, EventArgs e)
 	{
 		string minimum = StringTable.Get(-1452975688);
-		int length = -1;
+		int mapId = -1;
 		if (gridMaps.SelectedRows.Count > 0)
 		{
 			minimum = (string)gridMaps.SelectedRows[0].Cells[columnMinimum.Name].Value;
-			length = (int)gridMaps.SelectedRows[0].Cells[columnLength.Name].Value;
+			mapId = (int)gridMaps.SelectedRows[0].Cells[columnMapId.Name].Value;
 		}
 		DataView view = (DataView)gridHistory.DataSource;
 		if (view == null)
@@ -705,8 +705,8 @@ public sealed partial class MainForm : Form
 		// with -1.
 		if (gridMaps.SelectedRows.Count > 0 && gridHistory.SelectedRows.Count > 0)
 		{
-			mapId = (int)gridMaps.SelectedRows[0].Cells[columnLength.Name].Value;
-			historyId = (int)gridHistory.SelectedRows[0].Cells[columnMaximum.Name].Value;
+			mapId = (int)gridMaps.SelectedRows[0].Cells[columnMapId.Name].Value;
+			historyId = (int)gridHistory.SelectedRows[0].Cells[columnHistoryId.Name].Value;
 		}
 		DataView view = (DataView)gridSummary.DataSource;
 		if (view == null)
@@ -750,19 +750,19 @@ public sealed partial class MainForm : Form
 	private void LoadSelectedItem()
 	{
 		ItemLoadWorker worker = new ItemLoadWorker();
-		worker.brg = this;
+		worker.form = this;
 		worker.brf = gridSummary.SelectedRows[0].Cells[columnRaw.Name].Value.ToString();
 		string display = gridSummary.SelectedRows[0].Cells[columnDisplay.Name].Value.ToString();
-		string factor = gridSummary.SelectedRows[0].Cells[columnFactor.Name].Value.ToString();
-		string unitValue = gridSummary.SelectedRows[0].Cells[columnUnitValue.Name].Value.ToString();
+		string addressText = gridSummary.SelectedRows[0].Cells[columnUnitAddress.Name].Value.ToString();
+		string variant = gridSummary.SelectedRows[0].Cells[columnVariant.Name].Value.ToString();
 		string minValue = gridSummary.SelectedRows[0].Cells[columnMinValue.Name].Value.ToString();
 		Logger.bve = (minValue == StringTable.Get(-1452517394));
 		// The lists are cleared before the load, so a failed or repeated load never keeps entries
 		// from the previous unit.
-		changedRows.Clear();
+		identificationRows.Clear();
 		scanRows.Clear();
-		pendingRows.Clear();
-		selectedRows.Clear();
+		commandRows.Clear();
+		diagnosticRows.Clear();
 		filteredRows.Clear();
 		ProductCatalog catalog = null;
 		try
@@ -811,7 +811,7 @@ public sealed partial class MainForm : Form
 			// Kinds 1, 2, 3, 4 and 9 go to their own lists; any other kind is dropped.
 			if (kind == 1)
 			{
-				changedRows.Add(entry);
+				identificationRows.Add(entry);
 			}
 			else
 			{
@@ -823,13 +823,13 @@ public sealed partial class MainForm : Form
 				{
 					if (kind == 3)
 					{
-						pendingRows.Add(entry);
+						commandRows.Add(entry);
 					}
 					else
 					{
 						if (kind == 4)
 						{
-							selectedRows.Add(entry);
+							diagnosticRows.Add(entry);
 						}
 						else
 						{
@@ -846,11 +846,11 @@ public sealed partial class MainForm : Form
 		}
 		// The factor cell is parsed as a hexadecimal byte, so a value such as "1F" gives 31. Text
 		// that is not hex, or is above FF, throws here.
-		byte value = byte.Parse(factor, NumberStyles.HexNumber);
-		gridTuning.DataSource = ByteFormatter.ToRows(scanRows);
-		gridMain.DataSource = ByteFormatter.ToRows(changedRows);
-		gridCalibration.DataSource = ByteFormatter.ToRows(pendingRows);
-		gridDetails.DataSource = ByteFormatter.ToRows(selectedRows);
+		byte address = byte.Parse(addressText, NumberStyles.HexNumber);
+		gridLiveValues.DataSource = ByteFormatter.ToRows(scanRows);
+		gridIdentification.DataSource = ByteFormatter.ToRows(identificationRows);
+		gridCommands.DataSource = ByteFormatter.ToRows(commandRows);
+		gridDiagnostics.DataSource = ByteFormatter.ToRows(diagnosticRows);
 		// When either Localizer.cer check passes, environment details and the relative paths of
 		// matching files under the PortSettings.GetDataFolder directory are written to the log. A directory
 		// error is logged instead of aborting the load.
@@ -885,7 +885,7 @@ public sealed partial class MainForm : Form
 		}
 		// The worker thread is started last, after every list is built and bound, because it is
 		// given this form and the catalog name.
-		Thread thread = new Thread(new ThreadStart(worker.brh));
+		Thread thread = new Thread(new ThreadStart(worker.Run));
 		thread.Start();
 		// A Control-modified F10 start on the start page sets Logger.SimulationMode, which forces Logger.bve
 		// on after the value derived from the min-value cell.
@@ -910,35 +910,35 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void PopulateLists(string name)
 	{
-		foreach (DeviceEntry current in changedRows)
+		foreach (DeviceEntry entry in identificationRows)
 		{
-			this.DecodeItemFields(current);
+			this.DecodeItemFields(entry);
 		}
-		foreach (DeviceEntry current2 in scanRows)
+		foreach (DeviceEntry entry in scanRows)
 		{
-			this.DecodeItemFields(current2);
+			this.DecodeItemFields(entry);
 		}
-		foreach (DeviceEntry current3 in pendingRows)
+		foreach (DeviceEntry entry in commandRows)
 		{
-			this.DecodeItemFields(current3);
+			this.DecodeItemFields(entry);
 		}
-		foreach (DeviceEntry current4 in selectedRows)
+		foreach (DeviceEntry entry in diagnosticRows)
 		{
-			this.DecodeItemFields(current4);
+			this.DecodeItemFields(entry);
 		}
-		foreach (DeviceEntry current5 in filteredRows)
+		foreach (DeviceEntry entry in filteredRows)
 		{
-			this.DecodeItemFields(current5);
+			this.DecodeItemFields(entry);
 		}
 		logLines = new List<string>();
 		TableLoader loader = new TableLoader();
 		// Quotes are doubled for the Select expression. Further down, name.StartsWith is called
 		// directly, so a null name throws there.
 		string filterName = name == null ? null : name.Replace("'", "''");
-		DataRow[] array = loader.AliasTable.Select(ResourceStrings2.Get(2493) + filterName + StringTable.Get(-1452976064));
-		for (int i = 0; i < array.Length; i++)
+		DataRow[] aliasRows = loader.AliasTable.Select(ResourceStrings2.Get(2493) + filterName + StringTable.Get(-1452976064));
+		for (int i = 0; i < aliasRows.Length; i++)
 		{
-			DataRow dataRow = array[i];
+			DataRow dataRow = aliasRows[i];
 			logLines.Add(ByteFormatter.ToText(dataRow[StringTable.Get(-1453021236)]));
 		}
 		mapList = new List<LabelInfo>();

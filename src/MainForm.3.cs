@@ -7,20 +7,20 @@ using System.Windows.Forms;
 using FenviNor;
 
 public sealed partial class MainForm : Form {
-	private void UpdatePendingEntries(object sender, EventArgs e){
+	private void ShowFaultCodes(object sender, EventArgs e){
 		// The refresh runs only while the live tab is shown and the session reports true from
 		// IsConnected().
-		if (this.mainTabs.SelectedTab == this.tabPageLive)
+		if (this.mainTabs.SelectedTab == this.tabFaultCodes)
 			if (this.session != null && this.session.IsConnected()){
 				string summary = string.Empty;
-				if (this.pendingEntries != null) {
-					foreach (LabelInfo entry in this.pendingEntries)
+				if (this.faultCodes != null) {
+					foreach (LabelInfo entry in this.faultCodes)
 						summary += entry.Key;
 				}
-				if (this.pendingEntries == null)
-					this.addButton.Enabled = false;
-				else if (summary != this.lastSummary || this.lastSummary == string.Empty) {
-					foreach (LabelInfo entry in this.pendingEntries) {
+				if (this.faultCodes == null)
+					this.buttonClearCodes.Enabled = false;
+				else if (summary != this.lastFaultKeys || this.lastFaultKeys == string.Empty) {
+					foreach (LabelInfo entry in this.faultCodes) {
 						foreach (LabelInfo map in this.mapList) {
 							if (map.Key == entry.Key) {
 								// A line break goes in only when a label already has text, so the
@@ -36,57 +36,57 @@ public sealed partial class MainForm : Form {
 					}
 					// With no entries, a single placeholder row is shown so the grid is never
 					// empty.
-					if (this.pendingEntries.Count == 0) {
-						this.pendingEntries.Add(new LabelInfo("02", Localizer.Translate("No SKC-7 connected"), Localizer.Translate("Cannot add ECUs to internal database")));
-						this.addButton.Enabled = false;
-						// isBusy makes sure the "not connected" lines are logged once per
+					if (this.faultCodes.Count == 0) {
+						this.faultCodes.Add(new LabelInfo("02", Localizer.Translate("No SKC-7 connected"), Localizer.Translate("Cannot add ECUs to internal database")));
+						this.buttonClearCodes.Enabled = false;
+						// noCodesLogged makes sure the "not connected" lines are logged once per
 						// disconnected state, not on every tick. The non-empty branch clears it
 						// again.
-						if (!this.isBusy) {
+						if (!this.noCodesLogged) {
 							Logger.Write(Localizer.Translate("Last Modified Date"), 2);
 							Logger.Write(Localizer.Translate("No SKC-7 connected"), 2);
 							Logger.Write(string.Empty, 2);
-							this.isBusy = true;
+							this.noCodesLogged = true;
 						}
 					} else {
-						this.addButton.Enabled = true;
+						this.buttonClearCodes.Enabled = true;
 						Logger.Write(Localizer.Translate("Last Modified Date"), 2);
-						for (int i = 0; i < this.pendingEntries.Count; i++) {
-							Logger.Write(i + 1 + ") " + this.pendingEntries[i].GetLabel(), 2);
-							if (this.pendingEntries[i].Tag != string.Empty)
-								Logger.Write(this.pendingEntries[i].Tag, 2);
-							Logger.Write(this.pendingEntries[i].Description, 2);
+						for (int i = 0; i < this.faultCodes.Count; i++) {
+							Logger.Write(i + 1 + ") " + this.faultCodes[i].GetLabel(), 2);
+							if (this.faultCodes[i].Tag != string.Empty)
+								Logger.Write(this.faultCodes[i].Tag, 2);
+							Logger.Write(this.faultCodes[i].Description, 2);
 						}
 						Logger.Write(string.Empty, 2);
-						this.isBusy = false;
+						this.noCodesLogged = false;
 					}
 					// The summary is stored only after the grid data is built, so a failure above
 					// leaves the next tick to retry.
-					this.lastSummary = summary;
-					this.gridLog.DataSource = ByteFormatter.ToRows(this.pendingEntries);
-					this.gridLog.Invalidate();
+					this.lastFaultKeys = summary;
+					this.gridFaultCodes.DataSource = ByteFormatter.ToRows(this.faultCodes);
+					this.gridFaultCodes.Invalidate();
 				}
 				else {
-					this.addButton.Enabled = this.pendingEntries.Count > 0;
+					this.buttonClearCodes.Enabled = this.faultCodes.Count > 0;
 				}
 				// A new background thread is started on every qualifying call.
-				new Thread(new ThreadStart(this.LoadRowsInBackground)).Start();
+				new Thread(new ThreadStart(this.ReadFaultCodesInBackground)).Start();
 			}
 	}
-	private void ConnectClick(object sender, EventArgs e){
-		this.addButton.Enabled = false;
-		this.connectForm = new CancelToken(Localizer.Translate("Adding ECUs to internal database"), Localizer.Translate("Please wait while adding ECUs..."), string.Empty, false, 0);
+	private void OnClearCodesClick(object sender, EventArgs e){
+		this.buttonClearCodes.Enabled = false;
+		this.waitDialog = new CancelToken(Localizer.Translate("Adding ECUs to internal database"), Localizer.Translate("Please wait while adding ECUs..."), string.Empty, false, 0);
 		Logger.Write(Localizer.Translate("Adding ECUs to internal database") + " (SKC-7)", 2);
 		Logger.Write(string.Empty, 2);
-		this.isBusy = false;
-		new Thread(new ThreadStart(this.ConnectInBackground)).Start();
+		this.noCodesLogged = false;
+		new Thread(new ThreadStart(this.ClearCodesInBackground)).Start();
 		// ShowDialog blocks until the dialog closes, so the form reference is cleared only
 		// afterwards.
-		this.connectForm.ShowDialog();
-		this.connectForm.Dispose();
-		this.connectForm = null;
+		this.waitDialog.ShowDialog();
+		this.waitDialog.Dispose();
+		this.waitDialog = null;
 	}
-	private void ConnectInBackground()
+	private void ClearCodesInBackground()
 	{
 		// The short delays give the session time to settle after yt() before the call is
 		// marshalled back.
@@ -96,53 +96,47 @@ public sealed partial class MainForm : Form {
 			Thread.Sleep(900);
 			for (int retry = 0; retry < 5; retry++) {
 				for (int step = 0; step < 3; step++) {
-					// Invoke runs CloseUploadDialog on the UI thread, because controls cannot be
+					// Invoke runs CloseWaitDialog on the UI thread, because controls cannot be
 					// touched from this worker thread; it closes the wait dialog.
-					this.Invoke(new ConnectDelegate(this.CloseUploadDialog));
+					this.Invoke(new ConnectDelegate(this.CloseWaitDialog));
 					return;
 				}
 			}
 		}
 	}
 	/// <summary>Held while a fault-code read runs, so that ticks never start a second one.</summary>
-	private readonly object rowsLock = new object();
+	private readonly object faultReadLock = new object();
 	/// <summary>
-	/// Started by every qualifying poll tick: reads the unit's fault codes into pendingEntries
+	/// Started by every qualifying poll tick: reads the unit's fault codes into faultCodes
 	/// (null on a bad reply) for the next tick to show. A read still running from an earlier tick
 	/// is left to finish.
 	/// </summary>
-	private void LoadRowsInBackground(){
-		if (!Monitor.TryEnter(this.rowsLock))
+	private void ReadFaultCodesInBackground(){
+		if (!Monitor.TryEnter(this.faultReadLock))
 			return;
 		try {
 			// The session may have ended since the tick that started this thread.
 			DeviceBase2 current = this.session;
 			if (current != null)
-				this.pendingEntries = current.ReadFaults();
+				this.faultCodes = current.ReadFaults();
 		}
 		finally {
-			Monitor.Exit(this.rowsLock);
+			Monitor.Exit(this.faultReadLock);
 		}
 	}
 	/// <summary>The text box that shows the result of the command running on the unit.</summary>
 	private TextBox commandOutput = null;
 	/// <summary>
-	/// Runs the command or test selected on the calibration page on the unit (buttonConnect, F10).
+	/// Runs the command or test selected on the calibration page on the unit (buttonRunCommand, F10).
 	/// </summary>
-	private void OnConnectButtonClick(object sender, EventArgs e){
-		this.RunSelectedCommand(this.gridCalibration, this.textFilter, this.buttonConnect);
-	}
-	private void bjc(object sender, EventArgs e){
-		this.OnConnectButtonClick(sender, e);
+	private void OnRunCommandClick(object sender, EventArgs e){
+		this.RunSelectedCommand(this.gridCommands, this.textCommandOutput, this.buttonRunCommand);
 	}
 	/// <summary>
-	/// Runs the function selected on the diagnostics page on the unit (buttonAdd, F10).
+	/// Runs the function selected on the diagnostics page on the unit (buttonRunDiagnostic, F10).
 	/// </summary>
-	private void AddClick(object sender, EventArgs e){
-		this.RunSelectedCommand(this.gridDetails, this.textNote, this.buttonAdd);
-	}
-	private void bje(object sender, EventArgs e){
-		this.AddClick(sender, e);
+	private void OnRunDiagnosticClick(object sender, EventArgs e){
+		this.RunSelectedCommand(this.gridDiagnostics, this.textDiagnosticOutput, this.buttonRunDiagnostic);
 	}
 	/// <summary>
 	/// Sends the selected entry to the session on a worker thread. Its button stays disabled until
@@ -165,7 +159,7 @@ public sealed partial class MainForm : Form {
 	/// its name, the source names, the source descriptions, then one line per sample with its
 	/// offset, caption and the text of every source.
 	/// </summary>
-	private void WriteClick(object sender, EventArgs e){
+	private void OnSaveRecordingClick(object sender, EventArgs e){
 		MetricTracker tracker = Logger.CurrentRecording();
 		if (this.saveDialog.ShowDialog() != DialogResult.OK)
 			return;
@@ -177,14 +171,11 @@ public sealed partial class MainForm : Form {
 				writer.WriteLine(snapshot.Offset + "\t" + snapshot.Caption + "\t" + string.Join("\t", snapshot.Texts.ToArray()));
 		}
 	}
-	private void biz(object sender, EventArgs e){
-		this.WriteClick(sender, e);
-	}
 	/// <summary>
-	/// Loads a recording saved by WriteClick through openDialog and shows it as the newest
-	/// recording. Without activation only the newest two recordings are kept, as in ApplyPreset.
+	/// Loads a recording saved by OnSaveRecordingClick through openDialog and shows it as the newest
+	/// recording. Without activation only the newest two recordings are kept, as in ApplyRecording.
 	/// </summary>
-	private void ApplyClick(object sender, EventArgs e){
+	private void OnLoadRecordingClick(object sender, EventArgs e){
 		if (this.openDialog.ShowDialog() != DialogResult.OK)
 			return;
 		string[] lines = File.ReadAllLines(this.openDialog.FileName);
@@ -206,31 +197,31 @@ public sealed partial class MainForm : Form {
 				sources[j].SetTooltip(fields[j + 2]);
 			tracker.RecordWith(int.Parse(fields[0]), fields[1]);
 		}
-		tracker.Step = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+		tracker.Step = ByteFormatter.ToNumber(this.comboRows.SelectedItem);
 		if (!Logger.bvb && Logger.Recordings.Count > 1) {
 			Logger.Recordings.RemoveAt(0);
-			this.comboFilter.Items.RemoveAt(0);
+			this.comboRecordings.Items.RemoveAt(0);
 		}
 		Logger.Recordings.Add(tracker);
-		this.comboFilter.Items.Add(tracker.Name);
-		this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+		this.comboRecordings.Items.Add(tracker.Name);
+		this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 1;
 	}
-	private void DetailsSelectionChanged(object sender, EventArgs e){
-		ShowSelectedAddress(this.gridDetails, this.textNote);
+	private void DiagnosticsSelectionChanged(object sender, EventArgs e){
+		ShowSelectedAddress(this.gridDiagnostics, this.textDiagnosticOutput);
 	}
-	private void CalibrationSelectionChanged(object sender, EventArgs e){
-		ShowSelectedAddress(this.gridCalibration, this.textFilter);
+	private void CommandsSelectionChanged(object sender, EventArgs e){
+		ShowSelectedAddress(this.gridCommands, this.textCommandOutput);
 	}
-	private void ShadeCatalogRow(object sender, DataGridViewRowPrePaintEventArgs e){
+	private void ShadeIdentificationRow(object sender, DataGridViewRowPrePaintEventArgs e){
 		// Identification rows the unit gave no value for are grey.
-		Color color = string.IsNullOrEmpty(((TableDataRowP)this.gridMain.Rows[e.RowIndex].DataBoundItem).Value) ? Color.Gray : Color.Navy;
-		this.gridMain.Rows[e.RowIndex].DefaultCellStyle.ForeColor = color;
-		this.gridMain.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = color;
+		Color color = string.IsNullOrEmpty(((TableDataRowP)this.gridIdentification.Rows[e.RowIndex].DataBoundItem).Value) ? Color.Gray : Color.Navy;
+		this.gridIdentification.Rows[e.RowIndex].DefaultCellStyle.ForeColor = color;
+		this.gridIdentification.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = color;
 	}
-	private void HistorySelectionChanged(object sender, EventArgs e){
-		if (this.gridLog.SelectedRows.Count > 0) {
-			this.codeBox.Text = ((TableDataRowE)this.gridLog.SelectedRows[0].DataBoundItem).getDataItem().GetDescription();
-			this.noteBox.Text = ((TableDataRowE)this.gridLog.SelectedRows[0].DataBoundItem).getDataItem().Tag;
+	private void FaultCodesSelectionChanged(object sender, EventArgs e){
+		if (this.gridFaultCodes.SelectedRows.Count > 0) {
+			this.codeBox.Text = ((TableDataRowE)this.gridFaultCodes.SelectedRows[0].DataBoundItem).getDataItem().GetDescription();
+			this.noteBox.Text = ((TableDataRowE)this.gridFaultCodes.SelectedRows[0].DataBoundItem).getDataItem().Tag;
 		} else {
 			this.codeBox.Text = string.Empty;
 			this.noteBox.Text = string.Empty;
@@ -238,7 +229,7 @@ public sealed partial class MainForm : Form {
 	}
 	private void ScanCellClick(object sender, DataGridViewCellEventArgs e){
 		if (e.ColumnIndex == 0 && e.RowIndex >= 0) {
-			TableDataRowP row = (TableDataRowP)this.gridTuning.Rows[e.RowIndex].DataBoundItem;
+			TableDataRowP row = (TableDataRowP)this.gridLiveValues.Rows[e.RowIndex].DataBoundItem;
 			// Unmarking is always allowed, and with Logger.bvb set marking has no limit.
 			if (row.Selected || Logger.bvb) {
 				row.Selected = !row.Selected;
@@ -261,26 +252,26 @@ public sealed partial class MainForm : Form {
 					MessageBox.Show(Localizer.Translate("You cannot select more than 4 error codes"), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
-			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
-				int firstRow = this.gridTuning.FirstDisplayedScrollingRowIndex;
+			if (this.checkSelectedFirst.Enabled && this.checkSelectedFirst.Checked) {
+				int firstRow = this.gridLiveValues.FirstDisplayedScrollingRowIndex;
 				// Rebinding moves marked rows to the top. The previous scroll position and the
 				// current cell are restored by index afterwards.
 				this.RebindScanGrid(null, null);
 				// The index may fall outside the rebound rows, so it is checked before use.
-				if (this.gridTuning.Rows.Count > e.RowIndex) {
-					this.gridTuning.Rows[e.RowIndex].Selected = true;
-					this.gridTuning.FirstDisplayedScrollingRowIndex = firstRow;
-					this.gridTuning.CurrentCell = this.gridTuning.Rows[e.RowIndex].Cells[0];
+				if (this.gridLiveValues.Rows.Count > e.RowIndex) {
+					this.gridLiveValues.Rows[e.RowIndex].Selected = true;
+					this.gridLiveValues.FirstDisplayedScrollingRowIndex = firstRow;
+					this.gridLiveValues.CurrentCell = this.gridLiveValues.Rows[e.RowIndex].Cells[0];
 				}
 			}
 			else {
-				this.gridTuning.UpdateCellValue(0, this.gridTuning.SelectedRows[0].Index);
+				this.gridLiveValues.UpdateCellValue(0, this.gridLiveValues.SelectedRows[0].Index);
 			}
 		}
 	}
-	private void ScanKeyDown(object sender, KeyEventArgs e){
-		if (!e.Alt && !e.Control && e.KeyCode == Keys.Space && this.gridTuning.SelectedRows.Count > 0) {
-			TableDataRowP row = (TableDataRowP)this.gridTuning.SelectedRows[0].DataBoundItem;
+	private void ScanKeyUp(object sender, KeyEventArgs e){
+		if (!e.Alt && !e.Control && e.KeyCode == Keys.Space && this.gridLiveValues.SelectedRows.Count > 0) {
+			TableDataRowP row = (TableDataRowP)this.gridLiveValues.SelectedRows[0].DataBoundItem;
 			if (row.Selected || Logger.bvb) {
 				row.Selected = !row.Selected;
 			}
@@ -299,20 +290,20 @@ public sealed partial class MainForm : Form {
 					MessageBox.Show(Localizer.Translate("You cannot select more than 4 error codes"), Localizer.Translate("Warning"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 			}
-			if (this.autoSelectCheck.Enabled && this.autoSelectCheck.Checked) {
-				int firstRow = this.gridTuning.FirstDisplayedScrollingRowIndex;
+			if (this.checkSelectedFirst.Enabled && this.checkSelectedFirst.Checked) {
+				int firstRow = this.gridLiveValues.FirstDisplayedScrollingRowIndex;
 				// The row index is read before rebinding, because rebinding replaces the grid
 				// rows.
-				int rowIndex = this.gridTuning.SelectedRows[0].Index;
+				int rowIndex = this.gridLiveValues.SelectedRows[0].Index;
 				this.RebindScanGrid(null, null);
-				if (this.gridTuning.Rows.Count > rowIndex) {
-					this.gridTuning.Rows[rowIndex].Selected = true;
-					this.gridTuning.FirstDisplayedScrollingRowIndex = firstRow;
-					this.gridTuning.CurrentCell = this.gridTuning.Rows[rowIndex].Cells[0];
+				if (this.gridLiveValues.Rows.Count > rowIndex) {
+					this.gridLiveValues.Rows[rowIndex].Selected = true;
+					this.gridLiveValues.FirstDisplayedScrollingRowIndex = firstRow;
+					this.gridLiveValues.CurrentCell = this.gridLiveValues.Rows[rowIndex].Cells[0];
 				}
 			}
 			else {
-				this.gridTuning.UpdateCellValue(0, this.gridTuning.SelectedRows[0].Index);
+				this.gridLiveValues.UpdateCellValue(0, this.gridLiveValues.SelectedRows[0].Index);
 			}
 			// The Space key is marked handled so the grid does not apply its own Space behaviour
 			// as well.
@@ -345,7 +336,7 @@ public sealed partial class MainForm : Form {
 			}
 			// The maps view refreshes when the session flags new data, or when more than 2000
 			// Logger.GetTime() units have passed since the last refresh.
-			if (this.mainTabs.SelectedTab == this.tabMaps && (this.session.IsCycleCompleted() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
+			if (this.mainTabs.SelectedTab == this.tabLiveValues && (this.session.IsCycleCompleted() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
 				int wait;
 				// This waits at most 100 iterations of Thread.Sleep(1) while the port settings and
 				// IsPortBusy() indicate a transfer is in progress.
@@ -357,9 +348,9 @@ public sealed partial class MainForm : Form {
 				this.session.SetCycleCompleted(false);
 				Logger.LastMapRefresh = Logger.GetTime();
 				bool anySelected = false;
-				for (int i = 0; i < this.gridTuning.Rows.Count; i++) {
-					if (((TableDataRowP)this.gridTuning.Rows[i].DataBoundItem).Selected) {
-						this.gridTuning.UpdateCellValue(2, i);
+				for (int i = 0; i < this.gridLiveValues.Rows.Count; i++) {
+					if (((TableDataRowP)this.gridLiveValues.Rows[i].DataBoundItem).Selected) {
+						this.gridLiveValues.UpdateCellValue(2, i);
 						anySelected = true;
 					}
 				}
@@ -381,16 +372,16 @@ public sealed partial class MainForm : Form {
 					this.detailLabel.Visible = false;
 				}
 			}
-			if (this.mainTabs.SelectedTab == this.tabCalibration && this.session.IsCycleCompleted()) {
+			if (this.mainTabs.SelectedTab == this.tabCommands && this.session.IsCycleCompleted()) {
 				this.session.SetCycleCompleted(false);
-				this.gridResults.Invalidate();
+				this.gridSelectedValues.Invalidate();
 			}
 		}
 	}
 	private void NoOp(){
 	}
 	private void ScanSelectionChanged(object sender, EventArgs e){
-		ShowSelectedAddress(this.gridTuning, this.detailBox);
+		ShowSelectedAddress(this.gridLiveValues, this.detailBox);
 	}
 	/// <summary>Shows the address of the grid's selected entry in the box, or nothing.</summary>
 	private static void ShowSelectedAddress(DataGridView grid, TextBox box){
@@ -402,13 +393,13 @@ public sealed partial class MainForm : Form {
 	private void ScanRowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e){
 		// The colour follows the row's marked state, not grid selection: marked rows are red and
 		// the rest are navy, including when highlighted.
-		if (((TableDataRowP)this.gridTuning.Rows[e.RowIndex].DataBoundItem).Selected) {
-			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Red;
-			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Red;
+		if (((TableDataRowP)this.gridLiveValues.Rows[e.RowIndex].DataBoundItem).Selected) {
+			this.gridLiveValues.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Red;
+			this.gridLiveValues.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Red;
 		}
 		else {
-			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Navy;
-			this.gridTuning.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Navy;
+			this.gridLiveValues.Rows[e.RowIndex].DefaultCellStyle.ForeColor = Color.Navy;
+			this.gridLiveValues.Rows[e.RowIndex].DefaultCellStyle.SelectionForeColor = Color.Navy;
 		}
 	}
 	private void RebindScanGrid(object sender, EventArgs e){
@@ -425,60 +416,60 @@ public sealed partial class MainForm : Form {
 		}
 		// Row auto-sizing is turned off while the data source is swapped and restored afterwards,
 		// so rows are not measured during rebinding.
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-		this.gridTuning.DataSource = rows;
-		this.gridTuning.Invalidate();
-		this.gridTuning.Focus();
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridLiveValues.DataSource = rows;
+		this.gridLiveValues.Invalidate();
+		this.gridLiveValues.Focus();
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 	}
 	private void SortAscending(object sender, EventArgs e){
 		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
 		List<TableDataRowP> sorted = rows;
 		if (MainForm.ascendingComparison == null)
-			MainForm.ascendingComparison = new Comparison<TableDataRowP>(MainForm.bhs);
+			MainForm.ascendingComparison = new Comparison<TableDataRowP>(MainForm.CompareByLabel);
 		// The comparison delegates are created on first use and cached in static fields.
 		sorted.Sort(MainForm.ascendingComparison);
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-		this.gridTuning.DataSource = rows;
-		this.gridTuning.Invalidate();
-		this.gridTuning.Focus();
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridLiveValues.DataSource = rows;
+		this.gridLiveValues.Invalidate();
+		this.gridLiveValues.Focus();
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 	}
 	private void SortDescending(object sender, EventArgs e){
 		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
 		List<TableDataRowP> sorted = rows;
 		if (MainForm.descendingComparison == null)
-			MainForm.descendingComparison = new Comparison<TableDataRowP>(MainForm.bht);
+			MainForm.descendingComparison = new Comparison<TableDataRowP>(MainForm.CompareByLabelDescending);
 		sorted.Sort(MainForm.descendingComparison);
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
-		this.gridTuning.DataSource = rows;
-		this.gridTuning.Invalidate();
-		this.gridTuning.Focus();
-		this.gridTuning.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
+		this.gridLiveValues.DataSource = rows;
+		this.gridLiveValues.Invalidate();
+		this.gridLiveValues.Focus();
+		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
 	}
 	/// <summary>Orders live-value rows by label, A to Z.</summary>
-	private static int bhs(TableDataRowP a, TableDataRowP b){
+	private static int CompareByLabel(TableDataRowP a, TableDataRowP b){
 		return string.Compare(a.Label, b.Label, StringComparison.CurrentCulture);
 	}
 	/// <summary>Orders live-value rows by label, Z to A.</summary>
-	private static int bht(TableDataRowP a, TableDataRowP b){
-		return MainForm.bhs(b, a);
+	private static int CompareByLabelDescending(TableDataRowP a, TableDataRowP b){
+		return MainForm.CompareByLabel(b, a);
 	}
 	private void SelectAllRows(object sender, EventArgs e){
 		if (Logger.bvb) {
 			for (int i = 0; i < this.scanRows.Count; i++)
 				this.scanRows[i].Selected = true;
-			this.gridTuning.Refresh();
+			this.gridLiveValues.Refresh();
 		}
 	}
 	private void DeselectAllRows(object sender, EventArgs e){
 		if (Logger.bvb) {
 			for (int i = 0; i < this.scanRows.Count; i++)
 				this.scanRows[i].Selected = false;
-			this.gridTuning.Refresh();
+			this.gridLiveValues.Refresh();
 		}
 	}
-	private void SelectByCode(int slot){
+	private void ApplySelectionPreset(int slot){
 		bool match = false;
 		// Each row is marked exactly when its Index appears in the slot's code list; all other
 		// rows are unmarked.
@@ -494,7 +485,7 @@ public sealed partial class MainForm : Form {
 			this.RebindScanGrid(null, null);
 		}
 	}
-	private void SendSelectedCodes(int slot){
+	private void SaveSelectionPreset(int slot){
 		List<int> codes = new List<int>();
 		if (Logger.bvb) {
 			for (int i = 0; i < this.scanRows.Count; i++)
@@ -534,36 +525,36 @@ public sealed partial class MainForm : Form {
 	private void VerifyCheckChanged(object sender, EventArgs e){
 		Logger.ReadErrorsEnabled = this.checkEnable.Checked;
 	}
-	private void PresetButtonClick(object sender, EventArgs e){
+	private void OnRecordClick(object sender, EventArgs e){
 		if (Logger.RecordingActive) {
-			this.ResetPreset();
+			this.StopRecording();
 			this.UpdateButtonStates();
 			// This selects the second-to-last filter entry, and only when there are at least two.
-			if (this.comboFilter.Items.Count > 1)
-				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 2;
+			if (this.comboRecordings.Items.Count > 1)
+				this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 2;
 		}
 		else {
-			Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
-			this.ApplyPreset(true, false);
-			Logger.CurrentRecording().Name = this.presetNameBox.Text;
-			this.comboFilter.Items[this.comboFilter.Items.Count - 1] = Logger.CurrentRecording()
+			Logger.ReadInterval = Logger.ReadIntervals[this.comboRate.SelectedIndex];
+			this.ApplyRecording(true, false);
+			Logger.CurrentRecording().Name = this.recordingNameBox.Text;
+			this.comboRecordings.Items[this.comboRecordings.Items.Count - 1] = Logger.CurrentRecording()
 														.Name;
-			this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
-			this.presetNameBox.Text = string.Empty;
-			this.editorHost.Invalidate();
+			this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 1;
+			this.recordingNameBox.Text = string.Empty;
+			this.gaugeHost.Invalidate();
 			Logger.RecordingActive = true;
-			Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
+			Logger.ReadInterval = Logger.ReadIntervals[this.comboRate.SelectedIndex];
 			this.UpdateButtonStates();
 		}
 	}
 	private void UpdateButtonStates(){
-		this.buttonRead.Text = !Logger.RecordingActive ? Localizer.Translate("Set") : Localizer.Translate("Unset");
-		this.buttonRead.Enabled = (!Logger.RecordingActive && Logger.CurrentRecording().Sources.Count > 0 || Logger.RecordingActive) && this.session != null;
-		this.comboPort.Enabled = !Logger.RecordingActive && this.session != null;
+		this.buttonRecord.Text = !Logger.RecordingActive ? Localizer.Translate("Set") : Localizer.Translate("Unset");
+		this.buttonRecord.Enabled = (!Logger.RecordingActive && Logger.CurrentRecording().Sources.Count > 0 || Logger.RecordingActive) && this.session != null;
+		this.comboRate.Enabled = !Logger.RecordingActive && this.session != null;
 		this.labelStatus.Text = (Logger.RecordingActive && this.session != null) ? ResourceStrings2.Get(2551) : ResourceStrings2.Get(2552);
 		this.labelStatus.ForeColor = (Logger.RecordingActive && this.session != null) ? Color.Green : Color.Red;
-		this.buttonWrite.Enabled = (Logger.CurrentRecording() != null && !Logger.RecordingActive && Logger.CurrentRecording().ColumnNames.Count > 0 && Logger.CurrentRecording().Snapshots.Count > 0);
-		this.buttonApply.Enabled = !Logger.RecordingActive;
+		this.buttonSaveRecording.Enabled = (Logger.CurrentRecording() != null && !Logger.RecordingActive && Logger.CurrentRecording().ColumnNames.Count > 0 && Logger.CurrentRecording().Snapshots.Count > 0);
+		this.buttonLoadRecording.Enabled = !Logger.RecordingActive;
 		if (!Logger.RecordingActive)
 			if (Logger.CurrentRecording() != null) {
 				// The integer division truncates, so an Offset of 2500 shows as 2.
@@ -572,64 +563,64 @@ public sealed partial class MainForm : Form {
 			else {
 				this.labelConnection.Text = string.Empty;
 			}
-		this.presetNameBox.Enabled = !Logger.RecordingActive;
-		this.comboFilter.Enabled = !Logger.RecordingActive;
+		this.recordingNameBox.Enabled = !Logger.RecordingActive;
+		this.comboRecordings.Enabled = !Logger.RecordingActive;
 	}
 	private void ScaleChanged(object sender, EventArgs e){
 		// The mode text is expected to be a number followed by " °C". Text that does not parse
 		// makes Convert.ToSingle throw.
-		float scale = Convert.ToSingle(this.comboMode.SelectedItem.ToString().Replace(" °C", string.Empty));
-		for (int i = 0; i < this.editorHost.Controls.Count; i++)
-			((GaugeControl)this.editorHost.Controls[i]).bwo(scale);
-		this.editorHost.Invalidate();
-		this.editorHost.Focus();
+		float scale = Convert.ToSingle(this.comboScale.SelectedItem.ToString().Replace(" °C", string.Empty));
+		for (int i = 0; i < this.gaugeHost.Controls.Count; i++)
+			((GaugeControl)this.gaugeHost.Controls[i]).SetScale(scale);
+		this.gaugeHost.Invalidate();
+		this.gaugeHost.Focus();
 	}
 	private void RateChanged(object sender, EventArgs e){
-		Logger.ReadInterval = Logger.ReadIntervals[this.comboPort.SelectedIndex];
+		Logger.ReadInterval = Logger.ReadIntervals[this.comboRate.SelectedIndex];
 		this.labelConnection.Text = string.Empty;
-		this.buttonWrite.Enabled = false;
-		this.editorHost.Invalidate();
-		this.editorHost.Focus();
+		this.buttonSaveRecording.Enabled = false;
+		this.gaugeHost.Invalidate();
+		this.gaugeHost.Focus();
 	}
 	private void RepaintCells(object sender, PaintEventArgs e){
-		for (int i = 0; i < this.editorHost.Controls.Count; i++)
-			this.editorHost.Controls[i].Invalidate();
+		for (int i = 0; i < this.gaugeHost.Controls.Count; i++)
+			this.gaugeHost.Controls[i].Invalidate();
 	}
 	private void LayoutChanged(object sender, EventArgs e){
-		int rows = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+		int rows = ByteFormatter.ToNumber(this.comboRows.SelectedItem);
 		MetricTracker tracker = Logger.CurrentRecording();
 		if (tracker != null)
 			tracker.Step = rows;
-		this.secondaryHost.Refresh();
+		this.legendHost.Refresh();
 		// Old gauges are disposed and removed before the new ones are added, so the host always
 		// holds exactly one gauge per row.
-		for (int old = this.editorHost.Controls.Count - 1; old >= 0; old--)
-			this.editorHost.Controls[old].Dispose();
-		this.editorHost.Controls.Clear();
-		this.editorHost.RowStyles.Clear();
-		this.editorHost.RowCount = rows;
-		float scale = Convert.ToSingle(this.comboMode.SelectedItem.ToString().Replace(" °C", string.Empty));
+		for (int old = this.gaugeHost.Controls.Count - 1; old >= 0; old--)
+			this.gaugeHost.Controls[old].Dispose();
+		this.gaugeHost.Controls.Clear();
+		this.gaugeHost.RowStyles.Clear();
+		this.gaugeHost.RowCount = rows;
+		float scale = Convert.ToSingle(this.comboScale.SelectedItem.ToString().Replace(" °C", string.Empty));
 		// The integer division truncates: 3 rows give 33 percent each, and the grid layout absorbs
 		// the remaining 1 percent.
 		float percent = 100 / rows;
 		for (int i = 0; i < rows; i++) {
 			GaugeControl gauge = new GaugeControl(i);
 			gauge.Dock = DockStyle.Fill;
-			gauge.bwo(scale);
-			this.editorHost.Controls.Add(gauge);
-			this.editorHost.RowStyles.Add(new RowStyle(SizeType.Percent, percent));
+			gauge.SetScale(scale);
+			this.gaugeHost.Controls.Add(gauge);
+			this.gaugeHost.RowStyles.Add(new RowStyle(SizeType.Percent, percent));
 		}
-		this.editorHost.Focus();
+		this.gaugeHost.Focus();
 	}
 	private void HistoryChanged(object sender, EventArgs e){
 		// The work runs only when the chosen index actually changes, which also stops re-entry
-		// when ApplyPreset sets SelectedIndex.
-		if (Logger.RecordingIndex != this.comboFilter.SelectedIndex) {
-			Logger.RecordingIndex = this.comboFilter.SelectedIndex;
-			this.ApplyPreset(false, true);
-			this.comboTable.SelectedItem = string.Concat(Logger.CurrentRecording().Step);
+		// when ApplyRecording sets SelectedIndex.
+		if (Logger.RecordingIndex != this.comboRecordings.SelectedIndex) {
+			Logger.RecordingIndex = this.comboRecordings.SelectedIndex;
+			this.ApplyRecording(false, true);
+			this.comboRows.SelectedItem = string.Concat(Logger.CurrentRecording().Step);
 			this.UpdateButtonStates();
-			this.editorHost.Invalidate();
+			this.gaugeHost.Invalidate();
 		}
 	}
 	private void OnClockTick(object sender, EventArgs e){
@@ -658,22 +649,22 @@ public sealed partial class MainForm : Form {
 			return;
 		if (Logger.RecordingActive && this.session != null && this.session.IsCycleCompleted()) {
 			this.labelConnection.Text = string.Format("(every {0} seconds)", Logger.CurrentRecording().Offset / 1000);
-			this.editorHost.Invalidate();
-			this.secondaryHost.Invalidate();
+			this.gaugeHost.Invalidate();
+			this.legendHost.Invalidate();
 			Logger.RedrawRequested = false;
 		}
 		if (this.session != null && this.session.IsCycleCompleted()) {
 			this.session.SetCycleCompleted(false);
-			this.secondaryHost.Refresh();
+			this.legendHost.Refresh();
 		}
 		// Logger.RedrawRequested is a one-shot request: it is cleared before the redraw and consumed by either
 		// path.
 		if (!Logger.RedrawRequested)
 			return;
 		Logger.RedrawRequested = false;
-		this.editorHost.Invalidate();
+		this.gaugeHost.Invalidate();
 	}
-	private void ApplyPreset(bool rebuild, bool refillRates){
+	private void ApplyRecording(bool rebuild, bool refillRates){
 		List<DeviceEntry> selected;
 		int i;
 		DeviceEntry entry;
@@ -681,7 +672,7 @@ public sealed partial class MainForm : Form {
 		MetricTracker last;
 		int step;
 		ItemPanel panel;
-		// Applying a preset always leaves it in the unset state; PresetButtonClick sets Logger.RecordingActive
+		// Applying a preset always leaves it in the unset state; OnRecordClick sets Logger.RecordingActive
 		// afterwards.
 		Logger.RecordingActive = false;
 		if (rebuild) {
@@ -699,14 +690,14 @@ public sealed partial class MainForm : Form {
 				}
 			}
 			if (refillRates) {
-				this.comboPort.Items.Clear();
+				this.comboRate.Items.Clear();
 				// Each rate entry is shown as 60000 divided by the stored value; a value of 12000
 				// gives "5s". The entries stop at the first value not below Logger.CycleTime.
-				this.comboPort.Items.Add((60000 / Logger.ReadIntervals[0]) + "s");
+				this.comboRate.Items.Add((60000 / Logger.ReadIntervals[0]) + "s");
 				for (i = 1; i < Logger.ReadIntervals.Length && Logger.ReadIntervals[i] < Logger.CycleTime; i++)
-					this.comboPort.Items.Add((60000 / Logger.ReadIntervals[i]) + "s");
+					this.comboRate.Items.Add((60000 / Logger.ReadIntervals[i]) + "s");
 				// The last rate offered is preselected.
-				this.comboPort.SelectedIndex = this.comboPort.Items.Count - 1;
+				this.comboRate.SelectedIndex = this.comboRate.Items.Count - 1;
 			}
 			// An empty list gives 0 rather than -1.
 			Logger.RecordingIndex = Logger.Recordings.Count == 0 ? 0 : Logger.Recordings.Count - 1;
@@ -717,14 +708,14 @@ public sealed partial class MainForm : Form {
 				// The combo box entry is removed with it so the two lists stay index-aligned.
 				if (!Logger.bvb && Logger.Recordings.Count > 1) {
 					Logger.Recordings.RemoveAt(0);
-					this.comboFilter.Items.RemoveAt(0);
+					this.comboRecordings.Items.RemoveAt(0);
 				}
-				Logger.Recordings.Add(new MetricTracker(this.presetNameBox.Text, selected));
+				Logger.Recordings.Add(new MetricTracker(this.recordingNameBox.Text, selected));
 				Logger.RecordingIndex = Logger.Recordings.Count - 1;
-				this.comboFilter.Items.Add(ResourceStrings2.Get(2553));
-				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
-				if (this.presetNameBox.Text == string.Empty)
-					this.presetNameBox.Text = ResourceStrings2.Get(2554) + (Logger.RecordingIndex + 1);
+				this.comboRecordings.Items.Add(ResourceStrings2.Get(2553));
+				this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 1;
+				if (this.recordingNameBox.Text == string.Empty)
+					this.recordingNameBox.Text = ResourceStrings2.Get(2554) + (Logger.RecordingIndex + 1);
 			}
 			else {
 				changed = true;
@@ -740,45 +731,45 @@ public sealed partial class MainForm : Form {
 						}
 				}
 				if (changed)
-					Logger.Recordings[Logger.Recordings.Count - 1] = new MetricTracker(this.presetNameBox.Text, selected);
+					Logger.Recordings[Logger.Recordings.Count - 1] = new MetricTracker(this.recordingNameBox.Text, selected);
 				Logger.RecordingIndex = Logger.Recordings.Count - 1;
-				this.comboFilter.SelectedIndex = this.comboFilter.Items.Count - 1;
+				this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 1;
 			}
-			step = ByteFormatter.ToNumber(this.comboTable.SelectedItem);
+			step = ByteFormatter.ToNumber(this.comboRows.SelectedItem);
 			Logger.CurrentRecording().Step = step;
 		}
-		for (i = this.secondaryHost.Controls.Count - 1; i >= 0; i--)
-			this.secondaryHost.Controls[i].Dispose();
-		this.secondaryHost.Controls.Clear();
-		this.secondaryHost.RowStyles.Clear();
+		for (i = this.legendHost.Controls.Count - 1; i >= 0; i--)
+			this.legendHost.Controls[i].Dispose();
+		this.legendHost.Controls.Clear();
+		this.legendHost.RowStyles.Clear();
 		// There is one panel of fixed 80-pixel height per source, coloured by its index.
-		this.secondaryHost.RowCount = Logger.CurrentRecording().Sources.Count;
+		this.legendHost.RowCount = Logger.CurrentRecording().Sources.Count;
 		for (i = 0; i < Logger.CurrentRecording().Sources.Count; i++) {
 			panel = new ItemPanel(i);
 			panel.Dock = DockStyle.Fill;
 			panel.ForeColor = PortSettings.GetColour(i);
-			this.secondaryHost.Controls.Add(panel);
-			this.secondaryHost.RowStyles.Add(new RowStyle(SizeType.Absolute, 80));
+			this.legendHost.Controls.Add(panel);
+			this.legendHost.RowStyles.Add(new RowStyle(SizeType.Absolute, 80));
 		}
-		this.editorHost.Invalidate();
+		this.gaugeHost.Invalidate();
 	}
 	/// <summary>
 	/// Marks the newest sample of the recording with a caption; the graphs write it where it
 	/// starts. An empty text ends the captioned stretch, as when a recording stops.
 	/// </summary>
-	private void bht(string caption){
+	private void SetCaption(string caption){
 		MetricTracker tracker = Logger.CurrentRecording();
 		if (tracker != null)
 			tracker.SetCaption(caption);
-		this.editorHost.Invalidate();
+		this.gaugeHost.Invalidate();
 	}
-	private void ResetPreset(){
+	private void StopRecording(){
 		// Nothing happens unless a preset is currently set.
 		if (!Logger.RecordingActive)
 			return;
 		Logger.RecordingActive = false;
 		if (Logger.bvb)
-			this.bht(string.Empty);
-		this.ApplyPreset(true, true);
+			this.SetCaption(string.Empty);
+		this.ApplyRecording(true, true);
 	}
 }

@@ -6,15 +6,15 @@ using System.Windows.Forms;
 public sealed partial class MainForm : Form
 {
 	/// <summary>Target type of the end-of-session call that PostResult marshals to the UI thread.</summary>
-	private delegate void SetBoolDelegate(bool d);
+	private delegate void SetBoolDelegate(bool forced);
 
 	/// <summary>
-	/// Ends the session on the user's request (buttonRetry, F11). The forced disconnect also acts
+	/// Ends the session on the user's request (buttonDisconnect, F11). The forced disconnect also acts
 	/// in simulation; the session then reports its end through PostResult.
 	/// </summary>
-	private void OnCloseClick(object sender, EventArgs e)
+	private void OnDisconnectClick(object sender, EventArgs e)
 	{
-		this.buttonRetry.Enabled = false;
+		this.buttonDisconnect.Enabled = false;
 		this.session.Disconnect(false, true);
 	}
 
@@ -31,23 +31,23 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void ApplyConnectedState()
 	{
-		if (this.connectionState != null)
+		if (this.connectDialog != null)
 		{
-			this.connectionState.Close();
-			this.connectionState = null;
+			this.connectDialog.Close();
+			this.connectDialog = null;
 		}
 		this.SuspendLayout();
 		TabPage[] order = this.PageOrder();
 		for (int i = 1; i < order.Length; i++)
 			this.ShowTab(order[i]);
 		// The tab control shows a page only when the selection moves to it, so the start page
-		// goes once tabHome is selected.
-		this.mainTabs.SelectedTab = this.tabHome;
+		// goes once tabIdentification is selected.
+		this.mainTabs.SelectedTab = this.tabIdentification;
 		this.mainTabs.TabPages.Remove(this.startPage);
 		this.ResumeLayout();
-		this.gridMain.Refresh();
-		this.buttonRetry.Enabled = true;
-		this.autoSelectCheck.Enabled = true;
+		this.gridIdentification.Refresh();
+		this.buttonDisconnect.Enabled = true;
+		this.checkSelectedFirst.Enabled = true;
 		this.checkEnable.Enabled = true;
 		this.refreshTimer.Enabled = true;
 		this.pollTimer.Enabled = true;
@@ -78,7 +78,7 @@ public sealed partial class MainForm : Form
 		{
 			this.statusLabel.Text = text;
 		}
-		this.gridResults.Invalidate();
+		this.gridSelectedValues.Invalidate();
 	}
 
 	/// <summary>
@@ -93,14 +93,14 @@ public sealed partial class MainForm : Form
 		this.Invoke(id, array);
 	}
 
-	private void ApplyFinishedState(bool d)
+	private void ApplyFinishedState(bool forced)
 	{
 		this.SuspendLayout();
-		this.buttonStop.Enabled = true;
-		this.buttonReset.Enabled = true;
+		this.buttonStartSession.Enabled = true;
+		this.buttonScan.Enabled = true;
 		this.buttonRun.Enabled = Logger.bvb;
-		this.buttonRetry.Enabled = false;
-		this.buttonStart.Enabled = true;
+		this.buttonDisconnect.Enabled = false;
+		this.buttonSettings.Enabled = true;
 		this.statusLabel.Text = Localizer.Translate(StringTable.Get(-1452980488));
 		Logger.bva = Logger.but;
 		// The start tab is put back at index 0 only when it is missing, so repeated calls never
@@ -117,7 +117,7 @@ public sealed partial class MainForm : Form
 		}
 		// Tabs are hidden and timers stopped unless Logger.SimulationMode is set and d is false; the same
 		// test is repeated below.
-		flag = (!Logger.SimulationMode || d);
+		flag = (!Logger.SimulationMode || forced);
 		if (flag)
 		{
 			this.HideTabs(true);
@@ -126,7 +126,7 @@ public sealed partial class MainForm : Form
 		this.ShowTab(this.outputPage);
 		this.ResumeLayout();
 		this.loadingPanel.Visible = false;
-		flag = (!Logger.SimulationMode || d);
+		flag = (!Logger.SimulationMode || forced);
 		if (flag)
 		{
 			this.pollTimer.Enabled = false;
@@ -138,7 +138,7 @@ public sealed partial class MainForm : Form
 		{
 			this.cachedValue = this.session.GetLastError();
 		}
-		this.buttonSkip.Visible = (Logger.GetLineCount() > 20);
+		this.buttonUploadLog.Visible = (Logger.GetLineCount() > 20);
 		Logger.Commit();
 		flag = (Logger.bva != 0);
 		if (flag)
@@ -149,18 +149,18 @@ public sealed partial class MainForm : Form
 		this.session = null;
 		// Helper windows are closed before their references are cleared, so a later call skips
 		// them.
-		flag = (this.connectForm != null);
+		flag = (this.waitDialog != null);
 		if (flag)
 		{
-			this.connectForm.Close();
+			this.waitDialog.Close();
 		}
-		flag = (this.connectionState != null);
+		flag = (this.connectDialog != null);
 		if (flag)
 		{
-			this.connectionState.Close();
+			this.connectDialog.Close();
 		}
-		this.connectForm = null;
-		this.connectionState = null;
+		this.waitDialog = null;
+		this.connectDialog = null;
 		flag = (Logger.LogFileIndex != -1);
 		if (flag)
 		{
@@ -168,13 +168,13 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	protected override void Dispose(bool d)
+	protected override void Dispose(bool disposing)
 	{
-		bool flag = d && this.components != null;
+		bool flag = disposing && this.components != null;
 		if (flag)
 		{
 			this.components.Dispose();
 		}
-		base.Dispose(d);
+		base.Dispose(disposing);
 	}
 }

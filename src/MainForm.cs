@@ -16,59 +16,59 @@ public sealed partial class MainForm : Form
 {
     private DeviceBase2 session;
     private TabControl mainTabs;
-    private TabPage tabHome;
+    private TabPage tabIdentification;
     private MenuStrip menuMain;
     private ToolStripMenuItem menuFile;
     private ToolStripMenuItem menuHelp;
     private StatusStrip statusBar;
-    private DataGridView gridMain;
+    private DataGridView gridIdentification;
     private ToolStripStatusLabel statusLabel;
     private ToolStripStatusLabel statusDetail;
     private TabPage outputPage;
-    private TabPage tabPageLive;
-    private TabPage tabMaps;
+    private TabPage tabFaultCodes;
+    private TabPage tabLiveValues;
     private TabPage historyPage;
-    private DataGridView gridTuning;
+    private DataGridView gridLiveValues;
     private System.Windows.Forms.Timer refreshTimer;
-    private TextBox searchBox;
+    private TextBox logBox;
     private Label labelSearch;
-    private ComboBox comboMode;
-    private Button buttonRead;
-    private Button buttonWrite;
+    private ComboBox comboScale;
+    private Button buttonRecord;
+    private Button buttonSaveRecording;
     private Label labelStatus;
     private TextBox detailBox;
-    private TabPage tabCalibration;
+    private TabPage tabCommands;
     private TabPage tabDiagnostics;
-    private TextBox textFilter;
-    private DataGridView gridCalibration;
+    private TextBox textCommandOutput;
+    private DataGridView gridCommands;
     private Label labelFilter;
-    private ComboBox comboPort;
-    private Button buttonConnect;
+    private ComboBox comboRate;
+    private Button buttonRunCommand;
     private Label labelConnection;
-    private Button addButton;
+    private Button buttonClearCodes;
     private TextBox noteBox;
-    private DataGridView gridLog;
+    private DataGridView gridFaultCodes;
     private System.Windows.Forms.Timer pollTimer;
     private SaveFileDialog saveDialog;
     private TabPage startPage;
-    private Button buttonStart;
-    private Button buttonStop;
+    private Button buttonSettings;
+    private Button buttonStartSession;
     private DataGridView gridSummary;
-    private Button buttonRetry;
+    private Button buttonDisconnect;
     private Label labelVersion;
     private Label labelHint;
     private Panel panelTop;
-    private Button buttonExport;
+    private Button buttonSelectedFirst;
     private Label labelTitle;
     private DataGridView gridMaps;
     private DataGridView gridValues;
     private Label labelUnit;
     private Label labelRange;
-    private DataGridViewTextBoxColumn columnName;
+    private DataGridViewTextBoxColumn columnCategory;
     private DataGridViewTextBoxColumn columnValue;
     private Label labelNote;
-    private Button buttonBrowse;
-    private Button buttonSave;
+    private Button buttonSortAscending;
+    private Button buttonSortDescending;
     private ToolStripStatusLabel blinkStatus;
     private Label labelCount;
     private ImageList iconList;
@@ -76,12 +76,12 @@ public sealed partial class MainForm : Form
     private Label labelHistory;
     private SplitContainer splitMain;
     private DataGridViewTextBoxColumn columnAddress;
-    private DataGridViewTextBoxColumn columnLength;
+    private DataGridViewTextBoxColumn columnMapId;
     private DataGridViewTextBoxColumn columnDataType;
     private DataGridViewTextBoxColumn columnMinimum;
-    private DataGridViewTextBoxColumn columnMaximum;
+    private DataGridViewTextBoxColumn columnHistoryId;
     private DataGridViewTextBoxColumn columnStep;
-    private Button buttonReset;
+    private Button buttonScan;
     private Panel panelLeft;
     private Panel panelRight;
     private Label labelCaption;
@@ -96,30 +96,30 @@ public sealed partial class MainForm : Form
     private DataGridViewCheckBoxColumn columnSelected;
     private DataGridViewTextBoxColumn columnValueText;
     private DataGridViewTextBoxColumn columnComment;
-    private GaugeControl tableEditor;
-    private ControlPanel editorHost;
+    private GaugeControl initialGauge;
+    private ControlPanel gaugeHost;
     private Label labelEditor;
-    private ComboBox comboTable;
-    private ControlPanel secondaryHost;
+    private ComboBox comboRows;
+    private ControlPanel legendHost;
     private Panel panelFilters;
-    private ComboBox comboFilter;
+    private ComboBox comboRecordings;
     private Label labelSort;
-    private Button buttonApply;
+    private Button buttonLoadRecording;
     private Panel panelContent;
     private Panel panelHeaderBar;
-    private TextBox presetNameBox;
+    private TextBox recordingNameBox;
     private SplitContainer splitEditor;
     private Panel panelSidebar;
     private Panel panelDetails;
     private SplitContainer splitDetails;
-    private DataGridView gridDetails;
+    private DataGridView gridDiagnostics;
     private DataGridViewCheckBoxColumn columnActive;
     private DataGridViewTextBoxColumn columnLabel;
     private DataGridViewTextBoxColumn columnDetail;
-    private TextBox textNote;
-    private Button buttonAdd;
-    private CheckBox autoSelectCheck;
-    private DataGridView gridResults;
+    private TextBox textDiagnosticOutput;
+    private Button buttonRunDiagnostic;
+    private CheckBox checkSelectedFirst;
+    private DataGridView gridSelectedValues;
     private DataGridViewCheckBoxColumn columnChecked;
     private DataGridViewTextBoxColumn columnId;
     private DataGridViewTextBoxColumn columnTitle;
@@ -136,7 +136,7 @@ public sealed partial class MainForm : Form
     private Button buttonUp;
     private Button buttonDown;
     private Button buttonLeft;
-    private Button buttonRight;
+    private Button buttonPresetReport;
     private Button buttonCancel;
     private Label labelProgress;
     private DataGridView gridSimpleValues;
@@ -144,22 +144,22 @@ public sealed partial class MainForm : Form
     private DataGridViewTextBoxColumn columnValueCell;
     private OpenFileDialog openDialog;
     private Button buttonClose;
-    private Button buttonSkip;
+    private Button buttonUploadLog;
     private Label labelStatusText;
     private CheckBox checkEnable;
     private Label detailLabel;
     private ToolTip toolTips;
     private Panel loadingPanel;
-    private Button buttonSubmit;
-    private Button buttonCopy;
-    private DataGridViewTextBoxColumn columnRow;
+    private Button buttonDeselectAll;
+    private Button buttonSelectAll;
+    private DataGridViewTextBoxColumn columnUnitId;
     private DataGridViewTextBoxColumn columnColumn;
-    private DataGridViewTextBoxColumn columnMode;
+    private DataGridViewTextBoxColumn columnUnitName;
     private DataGridViewTextBoxColumn columnRaw;
     private DataGridViewTextBoxColumn columnDisplay;
-    private DataGridViewTextBoxColumn columnFactor;
+    private DataGridViewTextBoxColumn columnUnitAddress;
     private DataGridViewTextBoxColumn columnOffsetValue;
-    private DataGridViewTextBoxColumn columnUnitValue;
+    private DataGridViewTextBoxColumn columnVariant;
     private DataGridViewTextBoxColumn columnMinValue;
     private DataGridViewTextBoxColumn columnMaxValue;
     private DataGridViewTextBoxColumn columnNote;
@@ -170,16 +170,16 @@ public sealed partial class MainForm : Form
     private static Comparison<TableDataRowP> descendingComparison;
 
     private List<DeviceEntry> scanRows = new List<DeviceEntry>();
-    private List<DeviceEntry> pendingRows = new List<DeviceEntry>();
-    private List<DeviceEntry> selectedRows = new List<DeviceEntry>();
-    private List<DeviceEntry> changedRows = new List<DeviceEntry>();
+    private List<DeviceEntry> commandRows = new List<DeviceEntry>();
+    private List<DeviceEntry> diagnosticRows = new List<DeviceEntry>();
+    private List<DeviceEntry> identificationRows = new List<DeviceEntry>();
     private List<LabelInfo> mapList = new List<LabelInfo>();
     private List<DeviceEntry> filteredRows = new List<DeviceEntry>();
     private List<string> logLines = new List<string>();
     private List<SimpleValueData> simpleValues = new List<SimpleValueData>();
     private bool exitRequested = false;
-    private CancelToken connectForm = null;
-    private TableDataDialog connectionState = null;
+    private CancelToken waitDialog = null;
+    private TableDataDialog connectDialog = null;
     private string settingsFile = ResourceStrings2.Get(2500);
     private string logFile = ResourceStrings2.Get(2501);
     private string productName = StringTable.Get(-1452517394);
@@ -187,10 +187,10 @@ public sealed partial class MainForm : Form
     private string currentTable = string.Empty;
     private int idleTicks = 0;
     private string cachedValue = string.Empty;
-    private bool isBusy = false;
+    private bool noCodesLogged = false;
     private bool isConnected = false;
-    private string lastSummary = string.Empty;
-    private List<LabelInfo> pendingEntries = null;
+    private string lastFaultKeys = string.Empty;
+    private List<LabelInfo> faultCodes = null;
     private string ecuType = StringTable.Get(-1452516518);
     private string ecuToken = StringTable.Get(-1452517520);
     private string footerText = string.Empty;
@@ -204,7 +204,7 @@ public sealed partial class MainForm : Form
         loadingPanel.Visible = true;
     }
 
-    private void HandleFormLoad(object sender, EventArgs e)
+    private void HandleFormShown(object sender, EventArgs e)
     {
         loadingPanel.Size = new Size(this.Width, this.Height);
 
@@ -240,9 +240,9 @@ public sealed partial class MainForm : Form
         this.LoadTableData();
 
         Logger.Write(ResourceStrings2.Get(2458), 0);
-        buttonStop.Enabled = true;
-        buttonStart.Enabled = true;
-        buttonRetry.Enabled = false;
+        buttonStartSession.Enabled = true;
+        buttonSettings.Enabled = true;
+        buttonDisconnect.Enabled = false;
 
         ShowVersion(version);
 
@@ -254,12 +254,12 @@ public sealed partial class MainForm : Form
         for (int i = 0; i < args.Length; i++)
         {
             arg = args[i];
-            string[] arg_data = arg.Split('=');
-            if (arg_data.Length == 2 && arg_data[0].ToLower() == StringTable.Get(-1452975776))
+            string[] parts = arg.Split('=');
+            if (parts.Length == 2 && parts[0].ToLower() == StringTable.Get(-1452975776))
             {
                 // The value is a log slot number. If that slot is empty the form closes at once
                 // instead of starting with nothing to open.
-                int fileNo = ByteFormatter.ToInt(arg_data[1]);
+                int fileNo = ByteFormatter.ToInt(parts[1]);
                 if (PortSettings.ReadValue(fileNo) != string.Empty) {
                     Logger.LogFileIndex = fileNo;
                     // A short pause before starting the opened log, so the form has finished
@@ -335,9 +335,9 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void ShowUploadStatus(string caption, string text, string buttonText, bool closable, int timeout)
     {
-        if (connectForm != null)
+        if (waitDialog != null)
         {
-            connectForm.SetStatus(caption, text, buttonText, closable, timeout);
+            waitDialog.SetStatus(caption, text, buttonText, closable, timeout);
         }
     }
 
@@ -345,11 +345,11 @@ public sealed partial class MainForm : Form
     /// Closes the open wait dialog (log upload or clearing fault codes), which ends its
     /// ShowDialog. The user may already have closed it.
     /// </summary>
-    private void CloseUploadDialog()
+    private void CloseWaitDialog()
     {
-        if (connectForm != null)
+        if (waitDialog != null)
         {
-            connectForm.Close();
+            waitDialog.Close();
         }
     }
 
@@ -364,9 +364,9 @@ public sealed partial class MainForm : Form
     private void OnStartClick(object sender, EventArgs e)
     {
         Logger.CancelRequested = false;
-        buttonStop.Enabled = false;
-        buttonStart.Enabled = false;
-        buttonReset.Enabled = false;
+        buttonStartSession.Enabled = false;
+        buttonSettings.Enabled = false;
+        buttonScan.Enabled = false;
         buttonRun.Enabled = false;
         LoadSelectedItem();
         // A catalog that cannot be opened has closed the form.
@@ -375,11 +375,11 @@ public sealed partial class MainForm : Form
             return;
         }
         DataGridViewRow row = gridSummary.SelectedRows[0];
-        string unit = row.Cells[columnMode.Name].Value.ToString();
+        string unit = row.Cells[columnUnitName.Name].Value.ToString();
         string protocol = row.Cells[columnDisplay.Name].Value.ToString();
-        string variant = row.Cells[columnUnitValue.Name].Value.ToString();
-        byte address = byte.Parse(row.Cells[columnFactor.Name].Value.ToString(), NumberStyles.HexNumber);
-        session = DeviceBase2.Create(protocol, variant, address, changedRows, scanRows, string.Empty);
+        string variant = row.Cells[columnVariant.Name].Value.ToString();
+        byte address = byte.Parse(row.Cells[columnUnitAddress.Name].Value.ToString(), NumberStyles.HexNumber);
+        session = DeviceBase2.Create(protocol, variant, address, identificationRows, scanRows, string.Empty);
         // The factory has no session for this unit with the current interface settings.
         if (session == null)
         {
@@ -392,7 +392,7 @@ public sealed partial class MainForm : Form
         session.StatusMessage += new MessageStatusHandler(OnSessionMessage);
         statusLabel.Text = unit;
         TableDataDialog dialog = new TableDataDialog(unit);
-        connectionState = dialog;
+        connectDialog = dialog;
         new Thread(new ThreadStart(session.Start)).Start();
         // The session's events reach the form through Invoke, so they run inside this modal loop,
         // once the dialog is shown.
@@ -406,8 +406,8 @@ public sealed partial class MainForm : Form
         ApplyFontsAndTexts();
     }
 
-    /// <summary>Scans for the units on the interface (buttonReset, F11).</summary>
-    private void OnLicenseDialogClosed(object sender, EventArgs e)
+    /// <summary>Scans for the units on the interface (buttonScan, F11).</summary>
+    private void OnScanClick(object sender, EventArgs e)
     {
         new ProgressLogForm(false).ShowDialog();
     }
@@ -416,7 +416,7 @@ public sealed partial class MainForm : Form
     /// The extended scan, which also reads each unit's labels (buttonRun, F12; enabled only for an
     /// activated copy).
     /// </summary>
-    private void OnUnlockClick(object sender, EventArgs e)
+    private void OnExtendedScanClick(object sender, EventArgs e)
     {
         new ProgressLogForm(true).ShowDialog();
     }
@@ -448,9 +448,9 @@ public sealed partial class MainForm : Form
         string license = string.Empty;
 
         simpleValues.Clear();
-        buttonStop.Enabled = true;
-        buttonStart.Enabled = true;
-        buttonRetry.Enabled = false;
+        buttonStartSession.Enabled = true;
+        buttonSettings.Enabled = true;
+        buttonDisconnect.Enabled = false;
 
         // Exactly ten value slots are loaded here. HandleFormClosing writes back indices 0 to 9,
         // so both loops must keep the same count.
@@ -503,13 +503,13 @@ public sealed partial class MainForm : Form
         labelConnection.Text = StringTable.Get(-1452518292);
         // Selects the last port entry. If the list is empty this becomes -1, which clears the
         // selection.
-        comboPort.SelectedIndex = comboPort.Items.Count - 1;
+        comboRate.SelectedIndex = comboRate.Items.Count - 1;
         // The scale and row items of the history page must parse as numbers; where they do not,
         // that is logged and the page keeps its designer layout.
         try
         {
-            comboMode.SelectedIndex = 2;
-            comboTable.SelectedIndex = 0;
+            comboScale.SelectedIndex = 2;
+            comboRows.SelectedIndex = 0;
             LayoutChanged(null, null);
         }
         catch (FormatException ex)
@@ -543,27 +543,27 @@ public sealed partial class MainForm : Form
 
     /// <summary>
     /// Asks for confirmation, then uploads the log on a worker thread while a second modal dialog
-    /// stays open. connectForm being non-null blocks re-entry.
+    /// stays open. waitDialog being non-null blocks re-entry.
     /// </summary>
-    private void ShowLoginDialog(object sender, EventArgs e)
+    private void OnUploadLogClick(object sender, EventArgs e)
     {
-        if (connectForm == null)
+        if (waitDialog == null)
         {
-            connectForm = new CancelToken(Localizer.Translate(StringTable.Get(-1452975782)), Localizer.Translate(StringTable.Get(-1452975801)), Localizer.Translate(StringTable.Get(-1452975796)), true, 0);
-            connectForm.ShowDialog();
-            if (connectForm.Confirmed())
+            waitDialog = new CancelToken(Localizer.Translate(StringTable.Get(-1452975782)), Localizer.Translate(StringTable.Get(-1452975801)), Localizer.Translate(StringTable.Get(-1452975796)), true, 0);
+            waitDialog.ShowDialog();
+            if (waitDialog.Confirmed())
             {
-                connectForm = new CancelToken(Localizer.Translate(StringTable.Get(-1452975815)), Localizer.Translate(StringTable.Get(-1452975834)), string.Empty, true, 0);
+                waitDialog = new CancelToken(Localizer.Translate(StringTable.Get(-1452975815)), Localizer.Translate(StringTable.Get(-1452975834)), string.Empty, true, 0);
                 // The upload thread closes this dialog through Invoke when it finishes, whether or
                 // not the upload succeeded.
                 new Thread(new ThreadStart(UploadLogToFtp)).Start();
-                connectForm.ShowDialog();
+                waitDialog.ShowDialog();
                 if (Logger.GetLineCount() < 10)
                 {
-                    buttonSkip.Visible = false;
+                    buttonUploadLog.Visible = false;
                 }
             }
-            connectForm = null;
+            waitDialog = null;
         }
     }
 
@@ -611,7 +611,7 @@ public sealed partial class MainForm : Form
             // On failure the error status stays visible for two seconds before the dialog closes.
             Thread.Sleep(2000);
         }
-        this.Invoke(new ConnectDelegate(CloseUploadDialog));
+        this.Invoke(new ConnectDelegate(CloseWaitDialog));
     }
 
     private void EnableToolTips(object sender, EventArgs e)
@@ -635,11 +635,11 @@ public sealed partial class MainForm : Form
 
         Cursor.Current = Cursors.WaitCursor;
         List<Control> controls = CollectControlsToDepth(this, 1);
-        controls.AddRange(CollectControls(tabHome));
-        controls.AddRange(CollectControls(tabPageLive));
-        controls.AddRange(CollectControls(tabMaps));
+        controls.AddRange(CollectControls(tabIdentification));
+        controls.AddRange(CollectControls(tabFaultCodes));
+        controls.AddRange(CollectControls(tabLiveValues));
         controls.AddRange(CollectControls(historyPage));
-        controls.AddRange(CollectControls(tabCalibration));
+        controls.AddRange(CollectControls(tabCommands));
         controls.AddRange(CollectControls(tabDiagnostics));
         controls.AddRange(CollectControls(outputPage));
 
@@ -687,7 +687,7 @@ public sealed partial class MainForm : Form
             {
                 Button button = (Button)control;
                 // The close and skip buttons keep their own fonts.
-                if (button.Name != buttonClose.Name && button.Name != buttonSkip.Name)
+                if (button.Name != buttonClose.Name && button.Name != buttonUploadLog.Name)
                 {
                     button.Font = PortSettings.GetUiFont();
                 }
@@ -730,11 +730,11 @@ public sealed partial class MainForm : Form
 
         List<TabPage> pages = new List<TabPage>();
         pages.Add(startPage);
-        pages.Add(tabHome);
-        pages.Add(tabPageLive);
-        pages.Add(tabMaps);
+        pages.Add(tabIdentification);
+        pages.Add(tabFaultCodes);
+        pages.Add(tabLiveValues);
         pages.Add(historyPage);
-        pages.Add(tabCalibration);
+        pages.Add(tabCommands);
         pages.Add(tabDiagnostics);
         pages.Add(outputPage);
 
@@ -824,7 +824,7 @@ public sealed partial class MainForm : Form
         }
     }
 
-    private void HandleKeyDown(object sender, KeyEventArgs e)
+    private void HandleKeyUp(object sender, KeyEventArgs e)
     {
     }
 
@@ -833,8 +833,8 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Left and right arrows without Alt step every gauge in editorHost, but only while the history
-    /// page is selected. Ctrl is passed through to the step call. Every child of editorHost must be
+    /// Left and right arrows without Alt step every gauge in gaugeHost, but only while the history
+    /// page is selected. Ctrl is passed through to the step call. Every child of gaugeHost must be
     /// a GaugeControl, or the cast throws.
     /// </summary>
     private void HandleArrowNavigation(object sender, KeyEventArgs e)
@@ -842,22 +842,22 @@ public sealed partial class MainForm : Form
         if (e.KeyCode == Keys.Right && !e.Alt && mainTabs.SelectedTab == historyPage)
         {
             e.Handled = true;
-            for (int i = 0; i < editorHost.Controls.Count; i++)
+            for (int i = 0; i < gaugeHost.Controls.Count; i++)
             {
-                ((GaugeControl)editorHost.Controls[i]).StepForward(e.Control);
+                ((GaugeControl)gaugeHost.Controls[i]).StepForward(e.Control);
             }
-            editorHost.Invalidate();
-            editorHost.Focus();
+            gaugeHost.Invalidate();
+            gaugeHost.Focus();
         }
         else if (e.KeyCode == Keys.Left && !e.Alt && mainTabs.SelectedTab == historyPage)
         {
             e.Handled = true;
-            for (int i = 0; i < editorHost.Controls.Count; i++)
+            for (int i = 0; i < gaugeHost.Controls.Count; i++)
             {
-                ((GaugeControl)editorHost.Controls[i]).StepBack(e.Control);
+                ((GaugeControl)gaugeHost.Controls[i]).StepBack(e.Control);
             }
-            editorHost.Invalidate();
-            editorHost.Focus();
+            gaugeHost.Invalidate();
+            gaugeHost.Focus();
         }
     }
 }

@@ -117,12 +117,12 @@ public sealed class ProgressLogForm : Form
 		logText = logText + Localizer.Translate(StringTable.Get(-1452975087)) + Environment.NewLine + Environment.NewLine;
 		logUpToDate = false;
 		DeviceProbe2.ScanPorts(StringTable.Get(-1453022410));
-		Int32 num;
+		Int32 tick;
 		// On interface kind 6 the adapter gets two seconds (20 × 100 ms) to settle before the
 		// primary check, and a stop request during the wait ends the worker at once.
 		if (PortSettings.GetInterfaceType() == 6 && !Logger.OfflineMode)
 		{
-			for (num = 0; num < 20; num++)
+			for (tick = 0; tick < 20; tick++)
 			{
 				if (stopRequested)
 				{
@@ -138,7 +138,7 @@ public sealed class ProgressLogForm : Form
 			if (PortSettings.GetInterfaceType() == 5)
 			{
 				// Interface kind 5 waits three seconds before trying to open the default port.
-				for (num = 0; num < 30; num++)
+				for (tick = 0; tick < 30; tick++)
 				{
 					if (stopRequested)
 					{
@@ -155,15 +155,15 @@ public sealed class ProgressLogForm : Form
 			{
 				Logger.Acknowledged = false;
 				waitDialogPending = true;
-				num = 1200;
-				while (!Logger.Acknowledged && num > 0 && !stopRequested)
+				tick = 1200;
+				while (!Logger.Acknowledged && tick > 0 && !stopRequested)
 				{
-					num--;
+					tick--;
 					Thread.Sleep(100);
 				}
 				// A timeout or a stop request abandons the whole scan, and the port is never
 				// reopened.
-				if (num == 0 || stopRequested)
+				if (tick == 0 || stopRequested)
 				{
 					workerDone = true;
 					return;
@@ -176,7 +176,7 @@ public sealed class ProgressLogForm : Form
 				{
 					delay = 40;
 				}
-				for (num = 0; num < delay; num++)
+				for (tick = 0; tick < delay; tick++)
 				{
 					if (stopRequested)
 					{
@@ -187,7 +187,7 @@ public sealed class ProgressLogForm : Form
 				}
 			}
 		}
-		for (num = 0; num < 5; num++)
+		for (tick = 0; tick < 5; tick++)
 		{
 			if (stopRequested)
 			{
@@ -485,11 +485,11 @@ public sealed class ProgressLogForm : Form
 	private void ProgressLogForm_FormClosing(Object sender, FormClosingEventArgs e)
 	{
 		stopRequested = true;
-		Int32 num = 50;
-		while (num > 0 && !workerDone)
+		Int32 remaining = 50;
+		while (remaining > 0 && !workerDone)
 		{
 			Thread.Sleep(100);
-			num--;
+			remaining--;
 		}
 	}
 

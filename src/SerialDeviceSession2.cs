@@ -51,7 +51,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          {
             for (int z = 0; z < 5; z++)
             {
-               if (token != null && token.requestCancel())
+               if (token != null && token.IsCancelled())
                {
                   throw new Exception(StringTable.Get(-1452517599));
                }
@@ -212,7 +212,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
          Logger.Write(StringTable.Get(-1453020683), 1);
 
-         if (token != null && token.requestCancel())
+         if (token != null && token.IsCancelled())
          {
             throw new Exception(StringTable.Get(-1452517599));
          }

@@ -257,9 +257,9 @@ public sealed class SettingsDialog : Form
     /// <summary>
     /// Index of an interface name in the interface list, 0 if not found
     /// </summary>
-    /// <param name="txt"></param>
+    /// <param name="typeName"></param>
     /// <returns></returns>
-    private int FindInterfaceIndex(string txt)
+    private int FindInterfaceIndex(string typeName)
     {
         // The result is the index in InterfaceTypeNames, not in the filtered combo. It is 0 when the text is null
         // or not found, so an unknown name is treated like the first type.
@@ -267,7 +267,7 @@ public sealed class SettingsDialog : Form
 
         for (int i = 0; i < PortSettings.InterfaceTypeNames.Length; i++)
         {
-            if (PortSettings.InterfaceTypeNames[i] == txt)
+            if (PortSettings.InterfaceTypeNames[i] == typeName)
             {
                 index = i;
                 break;
@@ -609,7 +609,7 @@ public sealed class SettingsDialog : Form
         // The monitor mode controls are shown while at least one of the four slots holds InterfaceTypeNames type
         // 1 or type 6. All slots are checked, so changing one slot can hide the controls that
         // another slot needed.
-        bool viewChk = (FindInterfaceIndex(ByteFormatter.ToText(this.interface1TypeCombo.SelectedItem)) == 1) ||
+        bool showMonitorMode = (FindInterfaceIndex(ByteFormatter.ToText(this.interface1TypeCombo.SelectedItem)) == 1) ||
             (FindInterfaceIndex(ByteFormatter.ToText(this.interface2TypeCombo.SelectedItem)) == 1) ||
             (FindInterfaceIndex(ByteFormatter.ToText(this.interface3TypeCombo.SelectedItem)) == 1) ||
             (FindInterfaceIndex(ByteFormatter.ToText(this.interface4TypeCombo.SelectedItem)) == 1) ||
@@ -618,9 +618,9 @@ public sealed class SettingsDialog : Form
             (FindInterfaceIndex(ByteFormatter.ToText(this.interface3TypeCombo.SelectedItem)) == 6) ||
             (FindInterfaceIndex(ByteFormatter.ToText(this.interface4TypeCombo.SelectedItem)) == 6);
 
-        this.monitorModeCombo.Visible = viewChk;
+        this.monitorModeCombo.Visible = showMonitorMode;
 
-        this.monitorModeLabel.Visible = viewChk;
+        this.monitorModeLabel.Visible = showMonitorMode;
 
         // Only the combo that raised the event gets a default speed, found by comparing its Name
         // with the name given in InitializeComponent. The rule uses the InterfaceTypeNames index: type 2 picks
@@ -731,10 +731,10 @@ public sealed class SettingsDialog : Form
     {
         // The current selection is read before the lists are cleared. When nothing is selected,
         // the slot's stored port is used instead, and the value is put back after the rebuild.
-        string old0 = ByteFormatter.ToText(this.interface1PortCombo.SelectedItem, PortSettings.GetSlotPort(0));
-        string old1 = ByteFormatter.ToText(this.interface2PortCombo.SelectedItem, PortSettings.GetSlotPort(1));
-        string old2 = ByteFormatter.ToText(this.interface3PortCombo.SelectedItem, PortSettings.GetSlotPort(2));
-        string old3 = ByteFormatter.ToText(this.interface4PortCombo.SelectedItem, PortSettings.GetSlotPort(3));
+        string oldPort1 = ByteFormatter.ToText(this.interface1PortCombo.SelectedItem, PortSettings.GetSlotPort(0));
+        string oldPort2 = ByteFormatter.ToText(this.interface2PortCombo.SelectedItem, PortSettings.GetSlotPort(1));
+        string oldPort3 = ByteFormatter.ToText(this.interface3PortCombo.SelectedItem, PortSettings.GetSlotPort(2));
+        string oldPort4 = ByteFormatter.ToText(this.interface4PortCombo.SelectedItem, PortSettings.GetSlotPort(3));
 
         if (this.listAvailablePortsCheckBox.Checked)
         {
@@ -746,7 +746,7 @@ public sealed class SettingsDialog : Form
 
             this.interface4PortCombo.Items.Clear();
 
-            string[] sPorts = SerialPort.GetPortNames();
+            string[] portNames = SerialPort.GetPortNames();
 
             // Port numbers 1 to 30 are tried in order, so the list comes out sorted by number,
             // with each number added at most once because of the break. Numbers 1 to 3 need an
@@ -755,9 +755,9 @@ public sealed class SettingsDialog : Form
             // with the prefix and the number.
             for (int i = 1; i < 31; i++)
             {
-                for (int j = 0; j < sPorts.Length; j++)
+                for (int j = 0; j < portNames.Length; j++)
                 {
-                    if ((i < 4 && sPorts[j] == String.Concat(StringTable.Get(-1452975074), i)) || (i > 3 && sPorts[j].StartsWith(String.Concat(StringTable.Get(-1452975074), i))))
+                    if ((i < 4 && portNames[j] == String.Concat(StringTable.Get(-1452975074), i)) || (i > 3 && portNames[j].StartsWith(String.Concat(StringTable.Get(-1452975074), i))))
                     {
                         this.interface1PortCombo.Items.Add(StringTable.Get(-1452975074) + i);
 
@@ -796,13 +796,13 @@ public sealed class SettingsDialog : Form
             } // end for
         } // end if
 
-        this.interface1PortCombo.SelectedItem = old0;
+        this.interface1PortCombo.SelectedItem = oldPort1;
 
-        this.interface2PortCombo.SelectedItem = old1;
+        this.interface2PortCombo.SelectedItem = oldPort2;
 
-        this.interface3PortCombo.SelectedItem = old2;
+        this.interface3PortCombo.SelectedItem = oldPort3;
 
-        this.interface4PortCombo.SelectedItem = old3;
+        this.interface4PortCombo.SelectedItem = oldPort4;
     } // end method
 
     /// <summary>
@@ -887,12 +887,12 @@ public sealed class SettingsDialog : Form
 
         String port = interface1PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.ToInt(interface1SpeedCombo.SelectedItem.ToString());
+        int speed = ByteFormatter.ToInt(interface1SpeedCombo.SelectedItem.ToString());
 
-        SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface1TypeCombo.SelectedItem.ToString()));
+        SlotDialog dialog = new SlotDialog(port, speed, FindInterfaceIndex(interface1TypeCombo.SelectedItem.ToString()));
 
-        v.ShowDialog();
-        v.Dispose();
+        dialog.ShowDialog();
+        dialog.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -908,12 +908,12 @@ public sealed class SettingsDialog : Form
 
         String port = interface2PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.ToInt(interface2SpeedCombo.SelectedItem.ToString());
+        int speed = ByteFormatter.ToInt(interface2SpeedCombo.SelectedItem.ToString());
 
-        SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface2TypeCombo.SelectedItem.ToString()));
+        SlotDialog dialog = new SlotDialog(port, speed, FindInterfaceIndex(interface2TypeCombo.SelectedItem.ToString()));
 
-        v.ShowDialog();
-        v.Dispose();
+        dialog.ShowDialog();
+        dialog.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -929,12 +929,12 @@ public sealed class SettingsDialog : Form
 
         String port = interface3PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.ToInt(interface3SpeedCombo.SelectedItem.ToString());
+        int speed = ByteFormatter.ToInt(interface3SpeedCombo.SelectedItem.ToString());
 
-        SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface3TypeCombo.SelectedItem.ToString()));
+        SlotDialog dialog = new SlotDialog(port, speed, FindInterfaceIndex(interface3TypeCombo.SelectedItem.ToString()));
 
-        v.ShowDialog();
-        v.Dispose();
+        dialog.ShowDialog();
+        dialog.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method
@@ -950,12 +950,12 @@ public sealed class SettingsDialog : Form
 
         String port = interface4PortCombo.SelectedItem.ToString();
 
-        int speedV = ByteFormatter.ToInt(interface4SpeedCombo.SelectedItem.ToString());
+        int speed = ByteFormatter.ToInt(interface4SpeedCombo.SelectedItem.ToString());
 
-        SlotDialog v = new SlotDialog(port, speedV, FindInterfaceIndex(interface4TypeCombo.SelectedItem.ToString()));
+        SlotDialog dialog = new SlotDialog(port, speed, FindInterfaceIndex(interface4TypeCombo.SelectedItem.ToString()));
 
-        v.ShowDialog();
-        v.Dispose();
+        dialog.ShowDialog();
+        dialog.Dispose();
 
         Cursor.Current = Cursors.Default;
     } // end method

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Modal wait dialog that MainForm keeps open (as connectionState) while a session connects or a
+/// Modal wait dialog that MainForm keeps open (as connectDialog) while a session connects or a
 /// command runs on the unit. MainForm closes it when the session reports back. Closing it by hand
 /// sets Logger.CancelRequested, the cancel request that the sessions check before and after connecting.
 /// </summary>

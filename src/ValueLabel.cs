@@ -13,7 +13,7 @@ public sealed class ValueLabel : Label {
     /// <summary>
     /// Setting the value does not change the displayed text.
     /// </summary>
-    public void Value(int d) {
-        value = d;
+    public void Value(int newValue) {
+        value = newValue;
     }
 }

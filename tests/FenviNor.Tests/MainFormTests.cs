@@ -74,7 +74,7 @@ public class MainFormTests
         string dir = RunProgram(form =>
         {
             // The history page's rate is set at start-up, whether or not its scale items parse.
-            ComboBox rate = Field<ComboBox>(form, "comboPort");
+            ComboBox rate = Field<ComboBox>(form, "comboRate");
             Assert.Equal(rate.Items.Count - 1, rate.SelectedIndex);
             Assert.Equal(Logger.ReadIntervals[rate.SelectedIndex], Logger.ReadInterval);
             TabControl tabs = Field<TabControl>(form, "mainTabs");
@@ -95,7 +95,7 @@ public class MainFormTests
             // No unit can connect with placeholder strings, so the session's event is raised here.
             form.GetType().GetMethod("OnSessionConnected", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new SessionArgs() });
             TabControl tabs = Field<TabControl>(form, "mainTabs");
-            string[] pages = { "tabHome", "tabPageLive", "tabMaps", "historyPage", "tabCalibration", "tabDiagnostics", "outputPage" };
+            string[] pages = { "tabIdentification", "tabFaultCodes", "tabLiveValues", "historyPage", "tabCommands", "tabDiagnostics", "outputPage" };
             Assert.Equal(pages.Select(p => Field<TabPage>(form, p)), tabs.TabPages.Cast<TabPage>());
             Keys[] keys = { Keys.F3, Keys.F4, Keys.F5, Keys.F6, Keys.F7, Keys.F2 };
             int[] targets = { 1, 2, 3, 4, 5, 0 };
@@ -112,14 +112,14 @@ public class MainFormTests
                 }
                 Assert.Same(Field<TabPage>(form, pages[targets[i]]), tabs.SelectedTab);
             }
-            // The session's end, here from tabHome at index 0, shows the start page again.
+            // The session's end, here from tabIdentification at index 0, shows the start page again.
             form.GetType().GetMethod("PostResult", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new FrameArgs(true) });
             Assert.True(Field<TabPage>(form, "startPage").Visible);
         });
     }
 
     /// <summary>
-    /// Clearing the fault codes (addButton's handler; the button shows on a session page) of a
+    /// Clearing the fault codes (buttonClearCodes's handler; the button shows on a session page) of a
     /// simulated session: the worker clears them and closes the one wait dialog itself.
     /// </summary>
     [Fact]
@@ -135,7 +135,7 @@ public class MainFormTests
             Stopwatch watch = Stopwatch.StartNew();
             try
             {
-                Ui.CloseModals(() => form.GetType().GetMethod("ConnectClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }), dialog =>
+                Ui.CloseModals(() => form.GetType().GetMethod("OnClearCodesClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }), dialog =>
                 {
                     if (!dialogs.Contains(dialog))
                     {
@@ -161,7 +161,7 @@ public class MainFormTests
         RunProgram(form =>
         {
             // The button shows after a session that logged more than 20 lines; none can run here.
-            Button upload = Field<Button>(form, "buttonSkip");
+            Button upload = Field<Button>(form, "buttonUploadLog");
             upload.Visible = true;
             bool failureShown = false;
             Stopwatch watch = Stopwatch.StartNew();
@@ -178,7 +178,7 @@ public class MainFormTests
             });
             Assert.True(failureShown);
             Assert.InRange(watch.ElapsedMilliseconds, 2000, 10000);
-            Assert.Null(Field<CancelToken>(form, "connectForm"));
+            Assert.Null(Field<CancelToken>(form, "waitDialog"));
         });
     }
 }

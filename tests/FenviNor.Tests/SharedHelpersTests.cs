@@ -69,7 +69,7 @@ public class SharedHelpersTests : IDisposable
 
     private static void LoadAll()
     {
-        // As MainForm.HandleFormLoad loads them.
+        // As MainForm.HandleFormShown loads them.
         PortSettings.LoadSettings();
         PortSettings.LoadLayout();
         PortSettings.LoadFonts();
