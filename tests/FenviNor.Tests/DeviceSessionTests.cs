@@ -19,7 +19,7 @@ public class DeviceSessionTests : IDisposable
         PortSettings.SetStartupPath(dir);
         Logger.Close();
         Logger.SimulationMode = true;
-        // Live values are read while their page is shown, one cycle per wait (buy); a window test
+        // Live values are read while their page is shown, one cycle per wait (Logger.ReadInterval); a window test
         // may have left another page and its rate's long wait.
         Logger.ReadingEnabled = true;
         Logger.ReadInterval = 0;
