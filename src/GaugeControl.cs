@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// One graph row of the history page. It draws, for the current recording (Logger.bwd()), every
+/// One graph row of the history page. It draws, for the current recording (Logger.CurrentRecording()), every
 /// source whose ColumnFlags allow this row, each scaled between its own minimum and maximum and in
 /// its source colour. Samples are Scale pixels apart and the newest one sits at the right edge,
 /// unless the arrow keys have moved the cursor back in time; the values at the cursor and the

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Legend panel for one source of the current recording (Logger.bwd()): its name, description,
+/// Legend panel for one source of the current recording (Logger.CurrentRecording()): its name, description,
 /// newest reading and the smallest and largest readings so far, written in the panel's ForeColor.
 /// </summary>
 public sealed class ItemPanel : Panel

@@ -311,8 +311,8 @@ public sealed partial class MainForm : Form
 																								{
 																									// This is the same digit range as the previous
 																									// branch but requires Control. Control plus 3 on the
-																									// maps tab therefore sends 3 rather than selecting
-																									// by code 3.
+																									// live-values tab therefore stores preset 3 rather than
+																									// applying it.
 																									skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || !e.Control || mainTabs.SelectedTab != tabLiveValues);
 																									if (!skip)
 																									{
@@ -333,7 +333,7 @@ public sealed partial class MainForm : Form
 																										}
 																										else
 																										{
-																											// On the history tab, while the preset name box or
+																											// On the history tab, while the recording name box or
 																											// the simple-values grid has focus or is editing a
 																											// cell, the remaining letter and digit shortcuts are
 																											// not handled, so those keys reach the control as
@@ -407,7 +407,7 @@ public sealed partial class MainForm : Form
 																															else
 																															{
 																																// Plain digits on the history tab pass 0 to 9 in the
-																																// same way as on the maps tab. This check is reached
+																																// same way as on the live-values tab. This check is reached
 																																// only after the focus guard above has let the key
 																																// through.
 																																skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
@@ -513,7 +513,7 @@ public sealed partial class MainForm : Form
 	}
 	/// <summary>
 	/// The session's poll loop reads live values (Logger.ReadingEnabled) only while a page shows them or a
-	/// recording runs. The calibration page lists the marked live values beside the commands, and
+	/// recording runs. The commands page lists the marked live values beside the commands, and
 	/// the output page shows the log.
 	/// </summary>
 	private void OnTabSelected(object sender, EventArgs e)
@@ -844,7 +844,7 @@ public sealed partial class MainForm : Form
 				}
 			}
 		}
-		// The factor cell is parsed as a hexadecimal byte, so a value such as "1F" gives 31. Text
+		// The address cell is parsed as a hexadecimal byte, so a value such as "1F" gives 31. Text
 		// that is not hex, or is above FF, throws here.
 		byte address = byte.Parse(addressText, NumberStyles.HexNumber);
 		gridLiveValues.DataSource = ByteFormatter.ToRows(scanRows);

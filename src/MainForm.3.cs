@@ -8,7 +8,7 @@ using FenviNor;
 
 public sealed partial class MainForm : Form {
 	private void ShowFaultCodes(object sender, EventArgs e){
-		// The refresh runs only while the live tab is shown and the session reports true from
+		// The refresh runs only while the fault-code tab is shown and the session reports true from
 		// IsConnected().
 		if (this.mainTabs.SelectedTab == this.tabFaultCodes)
 			if (this.session != null && this.session.IsConnected()){
@@ -88,7 +88,7 @@ public sealed partial class MainForm : Form {
 	}
 	private void ClearCodesInBackground()
 	{
-		// The short delays give the session time to settle after yt() before the call is
+		// The short delays give the session time to settle after ClearFaults() before the call is
 		// marshalled back.
 		Thread.Sleep(500);
 		for (int attempt = 0; attempt < 2; attempt++) {
@@ -127,7 +127,7 @@ public sealed partial class MainForm : Form {
 	/// <summary>The text box that shows the result of the command running on the unit.</summary>
 	private TextBox commandOutput = null;
 	/// <summary>
-	/// Runs the command or test selected on the calibration page on the unit (buttonRunCommand, F10).
+	/// Runs the command or test selected on the commands page on the unit (buttonRunCommand, F10).
 	/// </summary>
 	private void OnRunCommandClick(object sender, EventArgs e){
 		this.RunSelectedCommand(this.gridCommands, this.textCommandOutput, this.buttonRunCommand);
@@ -334,7 +334,7 @@ public sealed partial class MainForm : Form {
 				if (this.blinkStatus.Visible)
 					this.blinkStatus.Visible = false;
 			}
-			// The maps view refreshes when the session flags new data, or when more than 2000
+			// The live-values view refreshes when the session flags new data, or when more than 2000
 			// Logger.GetTime() units have passed since the last refresh.
 			if (this.mainTabs.SelectedTab == this.tabLiveValues && (this.session.IsCycleCompleted() || Logger.LastMapRefresh + 2000 < Logger.GetTime())) {
 				int wait;
@@ -529,7 +529,7 @@ public sealed partial class MainForm : Form {
 		if (Logger.RecordingActive) {
 			this.StopRecording();
 			this.UpdateButtonStates();
-			// This selects the second-to-last filter entry, and only when there are at least two.
+			// This selects the second-to-last recording entry, and only when there are at least two.
 			if (this.comboRecordings.Items.Count > 1)
 				this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 2;
 		}
@@ -567,7 +567,7 @@ public sealed partial class MainForm : Form {
 		this.comboRecordings.Enabled = !Logger.RecordingActive;
 	}
 	private void ScaleChanged(object sender, EventArgs e){
-		// The mode text is expected to be a number followed by " °C". Text that does not parse
+		// The scale text is expected to be a number followed by " °C". Text that does not parse
 		// makes Convert.ToSingle throw.
 		float scale = Convert.ToSingle(this.comboScale.SelectedItem.ToString().Replace(" °C", string.Empty));
 		for (int i = 0; i < this.gaugeHost.Controls.Count; i++)
@@ -672,8 +672,7 @@ public sealed partial class MainForm : Form {
 		MetricTracker last;
 		int step;
 		ItemPanel panel;
-		// Applying a preset always leaves it in the unset state; OnRecordClick sets Logger.RecordingActive
-		// afterwards.
+		// A recording always starts stopped; OnRecordClick sets Logger.RecordingActive afterwards.
 		Logger.RecordingActive = false;
 		if (rebuild) {
 			selected = new List<DeviceEntry>();
@@ -764,7 +763,7 @@ public sealed partial class MainForm : Form {
 		this.gaugeHost.Invalidate();
 	}
 	private void StopRecording(){
-		// Nothing happens unless a preset is currently set.
+		// Nothing happens unless a recording is running.
 		if (!Logger.RecordingActive)
 			return;
 		Logger.RecordingActive = false;

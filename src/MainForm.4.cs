@@ -115,8 +115,8 @@ public sealed partial class MainForm : Form
 			this.mainTabs.TabPages.Insert(0, this.startPage);
 			this.mainTabs.SelectedTab = this.startPage;
 		}
-		// Tabs are hidden and timers stopped unless Logger.SimulationMode is set and d is false; the same
-		// test is repeated below.
+		// Tabs are hidden and timers stopped unless Logger.SimulationMode is set and forced is false;
+		// the same test is repeated below.
 		flag = (!Logger.SimulationMode || forced);
 		if (flag)
 		{

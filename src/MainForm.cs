@@ -501,7 +501,7 @@ public sealed partial class MainForm : Form
 
         labelStatus.Text = string.Empty;
         labelConnection.Text = StringTable.Get(-1452518292);
-        // Selects the last port entry. If the list is empty this becomes -1, which clears the
+        // Selects the last rate entry. If the list is empty this becomes -1, which clears the
         // selection.
         comboRate.SelectedIndex = comboRate.Items.Count - 1;
         // The scale and row items of the history page must parse as numbers; where they do not,
@@ -686,7 +686,7 @@ public sealed partial class MainForm : Form
             if (control is Button)
             {
                 Button button = (Button)control;
-                // The close and skip buttons keep their own fonts.
+                // The close and upload-log buttons keep their own fonts.
                 if (button.Name != buttonClose.Name && button.Name != buttonUploadLog.Name)
                 {
                     button.Font = PortSettings.GetUiFont();
