@@ -298,14 +298,13 @@ public sealed partial class MainForm : Form
 																							}
 																							else
 																							{
-																								// Digit keys 0 to 9 have key codes 48 to 57, so
-																								// subtracting 48 gives the digit itself; for
-																								// example, pressing 7 (code 55) passes 7.
-																								skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
+																								// Digit keys 0 to 9 are Keys.D0 to Keys.D9, so subtracting
+																								// Keys.D0 gives the digit itself.
+																								skip = (e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9 || e.Alt || e.Control || mainTabs.SelectedTab != tabLiveValues);
 																								if (!skip)
 																								{
 																									e.Handled = true;
-																									ApplySelectionPreset((int)e.KeyCode - 48);
+																									ApplySelectionPreset(e.KeyCode - Keys.D0);
 																								}
 																								else
 																								{
@@ -313,11 +312,11 @@ public sealed partial class MainForm : Form
 																									// branch but requires Control. Control plus 3 on the
 																									// live-values tab therefore stores preset 3 rather than
 																									// applying it.
-																									skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || !e.Control || mainTabs.SelectedTab != tabLiveValues);
+																									skip = (e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9 || e.Alt || !e.Control || mainTabs.SelectedTab != tabLiveValues);
 																									if (!skip)
 																									{
 																										e.Handled = true;
-																										SaveSelectionPreset((int)e.KeyCode - 48);
+																										SaveSelectionPreset(e.KeyCode - Keys.D0);
 																									}
 																									else
 																									{
@@ -410,11 +409,11 @@ public sealed partial class MainForm : Form
 																																// same way as on the live-values tab. This check is reached
 																																// only after the focus guard above has let the key
 																																// through.
-																																skip = ((int)e.KeyCode < 48 || (int)e.KeyCode > 57 || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
+																																skip = (e.KeyCode < Keys.D0 || e.KeyCode > Keys.D9 || e.Alt || e.Control || mainTabs.SelectedTab != historyPage);
 																																if (!skip)
 																																{
 																																	e.Handled = true;
-																																	SetCaptionFromSlot((int)e.KeyCode - 48);
+																																	SetCaptionFromSlot(e.KeyCode - Keys.D0);
 																																}
 																															}
 																														}
