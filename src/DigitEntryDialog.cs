@@ -95,22 +95,10 @@ public sealed class DigitEntryDialog : Form
 	/// </summary>
 	public int[] GetSelectedDigits()
 	{
-		ComboBox[] boxes = new ComboBox[9]
-		{
-			digitBox1,
-			digitBox2,
-			digitBox3,
-			digitBox4,
-			digitBox5,
-			digitBox6,
-			digitBox7,
-			digitBox8,
-			digitBox9
-		};
 		int[] result = new int[digitCount];
 		for (int i = 0; i < digitCount; i++)
 		{
-			result[i] = boxes[i].SelectedIndex;
+			result[i] = digitBoxes[i].SelectedIndex;
 		}
 		return result;
 	}

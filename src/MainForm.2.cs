@@ -884,8 +884,7 @@ public sealed partial class MainForm : Form
 		}
 		// The worker thread is started last, after every list is built and bound, because it is
 		// given this form and the catalog name.
-		Thread thread = new Thread(new ThreadStart(worker.Run));
-		thread.Start();
+		new Thread(new ThreadStart(worker.Run)).Start();
 		// A Control-modified F10 start on the start page sets Logger.SimulationMode, which forces Logger.bve
 		// on after the value derived from the min-value cell.
 		if (Logger.SimulationMode)

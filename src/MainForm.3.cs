@@ -424,11 +424,10 @@ public sealed partial class MainForm : Form {
 	}
 	private void SortAscending(object sender, EventArgs e){
 		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
-		List<TableDataRowP> sorted = rows;
 		if (MainForm.ascendingComparison == null)
 			MainForm.ascendingComparison = new Comparison<TableDataRowP>(MainForm.CompareByLabel);
 		// The comparison delegates are created on first use and cached in static fields.
-		sorted.Sort(MainForm.ascendingComparison);
+		rows.Sort(MainForm.ascendingComparison);
 		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
 		this.gridLiveValues.DataSource = rows;
 		this.gridLiveValues.Invalidate();
@@ -437,10 +436,9 @@ public sealed partial class MainForm : Form {
 	}
 	private void SortDescending(object sender, EventArgs e){
 		List<TableDataRowP> rows = ByteFormatter.ToRows(this.scanRows);
-		List<TableDataRowP> sorted = rows;
 		if (MainForm.descendingComparison == null)
 			MainForm.descendingComparison = new Comparison<TableDataRowP>(MainForm.CompareByLabelDescending);
-		sorted.Sort(MainForm.descendingComparison);
+		rows.Sort(MainForm.descendingComparison);
 		this.gridLiveValues.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.None;
 		this.gridLiveValues.DataSource = rows;
 		this.gridLiveValues.Invalidate();
@@ -537,8 +535,7 @@ public sealed partial class MainForm : Form {
 			Logger.ReadInterval = Logger.ReadIntervals[this.comboRate.SelectedIndex];
 			this.ApplyRecording(true, false);
 			Logger.CurrentRecording().Name = this.recordingNameBox.Text;
-			this.comboRecordings.Items[this.comboRecordings.Items.Count - 1] = Logger.CurrentRecording()
-														.Name;
+			this.comboRecordings.Items[this.comboRecordings.Items.Count - 1] = Logger.CurrentRecording().Name;
 			this.comboRecordings.SelectedIndex = this.comboRecordings.Items.Count - 1;
 			this.recordingNameBox.Text = string.Empty;
 			this.gaugeHost.Invalidate();

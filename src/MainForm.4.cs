@@ -87,10 +87,7 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private void PostResult(object sender, FrameArgs args)
 	{
-		MainForm.SetBoolDelegate id = new MainForm.SetBoolDelegate(this.ApplyFinishedState);
-		object[] array = new object[1];
-		array[0] = args.IsForced();
-		this.Invoke(id, array);
+		this.Invoke(new SetBoolDelegate(this.ApplyFinishedState), new object[] { args.IsForced() });
 	}
 
 	private void ApplyFinishedState(bool forced)
@@ -117,8 +114,7 @@ public sealed partial class MainForm : Form
 		}
 		// Tabs are hidden and timers stopped unless Logger.SimulationMode is set and forced is false;
 		// the same test is repeated below.
-		flag = (!Logger.SimulationMode || forced);
-		if (flag)
+		if (!Logger.SimulationMode || forced)
 		{
 			this.HideTabs(true);
 		}
@@ -126,15 +122,13 @@ public sealed partial class MainForm : Form
 		this.ShowTab(this.outputPage);
 		this.ResumeLayout();
 		this.loadingPanel.Visible = false;
-		flag = (!Logger.SimulationMode || forced);
-		if (flag)
+		if (!Logger.SimulationMode || forced)
 		{
 			this.pollTimer.Enabled = false;
 			this.refreshTimer.Enabled = false;
 		}
 		// The value is read from the session here, before session is set to null further down.
-		flag = (this.cachedValue == string.Empty && this.session != null);
-		if (flag)
+		if (this.cachedValue == string.Empty && this.session != null)
 		{
 			this.cachedValue = this.session.GetLastError();
 		}
@@ -149,20 +143,17 @@ public sealed partial class MainForm : Form
 		this.session = null;
 		// Helper windows are closed before their references are cleared, so a later call skips
 		// them.
-		flag = (this.waitDialog != null);
-		if (flag)
+		if (this.waitDialog != null)
 		{
 			this.waitDialog.Close();
 		}
-		flag = (this.connectDialog != null);
-		if (flag)
+		if (this.connectDialog != null)
 		{
 			this.connectDialog.Close();
 		}
 		this.waitDialog = null;
 		this.connectDialog = null;
-		flag = (Logger.LogFileIndex != -1);
-		if (flag)
+		if (Logger.LogFileIndex != -1)
 		{
 			base.Close();
 		}
@@ -170,8 +161,7 @@ public sealed partial class MainForm : Form
 
 	protected override void Dispose(bool disposing)
 	{
-		bool flag = disposing && this.components != null;
-		if (flag)
+		if (disposing && this.components != null)
 		{
 			this.components.Dispose();
 		}

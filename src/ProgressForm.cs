@@ -144,8 +144,7 @@ public sealed class ProgressForm : System.Windows.Forms.Form
 	{
 		// The bar cycles 0 to 30 and wraps, so it shows activity, not real progress; at 300 ms per
 		// tick one cycle is about 9.3 s.
-		bool full = progressBar.Value >= progressBar.Maximum;
-		if (!full)
+		if (progressBar.Value < progressBar.Maximum)
 		{
 			progressBar.Value++;
 		}
@@ -155,8 +154,7 @@ public sealed class ProgressForm : System.Windows.Forms.Form
 		}
 		// Only a successful search closes the form from here; a cancel closes it through the
 		// button instead.
-		bool done = Succeeded && finished;
-		if (done)
+		if (Succeeded && finished)
 		{
 			System.Threading.Thread.Sleep(200);
 			Close();

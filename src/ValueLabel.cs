@@ -7,8 +7,7 @@ public sealed class ValueLabel : Label {
         this.AutoSize = false;
     }
     public int Value() {
-        int d = value;
-        return d;
+        return value;
     }
     /// <summary>
     /// Setting the value does not change the displayed text.
