@@ -1,6 +1,4 @@
-using System;
 using System.ComponentModel;
-using System.Drawing;
 
 public sealed class FlashCountdownForm : System.Windows.Forms.Form
 {

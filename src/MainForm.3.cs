@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using FenviNor;
 
 public sealed partial class MainForm : Form {
 	private void ShowFaultCodes(object sender, EventArgs e){

@@ -10,7 +10,6 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using FenviNor;
 
 public sealed partial class MainForm : Form
 {
