@@ -8,7 +8,7 @@ using System.Text;
 
 /// <summary>
 /// Program-wide log, millisecond clock and the flags and values the forms and sessions share.
-/// The files reach the same member under several names (see the aliases next to each one).
+/// Two licence members keep a second name next to them.
 /// </summary>
 internal static class Logger
 {
@@ -21,11 +21,11 @@ internal static class Logger
     private static bool appendToFile;
 
     /// <summary>
-    /// Time base of cod(). MainForm replaces it with a fresh Stopwatch when the window loads.
+    /// Time base of GetTime(). MainForm replaces it with a fresh Stopwatch when the window loads.
     /// </summary>
     public static Stopwatch Stopwatch = Stopwatch.StartNew();
 
-    // Simulation mode: canned replies instead of a port. Aliases DemoMode, simulationMode.
+    // Simulation mode: canned replies instead of a port.
     public static bool SimulationMode;
 
     /// <summary>Cancel request read by the session loops.</summary>
@@ -47,31 +47,31 @@ internal static class Logger
     // Hardware id as compact hex. Alias HardwareId.
     public static string bvw = string.Empty;
     public static string HardwareId { get { return bvw; } set { bvw = value; } }
-    // Client id in the upload file name. Alias ClientId.
+    // Client id in the upload file name.
     public static string ClientId = string.Empty;
 
-    // Start of the current read cycle (ms). Aliases LastReadTime, loadingCheckStart.
+    // Start of the current read cycle (ms).
     public static int LastReadTime;
-    // Wait between read cycles (ms). Aliases ReadInterval, givenTimeout.
+    // Wait between read cycles (ms).
     public static int ReadInterval;
-    // Measured cycle time (ms). Aliases MaxLoopTime, dataCycleTime.
+    // Measured cycle time (ms).
     public static int CycleTime;
     /// <summary>Recording intervals offered in the rate list (ms).</summary>
     public static int[] ReadIntervals = new int[] { 500, 1000, 2000, 3000, 6000, 12000 };
     /// <summary>Time of the last map refresh (ms).</summary>
     public static int LastMapRefresh;
 
-    // Live values are read in the poll loop. Aliases ReadingEnabled, dowork.
+    // Live values are read in the poll loop.
     public static bool ReadingEnabled = true;
-    // Fault codes are read in the poll loop. Aliases ReadErrorsEnabled, detectingCodes.
+    // Fault codes are read in the poll loop.
     public static bool ReadErrorsEnabled;
-    // A recording is running. Aliases RecordingActive, eraseMyCodes.
+    // A recording is running.
     public static bool RecordingActive;
-    // The recordings. Aliases Recordings, detectedCodesHistory.
+    // The recordings.
     public static List<MetricTracker> Recordings = new List<MetricTracker>();
     /// <summary>Index of the current recording in Recordings.</summary>
     public static int RecordingIndex;
-    // Adapter init variant. Aliases QuickInit, ExtendedMode, alternateProtocol.
+    // Adapter init variant.
     public static bool QuickInit;
 
     /// <summary>One-shot redraw request.</summary>
@@ -79,7 +79,7 @@ internal static class Logger
     public static bool bve;
     public static bool Acknowledged;
     public static bool OfflineMode;
-    // Log slot given on the command line; -1 when none. Alias LogFileIndex.
+    // Log slot given on the command line; -1 when none.
     public static int LogFileIndex = -1;
 
     /// <summary>Solution name and device data from the adapter probe.</summary>
@@ -98,7 +98,7 @@ internal static class Logger
     public static byte[] DataKey = new byte[] { 0x4B, 0x1D, 0xA7, 0x62, 0xE9, 0x35 };
 
     /// <summary>
-    /// Milliseconds since Stopwatch started. Aliases GetTime, currentTime.
+    /// Milliseconds since Stopwatch started.
     /// </summary>
     public static int GetTime()
     {
@@ -106,9 +106,9 @@ internal static class Logger
     }
 
     /// <summary>
-    /// Appends one line, stamped with cod() and the level, to the log text and the log file.
+    /// Appends one line, stamped with GetTime() and the level, to the log text and the log file.
     /// The log file is MainForm's logFile beside the program (PortSettings.GetStartupPath()); the
-    /// first line of a run starts it afresh. Aliases Write, Send.
+    /// first line of a run starts it afresh.
     /// </summary>
     public static void Write(string message, int level)
     {
@@ -145,7 +145,7 @@ internal static class Logger
     }
 
     /// <summary>
-    /// The log text since the last Clear. Alias GetText.
+    /// The log text since the last Clear.
     /// </summary>
     public static string GetText()
     {
@@ -156,7 +156,7 @@ internal static class Logger
     }
 
     /// <summary>
-    /// Lines in the log text since the last Clear. Alias GetUploadCount.
+    /// Lines in the log text since the last Clear.
     /// </summary>
     public static int GetLineCount()
     {
@@ -179,7 +179,7 @@ internal static class Logger
     }
 
     /// <summary>
-    /// Writes buffered lines to the log file. Alias bwg.
+    /// Writes buffered lines to the log file.
     /// </summary>
     public static void Commit()
     {
@@ -211,8 +211,7 @@ internal static class Logger
     }
 
     /// <summary>
-    /// The current recording, Recordings[RecordingIndex], or null when there is none. Aliases GetRecorder,
-    /// Instance.
+    /// The current recording, Recordings[RecordingIndex], or null when there is none.
     /// </summary>
     public static MetricTracker CurrentRecording()
     {
