@@ -28,7 +28,7 @@ internal static partial class ByteFormatter
     public static string ExeSuffix = ".exe";
 
     /// <summary>
-    /// Bytes as upper-case hex pairs joined by the separator. Aliases ToHex, ToText, Convert.
+    /// Bytes as upper-case hex pairs joined by the separator.
     /// </summary>
     public static string ToHex(byte[] data)
     {
@@ -41,7 +41,7 @@ internal static partial class ByteFormatter
     }
 
     /// <summary>
-    /// One byte as two upper-case hex digits. Aliases ToHex, ToText.
+    /// One byte as two upper-case hex digits.
     /// </summary>
     public static string ToHex(byte value)
     {
@@ -50,8 +50,7 @@ internal static partial class ByteFormatter
 
     /// <summary>
     /// Hex text, with or without separators, to a new byte array. Text that is not hex throws
-    /// FormatException; an odd digit count throws ArgumentOutOfRangeException. Aliases FromHex,
-    /// ToBytes, Convert.
+    /// FormatException; an odd digit count throws ArgumentOutOfRangeException.
     /// </summary>
     public static byte[] FromHex(string hex)
     {
@@ -65,7 +64,7 @@ internal static partial class ByteFormatter
     }
 
     /// <summary>
-    /// Text of a cell or list item; null and DBNull give an empty string. Alias ToText.
+    /// Text of a cell or list item; null and DBNull give an empty string.
     /// </summary>
     public static string ToText(object value)
     {
@@ -89,7 +88,7 @@ internal static partial class ByteFormatter
     }
 
     /// <summary>
-    /// Number in a cell; null and DBNull give 0. Alias ToNumber.
+    /// Number in a cell; null and DBNull give 0.
     /// </summary>
     public static int ToNumber(object value)
     {
@@ -97,7 +96,7 @@ internal static partial class ByteFormatter
     }
 
     /// <summary>
-    /// Decimal number in text. Text that is not a number throws FormatException. Alias ToInt.
+    /// Decimal number in text. Text that is not a number throws FormatException.
     /// </summary>
     public static int ToInt(string text)
     {
@@ -165,7 +164,7 @@ internal static partial class ByteFormatter
 
     /// <summary>
     /// Scrambles the 64-byte upload header in place: each byte is XORed with the byte before
-    /// it, as already scrambled. ByteCodec.Decode undoes it. Aliases Transform, Convert.
+    /// it, as already scrambled. ByteCodec.Decode undoes it.
     /// </summary>
     public static void Encode(ref byte[] data)
     {
