@@ -58,7 +58,7 @@ internal static partial class ByteFormatter
         byte[] data = new byte[(digits.Length + 1) / 2];
         for (int i = 0; i < data.Length; i++)
         {
-            data[i] = System.Convert.ToByte(digits.Substring(i * 2, 2), 16);
+            data[i] = Convert.ToByte(digits.Substring(i * 2, 2), 16);
         }
         return data;
     }
@@ -92,7 +92,7 @@ internal static partial class ByteFormatter
     /// </summary>
     public static int ToNumber(object value)
     {
-        return value == null || value is DBNull ? 0 : System.Convert.ToInt32(value, CultureInfo.InvariantCulture);
+        return value == null || value is DBNull ? 0 : Convert.ToInt32(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
