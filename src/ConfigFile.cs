@@ -11,7 +11,6 @@ using System.Text;
 /// </summary>
 public class ConfigFile
 {
-    // Table. Alias aez.
     public DataTable Table;
 
     public ConfigFile(string name)

@@ -99,7 +99,7 @@ internal static class Localizer
 
     /// <summary>
     /// Applies the stored languages. Only the first one has texts; the secondary language
-    /// selects catalogue records, which ProductCatalog reads from PortSettings.amu().
+    /// selects catalogue records, which ProductCatalog reads from PortSettings.GetSecondaryLanguage().
     /// </summary>
     public static void SetLanguages(string name, string secondaryName)
     {
@@ -116,7 +116,7 @@ internal static class Localizer
 
     /// <summary>
     /// Translation of text, or null when there is none. In the base language every text is its
-    /// own translation. Alias Translate.
+    /// own translation.
     /// </summary>
     public static string Translate(string text)
     {
@@ -129,7 +129,7 @@ internal static class Localizer
     }
 
     /// <summary>
-    /// Translation of the numbered text id, or fallback. Alias Translate.
+    /// Translation of the numbered text id, or fallback.
     /// </summary>
     public static string Translate(int id, string fallback)
     {
