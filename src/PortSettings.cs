@@ -213,8 +213,9 @@ internal static class PortSettings
     }
 
     /// <summary>
-    /// The speed item the settings dialog picks for most types (entry 4), so that amq(i) + ""
-    /// selects an item. 115200 (DeviceProbe2.LoadPortSettings) when that item is not a number.
+    /// The speed item the settings dialog picks for most types (entry 4), so that
+    /// GetSlotBaudRate(i) + "" selects an item. 115200 (DeviceProbe2.LoadPortSettings) when that
+    /// item is not a number.
     /// </summary>
     private static int DefaultSpeed()
     {
@@ -408,7 +409,7 @@ internal static class PortSettings
 
     /// <summary>
     /// Long read timeouts (5000/2000 ms instead of 3000/1000-1500) and extra pauses: interface
-    /// type 3, where SerialDeviceSession2 tests DeviceType() == 3 for the same timeouts.
+    /// type 3, where SerialDeviceSession2 tests GetInterfaceType() == 3 for the same timeouts.
     /// </summary>
     public static bool UseLongTimeouts()
     {
@@ -567,7 +568,7 @@ internal static class PortSettings
         secondIdentifier = value;
     }
 
-    /// <summary>UI language; the first of Localizer.ceq() until one is stored.</summary>
+    /// <summary>UI language; the first of Localizer.UiLanguages() until one is stored.</summary>
     public static string GetLanguage()
     {
         if (language == null)
@@ -582,7 +583,7 @@ internal static class PortSettings
         language = value;
     }
 
-    /// <summary>Secondary language; the first of Localizer.cer() until one is stored.</summary>
+    /// <summary>Secondary language; the first of Localizer.CatalogueLanguages() until one is stored.</summary>
     public static string GetSecondaryLanguage()
     {
         if (secondaryLanguage == null)
@@ -763,7 +764,7 @@ internal static class PortSettings
 
     /// <summary>
     /// Opens a web address in the browser (the settings dialog's Help button). Not the setter of
-    /// ane(): the help address is no filter text.
+    /// GetFilterText(): the help address is no filter text.
     /// </summary>
     public static void OpenWebAddress(string address)
     {
