@@ -26,8 +26,8 @@ public sealed class ProductCatalog {
         TableSlimAdd();
     }
     /// <summary>
-    /// Builds the table and fills it only with file records whose model field equals x exactly. A
-    /// value that matches nothing leaves the table empty, not null.
+    /// Builds the table and fills it only with file records whose model field equals model
+    /// exactly. A value that matches nothing leaves the table empty, not null.
     /// </summary>
     public ProductCatalog(string model) {
         TableSlim();
@@ -81,7 +81,7 @@ public sealed class ProductCatalog {
     }
     /// <summary>
     /// Reads every listed data file and adds a row for each record whose model field equals
-    /// sqltext. A missing file makes the FileStream constructor throw, and the table keeps the rows
+    /// model. A missing file makes the FileStream constructor throw, and the table keeps the rows
     /// added so far.
     /// </summary>
     private void SlimRomFs(string model) {
@@ -116,8 +116,9 @@ public sealed class ProductCatalog {
             while (stream.Position < stream.Length) {
                 stream.Read(header, 0, header.Length);
                 // The XOR steps undo the file's masking and depend on order. Each step reads bytes
-                // that earlier steps may have changed, e.g. R[15] is used by R[14] and R[21]
-                // before R[15] itself is changed, so the sequence must stay exactly as written.
+                // that earlier steps may have changed, e.g. header[15] is used by header[14] and
+                // header[21] before header[15] itself is changed, so the sequence must stay exactly
+                // as written.
                 header[25] ^= header[2];
                 header[24] ^= header[1];
                 header[14] ^= header[15];
@@ -143,8 +144,8 @@ public sealed class ProductCatalog {
                 header[3] ^= header[1];
                 header[3] ^= header[0];
                 // Each length is low byte + 256 × high byte, from 0 to 65535. For example, a low
-                // byte of 0x10 and a high byte of 0x02 give 16 + 512 = 528. i3[0] is computed but
-                // no buffer uses it.
+                // byte of 0x10 and a high byte of 0x02 give 16 + 512 = 528. lengths[0] is computed
+                // but no buffer uses it.
                 lengths[0] = header[8] + 256*header[0];
                 lengths[1] = header[3] + 256*header[2];
                 lengths[2] = header[6] + 256*header[10];
@@ -190,7 +191,7 @@ public sealed class ProductCatalog {
                 stream.Read(B3, 0, B3.Length);
                 stream.Read(B4, 0, B4.Length);
                 // A double negative: the record is kept only when the decoded model string equals
-                // sqltext. The comparison is ordinal and case-sensitive.
+                // model. The comparison is ordinal and case-sensitive.
                 if (!(System.Text.Encoding.Unicode.GetString(o) != model)) {
                     // The fields are decoded only for matching records. M, b, B1, n, B2 and B3
                     // also pass through SlimDecrypt when the row is added.
@@ -206,7 +207,7 @@ public sealed class ProductCatalog {
                     B3 = ByteCodec.Decode(B3);
                     B4 = ByteCodec.Decode(B4);
                     System.Data.DataRowCollection Dr = Records.Rows;
-                    // Values must follow the column order from TableSlim. The cqa results go into
+                    // Values must follow the column order from TableSlim. The ToInt results go into
                     // the int columns 0, 3, 4 and 11, and Rows.Add throws if one of them cannot
                     // convert to int.
                     Dr.Add(ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(m)), System.Text.Encoding.Unicode.GetString(o),
@@ -329,9 +330,10 @@ public sealed class ProductCatalog {
                 if (System.Text.Encoding.Unicode.GetString(pk) != model) {
                     continue;
                 }
-                // The first matching record whose Localizer.cer() entry at index v differs from
-                // PortSettings.amu() ends this file completely. The loop breaks before f.Close,
-                // and the loader moves on to the next file. An index past the array end throws.
+                // The first matching record whose Localizer.CatalogueLanguages() entry at index v
+                // differs from PortSettings.GetSecondaryLanguage() ends this file completely. The loop
+                // breaks before stream.Close, and the loader moves on to the next file. An index past
+                // the array end throws.
                 if  (Localizer.CatalogueLanguages()[v] != PortSettings.GetSecondaryLanguage()) {
                     break;
                 }
@@ -377,7 +379,7 @@ public sealed class ProductCatalog {
         Records.Rows.Add(1, StringTable.Get(-1452517185), StringTable.Get(-1452516986), 1, 6, StringTable.Get(-1452521865), StringTable.Get(-1452517063), string.Empty, string.Empty, string.Empty, StringTable.Get(-1452517008), 1818);
         Records.Rows.Add(1, StringTable.Get(-1452517185), StringTable.Get(-1452521875), 1, 4, StringTable.Get(-1452521890), StringTable.Get(-1452521925), string.Empty, string.Empty, string.Empty, StringTable.Get(-1452517008), 1819);
         // Group 2 rows fill column 7 when column 4 is 2 or 3. Rows with column 4 equal to 1
-        // usually use column 9 instead, but lines 292, 307, 309 and 361 depart from that pattern.
+        // usually use column 9 instead, but a few rows depart from that pattern.
         Records.Rows.Add(2, StringTable.Get(-1452517185), StringTable.Get(-1452521952), 1, 3, StringTable.Get(-1452521967), StringTable.Get(-1452521982), StringTable.Get(-1452521970), string.Empty, string.Empty, StringTable.Get(-1452521739), 2004);
         Records.Rows.Add(2, StringTable.Get(-1452517185), StringTable.Get(-1452521659), 1, 1, StringTable.Get(-1452521674), StringTable.Get(-1452521688), string.Empty, string.Empty, string.Empty, StringTable.Get(-1452521708), 1950);
         Records.Rows.Add(2, StringTable.Get(-1452517185), StringTable.Get(-1452521561), 1, 2, StringTable.Get(-1452521584), StringTable.Get(-1452521591), StringTable.Get(-1452522374), string.Empty, string.Empty, StringTable.Get(-1452522399), 1851);
