@@ -55,8 +55,7 @@ public sealed class ProductCatalog {
         Records.Columns.Add(StringTable.Get(-1452517121), typeof(int));//11
         // Twelve columns were just added, so the count is never 7 or less here and the key is
         // always replaced.
-        bool flag = Records.Columns.Count <= 7;
-        if (!flag) {
+        if (Records.Columns.Count > 7) {
             // SlimCon takes the same array reference as Logger.DataKey. The array is not copied.
             SlimCon = Logger.DataKey;
         }
@@ -76,8 +75,7 @@ public sealed class ProductCatalog {
                 v = 0;
             }
         }
-        string d = System.Text.Encoding.Unicode.GetString(c);
-        return d;
+        return System.Text.Encoding.Unicode.GetString(c);
     }
     /// <summary>
     /// Reads every listed data file and adds a row for each record whose model field equals
@@ -206,11 +204,10 @@ public sealed class ProductCatalog {
                     B2 = ByteCodec.Decode(B2);
                     B3 = ByteCodec.Decode(B3);
                     B4 = ByteCodec.Decode(B4);
-                    System.Data.DataRowCollection Dr = Records.Rows;
                     // Values must follow the column order from TableSlim. The ToInt results go into
                     // the int columns 0, 3, 4 and 11, and Rows.Add throws if one of them cannot
                     // convert to int.
-                    Dr.Add(ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(m)), System.Text.Encoding.Unicode.GetString(o),
+                    Records.Rows.Add(ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(m)), System.Text.Encoding.Unicode.GetString(o),
                         SlimDecrypt(M), ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(a)),
                         ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(I)), SlimDecrypt(b),
                         SlimDecrypt(B1), SlimDecrypt(n), System.Text.Encoding.Unicode.GetString(C),
@@ -350,8 +347,7 @@ public sealed class ProductCatalog {
                 B2 = ByteCodec.Decode(B2);
                 B3 = ByteCodec.Decode(B3);
                 B4 = ByteCodec.Decode(B4);
-                System.Data.DataRowCollection Dr = Records.Rows;
-                Dr.Add(ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(pm)),
+                Records.Rows.Add(ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(pm)),
                     System.Text.Encoding.Unicode.GetString(pk), System.Text.Encoding.Unicode.GetString(m),
                     ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(a)), ByteFormatter.ToInt(System.Text.Encoding.Unicode.GetString(I)),
                     System.Text.Encoding.Unicode.GetString(b), System.Text.Encoding.Unicode.GetString(B1),
