@@ -12,7 +12,7 @@ public sealed partial class TableLoader
         // Splits on every separator in this.separators. Fewer than eleven fields throws
         // IndexOutOfRangeException below; extra fields are ignored.
         fields = line.Split(this.separators);
-        // A line whose field count equals s is skipped and adds no row.
+        // A line whose field count equals skipFieldCount is skipped and adds no row.
         if (skipFieldCount == fields.Length)
         {
             return;

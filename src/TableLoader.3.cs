@@ -54,14 +54,15 @@ public sealed partial class TableLoader
 
 	/// <summary>
 	/// Parses one decoded record and appends it to RecordTable as four columns: int, int, string,
-	/// string. At least four fields are needed, because s[1] to s[3] are read without a length
-	/// check and fewer fields throw IndexOutOfRangeException. Fields past the fourth are ignored.
+	/// string. At least four fields are needed, because fields[1] to fields[3] are read without a
+	/// length check and fewer fields throw IndexOutOfRangeException. Fields past the fourth are
+	/// ignored.
 	/// </summary>
 	private void AddRecord(string line, int skipFieldCount)
 	{
 		string[] fields = line.Split(separators);
-		// A record whose field count equals a is skipped, not added. AddEncodedRecord passes 0, so
-		// this only drops a split that returned no fields at all.
+		// A record whose field count equals skipFieldCount is skipped, not added. AddEncodedRecord
+		// passes 0, so this only drops a split that returned no fields at all.
 		if (skipFieldCount == fields.Length)
 		{
 			return;
@@ -70,9 +71,9 @@ public sealed partial class TableLoader
 		// added again, not rejected.
 		DataRowCollection rows = RecordTable.Rows;
 		object[] row = new object[4];
-		// The first two fields go through cqa and the last two through cfj. Each result must
-		// convert to its column type (int for row[0] and row[1], string for row[2] and row[3]), or
-		// Rows.Add throws.
+		// The first two fields go through ToNumber and the last two through ToText. Each result
+		// must convert to its column type (int for row[0] and row[1], string for row[2] and row[3]),
+		// or Rows.Add throws.
 		row[0] = ByteFormatter.ToNumber((object)fields[0]);
 		row[1] = ByteFormatter.ToNumber((object)fields[1]);
 		row[2] = ByteFormatter.ToText((object)fields[2]);
@@ -97,7 +98,7 @@ public sealed partial class TableLoader
 	private void AddAlias(string line, int skipFieldCount)
 	{
 		string[] fields = line.Split(separators);
-		// As in AddRecord, only a split with exactly a fields is skipped.
+		// As in AddRecord, only a split with exactly skipFieldCount fields is skipped.
 		if (skipFieldCount == fields.Length)
 		{
 			return;
@@ -596,14 +597,14 @@ public sealed partial class TableLoader
 	}
 
 	/// <summary>
-	/// Turns the hex-like text of one entry into bytes through cfj, XORs only the first 13 bytes
-	/// with buffer, and reads the result as ASCII. Bytes after index 12 are passed through
-	/// unchanged. An input shorter than 13 bytes is XORed over its whole length.
+	/// Turns the hex-like text of one entry into bytes through ByteFormatter.FromHex, XORs only
+	/// the first 13 bytes with buffer, and reads the result as ASCII. Bytes after index 12 are
+	/// passed through unchanged. An input shorter than 13 bytes is XORed over its whole length.
 	/// </summary>
 	private string DecodeText(string text)
 	{
-		// The XOR below changes this array in place, so cfj must return a fresh array on every
-		// call for each entry to decode independently.
+		// The XOR below changes this array in place, so ByteFormatter.FromHex must return a fresh
+		// array on every call for each entry to decode independently.
 		byte[] encryptedBytes = ByteFormatter.FromHex(text);
 		int keyIndex = 0;
 		int i = 0;
@@ -657,8 +658,8 @@ public sealed partial class TableLoader
 		DataRowCollection rows4 = FirstTable.Rows;
 		row = new object[2];
 		row[0] = 4;
-		// Only the fourth entry goes through Localizer.ceq. Entries 1 to 3 keep their text as it
-		// is in every language.
+		// Only the fourth entry goes through Localizer.Translate. Entries 1 to 3 keep their text as
+		// it is in every language.
 		row[1] = Localizer.Translate(StringTable.Get(-1453021679));
 		rows4.Add(row);
 		RecordTable = new DataTable();

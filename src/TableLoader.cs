@@ -12,7 +12,7 @@ public sealed partial class TableLoader
 	{
 		// The log entry is written before the table is touched, so the log shows the load was
 		// attempted even if an entry later fails. The second argument is passed as 0 here. Its
-		// meaning belongs to Logger.bwd and is not changed by this method.
+		// meaning belongs to Logger.Write and is not changed by this method.
 		Logger.Write(StringTable.Get(-1452421459), 0);
 		// Loading mode suspends change notifications, index upkeep and constraint checks until
 		// EndLoadData runs. This keeps several hundred single-row additions from each triggering a
