@@ -74,10 +74,10 @@ public sealed partial class TableLoader
 		// The first two fields go through ToNumber and the last two through ToText. Each result
 		// must convert to its column type (int for row[0] and row[1], string for row[2] and row[3]),
 		// or Rows.Add throws.
-		row[0] = ByteFormatter.ToNumber((object)fields[0]);
-		row[1] = ByteFormatter.ToNumber((object)fields[1]);
-		row[2] = ByteFormatter.ToText((object)fields[2]);
-		row[3] = ByteFormatter.ToText((object)fields[3]);
+		row[0] = ByteFormatter.ToNumber(fields[0]);
+		row[1] = ByteFormatter.ToNumber(fields[1]);
+		row[2] = ByteFormatter.ToText(fields[2]);
+		row[3] = ByteFormatter.ToText(fields[3]);
 		rows.Add(row);
 	}
 
@@ -105,9 +105,9 @@ public sealed partial class TableLoader
 		}
 		DataRowCollection rows = AliasTable.Rows;
 		object[] row = new object[3];
-		row[0] = ByteFormatter.ToText((object)fields[0]);
-		row[1] = ByteFormatter.ToText((object)fields[1]);
-		row[2] = ByteFormatter.ToNumber((object)fields[2]);
+		row[0] = ByteFormatter.ToText(fields[0]);
+		row[1] = ByteFormatter.ToText(fields[1]);
+		row[2] = ByteFormatter.ToNumber(fields[2]);
 		rows.Add(row);
 	}
 
@@ -645,23 +645,20 @@ public sealed partial class TableLoader
 		row[0] = 1;
 		row[1] = StringTable.Get(-1453021620);
 		rows.Add(row);
-		DataRowCollection rows2 = FirstTable.Rows;
 		row = new object[2];
 		row[0] = 2;
 		row[1] = StringTable.Get(-1453021639);
-		rows2.Add(row);
-		DataRowCollection rows3 = FirstTable.Rows;
+		rows.Add(row);
 		row = new object[2];
 		row[0] = 3;
 		row[1] = StringTable.Get(-1453021658);
-		rows3.Add(row);
-		DataRowCollection rows4 = FirstTable.Rows;
+		rows.Add(row);
 		row = new object[2];
 		row[0] = 4;
 		// Only the fourth entry goes through Localizer.Translate. Entries 1 to 3 keep their text as
 		// it is in every language.
 		row[1] = Localizer.Translate(StringTable.Get(-1453021679));
-		rows4.Add(row);
+		rows.Add(row);
 		RecordTable = new DataTable();
 		// The first column name is also used in Destination, so Destination rows refer to
 		// RecordTable through this key.
