@@ -11,8 +11,8 @@ using System.Security.Principal;
 public sealed class Snapshot
 {
     public int Offset;
-    public string Note = (string.Empty);
-    public string Caption = (string.Empty);
+    public string Note = string.Empty;
+    public string Caption = string.Empty;
     public List<string> Texts = new List<string>();
     public List<decimal> Numbers = new List<decimal>();
     public Snapshot(List<DeviceEntry> sources, int offset, string caption)

@@ -13,8 +13,7 @@ namespace FenviNor.Properties
         {
             get
             {
-                Settings settings = defaultInstance;
-                return settings;
+                return defaultInstance;
             }
         }
     }
