@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Windows.Forms;
-using System.Security.Principal;
 
 /// <summary>
 /// One recorded sample: every source's tooltip text plus its decimal reading, kept in the same

@@ -1,9 +1,4 @@
-using System;
-using System.Windows.Forms;
-using System.Data;
 using System.IO;
-using System.Text;
-using System.Management;
 /// <summary>
 /// Catalogue of control units held in a 12-column DataTable. Rows come either from the fixed list
 /// or from the data files filtered by one model name, depending on which constructor runs.

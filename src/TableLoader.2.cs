@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using System.Windows.Forms;
 
 public sealed partial class TableLoader 
 {
