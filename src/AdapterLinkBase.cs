@@ -5,12 +5,11 @@ using System.Threading;
 
 /// <summary>
 /// Session body shared by the five adapter bases (EcuProtocolBase, EcuTransportBase, EcuCommandBase,
-/// EcuSessionBase, PortTaskBase). Each of them gives the text and frame helpers below its own names
-/// and hands its connect step to OpenLink; the session around that step follows AdapterDevice.
+/// EcuSessionBase, PortTaskBase). Each of them hands its connect step to OpenLink; the text and frame
+/// helpers below serve all their subclasses, and the session around that step follows AdapterDevice.
 /// </summary>
 public abstract class AdapterLinkBase : DeviceBase2
 {
-
     /// <summary>
     /// The subclass's connect step: opens and sets up the adapter, or throws the shared
     /// port-failure message.
@@ -21,7 +20,7 @@ public abstract class AdapterLinkBase : DeviceBase2
     {
         try
         {
-            // As in AdapterDevice, continuous mode gives the user 500 ms to cancel first.
+            // As in AdapterDevice, the live mode (ConnectionMode.Normal) gives the user 500 ms to cancel first.
             if (this.mode == ConnectionMode.Normal)
             {
                 for (int index = 0; index < 5; index++)
@@ -52,7 +51,7 @@ public abstract class AdapterLinkBase : DeviceBase2
                 throw new Exception(StringTable.Get(-1452517599));
             }
 
-            // A one-shot run of yn(DeviceEntry) sends the entry's first packet and keeps the reply
+            // A one-shot run of QueryOnce sends the entry's first packet and keeps the reply
             // for GetQueryReply().
             if (this.mode != ConnectionMode.Normal && this.queryEntry != null)
             {
@@ -340,8 +339,8 @@ public abstract class AdapterLinkBase : DeviceBase2
     }
 
     /// <summary>
-    /// Live-value loop of continuous mode, as in AdapterDevice: reads every selected entry of liveEntries
-    /// once per cycle and sets the cycle-done flag cycleCompleted. There are no fault codes to add (ys()).
+    /// Live-value loop of the live mode (ConnectionMode.Normal), as in AdapterDevice: reads every selected entry of liveEntries
+    /// once per cycle and sets the cycle-done flag cycleCompleted. There are no fault codes to add (ReadFaults()).
     /// </summary>
     private void PollLoop()
     {

@@ -1,6 +1,5 @@
 /// <summary>
-/// What a session run does after it has connected. Normal, Continuous, Filter and None are one
-/// value, the live session, under the names the session classes test it by.
+/// What a session run does after it has connected. Normal is the live session.
 /// </summary>
 public enum ConnectionMode
 {

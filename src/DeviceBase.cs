@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.IO.Ports;
 
 /// <summary>
-/// Base of PortSession and SerialDeviceSession2: the DeviceBase2 state and jobs under the readable
-/// names these sessions use. Its connect takes a cancel token and a one-shot flag instead of
+/// Base of PortSession and SerialDeviceSession2: the DeviceBase2 jobs under the names these
+/// sessions override. Its connect takes a cancel token and a one-shot flag instead of
 /// reading Logger.CancelRequested and mode.
 /// DecodeFrame is the decode-only job in DeviceBase2 but the send-and-decode job here, so this
 /// class declares a new DecodeFrame; through a DeviceBase2 reference DecodeFrame still decodes only.
 /// </summary>
 public class DeviceBase : DeviceBase2
 {
-
-    // ---- Job A: the token may be null; oneShot closes after the identification ----
+    // ---- Connect and identify: the token may be null; oneShot closes after the identification ----
 
     public override void Start()
     {
@@ -29,7 +28,7 @@ public class DeviceBase : DeviceBase2
         this.RunSession(token, oneShot);
     }
 
-    // ---- Job C: read the fault codes ----
+    // ---- Read the fault codes ----
 
     public override List<LabelInfo> ReadFaults()
     {
@@ -46,7 +45,7 @@ public class DeviceBase : DeviceBase2
         return this.ReadAllRecords();
     }
 
-    // ---- Job D: clear the fault codes ----
+    // ---- Clear the fault codes ----
 
     public override void ClearFaults()
     {
@@ -63,7 +62,7 @@ public class DeviceBase : DeviceBase2
         this.BuildConfigFrame();
     }
 
-    // ---- Job E: run one command entry ----
+    // ---- Run one command entry ----
 
     protected override void RunCommandCore(DeviceEntry entry)
     {
@@ -80,7 +79,7 @@ public class DeviceBase : DeviceBase2
         this.ProcessCommand(entry);
     }
 
-    // ---- Job F: send a request and decode its reply ----
+    // ---- Send a request and decode its reply ----
 
     public override string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
@@ -97,7 +96,7 @@ public class DeviceBase : DeviceBase2
         return this.DecodeFrame(request, key, offset, length, tags, extra);
     }
 
-    // ---- Job G: decode the value out of a reply ----
+    // ---- Decode the value out of a reply ----
 
     public override string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {

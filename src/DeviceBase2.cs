@@ -8,7 +8,7 @@ using System.Threading;
 /// Base of every control-unit session. It holds the port and session state, the helpers the
 /// sessions report through, and the calls the forms make.
 /// Each sealed session overrides its jobs under one of several names. The names of one job call
-/// each other in a ring (yr() → Run() → Execute() → yr() ...), so a call under any name reaches the
+/// each other in a ring (Start() → Run() → Execute() → Start() ...), so a call under any name reaches the
 /// one override, which ends the ring. A session must override one name of every job it is used for.
 /// </summary>
 public class DeviceBase2
@@ -46,7 +46,7 @@ public class DeviceBase2
     /// <summary>Consecutive exchange errors.</summary>
     protected int errorCount;
 
-    /// <summary>Slow-echo marker; the form blinks its status while it counts down (GetSlowEchoBlinks / ym(int)).</summary>
+    /// <summary>Slow-echo blink count; the form blinks its status while it counts down (GetSlowEchoBlinks / SetSlowEchoBlinks).</summary>
     protected int slowEchoBlinks;
 
     /// <summary>Identification text of the unit.</summary>
@@ -73,7 +73,7 @@ public class DeviceBase2
     /// <summary>Adapter protocol, factory argument 6.</summary>
     protected string ProtocolName = string.Empty;
 
-    /// <summary>Entry whose first packet a one-shot run (yn(DeviceEntry)) sends after connecting.</summary>
+    /// <summary>Entry whose first packet a one-shot run (QueryOnce) sends after connecting.</summary>
     protected DeviceEntry queryEntry;
 
     /// <summary>Hex text of the reply to queryEntry (GetQueryReply).</summary>
@@ -82,13 +82,13 @@ public class DeviceBase2
     /// <summary>Raised by OnConnected() when the session has connected.</summary>
     public event SessionEventHandler Connected;
 
-    /// <summary>Raised by ym(bool, string, string) when a command has finished.</summary>
+    /// <summary>Raised by ReportCommandResult when a command has finished.</summary>
     public event MessageEventHandler CommandResult;
 
-    /// <summary>Raised by yn(string) with a progress text.</summary>
+    /// <summary>Raised by ReportStatus with a progress text.</summary>
     public event MessageStatusHandler StatusMessage;
 
-    /// <summary>Raised by yo(bool) when the session has ended.</summary>
+    /// <summary>Raised by OnFinished when the session has ended.</summary>
     public event FrameEventHandler Finished;
 
     /// <summary>
@@ -184,7 +184,7 @@ public class DeviceBase2
         return device;
     }
 
-    // ---- Job A: connect and identify (then keep-alive and polling in the live mode) ----
+    // ---- Connect and identify (then keep-alive and polling in the live mode) ----
 
     public virtual void Start()
     {
@@ -201,7 +201,7 @@ public class DeviceBase2
         this.Start();
     }
 
-    // ---- Job B: disconnect ----
+    // ---- Disconnect ----
 
     public virtual void Stop(bool lostConnection, bool force)
     {
@@ -218,7 +218,7 @@ public class DeviceBase2
         this.Stop(lostConnection, force);
     }
 
-    // ---- Job C: read the fault codes (null on a bad reply) ----
+    // ---- Read the fault codes (null on a bad reply) ----
 
     public virtual List<LabelInfo> ReadFaults()
     {
@@ -235,7 +235,7 @@ public class DeviceBase2
         return this.ReadFaults();
     }
 
-    // ---- Job D: clear the fault codes ----
+    // ---- Clear the fault codes ----
 
     public virtual void ClearFaults()
     {
@@ -252,7 +252,7 @@ public class DeviceBase2
         this.ClearFaults();
     }
 
-    // ---- Job E: run one command entry; the result comes through ym(bool, string, string) ----
+    // ---- Run one command entry; the result comes through ReportCommandResult ----
 
     protected virtual void RunCommandCore(DeviceEntry entry)
     {
@@ -269,7 +269,7 @@ public class DeviceBase2
         this.RunCommandCore(entry);
     }
 
-    // ---- Job F: send a request and decode its reply ----
+    // ---- Send a request and decode its reply ----
 
     public virtual string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
@@ -286,7 +286,7 @@ public class DeviceBase2
         return this.ReadValue(request, key, offset, length, tags, extra);
     }
 
-    // ---- Job G: decode the value out of a reply ----
+    // ---- Decode the value out of a reply ----
 
     public virtual string DecodeValue(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
@@ -340,7 +340,7 @@ public class DeviceBase2
     }
 
     /// <summary>
-    /// Like yn(DeviceEntry) for retry number attempt: the unit gets attempt seconds longer to
+    /// Like QueryOnce(DeviceEntry) for retry number attempt: the unit gets attempt seconds longer to
     /// settle before the session is opened.
     /// </summary>
     public void QueryOnce(DeviceEntry entry, int attempt)
@@ -354,7 +354,7 @@ public class DeviceBase2
         return this.queryReply;
     }
 
-    /// <summary>Runs one command entry (job E) on the caller's thread.</summary>
+    /// <summary>Runs one command entry on the caller's thread.</summary>
     public void RunCommand(DeviceEntry entry)
     {
         this.RunCommandCore(entry);

@@ -4,7 +4,6 @@
 /// </summary>
 public abstract class EcuCommandBase : AdapterLinkBase
 {
-
     /// <summary>The unit address, for the first entry of SerialBlockWriter's table.</summary>
     protected byte[] HeaderBytes
     {
