@@ -82,8 +82,8 @@ public sealed class AdapterDevice : DeviceBase2 {
         int index;
         byte[][] simulatedResponses;
         try {
-            // In continuous mode this gives the user 500 ms, in five 100 ms steps, to cancel
-            // through Logger.CancelRequested before anything starts.
+            // In the live mode (ConnectionMode.Normal) this gives the user 500 ms, in five 100 ms
+            // steps, to cancel through Logger.CancelRequested before anything starts.
             if (this.mode == ConnectionMode.Normal) {
                 index = 0;
                 while (index < 5) {
@@ -192,7 +192,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                 pollThread.Priority = System.Threading.ThreadPriority.Highest;
                 pollThread.Start();
                 this.OnConnected();
-                // The simulated run ends by throwing. The outer handler passes true to yn because
+                // The simulated run ends by throwing. The outer handler passes true to EndSession because
                 // this message differs from the port-failure message.
                 throw new System.Exception(StringTable.Get(-1452517394));
             }
@@ -244,7 +244,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                 Logger.Write(StringTable.Get(-1452517487) + this.identifier, 2);
             } catch (System.Exception portError) {
                 Logger.Write(portError.Message, 1);
-                // This exact message lets the outer catch pass false to yn for a port failure and
+                // This exact message lets the outer catch pass false to EndSession for a port failure and
                 // true for any other error.
                 throw new System.Exception(StringTable.Get(-1452518292));
             }
@@ -254,8 +254,8 @@ public sealed class AdapterDevice : DeviceBase2 {
                 throw new System.Exception(StringTable.Get(-1452517599));
             }
 
-            // Keep-alive and polling threads run only in continuous mode. In other modes the
-            // identification is read once and the session is closed through yn(false).
+            // Keep-alive and polling threads run only in the live mode (ConnectionMode.Normal). In other
+            // modes the identification is read once and the session is closed through EndSession(false).
             if (this.mode == ConnectionMode.Normal) {
                 System.Threading.Thread keepAliveThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.KeepAliveLoop));
                 keepAliveThread.Priority = System.Threading.ThreadPriority.Highest;
@@ -432,8 +432,7 @@ public sealed class AdapterDevice : DeviceBase2 {
         // A command is rejected on an empty reply or on a non-9 byte 1. A single-byte reply passes
         // this check.
         if (response.Length == 0 || (response.Length > 1 && response [1] != 9)) {
-            string details = string.Empty;
-            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), details);
+            this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
             System.Threading.Thread.Sleep(1800);
             return;
         }
@@ -460,9 +459,7 @@ public sealed class AdapterDevice : DeviceBase2 {
     }
 
     public override string ReadValue(byte[] request, string key, int offset, int length, string[] tags, string extra) {
-        byte[] response = this.Transfer(request);
-        string value = this.DecodeValue(response, key, offset, length, tags, extra);
-        return value;
+        return this.DecodeValue(this.Transfer(request), key, offset, length, tags, extra);
     }
 
     /// <summary>
@@ -492,9 +489,7 @@ public sealed class AdapterDevice : DeviceBase2 {
             end++;
         }
 
-        string hex = StringTable.Get(-1452516138) + reply.Substring(0, end);
-        byte[] result = ByteFormatter.FromHex(hex);
-        return result;
+        return ByteFormatter.FromHex(StringTable.Get(-1452516138) + reply.Substring(0, end));
     }
 
     /// <summary>
@@ -503,17 +498,16 @@ public sealed class AdapterDevice : DeviceBase2 {
     /// failure paths so the other threads cannot spin forever.
     /// </summary>
     private byte[] Transfer(byte[] request) {
-        byte[] response, result;
+        byte[] result;
         try {
             this.TakePort();
             // lastTransfer is stamped before and after each exchange, and KeepAliveLoop measures idle time
             // from it. Any traffic therefore postpones the next keep-alive by keepAliveInterval
             // ms.
             this.lastTransfer = Logger.GetTime();
-            response = this.SendFrame(request);
+            result = this.SendFrame(request);
             this.lastTransfer = Logger.GetTime();
             this.portBusy = false;
-            result = response;
         } catch (System.Exception ex) {
             // A failed exchange forces a disconnect only when no shutdown is already in progress
             // (stopRequested). It always returns an empty array, which callers treat as failure.
@@ -588,7 +582,7 @@ public sealed class AdapterDevice : DeviceBase2 {
                 return;
             }
 
-            // A poll cycle starts only after LastReadTime plus buy ms have passed since the last start, and
+            // A poll cycle starts only after LastReadTime plus ReadInterval ms have passed since the last start, and
             // never while an exchange is in flight.
             if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.portBusy) {
                 continue;
@@ -711,7 +705,7 @@ public sealed class AdapterDevice : DeviceBase2 {
 
             this.cycleCompleted = true;
             // CycleTime grows to the slowest cycle seen. When RecordingActive is off it also shrinks to the latest
-            // time, and it becomes the next wait buy, so the poll rate tracks the measured cycle
+            // time, and it becomes the next wait ReadInterval, so the poll rate tracks the measured cycle
             // time.
             int elapsed = Logger.GetTime() - Logger.LastReadTime;
             if (elapsed > Logger.CycleTime) {
