@@ -1,5 +1,3 @@
-using System;
-
 public sealed class LabelInfo
 {
 	/// <summary>
@@ -33,8 +31,7 @@ public sealed class LabelInfo
 
 	public string GetLabel()
 	{
-		string value = Label;
-		return value;
+		return Label;
 	}
 
 	public void SetLabel(string value)
@@ -44,8 +41,7 @@ public sealed class LabelInfo
 
 	public string GetDescription()
 	{
-		string value = Description;
-		return value;
+		return Description;
 	}
 
 	public void SetDescription(string value)
@@ -55,8 +51,7 @@ public sealed class LabelInfo
 
 	public string GetSource()
 	{
-		string value = Source;
-		return value;
+		return Source;
 	}
 
 	public void SetSource(string value)
@@ -66,8 +61,7 @@ public sealed class LabelInfo
 
 	public string GetTarget()
 	{
-		string value = Target;
-		return value;
+		return Target;
 	}
 
 	public void SetTarget(string value)
@@ -77,8 +71,7 @@ public sealed class LabelInfo
 
 	public string GetOwner()
 	{
-		string value = Owner;
-		return value;
+		return Owner;
 	}
 
 	public void SetOwner(string value)
