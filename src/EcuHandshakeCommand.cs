@@ -2,7 +2,7 @@ using System;
 using System.IO.Ports;
 
 /// <summary>
-/// Runs the adapter setup, then checks the handshake answer returned by aah.
+/// Runs the adapter setup, then checks the handshake answer returned by ExchangeFrame.
 /// </summary>
 public sealed class EcuHandshakeCommand : EcuTransportBase
 {

@@ -109,7 +109,7 @@ public sealed class EcuIdentifyCommand : EcuCommandBase
             identifier = identification.Replace(StringTable.Get(-1452976380), string.Empty).Replace(StringTable.Get(-1452976141), string.Empty).Replace(StringTable.Get(-1452976134), string.Empty).Replace(StringTable.Get(-1452976159), string.Empty).Replace(StringTable.Get(-1452977635), string.Empty).Replace(StringTable.Get(-1452517558), string.Empty).Replace(StringTable.Get(-1452976169), string.Empty).Replace(StringTable.Get(-1452976161), string.Empty);
             try
             {
-                // Two cfj passes are made. If either fails, the catch keeps the cleaned text as it
+                // A FromHex then ToHex pass is made. If either fails, the catch keeps the cleaned text as it
                 // is.
                 identifier = ByteFormatter.ToHex(ByteFormatter.FromHex(identifier));
             }

@@ -66,7 +66,7 @@ public sealed class EcuInitCommand : EcuProtocolBase
             QueryText(StringTable.Get(-1452977482));
             QueryText(StringTable.Get(-1452976818));
             QueryText(StringTable.Get(-1452976837));
-            // Here the cfj-formatted unitAddress is wrapped between a prefix and a suffix.
+            // Here the ToHex-formatted unitAddress is wrapped between a prefix and a suffix.
             QueryText(StringTable.Get(-1452977492) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
             System.Threading.Thread.Sleep(100);
             string setupReply = QueryText(StringTable.Get(-1452977506));
