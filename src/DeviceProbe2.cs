@@ -34,12 +34,10 @@ public static class DeviceProbe2
             Logger.Write("TTY connection made", 1);
             serialPort.ReadTimeout = 5000;
             DeviceProbe2.SendCommand(serialPort, "250000");
-            string text2 = DeviceProbe2.ReadResponse(serialPort);
-            text = text2;
+            text = DeviceProbe2.ReadResponse(serialPort);
             // ReadResponse blocks until "\r\r>" arrives or the 5000 ms timeout throws. Either way
             // a wrong device ends up in the catch below.
-            bool flag2 = !text.Contains("opened");
-            if (flag2)
+            if (!text.Contains("opened"))
             {
                 Logger.Write("We don't know what mode the Neutron is in", 1);
                 throw new Exception("We don't know what mode the Neutron is in");
@@ -97,8 +95,8 @@ public static class DeviceProbe2
     }
 
     /// <summary>
-    /// An empty text uses the stored port and baud, otherwise text and x. When d is false the port
-    /// stays open for 2000 ms after the command before it is closed.
+    /// An empty portName uses the stored port and baud, otherwise portName and baudRate. When
+    /// skipWait is false the port stays open for 2000 ms after the command before it is closed.
     /// </summary>
     public static void OpenPort(bool skipWait, string portName, int baudRate)
     {
@@ -106,8 +104,7 @@ public static class DeviceProbe2
         try
         {
             Logger.Write("********Attempting pre Neutron connection**********", 1);
-            bool flag;
-            if (flag = !(portName == string.Empty))
+            if (portName != string.Empty)
             {
                 serialPort = new SerialPort(portName, baudRate, Parity.None, 8, StopBits.One);
             }
@@ -126,8 +123,7 @@ public static class DeviceProbe2
                 // Only the write matters here, since nothing is read back.
                 serialPort.ReadTimeout = 50;
                 DeviceProbe2.SendCommand(serialPort, "250000");
-                flag = skipWait;
-                if (!flag)
+                if (!skipWait)
                 {
                     Thread.Sleep(2000);
                 }
@@ -178,8 +174,7 @@ public static class DeviceProbe2
             Logger.Write("********Attempting connection to EDM***********", 1);
             try
             {
-                bool flag;
-                if (flag = !(portName == string.Empty))
+                if (portName != string.Empty)
                 {
                     serialPort = new SerialPort(portName, baudRate, Parity.None, 8, StopBits.One);
                 }
@@ -252,7 +247,7 @@ public static class DeviceProbe2
     {
         SerialPort serialPort = null;
         bool found = false;
-        // num counts the configs in use. With exactly one, the device-kind handshake below is
+        // configCount counts the configs in use. With exactly one, the device-kind handshake below is
         // skipped and a found device is accepted directly.
         int configCount = 0;
         bool flag2;
