@@ -11,7 +11,6 @@ public sealed class DeviceProgrammer : EcuTransportBase
     /// </summary>
     private List<byte> BuildUploadData()
     {
-        DeviceEntry entry = null;
         // Remaining room in the table, starting at 0x640 = 1600. Each newly added string costs its
         // length plus one.
         int remainingSpace = 0x640;
@@ -27,19 +26,18 @@ public sealed class DeviceProgrammer : EcuTransportBase
         commands.Add(StringTable.Get(-1453020791));
         commands.Add(StringTable.Get(-1452976524));
         commands.Add(StringTable.Get(-1452976537));
-        if (mode == default(ConnectionMode))
+        if (mode == ConnectionMode.Normal)
         {
             foreach (DeviceEntry primaryEntry in identificationEntries)
             {
-                entry = primaryEntry;
                 // The primary pass stops at 101 strings or when fewer than 80 units of room
                 // remain. The secondary pass below runs to 251 strings and 10 units, so primary
                 // entries are placed first and secondary ones fill what is left.
                 if ((commands.Count <= 100) && (remainingSpace >= 80))
                 {
-                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToHex(entry.Packets[0]) != string.Empty))
+                    if ((primaryEntry.Packets.Length == 1) && (ByteFormatter.ToHex(primaryEntry.Packets[0]) != string.Empty))
                     {
-                        string item = ByteFormatter.ToHex(entry.Packets[0]);
+                        string item = ByteFormatter.ToHex(primaryEntry.Packets[0]);
                         // Substring(3) throws if the packet text is shorter than three characters.
                         string body = item.Substring(3);
                         if (item.Length > 4)
@@ -67,7 +65,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
                             remainingSpace -= item.Length + 1;
                         }
                         // Entries that were skipped keep their original packets.
-                        entry.Packets = new byte[][] { new byte[] { 0xff, index } };
+                        primaryEntry.Packets = new byte[][] { new byte[] { 0xff, index } };
                     }
                 }
                 else
@@ -77,12 +75,11 @@ public sealed class DeviceProgrammer : EcuTransportBase
             }
             foreach (DeviceEntry secondaryEntry in liveEntries)
             {
-                entry = secondaryEntry;
                 if ((commands.Count <= 250) && (remainingSpace >= 10))
                 {
-                    if ((entry.Packets.Length == 1) && (ByteFormatter.ToHex(entry.Packets[0]) != string.Empty))
+                    if ((secondaryEntry.Packets.Length == 1) && (ByteFormatter.ToHex(secondaryEntry.Packets[0]) != string.Empty))
                     {
-                        string item = ByteFormatter.ToHex(entry.Packets[0]);
+                        string item = ByteFormatter.ToHex(secondaryEntry.Packets[0]);
                         string body = item.Substring(3);
                         if (item.Length > 4)
                         {
@@ -103,7 +100,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
                             index = (byte) (commands.Count - 1);
                             remainingSpace -= item.Length + 1;
                         }
-                        entry.Packets = new byte[][] { new byte[] { 0xff, index } };
+                        secondaryEntry.Packets = new byte[][] { new byte[] { 0xff, index } };
                     }
                 }
                 else
@@ -193,7 +190,7 @@ public sealed class DeviceProgrammer : EcuTransportBase
         {
             Logger.Write(exception.Message, 1);
             this.lastError = exception.Message;
-            // The detailed message is kept in LastError, and callers get a generic exception.
+            // The detailed message is kept in lastError, and callers get a generic exception.
             throw new Exception(StringTable.Get(-1452518292));
         }
         Logger.Write(StringTable.Get(-1453020683), 1);
