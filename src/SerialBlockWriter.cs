@@ -11,7 +11,6 @@ public sealed class SerialBlockWriter : EcuCommandBase
 {
 	private List<byte> BuildInitBlock()
 	{
-		DeviceEntry entry;
 		int remainingSpace = 1600;
 		List<string> commands = new List<string>();
 		commands.Add(StringTable.Get(-1452976599) + ByteFormatter.ToHex(HeaderBytes) + StringTable.Get(-1452976626));
@@ -40,7 +39,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 					}
 					byte index = 7;
 					// Duplicate filter strings share one slot. Only a string not seen before is
-					// appended and charged against the num budget.
+					// appended and charged against the remainingSpace budget.
 					if (commands.Contains(command))
 					{
 						index = (byte)commands.IndexOf(command);
@@ -49,16 +48,14 @@ public sealed class SerialBlockWriter : EcuCommandBase
 					{
 						commands.Add(command);
 						index = (byte)(commands.Count() - 1);
-						// num starts at 1600 and loses each new string's length plus one
+						// remainingSpace starts at 1600 and loses each new string's length plus one
 						// separator. A six-character filter, for example, costs 7, leaving 1593.
 						remainingSpace -= command.Length + 1;
 					}
 					// The entry's packets are replaced by the three bytes 255, 255, slot. This
 					// overwrites caller-owned state, so the same entries passed a second time no
 					// longer match the Length > 2 test.
-					entry = item;
-					byte[][] obj = new byte[1][] { new byte[3] { 255, 255, index } };
-					entry.Packets = obj;
+					item.Packets = new byte[1][] { new byte[3] { 255, 255, index } };
 				}
 			}
 			foreach (DeviceEntry secondaryItem in liveEntries)
@@ -85,17 +82,14 @@ public sealed class SerialBlockWriter : EcuCommandBase
 						index = (byte)(commands.Count() - 1);
 						remainingSpace -= command.Length + 1;
 					}
-					entry = secondaryItem;
-					byte[][] obj2 = new byte[1][] { new byte[3] { 255, 255, index } };
-					entry.Packets = obj2;
+					secondaryItem.Packets = new byte[1][] { new byte[3] { 255, 255, index } };
 				}
 			}
 		}
 		// The remaining budget is logged here. It can go below zero, because the checks only run
 		// before each entry.
 		Logger.Write(StringTable.Get(-1453020237) + remainingSpace);
-		List<byte> result = DeviceProbe2.BuildPacket(commands);
-		return result;
+		return DeviceProbe2.BuildPacket(commands);
 	}
 
 	protected override void RunSerialSession()
@@ -117,8 +111,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 			SendLineText(StringTable.Get(-1452518340));
 			Logger.Write(StringTable.Get(-1453021102), 1);
 			string resetReply = ReadReplyText();
-			bool flag = resetReply.Contains(StringTable.Get(-1453021133));
-			if (!flag)
+			if (!resetReply.Contains(StringTable.Get(-1453021133)))
 			{
 				Logger.Write(StringTable.Get(-1453021141), 1);
 				throw new Exception(StringTable.Get(-1453021141));
@@ -179,7 +172,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 			string versionReply = QueryText(StringTable.Get(-1453020874));
 			Thread.Sleep(100);
 			string statusReply = QueryText(StringTable.Get(-1452976264));
-			// In filter mode, a missing marker in the reply gets one more attempt with an
+			// In the live mode, a missing marker in the reply gets one more attempt with an
 			// alternate command before the next check.
 			bool skipFirstFallback = mode != ConnectionMode.Normal || statusReply.Contains(StringTable.Get(-1452976277)) || ProtocolName == StringTable.Get(-1452976452) || ProtocolName == string.Empty;
 			if (!skipFirstFallback)
@@ -216,8 +209,8 @@ public sealed class SerialBlockWriter : EcuCommandBase
 			QueryText(checkCommand);
 			Thread.Sleep(100);
 			string echo = QueryText(checkCommand);
-			// Setup fails unless three things hold: the final reply echoes text10 once spaces are
-			// stripped, the last protocol response carries the ok marker, and text8 carries its
+			// Setup fails unless three things hold: the final reply echoes checkCommand once spaces are
+			// stripped, the last protocol response carries the ok marker, and versionReply carries its
 			// expected token.
 			bool setupFailed = !echo.Replace(StringTable.Get(-1452517520), string.Empty).Contains(checkCommand) || !protocolReply.Contains(StringTable.Get(-1452517525)) || !versionReply.Contains(StringTable.Get(-1452522374));
 			if (setupFailed)
@@ -245,7 +238,7 @@ public sealed class SerialBlockWriter : EcuCommandBase
 		}
 		catch (Exception ex)
 		{
-			Logger.Write(ex.Message.ToString(), 1);
+			Logger.Write(ex.Message, 1);
 			// The original message is logged just before this throw, because the replacement
 			// exception carries only a fixed message.
 			throw new Exception(StringTable.Get(-1452518292));
