@@ -8,7 +8,7 @@ public sealed class SerialLink : EcuProtocolBase
 {
     /// <summary>
     /// Builds the command table sent to the adapter. The eight fixed commands always occupy indices
-    /// 0 to 7; entries are only folded in when Mode is Normal.
+    /// 0 to 7; entries are only folded in when mode is Normal.
     /// </summary>
     private System.Collections.Generic.List<byte> BuildScriptPacket()
     {
@@ -106,8 +106,7 @@ public sealed class SerialLink : EcuProtocolBase
         Logger.Write(StringTable.Get(-1453020237) + remainingSpace, 0);
         // The packet is assumed to hold at least 64 bytes, since the first 64 are copied into the
         // header below; a shorter list throws and surfaces as the generic connection failure.
-        System.Collections.Generic.List<byte> packet = DeviceProbe2.BuildPacket(commands);
-        return packet;
+        return DeviceProbe2.BuildPacket(commands);
     }
     protected override void ExchangeWithDevice()
     {
@@ -116,9 +115,7 @@ public sealed class SerialLink : EcuProtocolBase
         System.Collections.Generic.List<byte> packet = BuildScriptPacket();
         try
         {
-            SerialLink self = this;
-            SerialPort serialPort = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
-            self.port = serialPort;
+            port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             // The read timeouts set below are shorter on the fast interface: 3000 versus 5000 ms
             // for the first reply, then 1000 versus 2000 ms afterwards.
             port.WriteBufferSize = 2;
