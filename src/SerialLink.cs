@@ -29,8 +29,8 @@ public sealed class SerialLink : EcuProtocolBase
         {
             foreach (DeviceEntry entry in identificationEntries)
             {
-                // The main entries stop early, at 100 commands or under 80 units of space, leaving
-                // room for the extra entries, which may fill the table up to 250 commands or 10
+                // The identification entries stop early, at 100 commands or under 80 units of space,
+                // leaving room for the live entries, which may fill the table up to 250 commands or 10
                 // units.
                 if (commands.Count > 100 || remainingSpace < 80)
                 {
