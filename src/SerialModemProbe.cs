@@ -1,6 +1,6 @@
 /// <summary>
 /// Probes an adapter on a serial port. Any failure is logged and rethrown as one generic exception,
-/// with the cause kept in LastError.
+/// with the cause kept in lastError.
 /// </summary>
 public sealed class SerialModemProbe : PortTaskBase {
     protected override void ExecuteProbe() {
@@ -55,7 +55,7 @@ public sealed class SerialModemProbe : PortTaskBase {
             QueryText(StringTable.Get(-1452976837));
             QueryText(StringTable.Get(-1452976818));
             QueryText(StringTable.Get(-1452976864));
-            // The address is appended as hex. These two commands depend on EcuAddress being set
+            // The address is appended as hex. These two commands depend on unitAddress being set
             // before the probe runs.
             QueryText(StringTable.Get(-1452976878) + ByteFormatter.ToHex(unitAddress));
             QueryText(StringTable.Get(-1452976889) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));

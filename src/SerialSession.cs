@@ -8,7 +8,6 @@ using System.IO.Ports;
 public sealed class SerialSession : PortTaskBase {
     protected override void Execute() {
         string response;
-        bool flag;
         try {
             port = new SerialPort(PortSettings.GetPortName(), PortSettings.GetBaudRate(), Parity.None, 8, StopBits.One);
             port.WriteBufferSize = 2;
@@ -18,18 +17,15 @@ public sealed class SerialSession : PortTaskBase {
             port.Open();
             Logger.Write(StringTable.Get(-1453020271), 1);
             Logger.Write(StringTable.Get(-1452976941), 1);
-            flag = !PortSettings.UseLongTimeouts();
             // Long-timeout connections get 5000 ms for the first exchange instead of 3000.
-            if (flag) { port.ReadTimeout = 3000; } else { port.ReadTimeout = 5000; }
+            if (!PortSettings.UseLongTimeouts()) { port.ReadTimeout = 3000; } else { port.ReadTimeout = 5000; }
             SendLineText(StringTable.Get(-1452518340));
             Logger.Write(StringTable.Get(-1452976948), 1);
             response = ReadReplyText();
-            flag = response.Contains(StringTable.Get(-1452976984));
             // A reply without the expected marker is logged but does not stop the setup.
-            if (!flag) { Logger.Write(StringTable.Get(-1452977004), 1); }
-            flag = Logger.QuickInit;
-            // These extra commands and the second write and read run only outside extended mode.
-            if (!flag) {
+            if (!response.Contains(StringTable.Get(-1452976984))) { Logger.Write(StringTable.Get(-1452977004), 1); }
+            // These extra commands and the second write and read run only while Logger.QuickInit is off.
+            if (!Logger.QuickInit) {
                 QueryText(StringTable.Get(-1453021176));
                 QueryText(StringTable.Get(-1453020957));
                 QueryText(StringTable.Get(-1453020975));
@@ -37,34 +33,30 @@ public sealed class SerialSession : PortTaskBase {
                 SendLineText(StringTable.Get(-1452518340));
                 response = ReadReplyText();
             }
-            flag = !PortSettings.UseLongTimeouts();
             // Later commands use shorter timeouts, 2000 ms or 1500 ms.
-            if (flag) { port.ReadTimeout = 1500; } else { port.ReadTimeout = 2000; }
+            if (!PortSettings.UseLongTimeouts()) { port.ReadTimeout = 1500; } else { port.ReadTimeout = 2000; }
             QueryText(StringTable.Get(-1452976777));
             QueryText(StringTable.Get(-1452976772));
             QueryText(StringTable.Get(-1452976791));
-            flag = !Logger.QuickInit;
-            if ((!flag)) { QueryText(StringTable.Get(-1452976810)); } else { QueryText(StringTable.Get(-1452976830)); }
+            if (Logger.QuickInit) { QueryText(StringTable.Get(-1452976810)); } else { QueryText(StringTable.Get(-1452976830)); }
             QueryText(StringTable.Get(-1452976818));
             QueryText(StringTable.Get(-1452976837));
             QueryText(StringTable.Get(-1452976864));
             QueryText(StringTable.Get(-1452976878) + ByteFormatter.ToHex(unitAddress));
             QueryText(StringTable.Get(-1452976889) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
             QueryText(StringTable.Get(-1452518404));
-            flag = Logger.QuickInit;
-            if ((!flag)) { QueryText(StringTable.Get(-1452517734)); } else { QueryText(StringTable.Get(-1452976655)); }
+            if (!Logger.QuickInit) { QueryText(StringTable.Get(-1452517734)); } else { QueryText(StringTable.Get(-1452976655)); }
             byte[] reply = ExchangeFrame(sessionRequest);
             // The length check comes first so a short reply fails here instead of throwing on the
             // index.
-            flag = reply.Length >= 3 && reply[1] == 80 && reply[2] == 3;
-            if ((!flag)) { throw new Exception(StringTable.Get(-1452976644)); }
+            if (!(reply.Length >= 3 && reply[1] == 80 && reply[2] == 3)) { throw new Exception(StringTable.Get(-1452976644)); }
         }
         catch (Exception ex)
         {
             Logger.Write(ex.Message, 1);
             lastError = ex.Message;
             // Any failure, including the reply check, surfaces as one generic connection error;
-            // the specific message survives only in the log and LastError.
+            // the specific message survives only in the log and lastError.
             throw new Exception(StringTable.Get(-1452518292));
         }
         // Reached only when no step threw.
