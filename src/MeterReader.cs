@@ -378,7 +378,7 @@ public override void Run()
         thread.Start();
         this.OnConnected();
         // The demo branch always ends by throwing; the catch maps that message and passes false to
-        // yn, so the session is not treated as a lost connection.
+        // EndSession, so the session is not treated as a lost connection.
         throw new Exception(StringTable.Get(-1452517394));
     }
     catch (Exception ex)
@@ -805,7 +805,7 @@ private byte[] TransactCore(byte[] frame)
                 }
                 else
                 {
-                    // portBusy is cleared here because yn may end the session before the finally in
+                    // portBusy is cleared here because EndSession may end the session before the finally in
                     // Transact runs.
                     this.portBusy = false;
                     Logger.Write(StringTable.Get(-1452518442), 1);
@@ -929,7 +929,7 @@ private void PollLoop()
             Logger.Write(StringTable.Get(-1452518496), 1);
             return;
         }
-        // A cycle starts only after buy ms have passed since the last one and the port is free.
+        // A cycle starts only after ReadInterval ms have passed since the last one and the port is free.
         if (Logger.GetTime() <= Logger.LastReadTime + Logger.ReadInterval || this.portBusy)
         {
             continue;
