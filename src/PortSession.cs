@@ -126,7 +126,7 @@ public sealed class PortSession : DeviceBase
                 tDemo.Start();
                 OnConnected();
                 // Demo mode ends by throwing. The outer catch then logs and closes the log, but
-                // the demo thread and isConnected stay set.
+                // the demo thread and connected stay set.
                 throw new Exception(StringTable.Get(-1452517394));
             }
             // Interface types 4 and 5 need a device probe first. Type 5 also waits 2.5 s before
@@ -176,7 +176,7 @@ public sealed class PortSession : DeviceBase
                 throw new Exception(StringTable.Get(-1452517599));
             }
             // The wake-up is tried up to four times with 2.5 s between attempts, or only once in
-            // bench mode. The exception on the final failure is recognised by message text in the
+            // a one-shot run. The exception on the final failure is recognised by message text in the
             // outer catch.
             int attemptsLeft = 4;
             if (oneShot)
@@ -467,7 +467,7 @@ public sealed class PortSession : DeviceBase
 
     public override void Disconnect(bool lostConnection, bool force)
     {
-        // A second call does nothing once stopping has begun. In demo mode without waiting, the
+        // A second call does nothing once stopping has begun. In demo mode without force, the
         // flag is left untouched and the demo thread keeps running.
         if (stopRequested)
             return;
@@ -516,7 +516,7 @@ public sealed class PortSession : DeviceBase
         {
             for (int b = 0; b < 8; b++)
             {
-                if (((int)dataRaw[2 + r] & BIT_MASKS[b]) == 0 && ((int)dataRaw[10 + r] & BIT_MASKS[b]) == 0)
+                if ((dataRaw[2 + r] & BIT_MASKS[b]) == 0 && (dataRaw[10 + r] & BIT_MASKS[b]) == 0)
                     continue;
                 try
                 {
@@ -527,8 +527,8 @@ public sealed class PortSession : DeviceBase
                     diag.Key = ByteFormatter.ToHex(diagID);
                     // Level encodes which bitmap had the bit: 1 for the second, 10 for the first,
                     // 11 for both.
-                    diag.Level = (byte)(((int)dataRaw[10 + r] & BIT_MASKS[b]) == 0 ? 0 : 1);
-                    diag.Level += (byte)(((int)dataRaw[2 + r] & BIT_MASKS[b]) == 0 ? 0 : 10);
+                    diag.Level = (byte)((dataRaw[10 + r] & BIT_MASKS[b]) == 0 ? 0 : 1);
+                    diag.Level += (byte)((dataRaw[2 + r] & BIT_MASKS[b]) == 0 ? 0 : 10);
                     diag.Flags = 32;
                     diag.Source = string.Empty;
                     diag.Target = string.Empty;
@@ -770,8 +770,7 @@ public sealed class PortSession : DeviceBase
         // check.
         if (resp.Length == 0 || (resp.Length > 1 && resp[1] != 9))
         {
-            string message = string.Empty;
-            ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), message);
+            ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), string.Empty);
             Thread.Sleep(1800);
             return;
         }
@@ -803,14 +802,12 @@ public sealed class PortSession : DeviceBase
 
     public override string DecodeFrame(byte[] request, string key, int offset, int length, string[] tags, string extra)
     {
-        string result = string.Empty;
         byte[] response = ReadAllBlocks(request);
         // One retry if the first read got nothing. An empty reply still reaches DecodeSlice, which
         // returns an empty string.
         if (response.Length == 0)
             response = ReadAllBlocks(request);
-        result = DecodeSlice(response, key, offset, length, tags, extra);
-        return result;
+        return DecodeSlice(response, key, offset, length, tags, extra);
     }
 
     private byte[] ReadAllBlocks(byte[] request)
@@ -819,7 +816,7 @@ public sealed class PortSession : DeviceBase
         byte[] block;
         try
         {
-            // TakePort tests and sets isPortBusy under a lock, so only one of the keep-alive and
+            // TakePort tests and sets portBusy under a lock, so only one of the keep-alive and
             // data threads takes it. Any new caller that talks to the port must go through
             // ReadAllBlocks or set the flag itself.
             TakePort();
@@ -864,8 +861,7 @@ public sealed class PortSession : DeviceBase
         {
             byte checksum = 0;
             // Each request waits until DELAY_BEFORE_COMMAND has passed since the last byte the
-            // unit sent. IgnitionWasOFFDetected is used throughout as the timestamp of the last
-            // line activity, not only for ignition state.
+            // unit sent. lastTransfer is the time of the last line activity.
             while (Logger.GetTime() < lastTransfer + DELAY_BEFORE_COMMAND)
                 Thread.Sleep(1);
             // Stray bytes left in the input buffer are dropped so they are not taken for the echo
@@ -954,7 +950,7 @@ public sealed class PortSession : DeviceBase
     public override string DecodeSlice(byte[] response, string key, int offset, int length, string[] tags, string extra)
     {
         string result = string.Empty;
-        // The extra 1 skips the length byte. For example, a 7-byte reply with addressLength 2
+        // The extra 1 skips the length byte. For example, a 7-byte reply with offset 2
         // slices from index 3 and keeps at most 4 bytes, capped by length.
         offset++;
         if (response.Length <= offset)
@@ -988,7 +984,7 @@ public sealed class PortSession : DeviceBase
         byte echo = (byte)port.ReadByte();
         int elapsed = Logger.GetTime() - lastTransfer;
         lastTransfer += elapsed / 3;
-        // An echo slower than 15 ms switches the response delay to 25.
+        // An echo slower than 15 ms sets slowEchoBlinks to 25.
         if (elapsed > 15)
             slowEchoBlinks = 25;
         if (value != echo)
@@ -1036,8 +1032,8 @@ public sealed class PortSession : DeviceBase
                 correct = false;
             }
         }
-        // After bulk echo reading, a delay above 25 since the last send also raises the response
-        // delay to 25.
+        // After bulk echo reading, a delay above 25 since the last send also sets slowEchoBlinks
+        // to 25.
         if (lastTransfer + 25 < Logger.GetTime())
             slowEchoBlinks = 25;
         if (!correct)
