@@ -37,15 +37,15 @@ public sealed class SerialDeviceSession2 : DeviceBase
    }
 
    /// <summary>
-   /// Opens and configures the adapter, starts the keep-alive and reading threads when not loading,
-   /// and reads the identification entries. Failures end in ecuGlobalDone. Its argument is false
+   /// Opens and configures the adapter, starts the keep-alive and reading threads unless oneShot,
+   /// and reads the identification entries. Failures end in EndSession. Its argument is false
    /// for a user cancel or a port setup error, and true for any other error.
    /// </summary>
    public override void Connect(CancelToken token, bool oneShot)
    {
       try
       {
-         // The short pause can be cancelled. It checks the spinner five times, 100 ms apart, about
+         // The short pause can be cancelled. It checks the token five times, 100 ms apart, about
          // 0.5 s in total.
          if (!oneShot)
          {
@@ -181,7 +181,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
             writePort(StringTable.Get(-1452976837));
             writePort(StringTable.Get(-1452976864));
-            // The header address is sent both on its own and with a suffix. Both must come before
+            // The unit address is sent both on its own and with a suffix. Both must come before
             // the first real request.
             writePort(StringTable.Get(-1452976878) + ByteFormatter.ToHex(unitAddress));
             writePort(StringTable.Get(-1452976889) + ByteFormatter.ToHex(unitAddress) + StringTable.Get(-1452517878));
@@ -221,7 +221,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          {
             Thread keepAliveThread = new Thread(atPresent);
             keepAliveThread.Priority = ThreadPriority.Highest;
-            // ecuDone is cleared before either thread starts, so neither loop ends at once.
+            // stopRequested is cleared before either thread starts, so neither loop ends at once.
             stopRequested = false;
             keepAliveThread.Start();
 
@@ -242,7 +242,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             }
          }
 
-         // Only during loading, the security entry's first packet is sent after a 200 ms pause,
+         // Only in a one-shot run, the query entry's first packet is sent after a 200 ms pause,
          // and its raw reply is kept as hex.
          if (oneShot && queryEntry != null)
          {
@@ -274,7 +274,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
    }
 
    /// <summary>
-   /// Running this again does nothing once ecuDone is set. In demo mode without loading it only
+   /// Running this again does nothing once stopRequested is set. In demo mode without force it only
    /// logs, so the demo threads keep running.
    /// </summary>
    public override void Disconnect(bool lostConnection, bool force)
@@ -289,7 +289,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       {
          stopRequested = true; // Stops the reading threads
          connected = false;
-         // The pause lets the reader and keep-alive threads see ecuDone, and an exchange that
+         // The pause lets the reader and keep-alive threads see stopRequested, and an exchange that
          // still holds the port is waited for before the port is closed.
          Thread.Sleep(500);
          while (portBusy)
@@ -691,7 +691,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
             int tagIndex = 0;
             // Each tag is laid out as mask (2 hex), expected value (2 hex), text. The first tag
-            // whose mask matches arr[4] wins. For example, "0F01OK" matches 0x21, because 0x21 &
+            // whose mask matches response[4] wins. For example, "0F01OK" matches 0x21, because 0x21 &
             // 0x0F == 0x01.
             for (; tagIndex < ecuItem.Tags.Length; tagIndex++)
             {
@@ -788,11 +788,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
    // Sends the command and decodes the answer
    public override string ParseResponse(byte[] request, string key, int rank, int level, string[] tags, string extra)
    {
-      byte[] response = writePort(request);
-
-      string ru = DecodePayload(response, key, rank, level, tags, extra);
-
-      return ru;
+      return DecodePayload(writePort(request), key, rank, level, tags, extra);
    }
 
    /// <summary>
@@ -835,7 +831,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          // gives [10 + 7 bytes], [21 + 7 bytes], [22 + 6 bytes].
          blocks.Add(new byte[8]);
          
-         blocks[0][0] = (byte)0x10;
+         blocks[0][0] = 0x10;
 
          int commandindex = 0;
          for (int k = 1; k < blocks[0].Length && commandindex < command.Length; k++, commandindex++)
@@ -843,7 +839,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             blocks[0][k] = command[commandindex];
          }
 
-         byte consecutive = (byte)0x21;
+         byte consecutive = 0x21;
          // The marker stops before 0x2F. That caps the command at 7 + 14*7 = 105 bytes, and any
          // bytes after that are never sent.
          for (; commandindex < command.Length && consecutive < 0x2F; consecutive++ )
@@ -860,7 +856,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
          }
       }
 
-      // Multi-block sends first send two adapter commands, unless alternateProtocol is set. The
+      // Multi-block sends first send two adapter commands, unless QuickInit is set. The
       // block after this one is answered by another exchange on the adapter that this code does
       // not inspect. Element 0 must be written afterwards.
       if (blocks.Count > 1 && !Logger.QuickInit)
@@ -899,7 +895,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
 
             lastTransfer = Logger.GetTime(); // Timestamp should start immediately 
 
-            // Each block except the last has its reply consumed here, so that response1 holds only
+            // Each block except the last has its reply consumed here, so that reply holds only
             // the real answer.
             if (blockIndex < (blocks.Count - 1)) // Every block except the last one
             {
@@ -1051,7 +1047,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       }
       catch (Exception ex)
       {
-         // After Disconnect sets ecuDone, a failure in progress is dropped quietly. Without this
+         // After Disconnect sets stopRequested, a failure in progress is dropped quietly. Without this
          // check the session would be ended a second time. portBusy is always cleared so that
          // other threads do not spin forever.
          if (!stopRequested)
@@ -1077,7 +1073,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
       int start = rank + dataStart;
       // Data begins at 3 + rank. Element 0 is the length, element 1 is the service, element 2 is
       // the identifier. Negative replies are decoded only for the one special key. For example,
-      // rank 2 and level 2 on a 9-byte reply copy hex[5] and hex[6]. At most level bytes are
+      // rank 2 and level 2 on a 9-byte reply copy response[5] and response[6]. At most level bytes are
       // taken, and fewer if the reply is shorter.
       if (response.Length > start && (response[1] != 0x7F || key == StringTable.Get(-1452518460)))
       {
@@ -1169,7 +1165,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
             return;
          }
 
-         // A cycle runs only when givenTimeout has passed since it started and the port is free.
+         // A cycle runs only when ReadInterval has passed since it started and the port is free.
          // Reading the codes happens inside the same cycle.
          if (Logger.GetTime() > (Logger.LastReadTime + Logger.ReadInterval) && !portBusy)
          {
@@ -1200,7 +1196,6 @@ public sealed class SerialDeviceSession2 : DeviceBase
                            new byte[] {0x03, 0x61, 0x32, 0x76},
                            new byte[] {0x06, 0x5A, 0x05, 0x09, 0x11, 0x1F, 0x25, 0x09, 0x11, 0x1F, 0x21, 0x15}};
 
-                        byte[] responseq = simulatedResponses[7];
                         ecuItem.SetTooltip(string.Concat(random.Next(0, 100)));
 
                         if (ecuItem.Description == StringTable.Get(-1452518508))
@@ -1217,7 +1212,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                         }
                         else if (ecuItem.Label == StringTable.Get(-1452519302))
                         {
-                           ecuItem.SetTooltip(DecodePayload(responseq, ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
+                           ecuItem.SetTooltip(DecodePayload(simulatedResponses[7], ecuItem.Key, ecuItem.Rank, ecuItem.Level, ecuItem.Tags, ecuItem.Extra));
                         }
 
                         Thread.Sleep(50);
@@ -1275,7 +1270,7 @@ public sealed class SerialDeviceSession2 : DeviceBase
                }
 
                cycleCompleted = true;
-               // dataCycleTime grows to the longest cycle. When codes are not being erased, it
+               // CycleTime grows to the longest cycle. When codes are not being erased, it
                // also shrinks to the shortest. It then becomes the wait between cycles.
                int currentTimeToCompleteCycle = Logger.GetTime() - Logger.LastReadTime;
                if (currentTimeToCompleteCycle > Logger.CycleTime)
