@@ -60,7 +60,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 // runs to the end unless it throws, so it also acts as a fixed 500 ms delay.
                 for (int i = 0; i < 5; i++)
                 {
-                    if (Logger.CancelRequested == true)
+                    if (Logger.CancelRequested)
                     {
                         throw new System.Exception(StringTable.Get(-1452517599));
                     }
@@ -69,7 +69,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            if (Logger.CancelRequested == true)
+            if (Logger.CancelRequested)
             {
                 // Cancellation is signalled by throwing an exception with this exact message. The
                 // catch block compares the message text to tell a cancel apart from a real
@@ -85,7 +85,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 {
                     Thread.Sleep(100);
 
-                    if (Logger.CancelRequested == true)
+                    if (Logger.CancelRequested)
                     {
                         throw new System.Exception(StringTable.Get(-1452517599));
                     }
@@ -95,7 +95,7 @@ public sealed class FtpUploadJob : DeviceBase2
             DeviceBase2 device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
             device.ReadInfo();
 
-            if (Logger.CancelRequested == true)
+            if (Logger.CancelRequested)
             {
                 throw new System.Exception(StringTable.Get(-1452517599));
             }
@@ -123,13 +123,13 @@ public sealed class FtpUploadJob : DeviceBase2
             // compare against this first read.
             bool valid = this.configBlock.Length > 32 && this.statusBlock.Length > 19;
 
-            if (PortSettings.UseLongTimeouts() == true)
+            if (PortSettings.UseLongTimeouts())
             {
                 for (int i = 0; i < 40; i++)
                 {
                     Thread.Sleep(100);
 
-                    if (Logger.CancelRequested == true)
+                    if (Logger.CancelRequested)
                     {
                         throw new System.Exception(StringTable.Get(-1452517599));
                     }
@@ -137,12 +137,12 @@ public sealed class FtpUploadJob : DeviceBase2
             }
 
             //Second attempt
-            if (valid == true)
+            if (valid)
             {
                 device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
                 device.ReadInfo();
 
-                if (Logger.CancelRequested == true)
+                if (Logger.CancelRequested)
                 {
                     throw new System.Exception(StringTable.Get(-1452517599));
                 }
@@ -176,15 +176,15 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            if (valid == true)
+            if (valid)
             {
-                if (PortSettings.UseLongTimeouts() == true)
+                if (PortSettings.UseLongTimeouts())
                 {
                     for (int i = 0; i < 40; i++)
                     {
                         Thread.Sleep(100);
 
-                        if (Logger.CancelRequested == true)
+                        if (Logger.CancelRequested)
                         {
                             throw new System.Exception(StringTable.Get(-1452517599));
                         }
@@ -194,7 +194,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 device = DeviceBase2.Create(protocolName, targetAddress, unitAddress, readItems, liveEntries, StringTable.Get(-1452975325));
                 device.ReadInfo();
 
-                if (Logger.CancelRequested == true)
+                if (Logger.CancelRequested)
                 {
                     throw new System.Exception(StringTable.Get(-1452517599));
                 }
@@ -228,7 +228,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            if (valid == false)
+            if (!valid)
             {
                 Logger.Write(Localizer.Translate(StringTable.Get(-1452874440)), 2);
                 lastError = Localizer.Translate(StringTable.Get(-1452874440));
@@ -359,7 +359,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 {
                     missingCount++;
 
-                    if (headerAdded == false)
+                    if (!headerAdded)
                     {
                         headerAdded = true;
                         identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
@@ -382,7 +382,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 {
                     extraCount++;
 
-                    if (headerAdded == false)
+                    if (!headerAdded)
                     {
                         headerAdded = true;
                         identificationEntries.Add(new DeviceEntry(emptyPackets, 1, 1, string.Empty, string.Empty, string.Empty, string.Empty, noTags, string.Empty));
@@ -412,7 +412,7 @@ public sealed class FtpUploadJob : DeviceBase2
                 }
             }
 
-            if (Logger.CancelRequested == true)
+            if (Logger.CancelRequested)
             {
                 throw new System.Exception(StringTable.Get(-1452517599));
             }
@@ -437,15 +437,12 @@ public sealed class FtpUploadJob : DeviceBase2
 
     public override void Execute(bool lostConnection, bool force)
     {
-        bool value = force;
-
-        OnFinished(value);
+        OnFinished(force);
     }
 
     public override List<LabelInfo> CreateItems()
     {
-        List<LabelInfo> items = new List<LabelInfo>();
-        return items;
+        return new List<LabelInfo>();
     }
 
     public override void Cleanup()
@@ -456,7 +453,7 @@ public sealed class FtpUploadJob : DeviceBase2
     protected override void ProcessRecord(DeviceEntry entry)
     {
         // In this branch no data is written. Each entry only reports an outcome after a 3 s delay.
-        if (Logger.SimulationMode == true || Logger.QuickInit == true)
+        if (Logger.SimulationMode || Logger.QuickInit)
         {
             Thread.Sleep(3000);
 
@@ -706,7 +703,7 @@ public sealed class FtpUploadJob : DeviceBase2
 
                 string result = Localizer.Translate(StringTable.Get(-1452981082));
 
-                if (moduleOk == true)
+                if (moduleOk)
                 {
                     Logger.Write(Localizer.Translate(StringTable.Get(-1452874324)) + StringTable.Get(-1452517520) + module.Label + StringTable.Get(-1452517520) + Localizer.Translate(StringTable.Get(-1452981082)) + StringTable.Get(-1452875090), 2);
                 }
@@ -760,7 +757,7 @@ public sealed class FtpUploadJob : DeviceBase2
         }
         #endregion
 
-        if (allOk == false)
+        if (!allOk)
         {
             this.ReportCommandResult(false, Localizer.Translate(StringTable.Get(-1452518699)), failureDetails);
         }
@@ -839,18 +836,15 @@ public sealed class FtpUploadJob : DeviceBase2
     {
         // The data argument is ignored. Key segments are always decoded from the working
         // configuration block, including any edits from ApplyBits.
-        string decoded = DecodeSegment(configBlock, format, start, length, options, extra);
-        return decoded;
+        return DecodeSegment(configBlock, format, start, length, options, extra);
     }
 
     public override string DecodeSegment(byte[] data, string format, int start, int length, string[] options, string extra)
     {
-        string text = string.Empty;
         // start is 1-based. count is limited to the bytes left after start. For example, with 10
         // bytes of data, start 8 and length 5, the segment covers indexes 7..9, which is 3 bytes.
         start--;
-        int count = 0;
-        count = data.Length - start;
+        int count = data.Length - start;
         if (length < count)
         {
             count = length;
@@ -865,8 +859,6 @@ public sealed class FtpUploadJob : DeviceBase2
             index++;
         }
 
-        text = this.FormatValue(segment, format, options, extra);
-
-        return text;
+        return this.FormatValue(segment, format, options, extra);
     }
 }
