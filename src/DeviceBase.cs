@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO.Ports;
 
 /// <summary>
 /// Base of PortSession and SerialDeviceSession2: the DeviceBase2 jobs under the names these

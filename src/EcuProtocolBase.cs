@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// Base of AdapterProtocol, EcuInitCommand and SerialLink. The connect step has three names; each
 /// subclass overrides one, and the others pass the call round to it.

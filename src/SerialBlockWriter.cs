@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using System.Threading;
-using System.Management;
 using System.IO.Ports;
 
 public sealed class SerialBlockWriter : EcuCommandBase

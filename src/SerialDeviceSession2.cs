@@ -1,11 +1,8 @@
 using System; 
-using System.Collections;
 using System.Collections.Generic;
-using System.Management;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Threading;
-using System.Globalization;
 
 public sealed class SerialDeviceSession2 : DeviceBase
 {

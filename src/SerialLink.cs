@@ -1,8 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
-using System.Windows.Forms;
 
 public sealed class SerialLink : EcuProtocolBase
 {
